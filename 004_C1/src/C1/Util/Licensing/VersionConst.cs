@@ -1,0 +1,6 @@
+namespace C1.Util.Licensing
+{
+    static partial class VersionConst
+    {
+    }
+}
