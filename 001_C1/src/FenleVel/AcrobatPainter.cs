@@ -1,5 +1,4 @@
 using C1.Util.Win;
-using C1.Win.Design;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -4,7 +4,6 @@ namespace C1.FenleVel
     using System.Xml.Serialization;
 	using C1.FenleVel.NativeSerialization;
     using C1.FenleVel.Serialization;
-    using C1.Util.Localization;
     using System.ComponentModel;
 
 	/// <summary>

@@ -1,4 +1,4 @@
-using C1.FenleVel.Localization.Strings;
+using static C1.FenleVel.Localization.Strings;
 using System;
 using System.ComponentModel;
 using System.Text;

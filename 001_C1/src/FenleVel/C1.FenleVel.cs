@@ -6,7 +6,6 @@ using System.Threading;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using System.Printing;
 using Timer = System.Threading.Timer;
 
 namespace C1.FenleVel

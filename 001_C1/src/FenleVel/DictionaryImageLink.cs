@@ -1,4 +1,3 @@
-using C1.FenleVel.Interaction;
 using C1.Zip;
 using System;
 using System.ComponentModel;

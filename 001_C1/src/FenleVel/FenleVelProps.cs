@@ -5,9 +5,7 @@ using System.Drawing.Printing;
 using System.Drawing.Imaging;
 using System.Resources;
 using C1.FenleVel.Serialization;
-using C1.FenleVel.Serializers;
 using C1.FenleVel.NativeSerialization;
-using Converter = C1.FenleVel.Serializers.Converter;
 using Debug = System.Diagnostics.Debug;
 using C1.Util.Licensing;
  

@@ -12,16 +12,12 @@ using System.Windows.Forms;
 using System.Runtime.Versioning;
 using System.ComponentModel;
 
-using C1.FenleVel.Debug;
 using C1.FenleVel.Design;
-using C1.FenleVel.Exporters.Pdf;
 using C1.FenleVel.Scripting;
 using C1.Util;
-using C1.Util.Localization;
 using C1.Util.Licensing;
 using C1.Util.Win;
 using C1.Win.BarCode;
-using C1.RichText;
 using Win32 = C1.Util.Win.Win32;
 
 namespace C1.FenleVel

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using C1.FenleVel.Localization;
 using C1.FenleVel.NativeSerialization;
-using C1.FenleVel.RTF;
 using C1.FenleVel.Serialization;
 using SmartAssembly.Attributes;
 

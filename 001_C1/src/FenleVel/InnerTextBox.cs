@@ -1,5 +1,4 @@
 using C1.Util.Win;
-using C1.Win.Internal;
 using System;
 using System.ComponentModel;
 using System.Drawing;

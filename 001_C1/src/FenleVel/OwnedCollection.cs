@@ -3,7 +3,6 @@ using C1.FenleVel.Serialization;
 using C1.FenleVel.Util;
 using System.ComponentModel;
 using C1.FenleVel.Localization;
-using C1.FenleVel.Collections;
 using C1.FenleVel.NativeSerialization;
 
 namespace C1.FenleVel

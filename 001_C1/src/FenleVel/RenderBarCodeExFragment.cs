@@ -1,5 +1,4 @@
 using C1.FenleVel.BarCode;
-using C1.FenleVel.Interop;
 using C1.FenleVel.Scripting;
 using C1.FenleVel.Util;
 using C1.Win.Interop;

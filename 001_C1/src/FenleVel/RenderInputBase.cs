@@ -6,10 +6,7 @@ namespace C1.FenleVel
 	using System.Xml.Serialization;
 	using C1.FenleVel.NativeSerialization;
 	using C1.Util;
-	using C1.Util.VBUtil;
-	using C1.Util.Win.Win32;
 	using C1.FenleVel.Serialization;
-    using C1.Util.Localization;
     using C1.FenleVel.Localization;
     using C1.FenleVel.Scripting;
     using System.Diagnostics.CodeAnalysis;

@@ -7,7 +7,6 @@ namespace C1.FenleVel
     using C1.FenleVel.Localization;
     using C1.FenleVel.NativeSerialization;
     using C1.FenleVel.Scripting;
-    using C1.Util.Win.Win32;
 
     /// <summary>
     /// Represents a visual button rendered on the generated document. The button can post back to server

@@ -10,7 +10,6 @@ using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Serialization;
 using C1.FenleVel.Design;
 using C1.FenleVel.Scripting;
-using C1.Util.Win.Win32;
 
 namespace C1.FenleVel
 {

@@ -276,7 +276,7 @@ namespace C1.FenleVel
           try
           {
             g.SetClip(path, CombineMode.Intersect);
-            GraphicsUtils.FillRect(g, Style, shapeParams.Context, Align.HorzCenter, Align.VertCenter,
+            GraphicsUtils.FillRect(g, Style, shapeParams.Context, Style.c_propShapeFillColor, Style.c_propShapeFillBrush,
               x0, y0, x1 - x0, y1 - y0);
           }
           finally

@@ -552,10 +552,10 @@ namespace C1.FenleVel
         }
       }
 
-      // The fill is laid out in the full rectangle with centre alignment on both axes.
+      // The fill is laid out in the full rectangle, from the shape fill color or brush.
       if (Style.IsHasShapeFill(shapeParams.Context))
       {
-        GraphicsUtils.FillRect(g, Style, shapeParams.Context, Align.HorzCenter, Align.VertCenter,
+        GraphicsUtils.FillRect(g, Style, shapeParams.Context, Style.c_propShapeFillColor, Style.c_propShapeFillBrush,
           rectanglePx.X, rectanglePx.Y, rectanglePx.Width, rectanglePx.Height);
       }
 

@@ -299,7 +299,7 @@ namespace C1.FenleVel
 						// stay round.
 						g.SetClip(path, CombineMode.Intersect);
 						GraphicsUtils.FillRect(g, Style, shapeParams.Context, 
-							ColorType.BackColor, ColorType.ForeColor,
+							Style.c_propShapeFillColor, Style.c_propShapeFillBrush,
 							rectanglePx.X, rectanglePx.Y, rectanglePx.Width, rectanglePx.Height);
 					}
 					finally

@@ -8,9 +8,7 @@ namespace C1.FenleVel {
   using C1.Util;
   using System.Drawing.Drawing2D;
   using System.Drawing.Text;
-  using Drawing2D;
   using System.Xml.Serialization;
-  using Serialization.Xml;
   using NativeSerialization;
   using Util;
 
@@ -185,8 +183,8 @@ namespace C1.FenleVel {
             // The whole bounding rectangle is filled through the elliptical clip. A brush
             // therefore keeps its rectangle-relative layout, and only the ellipse area is painted.
             GraphicsUtils.FillRect(g, Style, shapeParams.Context,
-              FillRectModes.UseFillFromAnotherContext,
-              (FillRectModes2)((uint)(FillRectModes2.FillBackground)),
+              Style.c_propShapeFillColor,
+              Style.c_propShapeFillBrush,
               rectanglePx.X,
               rectanglePx.Y,
               rectanglePx.Width,
@@ -524,8 +522,8 @@ namespace C1.FenleVel {
           try {
             g.SetClip(path, CombineMode.Intersect);
             GraphicsUtils.FillRect(g, Style, shapeParams.Context,
-              FillRectModes.UseFillFromAnotherContext,
-              (FillRectModes2)((uint)(FillRectModes2.FillBackground)),
+              Style.c_propShapeFillColor,
+              Style.c_propShapeFillBrush,
               rectanglePx.X, rectanglePx.Y, rectanglePx.Width, rectanglePx.Height);
           }
           finally {
@@ -828,8 +826,8 @@ namespace C1.FenleVel {
             // the whole rectangle, and only the part under the arc shows.
             g.SetClip(path, CombineMode.Intersect);
             GraphicsUtils.FillRect(g, Style, shapeParams.Context,
-              FillRectModes.UseFillFromAnotherContext,
-              (FillRectModes2)((uint)(FillRectModes2.FillBackground)),
+              Style.c_propShapeFillColor,
+              Style.c_propShapeFillBrush,
               rectanglePx.X,
               rectanglePx.Y,
               rectanglePx.Width,

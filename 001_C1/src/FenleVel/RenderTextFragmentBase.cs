@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using System.Drawing.Printing;
 
 using C1.FenleVel.NativeSerialization;
-using Metafiles = C1.FenleVel.Metafiles;
 using C1.FenleVel.Util;
 using C1.FenleVel.Serialization;
 

@@ -2,7 +2,6 @@ using System;
 using System.Drawing.Design;
 using System.Xml.Serialization;
 using System.Windows.Forms;
-using C1.FenleVel.DataSource;
 using C1.FenleVel.Localization;
 using C1.FenleVel.Scripting;
 

@@ -12,21 +12,11 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using C1.FenleVel;
-using C1.FenleVel.Dialogs;
 using C1.FenleVel.Forms;
 using C1.FenleVel.Localization;
-using C1.FenleVel.Mdi;
 using C1.FenleVel.NativeSerialization;
-using C1.FenleVel.Printing;
 using C1.FenleVel.Scripting;
 using C1.FenleVel.Serialization;
-using C1.FenleVel.TreeNodes;
-using C1.C1Zip;
-using C1.DataSchema;
-using C1.PrintDocument.Internal;
-using C1.PrintDocument.Internal.Printing;
-using C1.PrintDocument.Rtf;
-using C1.Util.Localization;
 using C1.Util.Win;
 using C1.Win.BarCode;
 using SmartAssembly.Attributes;
@@ -322,8 +312,8 @@ namespace C1.FenleVel
 		[XmlAttribute("Reflowable"), DefaultValue(true)]
 		private bool SerializeReflowable
 		{
-			get { return GetFlag(DocumentFlags.Reflowable); }
-			set { SetFlag(DocumentFlags.Reflowable, value); }
+			get { return GetFlag(c_flgReflowable); }
+			set { SetFlag(c_flgReflowable, value); }
 		}
 
 		/// <summary>
@@ -494,7 +484,7 @@ namespace C1.FenleVel
 
 		private void CheckCreationPropertyChange()
 		{
-			if (BusyState != DocumentBusyEnum.Idle)
+			if (BusyState != BusyStateEnum.NotBusy)
 				throw new Exception(Strings.TelviLor.Errors.CreationPropertyCanNotBeChanged);
 		}
 
@@ -1109,7 +1099,7 @@ namespace C1.FenleVel
 			_stacking = StackingRulesEnum.BlockTopToBottom;
 			_defaultUnit = UnitTypeEnum.Inch;
 			SetResolvedUnit(UnitTypeEnum.Document);
-			_flags = ((int)DocumentFlags.Reflowable);
+			_flags = c_flgReflowable;
 			_tagOpenParen = "[";
 			_tagCloseParent = "]";
 			_tagEscapeString = "\\";

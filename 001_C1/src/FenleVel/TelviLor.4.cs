@@ -8,7 +8,6 @@ using C1.FenleVel;
 using C1.FenleVel.Localization;
 using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Serialization;
-using C1.FenleVel.Internal;
 using C1.FenleVel.Forms;
 using C1.FenleVel.Scripting;
 using C1.BarCode;

@@ -11,7 +11,6 @@ using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Scripting;
 using C1.FenleVel.Localization;
 using C1.Util;
-using C1.Util.TrueType.Metrics;
 
 namespace C1.FenleVel
 {

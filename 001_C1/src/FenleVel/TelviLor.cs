@@ -5,7 +5,6 @@ namespace C1.FenleVel
 	using C1.FenleVel.NativeSerialization;
 	using C1.FenleVel.Serialization;
 	using C1.FenleVel.Localization;
-	using C1.FenleVel.Menus;
 	using C1.FenleVel.DataBinding;
 
 	using System;
@@ -22,12 +21,10 @@ namespace C1.FenleVel
 	using C1.Util;
 	using C1.Win;
 	using System.Windows.Forms;
-	using C1.Util.Recent;
 	using Resources = System.Resources.ResourceManager;
 	using DashStyle = System.Drawing.Drawing2D.DashStyle;
 
 
-	using C1.FenleVel.Interfaces;
 	using C1.FenleVel.NativeSerialization;
 	using C1.FenleVel.Serialization;
 

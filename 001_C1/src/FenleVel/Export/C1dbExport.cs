@@ -4,7 +4,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.ComponentModel;
 using C1.FenleVel.Localization;
-using C1.Win.TelviLor;
 
 namespace C1.FenleVel.Export
 {

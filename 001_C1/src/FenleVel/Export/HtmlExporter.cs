@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Text;
 using System.IO;
 using System.ComponentModel;
-using C1.Win.C1BarCode;
 using C1.FenleVel;
 using C1.FenleVel.Scripting;
 using System.Drawing.Imaging;
@@ -16,7 +15,6 @@ using C1.Util;
 using System.Drawing.Drawing2D;
 using Point = System.Drawing.Point;
 using C1.Win;
-using C1.FenleVel.SpreadEngine;
 using System.Collections.Generic;
 using System.Drawing.Design;
 

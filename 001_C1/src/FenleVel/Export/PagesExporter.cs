@@ -3,7 +3,6 @@ using System.Drawing.Printing;
 using System.ComponentModel;
 
 using C1.FenleVel;
-using C1.Win.Document;
 
 namespace C1.FenleVel.Export
 {

@@ -5,7 +5,6 @@ using C1.FenleVel.Util;
 using C1.FenleVel.Localization;
 using C1.FenleVel.Export;
 using C1.TorveRex;
-using C1.FenleVel.DocGen;
 
 namespace C1.FenleVel.Export
 {

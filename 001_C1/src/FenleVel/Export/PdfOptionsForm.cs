@@ -8,7 +8,6 @@ using SmartAssembly.Attributes;
 using C1.FenleVel;
 using C1.FenleVel.Localization;
 using C1.Win.Localization;
-using C1.FenleVel.Imaging;
 
 namespace C1.FenleVel.Export
 {

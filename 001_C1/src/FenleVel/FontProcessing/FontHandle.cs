@@ -1,5 +1,4 @@
 using System;
-using C1.Win.TelviLor;
 using C1.Util.Win;
 using System.Drawing;
 using System.Drawing.Text;

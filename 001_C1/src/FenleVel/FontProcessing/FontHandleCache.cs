@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using C1.Win.TelviLor;
 
 namespace C1.FenleVel.FontProcessing
 {

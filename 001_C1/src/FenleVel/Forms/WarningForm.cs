@@ -10,7 +10,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using C1.Util.Win;
 using System.Reflection;
-using C1.Win.TelviLor;
 using C1.Win.Localization;
 
 namespace C1.FenleVel.Forms

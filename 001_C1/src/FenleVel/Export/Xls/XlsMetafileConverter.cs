@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using C1.Util.Win;
-using C1.FenleVel.Export.Doc;
 
 namespace C1.FenleVel.Export.Xls
 {

@@ -718,25 +718,25 @@ namespace C1.FenleVel.Export.Xps
             switch (style_prop)
             {
                 case (int)DocumentStylePropEnum.BordersLeft:
-                    if (!rf.LeftEdge && rf.RenderObject.BordersSplitHorzMode == BordersSplitEnum.NoSplit)
+                    if (!rf.LeftEdge && rf.RenderObject.BordersSplitHorzMode == BordersSplitMode.None)
                     {
                         return LineDef.Empty;
                     }
                     break;
                 case (int)DocumentStylePropEnum.BordersTop:
-                    if (!rf.TopEdge && rf.RenderObject.BordersSplitVertMode == BordersSplitEnum.NoSplit)
+                    if (!rf.TopEdge && rf.RenderObject.BordersSplitVertMode == BordersSplitMode.None)
                     {
                         return LineDef.Empty;
                     }
                     break;
                 case (int)DocumentStylePropEnum.BordersRight:
-                    if (!rf.RightEdge && rf.RenderObject.BordersSplitHorzMode == BordersSplitEnum.NoSplit)
+                    if (!rf.RightEdge && rf.RenderObject.BordersSplitHorzMode == BordersSplitMode.None)
                     {
                         return LineDef.Empty;
                     }
                     break;
                 case (int)DocumentStylePropEnum.BordersBottom:
-                    if (!rf.BottomEdge && rf.RenderObject.BordersSplitVertMode == BordersSplitEnum.NoSplit)
+                    if (!rf.BottomEdge && rf.RenderObject.BordersSplitVertMode == BordersSplitMode.None)
                     {
                         return LineDef.Empty;
                     }

@@ -9,7 +9,7 @@ using System.Reflection;
 using C1.FenleVel.Localization;
 using System.ComponentModel;
 using C1.FenleVel.DataBinding;
-using C1.FenleVel.DataBinding.Aggregate;
+using static C1.FenleVel.DataBinding.Aggregate;
 using C1.FenleVel.Scripting.NetScript;
 using System.Runtime.InteropServices;
 using System.Linq;
