@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using C1.FenleVel.Localization;
 
 namespace C1.FenleVel.Util
 {
