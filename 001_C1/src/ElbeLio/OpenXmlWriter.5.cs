@@ -17,7 +17,6 @@ using C1.ElbeLio.SectionLayout;
 namespace C1.ElbeLio
 {
     using System.Security.Permissions;
-    using C1.C1Zip;
 
     internal partial class OpenXmlWriter
     {

@@ -21,7 +21,6 @@ using C1.FenleVel.Printing;
 using C1.FenleVel.Scripting;
 using C1.FenleVel.Serialization;
 using C1.FenleVel.TreeNodes;
-using C1.C1Zip;
 using C1.DataSchema;
 using C1.PrintDocument.Internal;
 using C1.PrintDocument.Internal.Printing;
