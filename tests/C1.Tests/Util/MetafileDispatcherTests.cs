@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Runtime.InteropServices;
+using C1.Util;
+using Xunit;
+
+namespace C1.Tests
+{
+    public class MetafileDispatcherTests
+    {
+        /// <summary>Records which handlers the dispatcher called.</summary>
+        private class Recorder : MetafileConverterBase
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            public void Play(EmfPlusRecordType type, int flags, params int[] data)
+            {
+                IntPtr p = Marshal.AllocHGlobal(data.Length * 4 + 1);
+                try
+                {
+                    Marshal.Copy(data, 0, p, data.Length);
+                    MetafileCallback(type, flags, data.Length * 4, p, null);
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(p);
+                }
+            }
+
+            protected override float XFactor { get; set; } = 1;
+            protected override float YFactor { get; set; } = 1;
+            protected override void EmfSetFillMode(FillMode mode) { Calls.Add("FillMode " + mode); }
+            protected override void EmfPathCommand(EmfPlusRecordType recordType) { Calls.Add("Path " + recordType); }
+            protected override void EmfGdiComment(RectangleF rc, string comment) { }
+            protected override void EmfExtTextOut(PointF pt, RectangleF rc, RectangleF rcl, string text, int fOptions, int[] lpdx, PointF[] pscl) { }
+            protected override void EmfStretchDIBBits(BinaryReader br, IntPtr data, RectangleF rcImage, RectangleF rcClip, int dwRop, int offBmiSrc, int cbBmiSrc, int offBitsSrc, int cbBitsSrc) { }
+            protected override void EmfFillRectangle(RectangleF rc) { }
+            protected override void EmfDrawLine(PointF pt1, PointF pt2) { }
+            protected override void EmfDrawRectangle(RectangleF rc) { }
+            protected override void EmfDrawEllipse(RectangleF rc) { }
+            protected override void EmfDrawRoundRectangle(RectangleF rc, SizeF corner) { }
+            protected override void EmfPieArc(RectangleF rc, float startAngle, float sweepAngle, bool pie, bool fill) { }
+            protected override void EmfPieArc(RectangleF rc, PointF ptlStart, PointF ptlEnd, bool pie, bool fill) { }
+            protected override void EmfPolygon(PointF[] points, bool close) { }
+            protected override void EmfPolyPolygon(PointF[][] points, bool close) { }
+            protected override void EmfPolyBezier(PointF[] points) { }
+            protected override void EmfPath(GraphicsPath path, bool close) { }
+            protected override void EmfDrawImage(RectangleF rc, Image img, GraphicsUnit unit) { }
+            protected override void EmfDrawString(string text, Font font, Brush brush, RectangleF rc, StringFormat sf, float widthCoeff) { }
+        }
+
+        [Fact]
+        public void RecordGoesToItsHandler()
+        {
+            var r = new Recorder();
+            r.Play(EmfPlusRecordType.EmfSetPolyFillMode, 0, 2); // WINDING
+            r.Play(EmfPlusRecordType.EmfBeginPath, 0);
+            Assert.Equal(new[] { "FillMode Winding", "Path EmfBeginPath" }, r.Calls);
+        }
+
+        [Fact]
+        public void DualMetafileSkipsGdiRecordsExceptAfterGetDC()
+        {
+            var r = new Recorder();
+            // EMF+ header with the dual flag: signature, version, dpi x, dpi y
+            r.Play(EmfPlusRecordType.Header, 0x8000, unchecked((int)0xDBC01002), 0, 96, 96);
+            r.Play(EmfPlusRecordType.EmfSetPolyFillMode, 0, 1);
+            Assert.Empty(r.Calls);
+            r.Play(EmfPlusRecordType.GetDC, 0);
+            r.Play(EmfPlusRecordType.EmfSetPolyFillMode, 0, 1); // ALTERNATE
+            Assert.Equal(new[] { "FillMode Alternate" }, r.Calls);
+        }
+    }
+}
