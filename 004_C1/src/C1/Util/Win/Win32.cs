@@ -1452,7 +1452,7 @@ namespace C1.Util.Win
 			{
 				case DeviceCap.LOGPIXELSX:
 				case DeviceCap.LOGPIXELSY:
-					using (Graphics g = Graphics.FromImage(new Bitmap(1, 1)))
+					using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
 						return (int)(index == LOGPIXELSX ? g.DpiX : g.DpiY);
 				case DeviceCap.HORZRES:
 				case DeviceCap.DESKTOPHORZRES:
