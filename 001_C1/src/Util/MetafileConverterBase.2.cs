@@ -31,6 +31,13 @@ namespace C1.Util
 				br = new BinaryReader(new MemoryStream(buf));
 			}
 
+			// Every metafile starts with the EMF header; an EMF+ header, if any, follows it.
+			if (recordType == EmfPlusRecordType.EmfHeader)
+			{
+				_dualMode = false;
+				_previousRecord = recordType;
+			}
+
 			if (CustomCallback(br, recordType, flags))
 				return true;
 
@@ -206,8 +213,7 @@ namespace C1.Util
 				case EmfPlusRecordType.EmfStretchDIBits:
 					ReadRectangle(br); // bounds
 					int xDest = br.ReadInt32(), yDest = br.ReadInt32();
-					int xSrc = br.ReadInt32(), ySrc = br.ReadInt32();
-					int cxSrc = br.ReadInt32(), cySrc = br.ReadInt32();
+					br.ReadBytes(16); // source x, y, width, height
 					int offBmiSrc = br.ReadInt32(), cbBmiSrc = br.ReadInt32();
 					int offBitsSrc = br.ReadInt32(), cbBitsSrc = br.ReadInt32();
 					br.ReadInt32(); // iUsageSrc
@@ -215,8 +221,9 @@ namespace C1.Util
 					int cxDest = br.ReadInt32(), cyDest = br.ReadInt32();
 					PointF p1 = ConvertPoint(new PointF(xDest, yDest));
 					PointF p2 = ConvertPoint(new PointF(xDest + cxDest, yDest + cyDest));
+					// the image rectangle and the current clip, both in converted units
 					EmfStretchDIBBits(br, data, RectangleF.FromLTRB(p1.X, p1.Y, p2.X, p2.Y),
-						new RectangleF(xSrc, ySrc, cxSrc, cySrc), dwRop, offBmiSrc, cbBmiSrc, offBitsSrc, cbBitsSrc);
+						m_clipRect, dwRop, offBmiSrc, cbBmiSrc, offBitsSrc, cbBitsSrc);
 					break;
 
 				// EMF+ records

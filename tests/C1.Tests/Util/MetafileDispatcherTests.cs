@@ -63,7 +63,7 @@ namespace C1.Tests
         }
 
         [Fact]
-        public void DualMetafileSkipsGdiRecordsExceptAfterGetDC()
+        public void DualMetafileSkipsGdiRecordsExceptAfterGetDCUntilTheNextMetafile()
         {
             var r = new Recorder();
             // EMF+ header with the dual flag: signature, version, dpi x, dpi y
@@ -73,6 +73,11 @@ namespace C1.Tests
             r.Play(EmfPlusRecordType.GetDC, 0);
             r.Play(EmfPlusRecordType.EmfSetPolyFillMode, 0, 1); // ALTERNATE
             Assert.Equal(new[] { "FillMode Alternate" }, r.Calls);
+
+            // the next metafile, EMF only: its GDI records play
+            r.Play(EmfPlusRecordType.EmfHeader, 0);
+            r.Play(EmfPlusRecordType.EmfSetPolyFillMode, 0, 2);
+            Assert.Equal(new[] { "FillMode Alternate", "FillMode Winding" }, r.Calls);
         }
     }
 }
