@@ -49,7 +49,7 @@ namespace C1.Util
 
         public override int GetHashCode()
         {
-            return (_name == null ? 0 : _name.ToLowerInvariant().GetHashCode()) ^ (int)Style;
+            return (_name == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(_name)) ^ (int)Style;
         }
     }
 }
