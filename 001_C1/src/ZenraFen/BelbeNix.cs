@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;
-using C1.C1Zip;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Globalization;

@@ -1,21 +1,28 @@
 #region using
 using System;
 using System.Runtime.InteropServices;
-using System.Runtime.InteropServices.ComTypes;
 using System.IO;
+using OpenMcdf;
 #endregion
 
 namespace C1.ZenraFen
 {
     /// <summary>
     /// Defines methods that converts a stream to a storage.
+    /// ole32 compound files exist only on Windows: the storage is read and written through
+    /// OpenMcdf; the ole32 declarations below are kept for reference.
     /// </summary>
     class C1OleStorage : IDisposable
     {
         /// <summary>
         /// Root storage. Every factory ensures it is non-null, and Dispose releases it.
         /// </summary>
-        UCOMIStorage _stg;
+        RootStorage _stg;
+
+        /// <summary>
+        /// HRESULT of a missing stream, the error the callers test for.
+        /// </summary>
+        const int STG_E_FILENOTFOUND = unchecked((int)0x80030002);
 
         /// <summary>
         /// These return an HRESULT. Callers treat any non-zero result, or a null storage, as
@@ -51,7 +58,7 @@ namespace C1.ZenraFen
         /// Private, so instances come only from the factories, which throw rather than wrap a null
         /// storage.
         /// </summary>
-        private C1OleStorage(UCOMIStorage stg)
+        private C1OleStorage(RootStorage stg)
         {
             _stg = stg;
         }
@@ -69,10 +76,15 @@ namespace C1.ZenraFen
         {
             // STGM_READ and STGM_DIRECT are 0, so this opens read-only in direct mode with only
             // the priority bit set.
-            var mode = STGM_PRIORITY;
-            UCOMIStorage stg = null;
-            if (StgOpenStorage(fileName, IntPtr.Zero, mode,
-                                       IntPtr.Zero, 0, out stg) != 0 || stg == null)
+            RootStorage stg = null;
+            try
+            {
+                stg = RootStorage.OpenRead(fileName);
+            }
+            catch (OpenMcdf.FileFormatException)
+            {
+            }
+            if (stg == null)
             {
                 throw new IOException(Strings.CannotOpenStorageFile);
             }
@@ -93,9 +105,8 @@ namespace C1.ZenraFen
         {
             // STGM_CREATE replaces an existing file of the same name. Exclusive sharing is paired
             // with read-write access.
-            var mode = STGM_READWRITE | STGM_SHARE_EXCLUSIVE | STGM_CREATE;
-            UCOMIStorage stg = null;
-            if (StgCreateDocfile(fileName, mode, 0, out stg) != 0 || stg == null)
+            RootStorage stg = RootStorage.Create(fileName);
+            if (stg == null)
             {
                 throw new IOException(Strings.CannotCreateStorageFile);
             }
@@ -114,12 +125,16 @@ namespace C1.ZenraFen
         /// </returns>
         internal static C1OleStorage Open(Stream stream)
         {
-            var mode = STGM_PRIORITY;
-            UCOMIStorage stg = null;
-            // The stream is wrapped as ILockBytes. The null argument means there is no priority
-            // storage.
-            if (StgOpenStorageOnILockBytes(new LockByteStream(stream), null, mode,
-                                                 IntPtr.Zero, 0, out stg) != 0 || stg == null)
+            RootStorage stg = null;
+            // The caller's stream stays open when the storage is disposed.
+            try
+            {
+                stg = RootStorage.Open(stream, StorageModeFlags.LeaveOpen);
+            }
+            catch (OpenMcdf.FileFormatException)
+            {
+            }
+            if (stg == null)
             {
                 throw new IOException(Strings.CannotOpenStorageFile);
             }
@@ -138,9 +153,8 @@ namespace C1.ZenraFen
         /// </returns>
         internal static C1OleStorage Create(Stream stream)
         {
-            var mode = STGM_READWRITE | STGM_SHARE_EXCLUSIVE | STGM_CREATE;
-            UCOMIStorage stg = null;
-            if (StgCreateDocfileOnILockBytes(new LockByteStream(stream), mode, 0, out stg) != 0 || stg == null)
+            RootStorage stg = RootStorage.Create(stream, OpenMcdf.Version.V3, StorageModeFlags.LeaveOpen);
+            if (stg == null)
             {
                 throw new IOException(Strings.CannotCreateStorageStream);
             }
@@ -155,12 +169,12 @@ namespace C1.ZenraFen
         {
             try
             {
-                _stg.Commit(0);
+                _stg.Flush(true);
             }
             catch (Exception)
             {
             }
-            Marshal.FinalReleaseComObject(_stg);
+            _stg.Dispose();
             _stg = null;
         }
 
@@ -172,10 +186,11 @@ namespace C1.ZenraFen
         internal C1OleStream CreateStream(string streamName)
         {
             // Same mode as for the root, so an existing stream with this name is replaced.
-            const int mode = STGM_READWRITE | STGM_SHARE_EXCLUSIVE | STGM_CREATE;
+            if (_stg.ContainsEntry(streamName))
+                _stg.Delete(streamName);
 
-            IStream stream = null;
-            if (_stg.CreateStream(streamName, mode, 0, 0, out stream) != 0 || stream == null)
+            CfbStream stream = _stg.CreateStream(streamName);
+            if (stream == null)
             {
                 throw new ArgumentException(string.Format("{0} ({1}).", Strings.CannotCreateStream, streamName));
             }
@@ -189,9 +204,13 @@ namespace C1.ZenraFen
         /// <returns>Returns C1OleStream if succeded, or throws a System.ArgumentException if failed.</returns>
         internal C1OleStream OpenStream(string streamName)
         {
-            IStream stream = null;
-            // STGM_READ is 0, so this opens the stream read-only with exclusive sharing.
-            if (_stg.OpenStream(streamName, IntPtr.Zero, STGM_SHARE_EXCLUSIVE, 0, out stream) != 0 || stream == null)
+            CfbStream stream = null;
+            // A missing stream is reported as ole32 reports it (STG_E_FILENOTFOUND).
+            if (!_stg.TryOpenStream(streamName, out stream))
+            {
+                throw new COMException(string.Format("{0} ({1}).", Strings.CannotOpenStream, streamName), STG_E_FILENOTFOUND);
+            }
+            if (stream == null)
             {
                 throw new ArgumentException(string.Format("{0} ({1}).", Strings.CannotOpenStream, streamName));
             }

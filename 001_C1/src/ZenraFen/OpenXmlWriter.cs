@@ -453,7 +453,7 @@ namespace C1.ZenraFen
             }
         }
 
-        private static string GetUnderlineText(XLUnderlineStyle type)
+        internal static string GetUnderlineText(XLUnderlineStyle type)
         {
             switch (type)
             {
@@ -477,7 +477,7 @@ namespace C1.ZenraFen
             }
         }
 
-        private static string GetAlignmentText(XLAlignHorzEnum alignment)
+        internal static string GetAlignmentText(XLAlignHorzEnum alignment)
         {
             switch (alignment)
             {
@@ -513,7 +513,7 @@ namespace C1.ZenraFen
             }
         }
 
-        private static string GetAlignmentText(XLAlignVertEnum alignment)
+        internal static string GetAlignmentText(XLAlignVertEnum alignment)
         {
             switch (alignment)
             {
@@ -537,7 +537,7 @@ namespace C1.ZenraFen
             }
         }
 
-        private static string GetPatternText(XLPatternEnum pattern)
+        internal static string GetPatternText(XLPatternEnum pattern)
         {
             switch (pattern)
             {
@@ -603,7 +603,7 @@ namespace C1.ZenraFen
             }
         }
 
-        private static string GetLineText(XLLineStyleEnum lineStyle)
+        internal static string GetLineText(XLLineStyleEnum lineStyle)
         {
             switch (lineStyle)
             {
@@ -1847,7 +1847,7 @@ namespace C1.ZenraFen
 
             // alignment
             bool alignFlag = style.WordWrap || style.Rotation != 0 || style.Indent != 0 || style.ShrinkToFit ||
-                             style.Direction != XLReadingOrder.Text || (style.AlignHorz != XLAlignHorzEnum.Undefined && style.AlignHorz != XLAlignHorzEnum.General) ||
+                             style.Direction != XLReadingDirection.Context || (style.AlignHorz != XLAlignHorzEnum.Undefined && style.AlignHorz != XLAlignHorzEnum.General) ||
                              (style.AlignVert != XLAlignVertEnum.Undefined && style.AlignVert != XLAlignVertEnum.Bottom);
             if (alignFlag && xfId >= 0)
             {
@@ -1880,7 +1880,7 @@ namespace C1.ZenraFen
                 {
                     writer.WriteAttributeString("shrinkToFit", "1");
                 }
-                if (style.Direction != XLReadingOrder.Text)
+                if (style.Direction != XLReadingDirection.Context)
                 {
                     writer.WriteAttributeString("readingOrder", ((byte)style.Direction).ToString());
                 }

@@ -28,6 +28,10 @@ namespace C1.ZenraFen
 		{
 			return _list.GetEnumerator();
 		}
+		public IEnumerator<XLCellRange> GetEnumerator()
+		{
+			return _list.GetEnumerator();
+		}
 
 		public int Count
 		{

@@ -28,7 +28,7 @@ namespace C1.ZenraFen
     // outline
     private float _lineWidth = 0;
     private Color _lineColor = Color.Black;
-    private XLShapeLineStyleEnum _lineStyle = XLShapeLineStyleEnum.None;
+    private XLShapeLineStyleEnum _lineStyle = XLShapeLineStyleEnum.Simple;
     private XLShapeDashedLineStyleEnum _dashedLineStyle = XLShapeDashedLineStyleEnum.Solid;
 
     // fill

@@ -1085,7 +1085,7 @@ namespace C1.ZenraFen
                 }
                 // Biff8 output caps the reported indent at 15, because the record has four bits
                 // for it.
-                if (_book.CompatibilityMode == XLBiffEnum.Biff8)
+                if (_book.CompatibilityMode == CompatibilityMode.Excel2003)
                     return Math.Min(15, _indentLevel & 0x7F);
                 return _indentLevel & 0x7F;
             }

@@ -167,8 +167,8 @@ namespace C1.ZenraFen
 		/// <summary>
 		/// Records known only by their id; keeping them lets their ids be recognized.
 		/// </summary>
-		UNK_1 = 0x1C0,
-		UNK_2 = 0x1C1,
+		EXCEL9FILE = 0x1C0,
+		RECALCID = 0x1C1,
 		UNK_4 = 0x0805,
 
 		// SpreadSheetML
@@ -200,6 +200,11 @@ namespace C1.ZenraFen
 		SHEETEXT = 0X862,
 		DATEMODE = 0x0022,
 		BITMAP = 0x00E9,
+		FEATHEADR = 0x0867,
+
+		// OBJ subrecord ids
+		ftPioGrbit = 0x08,
+		ftCmo = 0x15,
     }
 
 	/// <summary>
@@ -339,6 +344,14 @@ namespace C1.ZenraFen
 	}
 
 	/// <summary>
+	/// Office drawing shape property ids.
+	/// </summary>
+	internal enum PropertyTypes : ushort
+	{
+		LineStyleBooleanProperties = 0x01FF
+	}
+
+	/// <summary>
 	/// Flags indicating the shape's characteristics.
 	/// </summary>
 	[Flags()]
@@ -352,6 +365,23 @@ namespace C1.ZenraFen
 		FlipVertical = 1,
 		Shadow = 2,
 		View3D = 3
+	}
+
+	/// <summary>
+	/// Office drawing shape types (the instance of an OfficeArtSp record).
+	/// </summary>
+	internal enum ShapeType : int
+	{
+		/// <summary>Not a primitive; the shape that heads a group carries it.</summary>
+		None = 0,
+		Group = None,
+		Rectangle = 1,
+		Rect = Rectangle,
+		RoundRectangle = 2,
+		Line = 20,
+		PictureFrame = 75,
+		HostControl = 201,
+		TextBox = 202
 	}
 
 	/// <summary>
@@ -463,6 +493,23 @@ namespace C1.ZenraFen
 		PageLayout
 	}
 
+	/// <summary>
+	/// Horizontal alignment of a cell (the XF record's 3-bit value).
+	/// </summary>
+	internal enum XLAlignHorzEnum : int
+	{
+		Undefined = -1,
+		General,
+		Left,
+		Center,
+		Right,
+		Fill,
+		Justify,
+		/// <summary>Centered across the selection.</summary>
+		Selection,
+		Distributed
+	}
+
 	internal enum XLAlignVertEnum : int
 	{
 		/// <summary>
@@ -493,7 +540,7 @@ namespace C1.ZenraFen
 
 	internal enum XLFontScript : byte
 	{
-		None = 0,
+		Normal = 0,
 		Superscript = 1,
 		Subscript = 2
 	}
@@ -518,6 +565,53 @@ namespace C1.ZenraFen
 		/// Alignment kept as the 3-bit number used in XF records, not as bit flags.
 		/// </summary>
 		Justify = 0x04
+	}
+
+	/// <summary>
+	/// Cell border line styles (BIFF order).
+	/// </summary>
+	internal enum XLLineStyleEnum : int
+	{
+		None,
+		Thin,
+		Medium,
+		Dashed,
+		Dotted,
+		Thick,
+		Double,
+		Hair,
+		MediumDashed,
+		ThinDashDotted,
+		MediumDashDotted,
+		ThinDashDotDotted,
+		MediumDashDotDotted,
+		SlantedMediumDashDotted
+	}
+
+	/// <summary>
+	/// Cell fill patterns (BIFF order).
+	/// </summary>
+	internal enum XLPatternEnum : int
+	{
+		None,
+		Solid,
+		Gray50,
+		Gray75,
+		Gray25,
+		HorizontalStripe,
+		VerticalStripe,
+		ReverseDiagonalStripe,
+		DiagonalStripe,
+		DiagonalCrosshatch,
+		ThickDiagonalCrosshatch,
+		ThinHorizontalStripe,
+		ThinVerticalStripe,
+		ThinReverseDiagonalStripe,
+		ThinDiagonalStripe,
+		ThinHorizontalCrosshatch,
+		ThinDiagonalCrosshatch,
+		Gray12,
+		Gray06
 	}
 
 	internal enum XLPictureViewType : int

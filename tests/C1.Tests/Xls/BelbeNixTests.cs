@@ -1,0 +1,79 @@
+using System;
+using System.Drawing;
+using System.IO;
+using C1.ZenraFen;
+using Xunit;
+
+namespace C1.Tests
+{
+    public class BelbeNixTests
+    {
+        // a workbook with values, a style, a merged range, a column width, a hyperlink and a
+        // picture, saved in the given format and loaded back
+        [Theory]
+        [InlineData(".xlsx")]
+        [InlineData(".xls")]
+        public void SaveAndLoad_KeepsCellsStylesMergesAndWidths(string ext)
+        {
+            var book = new BelbeNix();
+            var sheet = book.Sheets[0];
+            sheet.Name = "Data";
+            var style = new XLStyle(book);
+            style.Font = new Font("Arial", 12, FontStyle.Bold);
+            style.BackColor = Color.FromArgb(255, 255, 255, 0);
+            style.AlignHorz = XLAlignHorzEnum.Center;
+            sheet[0, 0].SetValue("Title", style);
+            sheet[1, 0].Value = "Count";
+            sheet[1, 1].Value = 42;
+            sheet[2, 1].Value = 3.25;
+            sheet[3, 0].Hyperlink = "http://example.com/";
+            sheet.MergedCells.Add(0, 0, 1, 3);
+            sheet.Columns[0].Width = 3000;
+            using (var bmp = new Bitmap(16, 16))
+            {
+                sheet.Shapes.Add(new XLPictureShape(bmp, 0, 0, 600, 600));
+
+                string path = Path.Combine(Path.GetTempPath(), "belbenix-test" + ext);
+                book.Save(path);
+
+                var loaded = new BelbeNix();
+                loaded.Load(path);
+                var s = loaded.Sheets[0];
+                Assert.Equal("Data", s.Name);
+                Assert.Equal("Title", s[0, 0].Value);
+                Assert.Equal("Count", s[1, 0].Value);
+                Assert.Equal(42.0, Convert.ToDouble(s[1, 1].Value));
+                Assert.Equal(3.25, Convert.ToDouble(s[2, 1].Value));
+                Assert.Equal("http://example.com/", s[3, 0].Hyperlink);
+                Assert.True(s[0, 0].Style.Font.Bold);
+                Assert.Equal(12f, s[0, 0].Style.Font.Size);
+                Assert.Equal(XLAlignHorzEnum.Center, s[0, 0].Style.AlignHorz);
+                Assert.Equal(Color.Yellow.ToArgb(), s[0, 0].Style.BackColor.ToArgb());
+                Assert.Equal(1, s.MergedCells.Count);
+                Assert.Equal(2, s.MergedCells[0].ColumnTo);
+                Assert.InRange(s.Columns[0].Width, 2900, 3100);
+                Assert.Equal(1, s.Shapes.Count);
+            }
+        }
+
+        [Fact]
+        public void Csv_SaveAndLoad_KeepsTextAndNumbers()
+        {
+            var book = new BelbeNix();
+            var sheet = book.Sheets[0];
+            sheet[0, 0].Value = "a, \"quoted\" text";
+            sheet[0, 1].Value = 7;
+            sheet[1, 1].Value = "12";
+            string path = Path.Combine(Path.GetTempPath(), "belbenix-test.csv");
+            book.Save(path);
+
+            var loaded = new BelbeNix();
+            loaded.Load(path);
+            var s = loaded.Sheets[0];
+            Assert.Equal("a, \"quoted\" text", s[0, 0].Value);
+            Assert.Equal(7.0, s[0, 1].Value);
+            Assert.Equal("12", s[1, 1].Value);
+            Assert.Null(s.GetCell(1, 0));
+        }
+    }
+}
