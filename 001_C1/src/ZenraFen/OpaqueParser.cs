@@ -479,7 +479,6 @@ namespace C1.ZenraFen
 					br.ReadByte(); // Unused1 must 0
 					br.ReadByte(); br.ReadByte();
 					byte chBitmap = br.ReadByte();
-					br.ReadByte(); //Must 0
 
 					if (extended)
 						Book._hfImages.Add(null);

@@ -33,11 +33,12 @@ namespace C1.Tests
             {
                 sheet.Shapes.Add(new XLPictureShape(bmp, 0, 0, 600, 600));
 
-                string path = Path.Combine(Path.GetTempPath(), "belbenix-test" + ext);
+                string path = Path.Combine(Path.GetTempPath(), "belbenix-" + Guid.NewGuid().ToString("N") + ext);
                 book.Save(path);
 
                 var loaded = new BelbeNix();
                 loaded.Load(path);
+                File.Delete(path);
                 var s = loaded.Sheets[0];
                 Assert.Equal("Data", s.Name);
                 Assert.Equal("Title", s[0, 0].Value);
@@ -64,11 +65,12 @@ namespace C1.Tests
             sheet[0, 0].Value = "a, \"quoted\" text";
             sheet[0, 1].Value = 7;
             sheet[1, 1].Value = "12";
-            string path = Path.Combine(Path.GetTempPath(), "belbenix-test.csv");
+            string path = Path.Combine(Path.GetTempPath(), "belbenix-" + Guid.NewGuid().ToString("N") + ".csv");
             book.Save(path);
 
             var loaded = new BelbeNix();
             loaded.Load(path);
+            File.Delete(path);
             var s = loaded.Sheets[0];
             Assert.Equal("a, \"quoted\" text", s[0, 0].Value);
             Assert.Equal(7.0, s[0, 1].Value);
