@@ -401,15 +401,8 @@ namespace C1.ZenraFen
                     break;
                 switch (br.Code)
                 {
-                    case BiffCode.FORMULA:
-                    case BiffCode.NUMBER:
-                    case BiffCode.LABEL:
-                    case BiffCode.LABELSST:
-                    case BiffCode.BLANK:
-                    case BiffCode.BOOLERR:
-                    case BiffCode.RK:
-                    case BiffCode.MULRK:
-                    case BiffCode.MULBLANK:
+                    // cell records (XLCell.Read skips any other record)
+                    default:
                         XLCell.Read(this, br);
                         break;
 
