@@ -441,6 +441,14 @@ namespace C1.ZenraFen
             if (Child(root, "sheetProtection") != null)
                 sheet.Locked = IsTrue(Child(root, "sheetProtection").GetAttribute("sheet"));
 
+            // a break id is the 1-based last row (column) before the break
+            foreach (XmlElement el in Children(Child(root, "rowBreaks"), "brk"))
+                if (ToInt(el.GetAttribute("id")) > 0)
+                    sheet.Rows[ToInt(el.GetAttribute("id")) - 1].PageBreak = true;
+            foreach (XmlElement el in Children(Child(root, "colBreaks"), "brk"))
+                if (ToInt(el.GetAttribute("id")) > 0)
+                    sheet.Columns[ToInt(el.GetAttribute("id")) - 1].PageBreak = true;
+
             foreach (XmlElement el in Children(Child(root, "mergeCells"), "mergeCell"))
                 AddRange(sheet.MergedCells, el.GetAttribute("ref"));
 

@@ -117,7 +117,6 @@ namespace C1.ZenraFen
         public XLPrintSettings PrintSettings
         {
             get { return _printSettings; }
-            set { _printSettings = value ?? new XLPrintSettings(); }
         }
 
         // Gets the cell at the specified position, creating rows, columns and the cell as needed.
@@ -445,6 +444,20 @@ namespace C1.ZenraFen
                                 this[r, c]._link = hl.Link;
                         break;
 
+                    // W16 count, then count x (W16 first row/column after the break, W16, W16)
+                    case BiffCode.HORIZONTALPAGEBREAK:
+                    case BiffCode.VERTICALPAGEBREAK:
+                        bool rows = br.Code == BiffCode.HORIZONTALPAGEBREAK;
+                        for (int i = br.ReadUInt16(); i > 0; i--)
+                        {
+                            int at = br.ReadUInt16();
+                            br.ReadUInt16();
+                            br.ReadUInt16();
+                            if (at > 0 && rows) _rows[at - 1].PageBreak = true;
+                            if (at > 0 && !rows) _cols[at - 1].PageBreak = true;
+                        }
+                        break;
+
                     case BiffCode.PROTECT:
                         Locked = br.ReadUInt16() != 0;
                         break;
@@ -584,6 +597,9 @@ namespace C1.ZenraFen
             bw.Write((ushort)_defRowHeight);
             bw.Close();
 
+            SavePageBreaks(bw, BiffCode.HORIZONTALPAGEBREAK);
+            SavePageBreaks(bw, BiffCode.VERTICALPAGEBREAK);
+
             _printSettings.Write(bw);
 
             if (Locked)
@@ -665,6 +681,33 @@ namespace C1.ZenraFen
             }
 
             bw.Open(BiffCode.EOF);
+            bw.Close();
+        }
+
+        // manual page breaks after rows (HORIZONTALPAGEBREAK) or columns (VERTICALPAGEBREAK)
+        private void SavePageBreaks(BiffWriter bw, BiffCode code)
+        {
+            List<int> breaks = new List<int>();
+            if (code == BiffCode.HORIZONTALPAGEBREAK)
+            {
+                for (int i = 0; i < _rows.Count; i++)
+                    if (_rows[i].PageBreak) breaks.Add(i + 1);
+            }
+            else
+            {
+                for (int i = 0; i < _cols.Count; i++)
+                    if (_cols[i].PageBreak) breaks.Add(i + 1);
+            }
+            if (breaks.Count == 0)
+                return;
+            bw.Open(code);
+            bw.Write((ushort)breaks.Count);
+            foreach (int at in breaks)
+            {
+                bw.Write((ushort)at);
+                bw.Write((ushort)0);
+                bw.Write((ushort)(code == BiffCode.HORIZONTALPAGEBREAK ? 255 : 65535));
+            }
             bw.Close();
         }
 

@@ -8,8 +8,8 @@ namespace C1.Tests
 {
     public class BelbeNixTests
     {
-        // a workbook with values, a style, a merged range, a column width, a hyperlink and a
-        // picture, saved in the given format and loaded back
+        // a workbook with values, a style, a merged range, a column width, a hyperlink, a
+        // picture, a page break and a frozen row, saved in the given format and loaded back
         [Theory]
         [InlineData(".xlsx")]
         [InlineData(".xls")]
@@ -29,6 +29,8 @@ namespace C1.Tests
             sheet[3, 0].Hyperlink = "http://example.com/";
             sheet.MergedCells.Add(0, 0, 1, 3);
             sheet.Columns[0].Width = 3000;
+            sheet.Rows[1].PageBreak = true;
+            sheet.Rows.Frozen = 1;
             using (var bmp = new Bitmap(16, 16))
             {
                 sheet.Shapes.Add(new XLPictureShape(bmp, 0, 0, 600, 600));
@@ -54,6 +56,9 @@ namespace C1.Tests
                 Assert.Equal(2, s.MergedCells[0].ColumnTo);
                 Assert.InRange(s.Columns[0].Width, 2900, 3100);
                 Assert.Equal(1, s.Shapes.Count);
+                Assert.True(s.Rows[1].PageBreak);
+                Assert.False(s.Rows[0].PageBreak);
+                Assert.Equal(1, s.Rows.Frozen);
             }
         }
 
