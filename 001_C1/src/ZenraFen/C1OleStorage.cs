@@ -74,8 +74,7 @@ namespace C1.ZenraFen
         /// </returns>
         internal static C1OleStorage Open(string fileName)
         {
-            // STGM_READ and STGM_DIRECT are 0, so this opens read-only in direct mode with only
-            // the priority bit set.
+            // The file is opened read-only.
             RootStorage stg = null;
             try
             {
@@ -103,8 +102,7 @@ namespace C1.ZenraFen
         /// </returns>
         internal static C1OleStorage Create(string fileName)
         {
-            // STGM_CREATE replaces an existing file of the same name. Exclusive sharing is paired
-            // with read-write access.
+            // An existing file of the same name is replaced.
             RootStorage stg = RootStorage.Create(fileName);
             if (stg == null)
             {
@@ -162,7 +160,7 @@ namespace C1.ZenraFen
         }
 
         /// <summary>
-        /// Commit errors are swallowed so the COM object is always released. Call only once,
+        /// Flush errors are swallowed so the storage is always released. Call only once,
         /// because _stg is null afterwards.
         /// </summary>
         public void Dispose()
@@ -185,7 +183,7 @@ namespace C1.ZenraFen
         /// <returns>Returns C1OleStream if succeded, or throws a System.ArgumentException if failed.</returns>
         internal C1OleStream CreateStream(string streamName)
         {
-            // Same mode as for the root, so an existing stream with this name is replaced.
+            // An existing stream with this name is replaced.
             if (_stg.ContainsEntry(streamName))
                 _stg.Delete(streamName);
 
