@@ -82,5 +82,21 @@ namespace C1.Tests
             Assert.Equal("12", s[1, 1].Value);
             Assert.Null(s.GetCell(1, 0));
         }
+
+        // a file that is not a compound file is reported as a storage that can't be opened
+        [Fact]
+        public void Load_XlsThatIsNoCompoundFile_ThrowsIOException()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "belbenix-" + Guid.NewGuid().ToString("N") + ".xls");
+            File.WriteAllText(path, "Name,Count\r\nApple,12\r\n");
+            try
+            {
+                Assert.Throws<IOException>(() => new BelbeNix().Load(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
