@@ -2454,7 +2454,7 @@ namespace C1.ElbeLio
                                     for (int j = 0; j < result.Widths.Count; j++)
                                     {
                                         RtfCell cell = result[i, j];
-                                        if (cell != null && cell.IsVisible && cell.Merge == RtfCellMerge.None && cell.Width == 0f)
+                                        if (cell != null && cell.IsVisible && cell.Merge == RtfMergeCellType.None && cell.Width == 0f)
                                         {
                                             cell.Width = result.Widths[j];
                                             count++;

@@ -8,16 +8,12 @@ using System.Linq;
 using System.Text;
 using System.Security;
 using System.Xml;
-using C1.ElbeLio.HeaderFooter;
 using C1.ElbeLio.Objects;
 using C1.ElbeLio.Canvas;
-using C1.ElbeLio.OpenXmlFormat;
-using C1.ElbeLio.SectionLayout;
 
 namespace C1.ElbeLio
 {
     using System.Security.Permissions;
-    using C1.C1Zip;
 
     internal partial class OpenXmlWriter
     {
@@ -220,7 +216,7 @@ namespace C1.ElbeLio
                 var parFont = styleStr != null ? styleStr.Font : _document.DefaultFont;
                 WriteFont(writer, font, parFont, eastAsia, simple: simple);
             }
-            if (str.Underline != RtfUnderline.None)
+            if (str.Underline != RtfUnderlineStyle.None)
             {
                 if (styleStr == null || styleStr.Underline != str.Underline)
                 {
@@ -540,7 +536,7 @@ namespace C1.ElbeLio
             writer.WriteEndElement();
             var tocField = sdt.TocField;
             writer.WriteStartElement("sdtContent", _nsMain);
-            WriteContent(writer, sdt);
+            WriteContent(writer, sdt, false);
             // A TOC field began inside the content is closed here, in its own paragraph, with the
             // field's end marker after the block's content.
             if (tocField != null)
@@ -732,7 +728,7 @@ namespace C1.ElbeLio
             writer.WriteAttributeString("id", string.Format("_x0000_s{0}", _imgId));
             writer.WriteAttributeString("type", "#_x0000_t" + (int)type);
             var builder = new StringBuilder(255);
-            if (shape != null && (shape.Wrap != ShapeWrapType.None))
+            if (shape != null && (shape.Wrap != ShapeWrapType.Default))
             {
                 builder.Append("position:absolute;left:0;text-align:left;margin-left:-.3pt;margin-top:.3pt;");
             }

@@ -196,7 +196,7 @@ namespace C1.ElbeLio
 				{
 					writer.WriteStartElement("ln", _nsMainDrawing);
 					writer.WriteAttributeString("w", shape.LineWidth.ToString());
-					if (drawingShape.LineStyle != ShapeLineStyle.Single)
+					if (drawingShape.LineStyle != ShapeLineStyle.Simple)
 						writer.WriteAttributeString("cmpd", GetShapeLineText(drawingShape.LineStyle));
 					if (!RtfColor.IsTransparent(shape.LineColor))
 					{

@@ -374,7 +374,7 @@ namespace C1.ElbeLio
 				writer.WriteEndElement();
 			}
 
-			if (cell.TextFlow != RtfTextFlow.Horizontal)
+			if (cell.TextFlow != RtfTextFlow.LeftToRight)
 			{
 				writer.WriteStartElement("textDirection", _nsMain);
 				writer.WriteAttributeString("w", "val", _nsMain, cell.TextFlow == RtfTextFlow.TopToBottom ? "tbRl" : "btLr");
@@ -472,7 +472,7 @@ namespace C1.ElbeLio
 			writer.WriteAttributeString("w", "rsidR", _nsMain, last ? "003E491C" : "00000000");
 
 			// type
-			if (section.SectionBreak != RtfSectionBreak.NewPage)
+			if (section.SectionBreak != RtfSectionBreak.Default)
 			{
 				writer.WriteStartElement("type", _nsMain);
 				switch (section.SectionBreak)

@@ -533,7 +533,7 @@ namespace C1.ElbeLio
 				}
 				mStream.Seek(0, SeekOrigin.Begin);
 				// word\media\image.ext
-				AddEntry(_zip, mStream, @"word\" + target, CompressionLevelEnum.NoCompression);
+				AddEntry(_zip, mStream, @"word\" + target, 0);
 			}
 
 			return target;

@@ -168,6 +168,26 @@ namespace C1.ElbeLio
         }
 
 
+        /// <summary>
+        /// Gets the bitmap: the DIB is given a BMP file header and read by System.Drawing.
+        /// </summary>
+        internal Image GetImage()
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                BinaryWriter bw = new BinaryWriter(ms);
+                bw.Write((short)0x4D42); // "BM"
+                bw.Write(14 + _cbBmiSrc + _cbBitsSrc);
+                bw.Write(0);
+                bw.Write(14 + _cbBmiSrc);
+                bw.Write(_data, _offBmiSrc, _cbBmiSrc);
+                bw.Write(_data, _offBitsSrc, _cbBitsSrc);
+                ms.Position = 0;
+                using (Bitmap bmp = new Bitmap(ms))
+                    return new Bitmap(bmp);
+            }
+        }
+
         #region DLL import
         [DllImport("GDI32.DLL")]
         static extern IntPtr DeleteObject(IntPtr hObject);
@@ -182,5 +202,13 @@ namespace C1.ElbeLio
             int fuUsage
             );
         #endregion
+    }
+
+    /// <summary>
+    /// The biCompression value of an uncompressed DIB.
+    /// </summary>
+    internal enum BitmapCompressionMode
+    {
+        BI_RGB = 0
     }
 }

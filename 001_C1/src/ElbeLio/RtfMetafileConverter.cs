@@ -136,13 +136,13 @@ namespace C1.ElbeLio
         protected override void EmfExtTextOut(PointF pt, RectangleF rc, RectangleF rcl, String text, int fOptions, int[] lpdx, PointF[] pscl)
         {
             StringAlignment aH = StringAlignment.Near;
-            if( (m_textAlign & (int)TextAlignment.Center) == (int)TextAlignment.Center )
+            if( (m_textAlign & TA_CENTER) == TA_CENTER )
                 aH = StringAlignment.Center;
-            else if( (m_textAlign & (int)TextAlignment.Right) == (int)TextAlignment.Right )
+            else if( (m_textAlign & TA_RIGHT) == TA_RIGHT )
                 aH = StringAlignment.Far;
 
-            bool clip = (fOptions & (int)ExtTextOptions.Clipped) != 0;
-            bool baseLine = (m_textAlign & (int)TextAlignment.BaseLine) != 0;
+            bool clip = (fOptions & ETO_CLIPPED) != 0;
+            bool baseLine = (m_textAlign & TA_BASELINE) != 0;
 
             StringFormat sf = new StringFormat();
             sf.Alignment = aH;
@@ -339,8 +339,8 @@ namespace C1.ElbeLio
                 try
                 {
                     IntPtr hdc = gfx.GetHdc();
-                    Win32.SetStretchBltMode(hdc, m_stretchBltMode);
-                    Win32.StretchDIBits(hdc, 0, 0, bmiWidth - cropRight - cropLeft, bmiHight - cropBottom - cropTop, cropLeft, cropTop + cropBottom + cropTop, bmiWidth - cropRight - cropLeft, bmiHight - cropBottom - cropTop,
+                    C1.Util.Win.Win32.SetStretchBltMode(hdc, m_stretchBltMode);
+                    C1.Util.Win.Win32.StretchDIBits(hdc, 0, 0, bmiWidth - cropRight - cropLeft, bmiHight - cropBottom - cropTop, cropLeft, cropTop + cropBottom + cropTop, bmiWidth - cropRight - cropLeft, bmiHight - cropBottom - cropTop,
                         new IntPtr(data.ToInt64() + offBitsSrc - 8), new IntPtr(data.ToInt64() + offBmiSrc - 8), 0, dwRop);
                     gfx.ReleaseHdc(hdc);
                 }

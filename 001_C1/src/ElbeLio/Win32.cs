@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using C1.ElbeLio;
-using C1.FenleVel;
 
 namespace C1.ElbeLio
 {

@@ -139,6 +139,24 @@ namespace C1.ElbeLio.Objects
 			get;
 		}
 	}
+	/// <summary>
+	/// Marks an object that may stand in the body of a document, a cell or a header/footer.
+	/// </summary>
+	internal interface IDocumentContent
+	{
+	}
+	/// <summary>
+	/// Marks an object that may stand inside a paragraph.
+	/// </summary>
+	internal interface IParagraphContent
+	{
+	}
+	/// <summary>
+	/// Marks an item of an inner content whose neighbours are looked up (see RtfInnerContent.GetNext).
+	/// </summary>
+	internal interface IContent
+	{
+	}
 	internal interface IRtfTocField
 	{
 		/// <summary>
@@ -167,6 +185,18 @@ namespace C1.ElbeLio.Objects
 		Page,
 		Para,
 		Column
+	}
+	/// <summary>
+	/// Codes of a poly shape's segment info. They are the codes the DOCX writer reads back as
+	/// <see cref="OpenXmlWriter.VmlSegmentInfo"/>; a Line or Curve code is followed by its count.
+	/// </summary>
+	internal enum RtfPolyVectorEnum
+	{
+		MoveTo = OpenXmlWriter.VmlSegmentInfo.MoveTo,
+		Line = OpenXmlWriter.VmlSegmentInfo.LineTo,
+		Curve = OpenXmlWriter.VmlSegmentInfo.CurveTo,
+		End = OpenXmlWriter.VmlSegmentInfo.Close,
+		SegmentEnd = OpenXmlWriter.VmlSegmentInfo.EndPath,
 	}
 	/// <summary> Define a section break type. </summary>
 	internal enum RtfSectionBreak
@@ -258,39 +288,6 @@ namespace C1.Util
 		/// </summary>
 		NoAdvance = 65536,
 		TabWithAlignment = 131072
-	}
-}
-namespace C1.Util.Licensing
-{
-	/// <summary>
-	/// Version definition. This class is shared with all EULA and license validation
-	/// code. It changes with every build.
-	/// </summary>
-	internal static class VersionConst
-	{
-		/// <summary>
-		/// VerString is _majorMinor + _build. Here that gives "6.0" + ".20213.530" =
-		/// "6.0.20213.530".
-		/// </summary>
-		private const string _build = @".20213.530";
-
-		/// <summary>
-		/// This is used by license compiler and is the only value you should change manually
-		/// in the edge case that license validation needs to be more strict about version/build
-		/// than the default by forcing all customers to get a new license/build.
-		/// </summary>
-		private const string _majorMinor = @"6.0";
-
-		/// <summary>
-		/// Gets the version string '*major*.*minor*.*build*'.
-		/// </summary>
-		internal const string VerString = _majorMinor + _build;
-
-		/// <summary>
-		/// This literal repeats the value of VerString. Changing _build or _majorMinor without
-		/// changing this line makes the two version strings disagree.
-		/// </summary>
-		internal const string VersionStr = @"6.0.20213.530";
 	}
 }
 namespace C1.Util.Win

@@ -724,7 +724,7 @@ namespace C1.ElbeLio.Objects
 
 		internal IContent GetNext(IContent content)
 		{
-			int i = List.IndexOf(content);
+			int i = List.IndexOf((RtfObject)content);
 			if (i != -1 && i + 1 < List.Count)
 				return (IContent)List[i+1];
 			return null;

@@ -1,8 +1,5 @@
 using System.Drawing.Imaging;
 
-using C1.ElbeLio.Objects.Data.FieldMapping;
-using C1.ElbeLio.Objects.Data.Tree;
-using C1.ElbeLio.Objects.WordAdapter;
 
 namespace C1.ElbeLio.Objects
 {

@@ -4,9 +4,6 @@ using System.Xml;
 using System.Text;
 using System.IO;
 
-using C1.ElbeLio.Objects.Data;
-using C1.ElbeLio.Objects.Data.Tree;
-using C1.ElbeLio.Objects.Data.FieldMapping;
 using System.Collections.Generic;
 
 namespace C1.ElbeLio.Objects

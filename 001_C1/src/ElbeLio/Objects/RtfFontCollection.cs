@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Xml;
 
-using C1.ElbeLio.Objects.WordAdapter;
 
 namespace C1.ElbeLio.Objects
 {

@@ -220,12 +220,12 @@ namespace C1.ElbeLio.Objects
                             _fonts = new RtfFontCollection(this);
                             _fonts.Read(reader);
                             // The first font in the table becomes the document default, and it is
-                            // also the reader's East Asian font for the text that follows.
+                            // also the reader's font for the text that follows.
                             if (_fonts.Count > 0)
                             {
                                 Document.DefaultFont = (Font)_fonts[0];
                                 Document.SetFont(Document.DefaultFont, false);
-                                reader.SetFont(Document.DefaultFont, CharSet.EastAsia);
+                                reader.SetFont(Document.DefaultFont, reader.Depth);
                             }
                             break;
                         case "colortbl":

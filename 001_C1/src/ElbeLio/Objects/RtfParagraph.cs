@@ -3,6 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Xml;
 
@@ -1101,7 +1102,7 @@ namespace C1.ElbeLio.Objects
             if (_content.Count > 0)
             {
                 writer.WriteStartElement(prefix, "pPr", uri);
-                RtfString.XmlProperty(writer, Document, _content.List.ToArray());
+                RtfString.XmlProperty(writer, Document, _content.List.OfType<RtfString>().ToArray());
                 writer.WriteEndElement();
 
                 // Write content of paragraph

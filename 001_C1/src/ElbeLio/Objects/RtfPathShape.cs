@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using C1.ElbeLio.Canvas;
-using C1.ElbeLio.Document;
 
 namespace C1.ElbeLio.Objects
 {

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Xml;
-using C1.FenleVel;
 
 namespace C1.ElbeLio.Objects
 {

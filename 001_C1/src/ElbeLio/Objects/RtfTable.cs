@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Drawing;
-using C1.ElbeLio.RtfProperties;
 using System.Xml;
 
 namespace C1.ElbeLio.Objects
@@ -13,7 +12,7 @@ namespace C1.ElbeLio.Objects
   /// Table made of rows of cells. After reading, AfterRead rebuilds one column grid for all rows
   /// from the cells' right edges.
   /// </summary>
-  internal class RtfTable : RtfDiagonalObject, IDocumentContent
+  internal class RtfTable : RtfDiagonalObject, IDocumentContent, IContent
   {
     #region Private class variable declarations
 
