@@ -1,0 +1,81 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using C1.ElbeLio;
+using C1.ElbeLio.Objects;
+using Xunit;
+
+namespace C1.Tests
+{
+	public class ElbeLioDocumentTests
+	{
+		// A document with a paragraph, a 2x2 table and a picture, written in the given format
+		// and read back by the engine's own reader.
+		private static ElbeLioDocument RoundTrip(FileFormat format)
+		{
+			ElbeLioDocument doc = new ElbeLioDocument();
+			doc.AddParagraph("Hello engine");
+			RtfTable table = new RtfTable(2, 2);
+			for (int r = 0; r < 2; r++)
+				for (int c = 0; c < 2; c++)
+					table[r, c].Content.Add(doc.GetParagraph("cell" + r + c));
+			doc.Add(table);
+			// The document keeps the image until it is saved.
+			Bitmap bmp = new Bitmap(16, 8);
+			using (Graphics g = Graphics.FromImage(bmp))
+				g.Clear(Color.Red);
+			doc.AddPicture(bmp);
+
+			MemoryStream ms = new MemoryStream();
+			doc.Save(ms, format);
+			ElbeLioDocument loaded = new ElbeLioDocument();
+			ms.Position = 0;
+			if (format == FileFormat.Rtf)
+				loaded.LoadFromRtf(ms);
+			else
+				loaded.LoadFromOpenXml(ms);
+			return loaded;
+		}
+
+		// Every object of the content tree: cells of tables, items of enumerable objects.
+		private static IEnumerable<object> Walk(object o)
+		{
+			yield return o;
+			RtfTable table = o as RtfTable;
+			IEnumerable items = table != null
+				? table.Rows.Cast<RtfRow>().SelectMany(r => r.Cells.Cast<RtfCell>()).Select(c => c.Content)
+				: o as IEnumerable;
+			if (items != null)
+				foreach (object item in items)
+					foreach (object x in Walk(item))
+						yield return x;
+		}
+
+		private static string Text(object o)
+		{
+			return string.Concat(Walk(o).OfType<RtfString>().Select(s => s.Text));
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void SavedDocumentLoadsBackWithTextTableAndPicture(bool openXml)
+		{
+			ElbeLioDocument loaded = RoundTrip(openXml ? FileFormat.OpenXml : FileFormat.Rtf);
+			List<object> all = Walk(loaded).ToList();
+
+			Assert.Contains("Hello engine", Text(loaded));
+
+			RtfTable table = all.OfType<RtfTable>().Single();
+			Assert.Equal(2, table.Rows.Count);
+			Assert.Equal(2, table.ColumnCount);
+			Assert.Contains("cell11", Text(table[1, 1].Content));
+
+			RtfPicture picture = all.OfType<RtfPicture>().Single();
+			Assert.Equal(new Size(16, 8), picture.Image.Size);
+			Assert.Equal(Color.Red.ToArgb(), ((Bitmap)picture.Image).GetPixel(3, 3).ToArgb());
+		}
+	}
+}
