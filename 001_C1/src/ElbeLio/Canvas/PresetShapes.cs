@@ -2,50 +2,18 @@ using System.Drawing;
 
 namespace C1.ElbeLio.Canvas
 {
-	//////////////////////////////////////////////////////////////////////////////
-	internal class RectangleShape : FilledShape
-	{
-		#region ** constructor
-		/// <summary>
-		/// Reports ShapeType.Rectangle and keeps only the two points. Its constructor chain matches
-		/// RoundRectangleShape.
-		/// </summary>
-		public RectangleShape()
-			: this(null, 0, 0, -1, -1)
-		{ }
-
-		public RectangleShape(IShapeContainer container, int x1, int y1, int x2, int y2)
-			: base(container)
-		{
-			StartPoint = new Point(x1, y1);
-			EndPoint = new Point(x2, y2);
-		}
-		#endregion
-
-		#region ** internal properties
-		internal override ShapeType ShapeType
-		{
-			get { return ShapeType.Rectangle; }
-		}
-		internal override AnchorType AnchorType
-		{
-			get { return AnchorType.Default; }
-		}
-		#endregion
-	}
-
-	#region -- Flowchart Shapes --
+	#region -- Rectangle and Flowchart Shapes --
 	//////////////////////////////////////////////////////////////////////////////
 	/// <summary>
-	/// Base of the flowchart shapes: each one is a filled shape that keeps only its two points and
-	/// the default anchor, and differs from the others by its ShapeType.
+	/// Base of the rectangle and the flowchart shapes: each one is a filled shape that keeps only
+	/// its two points and the default anchor, and differs from the others by its ShapeType.
 	/// </summary>
-	internal abstract class FlowChartShape : FilledShape
+	internal abstract class PresetShape : FilledShape
 	{
 		/// <summary>
 		/// Starts at (0, 0) and ends at (-1, -1), like the other shapes built without points.
 		/// </summary>
-		protected FlowChartShape()
+		protected PresetShape()
 			: base(null)
 		{
 			StartPoint = new Point(0, 0);
@@ -56,196 +24,203 @@ namespace C1.ElbeLio.Canvas
 			get { return AnchorType.Default; }
 		}
 	}
-	internal class FlowChartProcessShape : FlowChartShape
+	internal class RectangleShape : PresetShape
+	{
+		internal override ShapeType ShapeType
+		{
+			get { return ShapeType.Rectangle; }
+		}
+	}
+	internal class FlowChartProcessShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartProcess; }
 		}
 	}
-	internal class FlowChartDecisionShape : FlowChartShape
+	internal class FlowChartDecisionShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartDecision; }
 		}
 	}
-	internal class FlowChartInputOutputShape : FlowChartShape
+	internal class FlowChartInputOutputShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartInputOutput; }
 		}
 	}
-	internal class FlowChartPredefinedProcessShape : FlowChartShape
+	internal class FlowChartPredefinedProcessShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartPredefinedProcess; }
 		}
 	}
-	internal class FlowChartInternalStorageShape : FlowChartShape
+	internal class FlowChartInternalStorageShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartInternalStorage; }
 		}
 	}
-	internal class FlowChartDocumentShape : FlowChartShape
+	internal class FlowChartDocumentShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartDocument; }
 		}
 	}
-	internal class FlowChartMultidocumentShape : FlowChartShape
+	internal class FlowChartMultidocumentShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartMultidocument; }
 		}
 	}
-	internal class FlowChartTerminatorShape : FlowChartShape
+	internal class FlowChartTerminatorShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartTerminator; }
 		}
 	}
-	internal class FlowChartPreparationShape : FlowChartShape
+	internal class FlowChartPreparationShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartPreparation; }
 		}
 	}
-	internal class FlowChartManualInputShape : FlowChartShape
+	internal class FlowChartManualInputShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartManualInput; }
 		}
 	}
-	internal class FlowChartConnectorShape : FlowChartShape
+	internal class FlowChartConnectorShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartConnector; }
 		}
 	}
-	internal class FlowChartPunchedCardShape : FlowChartShape
+	internal class FlowChartPunchedCardShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartPunchedCard; }
 		}
 	}
-	internal class FlowChartPunchedTapeShape : FlowChartShape
+	internal class FlowChartPunchedTapeShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartPunchedTape; }
 		}
 	}
-	internal class FlowChartSummingJunctionShape : FlowChartShape
+	internal class FlowChartSummingJunctionShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartSummingJunction; }
 		}
 	}
-	internal class FlowChartOrShape : FlowChartShape
+	internal class FlowChartOrShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartOr; }
 		}
 	}
-	internal class FlowChartCollateShape : FlowChartShape
+	internal class FlowChartCollateShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartCollate; }
 		}
 	}
-	internal class FlowChartSortShape : FlowChartShape
+	internal class FlowChartSortShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartSort; }
 		}
 	}
-	internal class FlowChartExtractShape : FlowChartShape
+	internal class FlowChartExtractShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartExtract; }
 		}
 	}
-	internal class FlowChartMergeShape : FlowChartShape
+	internal class FlowChartMergeShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartMerge; }
 		}
 	}
-	internal class FlowChartOfflineStorageShape : FlowChartShape
+	internal class FlowChartOfflineStorageShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartOfflineStorage; }
 		}
 	}
-	internal class FlowChartOnlineStorageShape : FlowChartShape
+	internal class FlowChartOnlineStorageShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartOnlineStorage; }
 		}
 	}
-	internal class FlowChartMagneticTapeShape : FlowChartShape
+	internal class FlowChartMagneticTapeShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartMagneticTape; }
 		}
 	}
-	internal class FlowChartMagneticDiskShape : FlowChartShape
+	internal class FlowChartMagneticDiskShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartMagneticDisk; }
 		}
 	}
-	internal class FlowChartMagneticDrumShape : FlowChartShape
+	internal class FlowChartMagneticDrumShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartMagneticDrum; }
 		}
 	}
-	internal class FlowChartDisplayShape : FlowChartShape
+	internal class FlowChartDisplayShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartDisplay; }
 		}
 	}
-	internal class FlowChartDelayShape : FlowChartShape
+	internal class FlowChartDelayShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartDelay; }
 		}
 	}
-	internal class FlowChartAlternateProcessShape : FlowChartShape
+	internal class FlowChartAlternateProcessShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
 			get { return ShapeType.FlowChartAlternateProcess; }
 		}
 	}
-	internal class FlowChartOffpageConnectorShape : FlowChartShape
+	internal class FlowChartOffpageConnectorShape : PresetShape
 	{
 		internal override ShapeType ShapeType
 		{
