@@ -1,5 +1,4 @@
 using C1.Util;
-using C1.Util.Design.Editors;
 using C1.Util.Licensing;
 using C1.Win.SuperTooltip;
 using C1.Win.SuperTooltip.Localization;

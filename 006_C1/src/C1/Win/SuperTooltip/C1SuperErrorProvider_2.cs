@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
-using C1.Util.Design.Editors;
 using System.Windows.Forms;
 
 namespace C1.Win.SuperTooltip

@@ -446,6 +446,25 @@ namespace C1.Win.Themes.Shared
 		TileStretchHorizontal,
 		TileStretchVertical,
 		Hide,
+		Default,
+	}
+
+	/// <summary>
+	/// Where a theme image is placed inside its rectangle (used by DrawHelper).
+	/// </summary>
+	[Obfuscation(Exclude = true, ApplyToMembers = true)]
+	[SmartAssembly.Attributes.DoNotObfuscateType]
+	internal enum ImageAlignment
+	{
+		LeftTop,
+		CenterTop,
+		RightTop,
+		LeftCenter,
+		CenterCenter,
+		RightCenter,
+		LeftBottom,
+		CenterBottom,
+		RightBottom,
 	}
 
 	[Obfuscation(Exclude = true, ApplyToMembers = true)]

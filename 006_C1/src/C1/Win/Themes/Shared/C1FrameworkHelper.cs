@@ -37,7 +37,7 @@ namespace C1.Win.Themes.Shared
             style.BackColor = Color.Transparent;
             style.BackColor2 = Color.Transparent;
 
-            style.GradientMode = GradientMode.Solid;
+            style.GradientMode = C1.Framework.GradientMode.Solid;
             style.GradientInterpolationColors = null;
             style.GradientBlend = null;
             // (50, 50) is the default radial center used whenever the brush is not radial.
@@ -52,7 +52,7 @@ namespace C1.Win.Themes.Shared
                 ThemeTwoColorLinearBrush b = (ThemeTwoColorLinearBrush)brush;
                 // The theme stores linear gradients as an angle, which is mapped onto one of the
                 // style's gradient modes.
-                style.GradientMode = (GradientMode)Utils.Utils.AngleToGradientMode(b.Angle);
+                style.GradientMode = (C1.Framework.GradientMode)Utils.Utils.AngleToGradientMode(b.Angle);
                 style.GammaCorrection = b.GammaCorrection;
                 style.BackColor = b.StartColor;
                 style.BackColor2 = b.EndColor;
@@ -62,7 +62,7 @@ namespace C1.Win.Themes.Shared
             {
                 ThemeTwoColorRadialBrush b = (ThemeTwoColorRadialBrush)brush;
                 style.GradientCenter = b.Center;
-                style.GradientMode = GradientMode.FromCenter;
+                style.GradientMode = C1.Framework.GradientMode.FromCenter;
                 style.BackColor = b.CenterColor;
                 style.BackColor2 = b.SurroundColor;
                 style.GradientBlend = b.Blend;
@@ -70,7 +70,7 @@ namespace C1.Win.Themes.Shared
             else if (brush is ThemeMultiColorLinearBrush)
             {
                 ThemeMultiColorLinearBrush b = (ThemeMultiColorLinearBrush)brush;
-                style.GradientMode = (GradientMode)Utils.Utils.AngleToGradientMode(b.Angle);
+                style.GradientMode = (C1.Framework.GradientMode)Utils.Utils.AngleToGradientMode(b.Angle);
                 style.GammaCorrection = b.GammaCorrection;
                 style.GradientInterpolationColors = b.InterpolationColors;
             }
@@ -78,7 +78,7 @@ namespace C1.Win.Themes.Shared
             {
                 ThemeMultiColorRadialBrush b = (ThemeMultiColorRadialBrush)brush;
                 style.GradientCenter = b.Center;
-                style.GradientMode = GradientMode.FromCenter;
+                style.GradientMode = C1.Framework.GradientMode.FromCenter;
                 style.GradientInterpolationColors = b.InterpolationColors;
             }
 
@@ -87,14 +87,14 @@ namespace C1.Win.Themes.Shared
             if (tp.FormatVersion < ThemeVersions.NewBackgroundsFormatVersion)
             {
                 style.BackImage = tp.GetImage(path + "Background\\BackImage", null);
-                style.BackImageAlignment = tp.GetEnum(path + "Background\\BackImageAlignment", default(ImageAlignment));
-                style.BackImageScaling = tp.GetEnum(path + "Background\\BackImageScaling", ImageScaling.Tile);
+                style.BackImageAlignment = tp.GetEnum(path + "Background\\BackImageAlignment", default(C1.Framework.ImageAlignment));
+                style.BackImageScaling = tp.GetEnum(path + "Background\\BackImageScaling", C1.Framework.ImageScaling.Tile);
             }
             else
             {
                 style.BackImage = tp.GetImage(path + "BackImage", null);
-                style.BackImageAlignment = tp.GetEnum(path + "BackImageAlignment", default(ImageAlignment));
-                style.BackImageScaling = tp.GetEnum(path + "BackImageScaling", ImageScaling.Tile);
+                style.BackImageAlignment = tp.GetEnum(path + "BackImageAlignment", default(C1.Framework.ImageAlignment));
+                style.BackImageScaling = tp.GetEnum(path + "BackImageScaling", C1.Framework.ImageScaling.Tile);
             }
 
             style.Padding = GetThickness(tp, path + "Padding\\");
@@ -105,10 +105,10 @@ namespace C1.Win.Themes.Shared
             // Edges are written into the style's existing BorderEdges object; absent sides keep
             // their current colors.
             GetBorderEdges(tp, path + "Border\\BorderEdges\\", style.BorderEdges);
-            style.HorizontalAlignment = tp.GetEnum(path + "HorizontalAlignment", Alignment.Near);
-            style.VerticalAlignment = tp.GetEnum(path + "VerticalAlignment", Alignment.Near);
-            style.ImageAlignment = tp.GetEnum(path + "ImageAlignment", default(ImageAlignment));
-            style.ImageScaling = tp.GetEnum(path + "ImageScaling", ImageScaling.None);
+            style.HorizontalAlignment = tp.GetEnum(path + "HorizontalAlignment", C1.Framework.Alignment.Near);
+            style.VerticalAlignment = tp.GetEnum(path + "VerticalAlignment", C1.Framework.Alignment.Near);
+            style.ImageAlignment = tp.GetEnum(path + "ImageAlignment", default(C1.Framework.ImageAlignment));
+            style.ImageScaling = tp.GetEnum(path + "ImageScaling", C1.Framework.ImageScaling.None);
             style.Shadow = tp.GetBool(path + "Shadow", false);
 
             // An empty Format string is ignored, so the style keeps its previous format.

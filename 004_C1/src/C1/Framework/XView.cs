@@ -1,0 +1,629 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Text;
+using System.Windows.Forms;
+using C1.Win.SuperTooltip;
+
+namespace C1.Framework
+{
+	/// <summary>
+	/// The control that hosts a tree of elements: it lays the root element out in its client
+	/// area, paints it, and sends mouse and keyboard input to the elements (hot tracking along
+	/// the element under the cursor and its parents, capture while a button is held, a focused
+	/// element for keys), and shows the tooltips of the elements.
+	/// </summary>
+	[ToolboxItem(false)]
+	public class XView : Control
+	{
+		private Element _root;
+		private Element _hovered;
+		private Element _captured;
+		private Element _focused;
+		private List<Element> _hotChain = new List<Element>();
+		private AutoSizeElement _autoSizeElement;
+		private TextRenderingHint _textRenderingHint = TextRenderingHint.SystemDefault;
+		private SmoothingMode _smoothingMode = SmoothingMode.Default;
+		private BorderStyle _borderStyle = BorderStyle.None;
+		private ScrollBars _scrollBars = ScrollBars.None;
+		private Point _scrollPosition;
+		private Size _scrollSize;
+		private bool _scrollTrack = true;
+		private int _updating;
+		private bool _showToolTips;
+		private C1SuperTooltipBase _innerTooltip;
+		private string _toolTipText;
+
+		public XView()
+		{
+			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
+		}
+
+		#region element tree
+		/// <summary>The root element.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public Element Element
+		{
+			get { return _root; }
+			set
+			{
+				if (_root == value)
+					return;
+				if (_root != null)
+					_root.SetHost(null);
+				ClearHot();
+				_captured = null;
+				_focused = null;
+				_root = value;
+				if (_root != null)
+				{
+					_root.SetHost(this);
+					_root.RightToLeft = RightToLeft == RightToLeft.Yes;
+					_root.SetDirty(true, false);
+				}
+				PerformElementLayout();
+				Invalidate();
+			}
+		}
+
+		/// <summary>Which dimensions of the root element size themselves to their content (the others take the client size).</summary>
+		[Browsable(false)]
+		[DefaultValue(AutoSizeElement.None)]
+		public AutoSizeElement AutoSizeElement
+		{
+			get { return _autoSizeElement; }
+			set
+			{
+				if (_autoSizeElement != value)
+				{
+					_autoSizeElement = value;
+					OnElementDirty();
+				}
+			}
+		}
+
+		/// <summary>The element under the mouse.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public Element HoveredElement
+		{
+			get { return _hovered; }
+		}
+
+		/// <summary>The element that receives the mouse input while a button is held.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public Element CapturedElement
+		{
+			get { return _captured; }
+			set
+			{
+				if (_captured == value)
+					return;
+				Element old = _captured;
+				_captured = value;
+				Capture = value != null;
+				if (old != null)
+					old.OnMouseLostCapture(new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
+			}
+		}
+
+		/// <summary>The element that receives the keyboard input.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public Element FocusedElement
+		{
+			get { return _focused; }
+			set
+			{
+				if (_focused == value)
+					return;
+				Element old = _focused;
+				_focused = value;
+				if (old != null)
+					old.OnLostFocus(EventArgs.Empty);
+				if (value != null)
+				{
+					if (!Focused && CanFocus)
+						Focus();
+					value.OnGotFocus(EventArgs.Empty);
+				}
+			}
+		}
+
+		/// <summary>The element's rectangle in client coordinates.</summary>
+		public Rectangle GetBounds(Element e)
+		{
+			if (e == null)
+				return Rectangle.Empty;
+			return e.GetBounds(null);
+		}
+
+		/// <summary>The element at a client point, or null.</summary>
+		public Element HitTest(Point pt)
+		{
+			return _root != null ? _root.HitTest(pt) : null;
+		}
+		#endregion
+
+		#region appearance
+		[DefaultValue(TextRenderingHint.SystemDefault)]
+		public TextRenderingHint TextRenderingHint
+		{
+			get { return _textRenderingHint; }
+			set
+			{
+				if (_textRenderingHint != value)
+				{
+					_textRenderingHint = value;
+					OnElementDirty();
+				}
+			}
+		}
+
+		[DefaultValue(SmoothingMode.Default)]
+		public SmoothingMode SmoothingMode
+		{
+			get { return _smoothingMode; }
+			set { _smoothingMode = value; Invalidate(); }
+		}
+
+		[DefaultValue(BorderStyle.None)]
+		public virtual BorderStyle BorderStyle
+		{
+			get { return _borderStyle; }
+			set
+			{
+				if (_borderStyle != value)
+				{
+					_borderStyle = value;
+					OnElementDirty();
+				}
+			}
+		}
+
+		private int BorderWidth
+		{
+			get { return _borderStyle == BorderStyle.None ? 0 : _borderStyle == BorderStyle.FixedSingle ? 1 : 2; }
+		}
+		#endregion
+
+		#region scrolling
+		[DefaultValue(ScrollBars.None)]
+		public virtual ScrollBars ScrollBars
+		{
+			get { return _scrollBars; }
+			set { _scrollBars = value; }
+		}
+
+		/// <summary>Offset of the root element's content from the top-left of the client area.</summary>
+		public virtual Point ScrollPosition
+		{
+			get { return _scrollPosition; }
+			set
+			{
+				Point p = new Point(Math.Max(0, Math.Min(value.X, MaxScroll.Width)), Math.Max(0, Math.Min(value.Y, MaxScroll.Height)));
+				if (_scrollPosition != p)
+				{
+					_scrollPosition = p;
+					OnElementDirty();
+				}
+			}
+		}
+
+		/// <summary>Size of the scrolled content (empty: the root element's size).</summary>
+		public virtual Size ScrollSize
+		{
+			get { return _scrollSize; }
+			set { _scrollSize = value; }
+		}
+
+		/// <summary>Whether the content follows the scroll bar thumb while it is dragged.</summary>
+		public virtual bool ScrollTrack
+		{
+			get { return _scrollTrack; }
+			set { _scrollTrack = value; }
+		}
+
+		/// <summary>Distance the content moves for one wheel notch or arrow.</summary>
+		public int SmallChange { get; set; } = 16;
+
+		private Size MaxScroll
+		{
+			get
+			{
+				Size content = _scrollSize.IsEmpty && _root != null ? _root.Size : _scrollSize;
+				Size client = ClientSize;
+				return new Size(Math.Max(0, content.Width - client.Width), Math.Max(0, content.Height - client.Height));
+			}
+		}
+		#endregion
+
+		#region layout and painting
+		/// <summary>Suspends layout and painting until the matching EndUpdate.</summary>
+		public void BeginUpdate()
+		{
+			_updating++;
+		}
+
+		public void EndUpdate()
+		{
+			if (_updating > 0 && --_updating == 0)
+			{
+				OnElementDirty();
+			}
+		}
+
+		/// <summary>Called by the elements when they need a new layout.</summary>
+		internal void OnElementDirty()
+		{
+			if (_updating == 0)
+				Invalidate();
+		}
+
+		/// <summary>Lays the root element out in the client area.</summary>
+		public void PerformElementLayout()
+		{
+			if (_root == null || _updating > 0 || IsDisposed)
+				return;
+			using (Bitmap bmp = new Bitmap(1, 1))
+			using (Graphics g = Graphics.FromImage(bmp))
+			{
+				g.TextRenderingHint = _textRenderingHint;
+				PerformElementLayout(g);
+			}
+		}
+
+		private void PerformElementLayout(Graphics g)
+		{
+			int bw = BorderWidth;
+			Size client = ClientSize;
+			Rectangle area = new Rectangle(bw - _scrollPosition.X, bw - _scrollPosition.Y, Math.Max(0, client.Width - 2 * bw), Math.Max(0, client.Height - 2 * bw));
+			bool autoW = _autoSizeElement == AutoSizeElement.Width || _autoSizeElement == AutoSizeElement.Both;
+			bool autoH = _autoSizeElement == AutoSizeElement.Height || _autoSizeElement == AutoSizeElement.Both;
+			_root.Width = autoW ? -1 : area.Width;
+			_root.Height = autoH ? -1 : area.Height;
+			_root.Layout(g);
+			Size size = _root.Size;
+			_root.SetBounds(g, new Rectangle(area.Location, size));
+			if (AutoSize && (autoW || autoH))
+			{
+				Size want = new Size(autoW ? size.Width + 2 * bw : Width, autoH ? size.Height + 2 * bw : Height);
+				if (want != Size)
+					Size = want;
+			}
+		}
+
+		public override Size GetPreferredSize(Size proposedSize)
+		{
+			if (_root == null)
+				return base.GetPreferredSize(proposedSize);
+			if (_root.IsDirty)
+				PerformElementLayout();
+			int bw = BorderWidth;
+			return new Size(_root.Width + 2 * bw, _root.Height + 2 * bw);
+		}
+
+		protected override void OnResize(EventArgs e)
+		{
+			if (_root != null)
+				_root.SetDirty(false, false);
+			base.OnResize(e);
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			Graphics g = e.Graphics;
+			g.TextRenderingHint = _textRenderingHint;
+			g.SmoothingMode = _smoothingMode;
+			if (_root != null && _updating == 0)
+			{
+				if (_root.IsDirty || _root.Bounds.Size.IsEmpty)
+					PerformElementLayout(g);
+				_root.Render(g, _root.Bounds);
+			}
+			if (_borderStyle != BorderStyle.None)
+				ControlPaint.DrawBorder(g, ClientRectangle, SystemColors.ControlDark, _borderStyle == BorderStyle.FixedSingle ? ButtonBorderStyle.Solid : ButtonBorderStyle.Inset);
+			base.OnPaint(e);
+		}
+
+		protected override void OnPaintBackground(PaintEventArgs e)
+		{
+			using (SolidBrush b = new SolidBrush(BackColor))
+				e.Graphics.FillRectangle(b, ClientRectangle);
+		}
+
+		protected override void OnRightToLeftChanged(EventArgs e)
+		{
+			base.OnRightToLeftChanged(e);
+			if (_root != null)
+				_root.RightToLeft = RightToLeft == RightToLeft.Yes;
+		}
+
+		protected override void OnFontChanged(EventArgs e)
+		{
+			base.OnFontChanged(e);
+			if (_root != null)
+				_root.SetDirty(true, true);
+		}
+
+		/// <summary>DPI of the device the control is shown on.</summary>
+		protected virtual int GetDeviceDpi()
+		{
+			if (!IsHandleCreated)
+				return 96;
+			using (Graphics g = CreateGraphics())
+				return (int)Math.Round(g.DpiX);
+		}
+		#endregion
+
+		#region mouse
+		/// <summary>Whether the mouse pointer is over the control.</summary>
+		protected virtual bool IsMouseInsideXView()
+		{
+			return ClientRectangle.Contains(PointToClient(Control.MousePosition));
+		}
+
+		/// <summary>Updates the hot elements for the current mouse position.</summary>
+		public void CheckHover()
+		{
+			if (IsMouseInsideXView())
+				UpdateHover(HitTest(PointToClient(Control.MousePosition)));
+			else
+				UpdateHover(null);
+		}
+
+		private void UpdateHover(Element e)
+		{
+			if (e == _hovered)
+				return;
+			_hovered = e;
+			List<Element> chain = new List<Element>();
+			for (Element p = e; p != null; p = p.Parent)
+				chain.Add(p);
+			foreach (Element old in _hotChain)
+				if (!chain.Contains(old))
+					old.OnMouseLeave(EventArgs.Empty);
+			foreach (Element p in chain)
+				if (!_hotChain.Contains(p) && p.IsEnabled)
+					p.OnMouseEnter(EventArgs.Empty);
+			_hotChain = chain;
+			UpdateToolTip();
+		}
+
+		private void ClearHot()
+		{
+			foreach (Element old in _hotChain)
+				old.OnMouseLeave(EventArgs.Empty);
+			_hotChain.Clear();
+			_hovered = null;
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+			if (_captured != null)
+			{
+				// the captured element stays hot only while the mouse is over it
+				Rectangle r = GetBounds(_captured);
+				_captured.IsHot = r.Contains(e.Location);
+				_captured.OnMouseMove(e);
+				return;
+			}
+			Element el = HitTest(e.Location);
+			UpdateHover(el);
+			if (el != null)
+				el.OnMouseMove(e);
+			Cursor c = null;
+			for (Element p = el; p != null && c == null; p = p.Parent)
+				c = p.RenderStyle.Cursor;
+			Cursor = c ?? Cursors.Default;
+		}
+
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			if (_captured == null)
+			{
+				Element old = _hovered;
+				UpdateHover(null);
+				if (old != null)
+					old.OnMouseLeaveHover(e);
+			}
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			HideToolTip();
+			Element el = HitTest(e.Location);
+			UpdateHover(el);
+			if (el == null)
+				return;
+			for (Element p = el; p != null; p = p.Parent)
+				if (p.IsFocusable)
+				{
+					FocusedElement = p;
+					break;
+				}
+			el.OnMouseDown(e);
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			if (_captured != null)
+			{
+				Element c = _captured;
+				c.OnMouseUp(e);
+				if (_captured == c)
+					CapturedElement = null;
+				CheckHover();
+				return;
+			}
+			Element el = HitTest(e.Location);
+			if (el != null)
+				el.OnMouseUp(e);
+		}
+
+		protected override void OnMouseDoubleClick(MouseEventArgs e)
+		{
+			base.OnMouseDoubleClick(e);
+			Element el = HitTest(e.Location);
+			if (el != null)
+				el.OnDoubleClick(e);
+		}
+
+		protected override void OnMouseWheel(MouseEventArgs e)
+		{
+			base.OnMouseWheel(e);
+			Element el = _captured ?? HitTest(e.Location);
+			if (el != null && el.OnMouseWheel(e))
+				return;
+			if (_scrollBars == ScrollBars.Vertical || _scrollBars == ScrollBars.Both)
+				ScrollPosition = new Point(_scrollPosition.X, _scrollPosition.Y - Math.Sign(e.Delta) * SmallChange);
+		}
+
+		protected override void OnMouseCaptureChanged(EventArgs e)
+		{
+			base.OnMouseCaptureChanged(e);
+			if (!Capture && _captured != null)
+				CapturedElement = null;
+		}
+		#endregion
+
+		#region keyboard
+		protected override bool IsInputKey(Keys keyData)
+		{
+			if (_focused != null && _focused.IsInputKey(keyData))
+				return true;
+			return base.IsInputKey(keyData);
+		}
+
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			base.OnKeyDown(e);
+			if (!e.Handled && _focused != null)
+				_focused.OnKeyDown(e);
+		}
+
+		protected override void OnKeyPress(KeyPressEventArgs e)
+		{
+			base.OnKeyPress(e);
+			if (!e.Handled && _focused != null)
+				_focused.OnKeyPress(e);
+		}
+
+		protected override void OnKeyUp(KeyEventArgs e)
+		{
+			base.OnKeyUp(e);
+			if (!e.Handled && _focused != null)
+				_focused.OnKeyUp(e);
+		}
+
+		protected override void OnLostFocus(EventArgs e)
+		{
+			base.OnLostFocus(e);
+			if (_focused != null)
+				_focused.OnLostFocus(e);
+		}
+		#endregion
+
+		#region tooltips
+		/// <summary>Whether the elements' tooltips are shown.</summary>
+		[DefaultValue(false)]
+		public bool ShowToolTips
+		{
+			get { return _showToolTips; }
+			set
+			{
+				_showToolTips = value;
+				if (!value)
+					HideToolTip();
+			}
+		}
+
+		/// <summary>The tooltip component of the control (created on first use).</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public C1SuperTooltipBase InnerTooltip
+		{
+			get
+			{
+				if (_innerTooltip == null)
+					_innerTooltip = new XViewToolTip();
+				return _innerTooltip;
+			}
+		}
+
+		/// <summary>The tooltip that shows the elements' texts.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public C1SuperTooltipBase EffectiveTooltip
+		{
+			get { return InnerTooltip; }
+		}
+
+		/// <summary>Moves event handlers when the effective tooltip changes.</summary>
+		protected virtual void ResubscribeTooltip(C1SuperTooltipBase oldTooltip, C1SuperTooltipBase newTooltip)
+		{
+		}
+
+		/// <summary>The tooltip text of the element under the mouse (or of its nearest parent that has one).</summary>
+		private string GetToolTipText(Element e)
+		{
+			for (; e != null; e = e.Parent)
+			{
+				IToolTipElement te = e as IToolTipElement;
+				string text = te != null ? te.ToolTipText : e is ButtonElement ? ((ButtonElement)e).ToolTipText : null;
+				if (!string.IsNullOrEmpty(text))
+					return text;
+			}
+			return null;
+		}
+
+		private void UpdateToolTip()
+		{
+			if (!_showToolTips)
+				return;
+			string text = GetToolTipText(_hovered);
+			if (text == _toolTipText)
+				return;
+			_toolTipText = text;
+			EffectiveTooltip.SetToolTipInt(this, text);
+		}
+
+		public void HideToolTip()
+		{
+			if (_innerTooltip != null)
+				_innerTooltip.Hide();
+		}
+
+		/// <summary>The tooltip component an XView creates for itself.</summary>
+		private class XViewToolTip : C1SuperTooltipBase
+		{
+		}
+		#endregion
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				if (_innerTooltip != null)
+				{
+					_innerTooltip.Dispose();
+					_innerTooltip = null;
+				}
+				if (_root != null)
+				{
+					_root.FinalizeUIInternal();
+					_root.SetHost(null);
+				}
+			}
+			base.Dispose(disposing);
+		}
+	}
+}
