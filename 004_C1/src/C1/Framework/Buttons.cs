@@ -118,28 +118,29 @@ namespace C1.Framework
 			if (host != null && host.CapturedElement == this)
 				host.CapturedElement = null;
 			if (click)
-				OnClick(EventArgs.Empty);
+				OnClick();
 		}
 
 		public override void OnMouseMove(MouseEventArgs e)
 		{
 		}
 
-		public override void OnClick(EventArgs e)
+		/// <summary>The button was clicked (by the mouse, a key or PerformClick): raises Click.</summary>
+		protected virtual void OnClick()
 		{
-			RaiseClickEvent(e);
+			RaiseClick();
 		}
 
-		internal void RaiseClickEvent(EventArgs e)
+		internal void RaiseClick()
 		{
-			Click?.Invoke(this, e);
+			Click?.Invoke(this, EventArgs.Empty);
 		}
 
-		/// <summary>Raises Click as if the button were clicked.</summary>
+		/// <summary>Acts as if the button were clicked.</summary>
 		public void PerformClick()
 		{
 			if (IsEnabled)
-				OnClick(EventArgs.Empty);
+				OnClick();
 		}
 
 		public override void OnKeyDown(KeyEventArgs e)
@@ -147,7 +148,7 @@ namespace C1.Framework
 			if ((e.KeyCode == Keys.Enter || e.KeyCode == Keys.Space) && IsEnabled)
 			{
 				e.Handled = true;
-				OnClick(EventArgs.Empty);
+				OnClick();
 				return;
 			}
 			base.OnKeyDown(e);
@@ -202,10 +203,10 @@ namespace C1.Framework
 			CheckedChanged?.Invoke(this, EventArgs.Empty);
 		}
 
-		public override void OnClick(EventArgs e)
+		protected override void OnClick()
 		{
 			Checked = !Checked;
-			base.OnClick(e);
+			base.OnClick();
 		}
 
 		/// <summary>
@@ -238,7 +239,13 @@ namespace C1.Framework
 		private void UpdateCheckboxImage()
 		{
 			if (_checkbox != null)
-				_checkbox.Image = GetCheckboxImage(GetCheckBoxState());
+				_checkbox.Image = GetCheckboxImage();
+		}
+
+		/// <summary>The check box glyph for the current state.</summary>
+		protected virtual Image GetCheckboxImage()
+		{
+			return GetCheckboxImage(GetCheckBoxState());
 		}
 
 		protected override void OnStateChanged(ElementFlags oldFlags)
@@ -285,14 +292,16 @@ namespace C1.Framework
 		{
 		}
 
-		public override void OnClick(EventArgs e)
+		/// <summary>Checks the button (a checked radio button stays checked) and raises Click.</summary>
+		protected override void OnClick()
 		{
-			if (!Checked)
-				Checked = true;
-			else
+			if (Checked)
+			{
 				Invalidate();
-			// a checked radio button stays checked: CheckButtonElement's toggling is skipped
-			RaiseClickEvent(e);
+				RaiseClick();
+			}
+			else
+				base.OnClick();
 		}
 
 		protected override void OnCheckedChanged()
@@ -335,7 +344,7 @@ namespace C1.Framework
 			base.OnMouseDown(e);
 			if (IsPressed)
 			{
-				OnClick(EventArgs.Empty);
+				OnClick();
 				StartTimer();
 			}
 		}
@@ -377,7 +386,7 @@ namespace C1.Framework
 		{
 			_timer.Interval = Math.Max(1, Interval);
 			if (IsPressed && IsHot)
-				OnClick(EventArgs.Empty);
+				OnClick();
 		}
 
 		internal override void Dispose()

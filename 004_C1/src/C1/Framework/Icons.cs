@@ -61,7 +61,8 @@ namespace C1.Framework
 		}
 
 		public Image Source { get; set; }
-		public ImageList ImageList { get; set; }
+		/// <summary>The ImageList the icon's image is in (or the name of a list of preset images).</summary>
+		public object ImageList { get; set; }
 		public int ImageIndex { get; set; }
 		public string ImageKey { get; set; }
 		/// <summary>Name of the icon (for example of a preset image).</summary>
@@ -75,7 +76,7 @@ namespace C1.Framework
 		{
 			if (Source != null)
 				return Source;
-			ImageList il = ImageList;
+			ImageList il = ImageList as ImageList;
 			if (il == null)
 				return null;
 			if (!string.IsNullOrEmpty(ImageKey) && il.Images.ContainsKey(ImageKey))

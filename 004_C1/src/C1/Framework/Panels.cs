@@ -143,15 +143,6 @@ namespace C1.Framework
 			}
 		}
 
-		public override void OnClick(EventArgs e)
-		{
-			base.OnClick(e);
-		}
-
-		internal override void Dispose()
-		{
-			base.Dispose();
-		}
 	}
 
 	/// <summary>
@@ -422,9 +413,14 @@ namespace C1.Framework
 		}
 	}
 
-	/// <summary>Lays its children in rows, starting a new row when one is full.</summary>
+	/// <summary>
+	/// Lays its children in rows (Horizontal) or columns (Vertical), starting a new row or
+	/// column when one is full.
+	/// </summary>
 	public class FlowPanel : BasePanel
 	{
+		private Orientation _orientation = Orientation.Horizontal;
+
 		public FlowPanel()
 		{
 		}
@@ -433,47 +429,73 @@ namespace C1.Framework
 		{
 		}
 
+		public Orientation Orientation
+		{
+			get { return _orientation; }
+			set
+			{
+				if (_orientation != value)
+				{
+					_orientation = value;
+					SetDirty();
+				}
+			}
+		}
+
 		protected override Size MeasureContent(Graphics g, Style s, int maxWidth)
 		{
 			if (HasChildren)
 				foreach (Element child in Children)
 					if (child.Visible)
 						child.Layout(g);
-			return Flow(g, s, maxWidth, false);
+			return Flow(g, s, _orientation == Orientation.Horizontal ? maxWidth : (AutoHeight ? -1 : s.DeflateHeight(Height)), false);
 		}
 
 		protected override void LayoutChildren(Graphics g)
 		{
-			Flow(g, RenderStyle, ContentBounds.Width, true);
+			Rectangle cb = ContentBounds;
+			Flow(g, RenderStyle, _orientation == Orientation.Horizontal ? cb.Width : cb.Height, true);
 		}
 
-		private Size Flow(Graphics g, Style s, int width, bool place)
+		/// <summary>
+		/// Places the children along the flow until length (-1: no limit) is used up, then starts
+		/// the next line; returns the size taken.
+		/// </summary>
+		private Size Flow(Graphics g, Style s, int length, bool place)
 		{
+			bool horizontal = _orientation == Orientation.Horizontal;
 			Rectangle cb = ContentBounds;
-			Size spacing = s.ChildSpacing;
-			int x = 0, y = 0, rowHeight = 0, maxX = 0;
+			int spaceMain = horizontal ? s.ChildSpacing.Width : s.ChildSpacing.Height;
+			int spaceCross = horizontal ? s.ChildSpacing.Height : s.ChildSpacing.Width;
+			int main = 0, cross = 0, lineCross = 0, maxMain = 0;
 			if (HasChildren)
 				foreach (Element child in Children)
 				{
 					if (!child.Visible)
 						continue;
-					if (x > 0 && width > 0 && x + child.Width > width)
+					int cm = horizontal ? child.Width : child.Height;
+					int cc = horizontal ? child.Height : child.Width;
+					if (main > 0 && length > 0 && main + cm > length)
 					{
-						x = 0;
-						y += rowHeight + spacing.Height;
-						rowHeight = 0;
+						main = 0;
+						cross += lineCross + spaceCross;
+						lineCross = 0;
 					}
 					if (place)
 					{
-						int left = RightToLeft ? cb.Right - x - child.Width : cb.X + x;
-						child.SetBounds(g, new Rectangle(left, cb.Y + y, child.Width, child.Height));
+						Rectangle r;
+						if (horizontal)
+							r = new Rectangle(RightToLeft ? cb.Right - main - cm : cb.X + main, cb.Y + cross, cm, cc);
+						else
+							r = new Rectangle(RightToLeft ? cb.Right - cross - cc : cb.X + cross, cb.Y + main, cc, cm);
+						child.SetBounds(g, r);
 					}
-					x += child.Width;
-					maxX = Math.Max(maxX, x);
-					x += spacing.Width;
-					rowHeight = Math.Max(rowHeight, child.Height);
+					main += cm;
+					maxMain = Math.Max(maxMain, main);
+					main += spaceMain;
+					lineCross = Math.Max(lineCross, cc);
 				}
-			return new Size(maxX, y + rowHeight);
+			return horizontal ? new Size(maxMain, cross + lineCross) : new Size(cross + lineCross, maxMain);
 		}
 	}
 }

@@ -16,6 +16,10 @@ namespace C1.Framework
 		private RepeatButtonElement _lineUp, _lineDown, _pageUp, _pageDown;
 		private ThumbElement _thumb;
 
+		public ScrollBarElement() : this(false)
+		{
+		}
+
 		public ScrollBarElement(bool vertical)
 		{
 			_vertical = vertical;

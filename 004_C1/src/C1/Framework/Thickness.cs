@@ -14,11 +14,12 @@ namespace C1.Framework
 
 		private int _left, _top, _right, _bottom;
 
-		public Thickness(int all) : this(all, all, all, all) { }
-		public Thickness(int horizontal, int vertical) : this(horizontal, vertical, horizontal, vertical) { }
-		public Thickness(int left, int top, int right, int bottom)
+		public Thickness(float all) : this(all, all, all, all) { }
+		public Thickness(float horizontal, float vertical) : this(horizontal, vertical, horizontal, vertical) { }
+		/// <summary>Sides given in (scaled) pixels; fractions are rounded.</summary>
+		public Thickness(float left, float top, float right, float bottom)
 		{
-			_left = left; _top = top; _right = right; _bottom = bottom;
+			_left = (int)Math.Round(left); _top = (int)Math.Round(top); _right = (int)Math.Round(right); _bottom = (int)Math.Round(bottom);
 		}
 
 		public int Left { get { return _left; } set { _left = value; } }

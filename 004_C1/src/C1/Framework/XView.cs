@@ -22,6 +22,7 @@ namespace C1.Framework
 		private Element _hovered;
 		private Element _captured;
 		private Element _focused;
+		private Element _mouseDownElement;
 		private List<Element> _hotChain = new List<Element>();
 		private AutoSizeElement _autoSizeElement;
 		private TextRenderingHint _textRenderingHint = TextRenderingHint.SystemDefault;
@@ -69,7 +70,7 @@ namespace C1.Framework
 			}
 		}
 
-		/// <summary>Which dimensions of the root element size themselves to their content (the others take the client size).</summary>
+		/// <summary>The dimensions in which an AutoSize control takes the size of its root element.</summary>
 		[Browsable(false)]
 		[DefaultValue(AutoSizeElement.None)]
 		public AutoSizeElement AutoSizeElement
@@ -282,14 +283,16 @@ namespace C1.Framework
 			int bw = BorderWidth;
 			Size client = ClientSize;
 			Rectangle area = new Rectangle(bw - _scrollPosition.X, bw - _scrollPosition.Y, Math.Max(0, client.Width - 2 * bw), Math.Max(0, client.Height - 2 * bw));
-			bool autoW = _autoSizeElement == AutoSizeElement.Width || _autoSizeElement == AutoSizeElement.Both;
-			bool autoH = _autoSizeElement == AutoSizeElement.Height || _autoSizeElement == AutoSizeElement.Both;
+			// with AutoSize the control follows the root element in the AutoSizeElement dimensions;
+			// in the others (and without AutoSize) the root element takes the client size
+			bool autoW = AutoSize && (_autoSizeElement == AutoSizeElement.Width || _autoSizeElement == AutoSizeElement.Both);
+			bool autoH = AutoSize && (_autoSizeElement == AutoSizeElement.Height || _autoSizeElement == AutoSizeElement.Both);
 			_root.Width = autoW ? -1 : area.Width;
 			_root.Height = autoH ? -1 : area.Height;
 			_root.Layout(g);
 			Size size = _root.Size;
 			_root.SetBounds(g, new Rectangle(area.Location, size));
-			if (AutoSize && (autoW || autoH))
+			if (autoW || autoH)
 			{
 				Size want = new Size(autoW ? size.Width + 2 * bw : Width, autoH ? size.Height + 2 * bw : Height);
 				if (want != Size)
@@ -449,6 +452,7 @@ namespace C1.Framework
 					FocusedElement = p;
 					break;
 				}
+			_mouseDownElement = el;
 			el.OnMouseDown(e);
 		}
 
@@ -457,6 +461,7 @@ namespace C1.Framework
 			base.OnMouseUp(e);
 			if (_captured != null)
 			{
+				_mouseDownElement = null;
 				Element c = _captured;
 				c.OnMouseUp(e);
 				if (_captured == c)
@@ -465,8 +470,15 @@ namespace C1.Framework
 				return;
 			}
 			Element el = HitTest(e.Location);
+			Element down = _mouseDownElement;
+			_mouseDownElement = null;
 			if (el != null)
+			{
 				el.OnMouseUp(e);
+				// a press and release on the same element that did not capture the mouse is a click
+				if (el == down)
+					el.OnClick(e);
+			}
 		}
 
 		protected override void OnMouseDoubleClick(MouseEventArgs e)
