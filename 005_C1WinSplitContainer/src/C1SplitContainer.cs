@@ -15,6 +15,7 @@ using C1.Win.SuperTooltip;
 using C1.Win.Themes.Shared;
 using C1.Win.SplitContainer.Localization;
 using C1.Util.Win;
+using ToolTipGradient = C1.Win.SuperTooltip.BackgroundGradient;
 
 namespace C1.Win.SplitContainer
 {
@@ -1066,7 +1067,7 @@ namespace C1.Win.SplitContainer
             // The inner tooltip starts with no gradient, a gray border and the control's font.
             // This matches the defaults used by ResetTheme.
             C1SuperTooltipBase st = base.InnerTooltip;
-            st.BackgroundGradient = BackgroundGradient.None;
+            st.BackgroundGradient = C1.Win.SuperTooltip.BackgroundGradient.None;
             st.BorderColor = Color.Gray;
             st.Font = Font;
         }

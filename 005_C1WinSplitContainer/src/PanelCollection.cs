@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.ComponentModel.Design;
-using C1.Util.Localization;
 
 namespace C1.Win.SplitContainer
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using C1.Framework;
 using System.Windows.Forms;
+using ToolTipGradient = C1.Win.SuperTooltip.BackgroundGradient;
 
 namespace C1.Win.SplitContainer
 {
