@@ -19,6 +19,7 @@ namespace C1.Framework
 	public class XView : Control
 	{
 		private Element _root;
+		private readonly XViewElement _rootHost;
 		private Element _hovered;
 		private Element _captured;
 		private Element _focused;
@@ -39,6 +40,7 @@ namespace C1.Framework
 
 		public XView()
 		{
+			_rootHost = new XViewElement(this);
 			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
 		}
 
@@ -54,13 +56,17 @@ namespace C1.Framework
 				if (_root == value)
 					return;
 				if (_root != null)
+				{
 					_root.SetHost(null);
+					_rootHost.Children.Remove(_root);
+				}
 				ClearHot();
 				_captured = null;
 				_focused = null;
 				_root = value;
 				if (_root != null)
 				{
+					_rootHost.Children.Add(_root);
 					_root.SetHost(this);
 					_root.RightToLeft = RightToLeft == RightToLeft.Yes;
 					_root.SetDirty(true, false);
