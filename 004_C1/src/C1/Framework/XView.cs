@@ -24,6 +24,7 @@ namespace C1.Framework
 		private Element _captured;
 		private Element _focused;
 		private Element _mouseDownElement;
+		private bool _viewCaptured;
 		private List<Element> _hotChain = new List<Element>();
 		private AutoSizeElement _autoSizeElement;
 		private TextRenderingHint _textRenderingHint = TextRenderingHint.SystemDefault;
@@ -460,24 +461,32 @@ namespace C1.Framework
 				}
 			_mouseDownElement = el;
 			el.OnMouseDown(e);
+			// the pressed element keeps the mouse until the button is released (a drag goes on
+			// outside it), unless it took the capture itself
+			_viewCaptured = _captured == null && e.Button == MouseButtons.Left;
+			if (_viewCaptured)
+				CapturedElement = el;
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
+			Element el = HitTest(e.Location);
+			Element down = _mouseDownElement;
+			_mouseDownElement = null;
 			if (_captured != null)
 			{
-				_mouseDownElement = null;
 				Element c = _captured;
 				c.OnMouseUp(e);
 				if (_captured == c)
 					CapturedElement = null;
+				// a press and release on the same element that the view captured for it is a
+				// click (a button that captured the mouse itself clicks in its own OnMouseUp)
+				if (_viewCaptured && c == down && c == el)
+					c.OnClick(e);
 				CheckHover();
 				return;
 			}
-			Element el = HitTest(e.Location);
-			Element down = _mouseDownElement;
-			_mouseDownElement = null;
 			if (el != null)
 			{
 				el.OnMouseUp(e);
