@@ -122,9 +122,9 @@ namespace C1.Win.SplitContainer
 
 			base.TabStop = false;
 
-			// _collapsed follows Visible. It is also updated in SetVisibleCore and
+			// _collapsed is the opposite of Visible. It is also updated in SetVisibleCore and
 			// OnVisibleChanged.
-			_collapsed = Visible;
+			_collapsed = !Visible;
 		}
 
 		#endregion
@@ -374,7 +374,7 @@ namespace C1.Win.SplitContainer
 			// The container lays out again whenever this panel is shown or hidden.
 			UpdateLayout();
 
-			_collapsed = base.Visible;
+			_collapsed = !base.Visible;
 		}
 
 		/// <summary>
@@ -384,7 +384,7 @@ namespace C1.Win.SplitContainer
 		{
 			base.SetVisibleCore(value);
 
-			_collapsed = value;
+			_collapsed = !value;
 		}
 
 		#region Complex style synchronization code
@@ -1137,7 +1137,7 @@ namespace C1.Win.SplitContainer
 			get { return _collapsed; }
 			// Collapsed is changed through visibility. The stored flag is then updated by
 			// SetVisibleCore.
-			set { base.Visible = value; }
+			set { base.Visible = !value; }
 		}
 
 		/// <summary>
