@@ -606,6 +606,8 @@ namespace C1.Framework
 				return;
 			_toolTipText = text;
 			EffectiveTooltip.SetToolTipInt(this, text);
+			if (!string.IsNullOrEmpty(text))
+				EffectiveTooltip.RestartHover(this);
 		}
 
 		public void HideToolTip()
