@@ -33,6 +33,7 @@ namespace C1.Framework
 		private Size _scrollSize;
 		private bool _scrollTrack = true;
 		private int _updating;
+		private bool _inLayout;
 		private bool _showToolTips;
 		private C1SuperTooltipBase _innerTooltip;
 		private string _toolTipText;
@@ -261,7 +262,8 @@ namespace C1.Framework
 		/// <summary>Called by the elements when they need a new layout.</summary>
 		internal void OnElementDirty()
 		{
-			if (_updating == 0)
+			// sizes set while the tree is laid out must not ask for another paint
+			if (_updating == 0 && !_inLayout)
 				Invalidate();
 		}
 
@@ -279,6 +281,20 @@ namespace C1.Framework
 		}
 
 		private void PerformElementLayout(Graphics g)
+		{
+			bool inLayout = _inLayout;
+			_inLayout = true;
+			try
+			{
+				LayoutRoot(g);
+			}
+			finally
+			{
+				_inLayout = inLayout;
+			}
+		}
+
+		private void LayoutRoot(Graphics g)
 		{
 			int bw = BorderWidth;
 			Size client = ClientSize;
