@@ -61,13 +61,8 @@ namespace C1.Framework
 			}
 			Size s = GetSize(img, r.Size, scaling, true);
 			Rectangle dst = new Rectangle(r.X + (r.Width - s.Width) / 2, r.Y + (r.Height - s.Height) / 2, s.Width, s.Height);
-			switch (align)
-			{
-				case ImageAlignment.Left: dst.X = r.X; break;
-				case ImageAlignment.Right: dst.X = r.Right - s.Width; break;
-				case ImageAlignment.Top: dst.Y = r.Y; break;
-				case ImageAlignment.Bottom: dst.Y = r.Bottom - s.Height; break;
-			}
+			if (align == ImageAlignment.Left)
+				dst.X = flip ? r.Right - s.Width : r.X;
 			if (flip)
 			{
 				GraphicsState state = g.Save();

@@ -24,10 +24,8 @@ namespace C1.Framework
 	{
 		Center,
 		MiddleCenter = Center,
+		/// <summary>At the left (right in right-to-left elements), centered vertically.</summary>
 		Left,
-		Right,
-		Top,
-		Bottom,
 	}
 
 	/// <summary>
