@@ -35,6 +35,7 @@ namespace C1.Framework
 		private Size _scrollSize;
 		private bool _scrollTrack = true;
 		private int _updating;
+		private bool _inLayout;
 		private bool _showToolTips;
 		private C1SuperTooltipBase _innerTooltip;
 		private string _toolTipText;
@@ -268,7 +269,8 @@ namespace C1.Framework
 		/// <summary>Called by the elements when they need a new layout.</summary>
 		internal void OnElementDirty()
 		{
-			if (_updating == 0)
+			// sizes set while the tree is laid out must not ask for another paint
+			if (_updating == 0 && !_inLayout)
 				Invalidate();
 		}
 
@@ -286,6 +288,20 @@ namespace C1.Framework
 		}
 
 		private void PerformElementLayout(Graphics g)
+		{
+			bool inLayout = _inLayout;
+			_inLayout = true;
+			try
+			{
+				LayoutRoot(g);
+			}
+			finally
+			{
+				_inLayout = inLayout;
+			}
+		}
+
+		private void LayoutRoot(Graphics g)
 		{
 			int bw = BorderWidth;
 			Size client = ClientSize;
@@ -621,6 +637,8 @@ namespace C1.Framework
 				return;
 			_toolTipText = text;
 			EffectiveTooltip.SetToolTipInt(this, text);
+			if (!string.IsNullOrEmpty(text))
+				EffectiveTooltip.RestartHover(this);
 		}
 
 		public void HideToolTip()
