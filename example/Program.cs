@@ -41,6 +41,12 @@ namespace Example
 
         static void AddControls(Form form)
         {
+            // a split form: folders at the left, output at the bottom, the document fills the rest
+            var split = new C1.Win.SplitContainer.C1SplitContainer { Dock = DockStyle.Fill };
+            split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Folders", Dock = C1.Win.SplitContainer.PanelDockStyle.Left, SizeRatio = 30, Collapsible = true });
+            split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Output", Dock = C1.Win.SplitContainer.PanelDockStyle.Bottom, SizeRatio = 35 });
+            split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Document" });
+            form.Controls.Add(split);
         }
     }
 }

@@ -14,6 +14,7 @@ namespace C1.Win.SplitContainer
 	{
     private Color _color;
     private byte _alpha;
+    private static readonly bool s_popup = Environment.OSVersion.Platform == PlatformID.Win32NT;
 
     public SplitterWindow(Color color, double opacity)
     {
@@ -34,6 +35,28 @@ namespace C1.Win.SplitContainer
     protected override void OnPaint(PaintEventArgs e)
     {
       e.Graphics.Clear(_color);
+    }
+
+    /// <summary>
+    /// The screen bounds of the window. Without user32 (Mono) the popup style is not honoured and
+    /// the window is a child of the container, so they are set in the container's coordinates.
+    /// </summary>
+    public new Rectangle Bounds
+    {
+      get { return base.Bounds; }
+      set { base.Bounds = s_popup || Parent == null ? value : Parent.RectangleToClient(value); }
+    }
+
+    protected override void OnParentChanged(EventArgs e)
+    {
+      base.OnParentChanged(e);
+      if (!s_popup && Parent != null)
+      {
+        // The bounds set before the parent are screen bounds; as a child it goes in front of the
+        // panels.
+        base.Bounds = Parent.RectangleToClient(base.Bounds);
+        BringToFront();
+      }
     }
 
 		#region Win32 Code
