@@ -117,6 +117,28 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void BottomPanelGrowsLiveWhenItsSplitterIsDraggedUp()
+        {
+            C1SplitterPanel left, bottom, fill;
+            using (var sc = Create(out left, out bottom, out fill))
+            {
+                bottom.ResizeWhileDragging = true;
+                Func<Point> splitter = () => Center(sc.GetBounds(Find<XSplitterH>(sc.Element, s => s.Panel == bottom)));
+                Point p = splitter();
+                sc.Down(p);
+                sc.Drag(new Point(p.X, p.Y - 60));
+                // resized while the button is still held
+                Assert.Equal(177 + 60, bottom.Bounds.Height);
+                Assert.Equal(177 - 60, fill.Bounds.Height);
+                // the fill panel keeps its minimum height
+                sc.Drag(new Point(p.X, 0));
+                sc.Up(new Point(p.X, 0));
+                Assert.Equal(fill.MinHeight, fill.Bounds.Height + 21);
+                Assert.Equal(400, bottom.Bounds.Bottom);
+            }
+        }
+
+        [Fact]
         public void CollapsingHandleHidesThePanelAndRestoresIt()
         {
             C1SplitterPanel left, bottom, fill;
