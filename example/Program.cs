@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace Example
 {
     // A caller of the library: builds a form with the library's controls and shows it.
-    // With a file name as argument, it draws the form into that PNG file and exits.
+    // With a file name as argument, it saves a screenshot of the form into that PNG file and exits.
     static class Program
     {
         [STAThread]
@@ -27,9 +27,15 @@ namespace Example
             if (args.Length > 0)
             {
                 form.Show();
+                for (int i = 0; i < 20; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(25);
+                }
                 using (var bmp = new Bitmap(form.Width, form.Height))
                 {
-                    form.DrawToBitmap(bmp, new Rectangle(Point.Empty, form.Size));
+                    using (var g = Graphics.FromImage(bmp))
+                        g.CopyFromScreen(form.Location, Point.Empty, form.Size);
                     bmp.Save(args[0], System.Drawing.Imaging.ImageFormat.Png);
                 }
                 form.Close();
