@@ -89,5 +89,31 @@ namespace C1.Tests
                 Assert.Equal(string.Empty, tip.GetToolTip(icon));
             }
         }
+
+        [Fact]
+        public void ErrorProviderShowsTheErrorsOfItsDataSource()
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("Name");
+            table.Rows.Add("");
+            table.Rows[0].SetColumnError("Name", "Required");
+
+            using (var parent = new Form { Width = 300, Height = 100, ShowInTaskbar = false })
+            using (var provider = new C1SuperErrorProvider())
+            {
+                var box = new TextBox { Left = 10, Top = 10, Width = 100 };
+                parent.Controls.Add(box);
+                box.DataBindings.Add("Text", table, "Name");
+                parent.Show();
+
+                provider.ContainerControl = parent;
+                provider.DataSource = table;
+
+                Assert.Equal("Required", provider.GetError(box));
+                table.Rows[0].ClearErrors();
+                provider.UpdateBinding();
+                Assert.Equal(string.Empty, provider.GetError(box));
+            }
+        }
     }
 }
