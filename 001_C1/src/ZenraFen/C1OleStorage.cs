@@ -1,21 +1,28 @@
 #region using
 using System;
 using System.Runtime.InteropServices;
-using System.Runtime.InteropServices.ComTypes;
 using System.IO;
+using OpenMcdf;
 #endregion
 
 namespace C1.ZenraFen
 {
     /// <summary>
     /// Defines methods that converts a stream to a storage.
+    /// ole32 compound files exist only on Windows: the storage is read and written through
+    /// OpenMcdf; the ole32 declarations below are kept for reference.
     /// </summary>
     class C1OleStorage : IDisposable
     {
         /// <summary>
         /// Root storage. Every factory ensures it is non-null, and Dispose releases it.
         /// </summary>
-        UCOMIStorage _stg;
+        RootStorage _stg;
+
+        /// <summary>
+        /// HRESULT of a missing stream, the error the callers test for.
+        /// </summary>
+        const int STG_E_FILENOTFOUND = unchecked((int)0x80030002);
 
         /// <summary>
         /// These return an HRESULT. Callers treat any non-zero result, or a null storage, as
@@ -51,7 +58,7 @@ namespace C1.ZenraFen
         /// Private, so instances come only from the factories, which throw rather than wrap a null
         /// storage.
         /// </summary>
-        private C1OleStorage(UCOMIStorage stg)
+        private C1OleStorage(RootStorage stg)
         {
             _stg = stg;
         }
@@ -67,12 +74,16 @@ namespace C1.ZenraFen
         /// </returns>
         internal static C1OleStorage Open(string fileName)
         {
-            // STGM_READ and STGM_DIRECT are 0, so this opens read-only in direct mode with only
-            // the priority bit set.
-            var mode = STGM_PRIORITY;
-            UCOMIStorage stg = null;
-            if (StgOpenStorage(fileName, IntPtr.Zero, mode,
-                                       IntPtr.Zero, 0, out stg) != 0 || stg == null)
+            // The file is opened read-only.
+            RootStorage stg = null;
+            try
+            {
+                stg = RootStorage.OpenRead(fileName);
+            }
+            catch (OpenMcdf.FileFormatException)
+            {
+            }
+            if (stg == null)
             {
                 throw new IOException(Strings.CannotOpenStorageFile);
             }
@@ -91,11 +102,9 @@ namespace C1.ZenraFen
         /// </returns>
         internal static C1OleStorage Create(string fileName)
         {
-            // STGM_CREATE replaces an existing file of the same name. Exclusive sharing is paired
-            // with read-write access.
-            var mode = STGM_READWRITE | STGM_SHARE_EXCLUSIVE | STGM_CREATE;
-            UCOMIStorage stg = null;
-            if (StgCreateDocfile(fileName, mode, 0, out stg) != 0 || stg == null)
+            // An existing file of the same name is replaced.
+            RootStorage stg = RootStorage.Create(fileName);
+            if (stg == null)
             {
                 throw new IOException(Strings.CannotCreateStorageFile);
             }
@@ -114,12 +123,16 @@ namespace C1.ZenraFen
         /// </returns>
         internal static C1OleStorage Open(Stream stream)
         {
-            var mode = STGM_PRIORITY;
-            UCOMIStorage stg = null;
-            // The stream is wrapped as ILockBytes. The null argument means there is no priority
-            // storage.
-            if (StgOpenStorageOnILockBytes(new LockByteStream(stream), null, mode,
-                                                 IntPtr.Zero, 0, out stg) != 0 || stg == null)
+            RootStorage stg = null;
+            // The caller's stream stays open when the storage is disposed.
+            try
+            {
+                stg = RootStorage.Open(stream, StorageModeFlags.LeaveOpen);
+            }
+            catch (OpenMcdf.FileFormatException)
+            {
+            }
+            if (stg == null)
             {
                 throw new IOException(Strings.CannotOpenStorageFile);
             }
@@ -138,9 +151,8 @@ namespace C1.ZenraFen
         /// </returns>
         internal static C1OleStorage Create(Stream stream)
         {
-            var mode = STGM_READWRITE | STGM_SHARE_EXCLUSIVE | STGM_CREATE;
-            UCOMIStorage stg = null;
-            if (StgCreateDocfileOnILockBytes(new LockByteStream(stream), mode, 0, out stg) != 0 || stg == null)
+            RootStorage stg = RootStorage.Create(stream, OpenMcdf.Version.V3, StorageModeFlags.LeaveOpen);
+            if (stg == null)
             {
                 throw new IOException(Strings.CannotCreateStorageStream);
             }
@@ -148,19 +160,19 @@ namespace C1.ZenraFen
         }
 
         /// <summary>
-        /// Commit errors are swallowed so the COM object is always released. Call only once,
+        /// Flush errors are swallowed so the storage is always released. Call only once,
         /// because _stg is null afterwards.
         /// </summary>
         public void Dispose()
         {
             try
             {
-                _stg.Commit(0);
+                _stg.Flush(true);
             }
             catch (Exception)
             {
             }
-            Marshal.FinalReleaseComObject(_stg);
+            _stg.Dispose();
             _stg = null;
         }
 
@@ -171,11 +183,12 @@ namespace C1.ZenraFen
         /// <returns>Returns C1OleStream if succeded, or throws a System.ArgumentException if failed.</returns>
         internal C1OleStream CreateStream(string streamName)
         {
-            // Same mode as for the root, so an existing stream with this name is replaced.
-            const int mode = STGM_READWRITE | STGM_SHARE_EXCLUSIVE | STGM_CREATE;
+            // An existing stream with this name is replaced.
+            if (_stg.ContainsEntry(streamName))
+                _stg.Delete(streamName);
 
-            IStream stream = null;
-            if (_stg.CreateStream(streamName, mode, 0, 0, out stream) != 0 || stream == null)
+            CfbStream stream = _stg.CreateStream(streamName);
+            if (stream == null)
             {
                 throw new ArgumentException(string.Format("{0} ({1}).", Strings.CannotCreateStream, streamName));
             }
@@ -189,9 +202,13 @@ namespace C1.ZenraFen
         /// <returns>Returns C1OleStream if succeded, or throws a System.ArgumentException if failed.</returns>
         internal C1OleStream OpenStream(string streamName)
         {
-            IStream stream = null;
-            // STGM_READ is 0, so this opens the stream read-only with exclusive sharing.
-            if (_stg.OpenStream(streamName, IntPtr.Zero, STGM_SHARE_EXCLUSIVE, 0, out stream) != 0 || stream == null)
+            CfbStream stream = null;
+            // A missing stream is reported as ole32 reports it (STG_E_FILENOTFOUND).
+            if (!_stg.TryOpenStream(streamName, out stream))
+            {
+                throw new COMException(string.Format("{0} ({1}).", Strings.CannotOpenStream, streamName), STG_E_FILENOTFOUND);
+            }
+            if (stream == null)
             {
                 throw new ArgumentException(string.Format("{0} ({1}).", Strings.CannotOpenStream, streamName));
             }
