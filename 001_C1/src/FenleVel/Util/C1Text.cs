@@ -663,6 +663,7 @@ namespace C1.FenleVel.Util
 		private IntPtr _measurementDc = IntPtr.Zero;
         public IntPtr MeasurementDc { get { return _measurementDc; } }
         private int _textIndent;
+        private int m_FirstLineY;
 		#region Draw Text
 
 		private void DrawLine(IntPtr dc, int lineIndex, float dcDpiX, float dcDpiY, int X, int Y, Rectangle clip,
@@ -805,7 +806,7 @@ namespace C1.FenleVel.Util
 						backColor = Utils.FromWpfColor(range.Item.Style.GetBackColor(Context));
 						if (Utils.IsColorEmpty(backColor))
 						{
-							SolidBrush brush = range.Item.Style.GetPropValue(StylePropIds.BackColor, Context) as SolidBrush;
+							SolidBrush brush = range.Item.Style.GetPropValue(Style.c_propBrush, Context) as SolidBrush;
 							if (brush != null)
 								backColor = brush.Color;
 						}
@@ -1334,7 +1335,7 @@ namespace C1.FenleVel.Util
 
 		#region Base Methods
 
-		protected override void InternalDraw(C1.Util.Win.GraphicsUtils.GdiDc dc, int X, int Y, System.Drawing.Rectangle clip)
+		protected override void InternalDraw(GraphicsUtils.GdiDc dc, int X, int Y, System.Drawing.Rectangle clip)
 		{
 			C1Hyperlink priorHyperlink = null;
 			for (int lineIndex = 0; lineIndex < Lines.Count; lineIndex++)
@@ -2091,7 +2092,7 @@ namespace C1.FenleVel.Util
 
 			private void CalculateFontParams(C1Text c1Text)
 			{
-				LengthAbs charSpacing = Style.GetPropValue(StylePropIds.CharSpacing, c1Text.Context) as LengthAbs;
+				LengthAbs charSpacing = Style.GetPropValue(Style.c_propCharSpacing, c1Text.Context) as LengthAbs;
 				if (charSpacing == null || charSpacing.IsEmpty)
                     CharSpacing = 0;
 				else
