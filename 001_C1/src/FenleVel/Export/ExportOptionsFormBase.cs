@@ -210,7 +210,7 @@ namespace C1.FenleVel.Export
             }
             // None means the format stores no document properties, so the dialog would have
             // nothing to edit.
-            if (this.ExportProvider.SupportedDocumentInfoFields == SupportedDocumentInfoFields.None)
+            if (this.ExportProvider.SupportedDocumentInfoFields == DocumentInfoFields.None)
             {
                 return false;
             }

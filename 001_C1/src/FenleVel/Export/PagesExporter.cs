@@ -28,5 +28,21 @@ namespace C1.FenleVel.Export
 			// their ProcessPage override.
 			this.EnumeratePages();
 		}
+
+		/// <summary>
+		/// Gets the name of the file of a page. A single page goes to the output file itself;
+		/// otherwise the page number is appended to the name: "report.png" gives "report1.png",
+		/// "report2.png" and so on.
+		/// </summary>
+		/// <param name="pageNo">The page number.</param>
+		/// <returns>The file name.</returns>
+		protected string GetPageFileName(int pageNo)
+		{
+			if (Range.PageCount <= 1)
+				return OutputFileName;
+			string dir = System.IO.Path.GetDirectoryName(OutputFileName);
+			string name = System.IO.Path.GetFileNameWithoutExtension(OutputFileName) + pageNo.ToString() + System.IO.Path.GetExtension(OutputFileName);
+			return string.IsNullOrEmpty(dir) ? name : System.IO.Path.Combine(dir, name);
+		}
 	}
 }

@@ -5,6 +5,7 @@ using C1.FenleVel.Util;
 using C1.FenleVel.Localization;
 using C1.FenleVel.Export;
 using C1.TorveRex;
+using Strings = C1.FenleVel.Localization.Strings;
 
 namespace C1.FenleVel.Export
 {

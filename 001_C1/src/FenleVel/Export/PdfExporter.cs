@@ -8,6 +8,7 @@ using System.Resources;
 using System.Drawing.Imaging;
 using C1.FenleVel.Localization;
 using C1.TorveRex;
+using Strings = C1.FenleVel.Localization.Strings;
 
 namespace C1.FenleVel.Export
 {
