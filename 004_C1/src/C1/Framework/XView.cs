@@ -19,10 +19,12 @@ namespace C1.Framework
 	public class XView : Control
 	{
 		private Element _root;
+		private readonly XViewElement _rootHost;
 		private Element _hovered;
 		private Element _captured;
 		private Element _focused;
 		private Element _mouseDownElement;
+		private bool _viewCaptured;
 		private List<Element> _hotChain = new List<Element>();
 		private AutoSizeElement _autoSizeElement;
 		private TextRenderingHint _textRenderingHint = TextRenderingHint.SystemDefault;
@@ -33,12 +35,14 @@ namespace C1.Framework
 		private Size _scrollSize;
 		private bool _scrollTrack = true;
 		private int _updating;
+		private bool _inLayout;
 		private bool _showToolTips;
 		private C1SuperTooltipBase _innerTooltip;
 		private string _toolTipText;
 
 		public XView()
 		{
+			_rootHost = new XViewElement(this);
 			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
 		}
 
@@ -54,13 +58,17 @@ namespace C1.Framework
 				if (_root == value)
 					return;
 				if (_root != null)
+				{
 					_root.SetHost(null);
+					_rootHost.Children.Remove(_root);
+				}
 				ClearHot();
 				_captured = null;
 				_focused = null;
 				_root = value;
 				if (_root != null)
 				{
+					_rootHost.Children.Add(_root);
 					_root.SetHost(this);
 					_root.RightToLeft = RightToLeft == RightToLeft.Yes;
 					_root.SetDirty(true, false);
@@ -261,7 +269,8 @@ namespace C1.Framework
 		/// <summary>Called by the elements when they need a new layout.</summary>
 		internal void OnElementDirty()
 		{
-			if (_updating == 0)
+			// sizes set while the tree is laid out must not ask for another paint
+			if (_updating == 0 && !_inLayout)
 				Invalidate();
 		}
 
@@ -279,6 +288,20 @@ namespace C1.Framework
 		}
 
 		private void PerformElementLayout(Graphics g)
+		{
+			bool inLayout = _inLayout;
+			_inLayout = true;
+			try
+			{
+				LayoutRoot(g);
+			}
+			finally
+			{
+				_inLayout = inLayout;
+			}
+		}
+
+		private void LayoutRoot(Graphics g)
 		{
 			int bw = BorderWidth;
 			Size client = ClientSize;
@@ -454,24 +477,32 @@ namespace C1.Framework
 				}
 			_mouseDownElement = el;
 			el.OnMouseDown(e);
+			// the pressed element keeps the mouse until the button is released (a drag goes on
+			// outside it), unless it took the capture itself
+			_viewCaptured = _captured == null && e.Button == MouseButtons.Left;
+			if (_viewCaptured)
+				CapturedElement = el;
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
+			Element el = HitTest(e.Location);
+			Element down = _mouseDownElement;
+			_mouseDownElement = null;
 			if (_captured != null)
 			{
-				_mouseDownElement = null;
 				Element c = _captured;
 				c.OnMouseUp(e);
 				if (_captured == c)
 					CapturedElement = null;
+				// a press and release on the same element that the view captured for it is a
+				// click (a button that captured the mouse itself clicks in its own OnMouseUp)
+				if (_viewCaptured && c == down && c == el)
+					c.OnClick(e);
 				CheckHover();
 				return;
 			}
-			Element el = HitTest(e.Location);
-			Element down = _mouseDownElement;
-			_mouseDownElement = null;
 			if (el != null)
 			{
 				el.OnMouseUp(e);
@@ -606,6 +637,8 @@ namespace C1.Framework
 				return;
 			_toolTipText = text;
 			EffectiveTooltip.SetToolTipInt(this, text);
+			if (!string.IsNullOrEmpty(text))
+				EffectiveTooltip.RestartHover(this);
 		}
 
 		public void HideToolTip()
