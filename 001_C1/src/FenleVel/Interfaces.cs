@@ -282,7 +282,7 @@ namespace C1.FenleVel
 	/// <summary>
 	/// An object whose split behaviour is tracked while a fragment is split between pages.
 	/// </summary>
-	internal interface ISplitBehaviorObject
+	public interface ISplitBehaviorObject
 	{
 		RenderObject RenderObject { get; }
 		RectangleD GetPageBounds(RenderFragment rf);
@@ -387,7 +387,7 @@ namespace C1.FenleVel
 	/// <summary>
 	/// Draws a metafile in place of <see cref="Graphics.DrawImage(Image, float, float, float, float)"/>.
 	/// </summary>
-	internal interface IMetafilePainter
+	public interface IMetafilePainter
 	{
 		void DrawMetafile(Graphics graphics, Metafile metafile, float x, float y, float width, float height);
 	}
