@@ -238,6 +238,37 @@ namespace C1.FenleVel
 		DocumentLocation GetPageDocumentLocation(int pageIndex);
 	}
 
+
+	/// <summary>
+	/// A report that renders into a <see cref="TelviLor"/>; a <see cref="C1MultiDocument"/> item
+	/// generates it in two passes (the second knows the page numbers of the whole multi-document).
+	/// </summary>
+	public interface IC1Report : IDisposable
+	{
+		/// <summary>Gets or sets the document the report renders into.</summary>
+		TelviLor C1DocumentInternal { get; set; }
+		/// <summary>Gets a value indicating whether the report has been rendered.</summary>
+		bool IsGenerated { get; }
+		/// <summary>Gets or sets the number of the first page.</summary>
+		int StartPageNo { get; set; }
+		/// <summary>Gets or sets the total page count used by the second pass.</summary>
+		int PageCount { get; set; }
+		/// <summary>Occurs while a long operation (rendering) is in progress.</summary>
+		event C1.Win.LongOperationEventHandler LongOperation;
+		/// <summary>Occurs when pages are added to the document.</summary>
+		event ReportPagesAddedEventHandler PagesAdded;
+		/// <summary>Asks the user for the report parameters; false if cancelled.</summary>
+		bool PrepareParameters();
+		/// <summary>Gets a value indicating whether the report has parameters asked in a dialog.</summary>
+		bool HasDialogParameters();
+		/// <summary>Renders the pages of the report.</summary>
+		void RenderFirstPass();
+		/// <summary>Renders the report again, with the page numbering known.</summary>
+		void RenderSecondPass();
+		/// <summary>Frees what rendering kept.</summary>
+		void Cleanup();
+	}
+
 	/// <summary>
 	/// Gives the format version written into a serialized document.
 	/// </summary>
@@ -331,6 +362,7 @@ namespace C1.FenleVel
 		void BaseSplitHorzContent(RenderFragment newFragment, SplitParams p);
 		void BaseSplitVertContent(RenderFragment newFragment, SplitParams p);
 		C1TextBase BuildC1Text(bool drawing);
+		RectangleD GetTextRunPosition(int lineIdx, int lineRangeIdx, int startPos, int len, float targetDpi);
 	}
 
 	/// <summary>

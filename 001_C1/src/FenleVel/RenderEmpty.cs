@@ -13,7 +13,7 @@ namespace C1.FenleVel
     /// Initializes a new instance of the <see cref="C1.FenleVel.RenderEmpty" /> class.
     /// </summary>
     public RenderEmpty()
-      : this(null)
+      : this((TelviLor)null)
     {
     }
 
@@ -23,7 +23,7 @@ namespace C1.FenleVel
     /// <param name="width">The width.</param>
     /// <param name="height">The height.</param>
     public RenderEmpty(Unit width, Unit height)
-      : this(null)
+      : this((TelviLor)null)
     {
       // Properties are set after the base constructor so they override the Unit.Empty defaults
       // below.
@@ -36,7 +36,7 @@ namespace C1.FenleVel
     /// </summary>
     /// <param name="height">The height.</param>
     public RenderEmpty(Unit height)
-      : this(null)
+      : this((TelviLor)null)
     {
       Height = height;
     }
@@ -56,7 +56,7 @@ namespace C1.FenleVel
     /// </summary>
     /// <param name="brk">The break behavior.</param>
     public RenderEmpty(BreakEnum brk)
-      : this(null)
+      : this((TelviLor)null)
     {
       // Lets an empty block serve only to force a break after it.
       BreakAfter = brk;

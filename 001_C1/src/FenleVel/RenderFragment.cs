@@ -3788,7 +3788,7 @@ namespace C1.FenleVel
         }
 
 		// measure text of the fragment to get the position of the texts which the specified index are indicated
-        internal RectangleD GetTextRunPosition(int lineIdx, int lineRangeIdx, int startPos, int len, float targetDpi)
+        public RectangleD GetTextRunPosition(int lineIdx, int lineRangeIdx, int startPos, int len, float targetDpi)
 		{
 			using (C1TextBase t = ((IRenderTextFragment)this).BuildC1Text(true))
 			{

@@ -54,7 +54,7 @@ namespace C1.FenleVel
     /// <summary>
     /// Initializes a new instance of the <see cref="C1.FenleVel.RenderImage"/> class.
     /// </summary>
-    public RenderImage() : this(null)
+    public RenderImage() : this((TelviLor)null)
     {
     }
     

@@ -22,7 +22,7 @@ namespace C1.FenleVel
 	/// </summary>
 	[C1ClassSerialization(true)]
 	public abstract class RenderObject : IStyleOwner, IDocumentTreeNode, ICollectionOwner, IOwnedCollectionItem,
-		IScriptContext, IResolvedInfoOwner, IDataBindingOwner, ISplitBehaviorObject, IC1NativeSerializable
+		IDocumentLocation, IScriptContext, IResolvedInfoOwner, IDataBindingOwner, ISplitBehaviorObject, IC1NativeSerializable
 	{
 		#region Flags
 
@@ -33,10 +33,6 @@ namespace C1.FenleVel
 		/// </summary>
 		internal const int c_flgCanSplitVert = 0x0001;
 		internal const int c_flgCanSplitHorz = 0x0002;
-		/// <summary>The object is being resolved (guards against resolving it twice at once).</summary>
-		internal const int c_flgResolving = 0x0004;
-		/// <summary>The data binding of the object was resolved (copies made).</summary>
-		internal const int c_flgDataBindingResolved = 0x0008;
 
 		#endregion
 
@@ -85,8 +81,9 @@ namespace C1.FenleVel
 		private VisibilityEnum _visibility = VisibilityEnum.Visible;
 		[XmlAttribute("Clip")]
 		private bool _clip;
+		[C1Reference]
 		[XmlAttribute("KeepTogether")]
-		private bool _keepTogether;
+		private RenderObject _keepTogether;
 
 		[XmlElement("LayoutChangeBefore")]
 		private LayoutChangeBase _layoutChangeBefore;
@@ -141,6 +138,12 @@ namespace C1.FenleVel
 		private RenderFragmentCollection _fragments;
 		private RenderFragment _mainFragment;
 		private FragmentResolvedInfo _resolvedInfo;
+		// The object is being resolved (guards against resolving it twice at once).
+		private bool _resolving;
+		// The data binding of the object was resolved (its copies are made).
+		private bool _dataBindingResolved;
+		// Progress is reported while the children are laid out (set on big generated objects).
+		private bool _fireProgressEvent;
 
 		#endregion
 
@@ -183,10 +186,10 @@ namespace C1.FenleVel
 		{
 			writer.WriteStringPropIfNotEmpty(c_pidName, _name);
 			writer.WriteIntProp(c_pidId, _id, 0);
-			writer.WriteObjectProp(c_pidX, _x);
-			writer.WriteObjectProp(c_pidY, _y);
-			writer.WriteObjectProp(c_pidWidth, _width);
-			writer.WriteObjectProp(c_pidHeight, _height);
+			writer.WriteStructProp(c_pidX, _x, Unit.Auto);
+			writer.WriteStructProp(c_pidY, _y, Unit.Auto);
+			writer.WriteStructProp(c_pidWidth, _width);
+			writer.WriteStructProp(c_pidHeight, _height);
 			writer.WriteIntProp(c_pidFlags, _flags);
 			writer.WriteIntProp(c_pidSplitVertBehavior, (int)_splitVertBehavior);
 			writer.WriteIntProp(c_pidSplitHorzBehavior, (int)_splitHorzBehavior);
@@ -194,7 +197,7 @@ namespace C1.FenleVel
 			writer.WriteIntProp(c_pidZOrder, _zOrder, 0);
 			writer.WriteIntProp(c_pidVisibility, (int)_visibility);
 			writer.WriteBoolProp(c_pidClip, _clip);
-			writer.WriteBoolProp(c_pidKeepTogether, _keepTogether);
+			writer.WriteRefProp(c_pidKeepTogether, _keepTogether);
 			writer.WriteIntProp(c_pidBordersSplitVertMode, (int)_bordersSplitVertMode);
 			writer.WriteIntProp(c_pidBordersSplitHorzMode, (int)_bordersSplitHorzMode);
 			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeBefore, _layoutChangeBefore, false, false);
@@ -203,9 +206,9 @@ namespace C1.FenleVel
 			writer.WriteStylePropIfNotEmpty(c_pidStyle, _style);
 			writer.WriteObjectPropIfNotNull(c_pidHyperlink, _hyperlink, false, false);
 			if (_anchors != null && _anchors.Count > 0)
-				writer.WriteObjectProp(c_pidAnchors, _anchors);
+				writer.WriteObjectProp(c_pidAnchors, _anchors, false, false);
 			if (_dataBinding != null && _dataBinding.Defined)
-				writer.WriteObjectProp(c_pidDataBinding, _dataBinding);
+				writer.WriteObjectProp(c_pidDataBinding, _dataBinding, false, false);
 			if (ShouldSerializeChildren())
 				writer.WriteListPropIfNotEmpty(c_pidChildren, _children, OwnedCollectionBaseSerializer.Instance, false);
 			writer.WriteObjectPropIfNotNull(c_pidUserData, _userData, false, false);
@@ -237,16 +240,16 @@ namespace C1.FenleVel
 					_id = reader.ReadInt();
 					break;
 				case c_pidX:
-					_x = (Unit)reader.ReadObject(_x, null, typeof(Unit));
+					reader.ReadStruct<Unit>(ref _x);
 					break;
 				case c_pidY:
-					_y = (Unit)reader.ReadObject(_y, null, typeof(Unit));
+					reader.ReadStruct<Unit>(ref _y);
 					break;
 				case c_pidWidth:
-					_width = (Unit)reader.ReadObject(_width, null, typeof(Unit));
+					reader.ReadStruct<Unit>(ref _width);
 					break;
 				case c_pidHeight:
-					_height = (Unit)reader.ReadObject(_height, null, typeof(Unit));
+					reader.ReadStruct<Unit>(ref _height);
 					break;
 				case c_pidFlags:
 					SetSerializeFlags(reader.ReadInt());
@@ -270,7 +273,7 @@ namespace C1.FenleVel
 					_clip = reader.ReadBool();
 					break;
 				case c_pidKeepTogether:
-					_keepTogether = reader.ReadBool();
+					reader.ReadRef(v => _keepTogether = (RenderObject)v);
 					break;
 				case c_pidBordersSplitVertMode:
 					_bordersSplitVertMode = (BordersSplitMode)reader.ReadInt();
@@ -300,7 +303,7 @@ namespace C1.FenleVel
 					_dataBinding = (C1DataBinding)reader.ReadObject(DataBinding, null, typeof(C1DataBinding));
 					break;
 				case c_pidChildren:
-					reader.ReadList(Children, OwnedCollectionBaseSerializer.Instance);
+					_children = (RenderObjectCollection)reader.ReadObject(Children, OwnedCollectionBaseSerializer.Instance, typeof(RenderObjectCollection));
 					break;
 				case c_pidUserData:
 					_userData = reader.ReadObject(null, null, null);
@@ -315,7 +318,7 @@ namespace C1.FenleVel
 					reader.ReadRef(v => _original = (RenderObject)v);
 					break;
 				case c_pidFragments:
-					reader.ReadList(Fragments, OwnedCollectionBaseSerializer.Instance);
+					_fragments = (RenderFragmentCollection)reader.ReadObject(Fragments, OwnedCollectionBaseSerializer.Instance, typeof(RenderFragmentCollection));
 					break;
 			}
 		}
@@ -524,7 +527,7 @@ namespace C1.FenleVel
 				if (source.HasAnchors)
 				{
 					foreach (C1Anchor a in source._anchors)
-						Anchors.Add(a.Clone());
+						Anchors.Add(new C1Anchor(a.Name, a.Description, a.UserData));
 				}
 			}
 
@@ -546,6 +549,15 @@ namespace C1.FenleVel
 						Children.Add(ro.Clone(assignDataBinding, true, assignAnchors, assignHyperlink));
 				}
 			}
+		}
+
+		/// <summary>
+		/// Assigns all the contents of a given render object to this render object.
+		/// </summary>
+		/// <param name="source">The object being assigned.</param>
+		public void AssignFrom(RenderObject source)
+		{
+			AssignFrom(source, true, true, true, true, true, true);
 		}
 
 		/// <summary>
@@ -929,10 +941,11 @@ namespace C1.FenleVel
 		}
 
 		/// <summary>
-		/// Gets or sets whether the object is kept on one page with the next one.
+		/// Gets or sets a sibling object kept on one page with this one (no page break falls
+		/// between them).
 		/// </summary>
-		[DefaultValue(false)]
-		public bool KeepTogether
+		[DefaultValue(null)]
+		public RenderObject KeepTogether
 		{
 			get { return _keepTogether; }
 			set { _keepTogether = value; }
@@ -1106,21 +1119,21 @@ namespace C1.FenleVel
 		}
 
 		/// <summary>
-		/// Gets the table row containing the object, or null.
+		/// Gets the ordinal of the table row containing the object, or -1.
 		/// </summary>
 		[Browsable(false)]
-		public TableRow TableRow
+		public int TableRow
 		{
-			get { return _tableCell == null ? null : _tableCell.Table.Rows[_tableCell.Row]; }
+			get { return _tableCell == null ? -1 : _tableCell.Row; }
 		}
 
 		/// <summary>
-		/// Gets the table column containing the object, or null.
+		/// Gets the ordinal of the table column containing the object, or -1.
 		/// </summary>
 		[Browsable(false)]
-		public TableCol TableCol
+		public int TableCol
 		{
-			get { return _tableCell == null ? null : _tableCell.Table.Cols[_tableCell.Col]; }
+			get { return _tableCell == null ? -1 : _tableCell.Col; }
 		}
 
 		#endregion
@@ -1159,11 +1172,76 @@ namespace C1.FenleVel
 			TelviLor doc = Document;
 			if (doc == null || string.IsNullOrEmpty(name))
 				return name;
+			int index = _anchors == null ? -1 : _anchors.IndexOf(anchor);
+			CalculatedAnchor calculated = (CalculatedAnchor)GetCalculatedValue(c_flgCVAnchors);
+			if (calculated != null && calculated[index] != null)
+				return calculated[index];
+
 			string result;
 			DependenciesEnum dependencies;
 			bool isScript;
-			doc.ScriptEngine.Format(name, context, false, out result, out dependencies, out isScript);
-			return isScript ? result : name;
+			doc.ScriptEngine.Format(name, Original ?? this, false, out result, out dependencies, out isScript);
+			if (!isScript)
+				return name;
+			// A name calculated from data is kept with the object, so each data copy keeps its own
+			// name after the data moved on.
+			if (index != -1 && (dependencies & DependenciesEnum.DependsOnData) != 0)
+			{
+				if (calculated == null)
+				{
+					calculated = new CalculatedAnchor(_anchors.Count);
+					CalculatedValues.SetPropValue(c_flgCVAnchors, calculated, true);
+				}
+				calculated[index] = result;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// The anchor names of an object calculated from its data (the names of its anchors whose
+		/// names are scripts), kept among its calculated values.
+		/// </summary>
+		internal class CalculatedAnchor : IC1NativeSerializable
+		{
+			private const int c_pidNames = 1;
+			private string[] _names;
+
+			internal CalculatedAnchor()
+			{
+			}
+
+			internal CalculatedAnchor(int count)
+			{
+				_names = new string[count];
+			}
+
+			/// <summary>
+			/// Gets or sets the calculated name of the anchor at an index (null if none).
+			/// </summary>
+			internal string this[int index]
+			{
+				get { return _names != null && index >= 0 && index < _names.Length ? _names[index] : null; }
+				set
+				{
+					if (_names == null || index >= _names.Length)
+						Array.Resize(ref _names, index + 1);
+					_names[index] = value;
+				}
+			}
+
+			void IC1NativeSerializable.Serialize(C1WriterBase writer)
+			{
+				writer.WriteStringArrayProp(c_pidNames, _names);
+			}
+
+			void IC1NativeSerializable.Deserialize(C1ReaderBase reader)
+			{
+				while (reader.ReadProp())
+				{
+					if (reader.PropId == c_pidNames)
+						_names = reader.ReadStringArray();
+				}
+			}
 		}
 
 		#endregion
@@ -1175,6 +1253,8 @@ namespace C1.FenleVel
 		/// from 0 up for their own values.
 		/// </summary>
 		internal const int c_flgCVLinkTarget = 21;
+		/// <summary>Index of the anchor names calculated from data (<see cref="CalculatedAnchor"/>).</summary>
+		internal const int c_flgCVAnchors = 22;
 
 		/// <summary>
 		/// Gets the values calculated (by scripts) for this object during generation.
@@ -1288,6 +1368,15 @@ namespace C1.FenleVel
 		}
 
 		/// <summary>
+		/// Evaluates the expressions of <paramref name="source"/> for this object into
+		/// <paramref name="dest"/>.
+		/// </summary>
+		internal void ResolveStyleProperties(Style source, Style dest)
+		{
+			Style.ResolveStyleProperties(this, source, dest);
+		}
+
+		/// <summary>
 		/// Returns whether an aggregate is used by the children of this object (in their texts or
 		/// data bindings).
 		/// </summary>
@@ -1374,12 +1463,12 @@ namespace C1.FenleVel
 		{
 			if (DataBindingMode == DataBindingModeEnum.None)
 			{
-				if (!GetFlag(c_flgDataBindingResolved))
+				if (!_dataBindingResolved)
 				{
-					SetFlag(c_flgDataBindingResolved, true);
+					_dataBindingResolved = true;
 					if (HasChildren)
 					{
-						foreach (RenderObject ro in _children.ToArray())
+						foreach (RenderObject ro in new List<RenderObject>(ToList(_children)))
 							ro.ResolveDataBinding(null, parentOutline);
 					}
 				}
@@ -1390,7 +1479,7 @@ namespace C1.FenleVel
 			{
 				_copies = new RenderObjectList();
 				AddDataBindingCopy(copiesParent, null, parentOutline);
-				SetFlag(c_flgDataBindingResolved, true);
+				_dataBindingResolved = true;
 			}
 			return _copies.Count > 0 ? _copies[0] : this;
 		}
@@ -1424,6 +1513,12 @@ namespace C1.FenleVel
 			}
 			else
 				AddCopy(CreateDataBindingCopy(parentOutline), copiesParent, cell);
+		}
+
+		private static IEnumerable<RenderObject> ToList(RenderObjectCollection collection)
+		{
+			foreach (RenderObject ro in collection)
+				yield return ro;
 		}
 
 		private void AddCopy(RenderObject copy, RenderObject copiesParent, TableCell cell)
@@ -1470,7 +1565,7 @@ namespace C1.FenleVel
 		{
 			if (!HasChildren)
 				return;
-			foreach (RenderObject ro in _children.ToArray())
+			foreach (RenderObject ro in new List<RenderObject>(ToList(_children)))
 			{
 				if (ro._tableCell != null)
 					continue;
@@ -1479,17 +1574,16 @@ namespace C1.FenleVel
 		}
 
 		/// <summary>
-		/// Resets the aggregates whose values run over the copies of a binding.
+		/// Gets the data binding scripts of the object see: its own (of its template for a copy), else
+		/// that of the closest bound parent.
 		/// </summary>
-		internal void ResetLinkedAggregates(C1DataBinding dataBinding)
+		internal C1DataBinding GetActiveDataBinding()
 		{
-			foreach (Aggregate aggregate in dataBinding.Document.DataSchema.Aggregates)
-			{
-				if (aggregate.Running == RunningEnum.Group && (aggregate.DataBinding == dataBinding || dataBinding.IsParentFor(aggregate.DataBinding)))
-					aggregate.ResetValue();
-				else if (aggregate.Running == RunningEnum.Page && ChildrenContainsAggregate(aggregate))
-					aggregate.ResetValue();
-			}
+			RenderObject ro = Original ?? this;
+			if (ro._dataBinding != null && ro._dataBinding.Defined)
+				return ro._dataBinding;
+			RenderObject parent = ro.Parent;
+			return parent == null ? null : parent.GetActiveDataBinding();
 		}
 
 		TelviLor IDataBindingOwner.GetDocument()
@@ -1720,9 +1814,9 @@ namespace C1.FenleVel
 		/// </summary>
 		internal void Resolve()
 		{
-			if (GetFlag(c_flgResolving))
+			if (_resolving)
 				return;
-			SetFlag(c_flgResolving, true);
+			_resolving = true;
 			try
 			{
 				RenderObject ro = ResolveDataBinding(null, null);
@@ -1741,7 +1835,7 @@ namespace C1.FenleVel
 			}
 			finally
 			{
-				SetFlag(c_flgResolving, false);
+				_resolving = false;
 			}
 		}
 
@@ -1784,7 +1878,7 @@ namespace C1.FenleVel
 			if (clearDataBinding)
 			{
 				_copies = null;
-				SetFlag(c_flgDataBindingResolved, false);
+				_dataBindingResolved = false;
 			}
 			if (clearCalculatedValues)
 				InternalClearCalculatedValues(clearDataBinding);
@@ -1793,6 +1887,52 @@ namespace C1.FenleVel
 				foreach (RenderObject ro in _children)
 					ro.ClearGeneratedInfo(clearDataBinding, clearCalculatedValues);
 			}
+		}
+
+		/// <summary>
+		/// Removes the fragments of the object and of its children, so it can be laid out again.
+		/// </summary>
+		internal void ClearFragments()
+		{
+			if (_fragments != null)
+				_fragments.Clear();
+			_mainFragment = null;
+			_resolvedInfo = null;
+			if (HasChildren)
+			{
+				foreach (RenderObject ro in _children)
+					ro.ClearFragments();
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether progress is reported while the children of the object are laid out.
+		/// </summary>
+		internal bool FireProgressEvent
+		{
+			get { return _fireProgressEvent; }
+			set { _fireProgressEvent = value; }
+		}
+
+		/// <summary>
+		/// Makes the object a layer of the page (watermark, overlay): it covers the whole page.
+		/// </summary>
+		private void InitAsLayer()
+		{
+			_x = Unit.Auto;
+			_y = Unit.Auto;
+			_width = new Unit(LengthRef.Predefined.ParentWidth);
+			_height = new Unit(LengthRef.Predefined.ParentHeight);
+		}
+
+		internal void InitAsWaterMark()
+		{
+			InitAsLayer();
+		}
+
+		internal void InitAsOverlay()
+		{
+			InitAsLayer();
 		}
 
 		/// <summary>
@@ -2068,11 +2208,7 @@ namespace C1.FenleVel
 
 		C1DataBinding IScriptContext.GetActiveDataBinding()
 		{
-			RenderObject ro = Original ?? this;
-			if (ro._dataBinding != null && ro._dataBinding.Defined)
-				return ro._dataBinding;
-			RenderObject parent = ro.Parent;
-			return parent == null ? null : ((IScriptContext)parent).GetActiveDataBinding();
+			return GetActiveDataBinding();
 		}
 
 		C1Hyperlink IScriptContext.Hyperlink
@@ -2083,6 +2219,59 @@ namespace C1.FenleVel
 		C1LinkTarget IScriptContext.LinkTarget
 		{
 			get { return GetLinkTarget(this); }
+		}
+
+		#endregion
+
+		#region IDocumentLocation
+
+		int IDocumentLocation.PageIndex
+		{
+			get
+			{
+				RenderFragment rf = GetLocationFragment();
+				return rf == null || rf.Page == null ? -1 : rf.Page.Index;
+			}
+		}
+
+		int IDocumentLocation.PageNo
+		{
+			get
+			{
+				RenderFragment rf = GetLocationFragment();
+				return rf == null || rf.Page == null ? -1 : rf.Page.PageNo;
+			}
+		}
+
+		RectangleD IDocumentLocation.Location
+		{
+			get
+			{
+				RenderFragment rf = GetLocationFragment();
+				return rf == null ? RectangleD.Empty : rf.BoundsOnPage;
+			}
+		}
+
+		UnitTypeEnum IDocumentLocation.LocationUnit
+		{
+			get { return Document.ResolvedUnit; }
+		}
+
+		float IDocumentLocation.LocationDpi
+		{
+			get { return Document.CreationDpi; }
+		}
+
+		/// <summary>
+		/// Gets the fragment that locates the object in the document: its first fragment, or that of
+		/// its first data binding copy.
+		/// </summary>
+		private RenderFragment GetLocationFragment()
+		{
+			RenderFragment rf = FirstFragment;
+			if (rf == null && _copies != null && _copies.Count > 0)
+				rf = _copies[0].FirstFragment;
+			return rf;
 		}
 
 		#endregion
