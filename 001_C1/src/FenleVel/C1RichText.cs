@@ -667,7 +667,7 @@ namespace C1.FenleVel
 		public void SetFont( Font font )
 		{
 			Win32.LOGFONT lf = new Win32.LOGFONT();
-			C1.Util.GraphicsUtils.ToLogFont( font, lf );
+			GraphicsUtils.ToLogFont( font, lf );
 
 			Win32.CHARFORMAT charFormat = new Win32.CHARFORMAT();
 			charFormat.bCharSet = lf.lfCharSet;
@@ -704,7 +704,7 @@ namespace C1.FenleVel
 		public void SetParagraphAlignment( ParagraphAlignment paragraphAlignment )
 		{
 			Win32.PARAFORMAT paraFormat = new Win32.PARAFORMAT();
-			paraFormat.cbSize = Marshal.SizeOf( paraFormat );
+			paraFormat.cbSize = (uint) Marshal.SizeOf( paraFormat );
 			paraFormat.wAlignment = (short) paragraphAlignment;
 			paraFormat.dwMask = Win32.PFM_ALIGNMENT;
 			Win32.SendMessageSetParaFormat( _rtfHwnd, Win32.EM_SETPARAFORMAT, (IntPtr) Win32.SCF_SELECTION, ref paraFormat );
@@ -730,7 +730,8 @@ namespace C1.FenleVel
 
 		public bool DetectUrls
 		{
-			set { Win32.SendMessage( _rtfHwnd, Win32.EM_AUTOURLDETECT, value ? (IntPtr) 1 : IntPtr.Zero, IntPtr.Zero ); }
+			get { return _detectUrls; }
+			set { _detectUrls = value; Win32.SendMessage( _rtfHwnd, Win32.EM_AUTOURLDETECT, value ? (IntPtr) 1 : IntPtr.Zero, IntPtr.Zero ); }
 		}
 
 		public IntPtr Handle

@@ -10,6 +10,21 @@ namespace C1.FenleVel
 	/// </summary>
 	public interface IImageAlign
 	{
+		ImageAlignHorzEnum AlignHorz { get; set; }
+		ImageAlignVertEnum AlignVert { get; set; }
+		bool KeepAspectRatio { get; set; }
+		bool StretchHorz { get; set; }
+		bool StretchVert { get; set; }
+		bool TileHorz { get; set; }
+		bool TileVert { get; set; }
+		string AlignHorzExpr { get; set; }
+		string AlignVertExpr { get; set; }
+		string KeepAspectRatioExpr { get; set; }
+		string StretchHorzExpr { get; set; }
+		string StretchVertExpr { get; set; }
+		string TileHorzExpr { get; set; }
+		string TileVertExpr { get; set; }
+
 		void ResetAll();
 
 		void ResetAlignHorz();

@@ -8,6 +8,15 @@ namespace C1.FenleVel
 	/// </summary>
 	public interface IOffsets
 	{
+		Unit Left { get; set; }
+		Unit Top { get; set; }
+		Unit Right { get; set; }
+		Unit Bottom { get; set; }
+		string LeftExpr { get; set; }
+		string TopExpr { get; set; }
+		string RightExpr { get; set; }
+		string BottomExpr { get; set; }
+
 		void ResetAll();
 
 		void ResetLeft();

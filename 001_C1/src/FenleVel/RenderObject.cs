@@ -1567,8 +1567,14 @@ namespace C1.FenleVel
 				return;
 			foreach (RenderObject ro in new List<RenderObject>(ToList(_children)))
 			{
+				// The object of a table cell goes into the same cell of the copied table.
 				if (ro._tableCell != null)
+				{
+					RenderTable table = copiesParent as RenderTable;
+					if (table != null)
+						ro.AddDataBindingCopy(null, table.Cells[ro._tableCell.Row, ro._tableCell.Col], parentOutline);
 					continue;
+				}
 				ro.AddDataBindingCopy(copiesParent, null, parentOutline);
 			}
 		}
@@ -1661,7 +1667,13 @@ namespace C1.FenleVel
 			get
 			{
 				if (_mainFragment == null)
+				{
+					// The script values and style expressions of the object are calculated before
+					// its fragment is built, so the fragment lays out what will be shown.
+					ResolveCalculatedValues();
+					ResolveStyles();
 					_mainFragment = InternalBuildFragment();
+				}
 				return _mainFragment;
 			}
 		}
@@ -1843,8 +1855,6 @@ namespace C1.FenleVel
 		{
 			if (_visibility == VisibilityEnum.Collapse)
 				return;
-			ResolveCalculatedValues();
-			ResolveStyles();
 			MainFragment.Resolve();
 		}
 
