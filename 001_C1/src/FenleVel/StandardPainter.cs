@@ -38,7 +38,7 @@
    protected override void DrawComboBoxButton(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state)
    {
     var rc = new Win32.RECT(bounds);
-    Win32.DrawFrameControl(dc.Dc, ref rc, Win32.ControlType.ScrollBar, Win32.MenuArrowState.ScrollDn | ControlStateToDFCS(state));
+    Win32.DrawFrameControl(dc.Dc, ref rc, Win32.ControlType.ScrollBar, (uint)Win32.MenuArrowState.ScrollDn | ControlStateToDFCS(state));
    }
 
    protected override void DrawComboBox(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state, Color backColor,
@@ -163,7 +163,7 @@
    protected override void DrawRadioButtonCheck(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state)
    {
     var rc = new Win32.RECT(bounds);
-    Win32.DrawFrameControl(dc.Dc, ref rc, Win32.ControlType.Button, Win32.MenuArrowState.Menu | ControlStateToDFCS(state));
+    Win32.DrawFrameControl(dc.Dc, ref rc, Win32.ControlType.Button, (uint)Win32.MenuArrowState.Menu | ControlStateToDFCS(state));
    }
   }
  }

@@ -200,7 +200,7 @@
      IntPtr dc = Win32.GetDC(IntPtr.Zero);
      try
      {
-      r = _xpTheme.GetBackgroundContentRect(CLASSES.EDIT, dc, (int)EDITTEXT.EP_EDITTEXT, (int)EDITTEXT.ETS_NORMAL, bounds);
+      r = _xpTheme.GetBackgroundContentRect(CLASSES.EDIT, dc, (int)EDITPARTS.EP_EDITTEXT, (int)EDITTEXT.ETS_NORMAL, bounds);
       res = new Rectangle(
        bounds.Left + Utils.Round((r.Left - bounds.Left) * zoomFactor),
        bounds.Top + Utils.Round((r.Top - bounds.Top) * zoomFactor),
@@ -222,7 +222,7 @@
    {
     // Partly transparent theme parts need the parent painted underneath first, or the corners keep
     // stale pixels.
-    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)EDITTEXT.EP_EDITTEXT, (int)ControlStateToEditState(state), CLASSES.EDIT))
+    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)EDITPARTS.EP_EDITTEXT, (int)ControlStateToEditState(state), CLASSES.EDIT))
      XPTheme.DrawParentBackground(controlHandle, dc.Dc, bounds);
    }
 
@@ -235,15 +235,15 @@
      if (borderVisible)
      {
       if (Utils.IsColorEmpty(backColor))
-       _xpTheme.DrawBackground(CLASSES.EDIT, dc.Dc, (int)EDITTEXT.EP_EDITTEXT, stateId, bounds);
+       _xpTheme.DrawBackground(CLASSES.EDIT, dc.Dc, (int)EDITPARTS.EP_EDITTEXT, stateId, bounds);
       else
       {
        // A custom back color fills the content area, then the XOR clip leaves that area out, so
        // the themed border paints around the fill without covering it.
-       Rectangle clipRectangle = _xpTheme.GetBackgroundContentRect(CLASSES.EDIT, dc.Dc, (int)EDITTEXT.EP_EDITTEXT, stateId, bounds);
+       Rectangle clipRectangle = _xpTheme.GetBackgroundContentRect(CLASSES.EDIT, dc.Dc, (int)EDITPARTS.EP_EDITTEXT, stateId, bounds);
        dc.FillRect(clipRectangle, backColor);
        dc.SetClipRegion(clipRectangle, GraphicsUtils.GdiDc.ClipData.Xor);
-       _xpTheme.DrawBackground(CLASSES.EDIT, dc.Dc, (int)EDITTEXT.EP_EDITTEXT, stateId, bounds);
+       _xpTheme.DrawBackground(CLASSES.EDIT, dc.Dc, (int)EDITPARTS.EP_EDITTEXT, stateId, bounds);
       }
      }
      else if (!Utils.IsColorEmpty(backColor))
@@ -255,7 +255,7 @@
 
    protected override void PrepareComboBoxButtonBackground(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state)
    {
-    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)COMBOBOX.CP_DROPDOWNBUTTON, (int)ControlStateToComboBoxState(state), CLASSES.COMBOBOX))
+    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)COMBOBOXPATS.CP_DROPDOWNBUTTON, (int)ControlStateToComboBoxState(state), CLASSES.COMBOBOX))
      XPTheme.DrawParentBackground(controlHandle, dc.Dc, bounds);
    }
 
@@ -264,7 +264,7 @@
     if (XPTheme.Available)
     {
      int stateId = (int)ControlStateToComboBoxState(state);
-     _xpTheme.DrawBackground(CLASSES.COMBOBOX, dc.Dc, (int)COMBOBOX.CP_DROPDOWNBUTTON, stateId, bounds);
+     _xpTheme.DrawBackground(CLASSES.COMBOBOX, dc.Dc, (int)COMBOBOXPATS.CP_DROPDOWNBUTTON, stateId, bounds);
     }
     else
      base.DrawComboBoxButton(controlHandle, dc, bounds, state);
@@ -272,7 +272,7 @@
 
    protected override void PrepareComboBoxBackground(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state)
    {
-    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)EDITTEXT.EP_EDITTEXT, (int)ControlStateToEditState(state), CLASSES.EDIT))
+    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)EDITPARTS.EP_EDITTEXT, (int)ControlStateToEditState(state), CLASSES.EDIT))
      XPTheme.DrawParentBackground(controlHandle, dc.Dc, bounds);
    }
 
@@ -289,23 +289,23 @@
       dc.FillRect(textBounds, SystemColors.Highlight);
       dc.DrawFocusRect(textBounds);
       DrawText(dc.Dc, textBounds, s, f, foreColor, (uint)Win32.DrawTextFormatFlags.VerticalCenter,
-       CLASSES.EDIT, (int)EDITTEXT.EP_EDITTEXT, (int)ControlStateToEditState(state), state);
+       CLASSES.EDIT, (int)EDITPARTS.EP_EDITTEXT, (int)ControlStateToEditState(state), state);
       dc.SetClipRegion(textBounds, GraphicsUtils.GdiDc.ClipData.Xor);
      }
      if (borderVisible)
      {
       if (Utils.IsColorEmpty(backColor))
       {
-       _xpTheme.DrawBackground(CLASSES.EDIT, dc.Dc, (int)EDITTEXT.EP_EDITTEXT, stateId, bounds);
+       _xpTheme.DrawBackground(CLASSES.EDIT, dc.Dc, (int)EDITPARTS.EP_EDITTEXT, stateId, bounds);
        // Unfocused text is drawn after the themed background here, because a background drawn
        // afterwards would cover it.
        if (drawText && (state & ControlStateEnum.Focused) == 0)
         DrawText(dc.Dc, textBounds, s, f, foreColor, (uint)Win32.DrawTextFormatFlags.VerticalCenter,
-         CLASSES.EDIT, (int)EDITTEXT.EP_EDITTEXT, (int)ControlStateToEditState(state), state);
+         CLASSES.EDIT, (int)EDITPARTS.EP_EDITTEXT, (int)ControlStateToEditState(state), state);
       }
       else
       {
-       Rectangle clipRectangle = _xpTheme.GetBackgroundContentRect(CLASSES.EDIT, dc.Dc, (int)EDITTEXT.EP_EDITTEXT, stateId, bounds);
+       Rectangle clipRectangle = _xpTheme.GetBackgroundContentRect(CLASSES.EDIT, dc.Dc, (int)EDITPARTS.EP_EDITTEXT, stateId, bounds);
        dc.FillRect(clipRectangle, backColor);
        if (drawText)
        {
@@ -313,10 +313,10 @@
         // clipped out for the border pass.
         if ((state & ControlStateEnum.Focused) == 0)
          DrawText(dc.Dc, textBounds, s, f, foreColor, (uint)Win32.DrawTextFormatFlags.VerticalCenter,
-           CLASSES.EDIT, (int)EDITTEXT.EP_EDITTEXT, (int)ControlStateToEditState(state), state);
+           CLASSES.EDIT, (int)EDITPARTS.EP_EDITTEXT, (int)ControlStateToEditState(state), state);
         dc.SetClipRegion(clipRectangle, GraphicsUtils.GdiDc.ClipData.Xor);
        }
-       _xpTheme.DrawBackground(CLASSES.EDIT, dc.Dc, (int)EDITTEXT.EP_EDITTEXT, stateId, bounds);
+       _xpTheme.DrawBackground(CLASSES.EDIT, dc.Dc, (int)EDITPARTS.EP_EDITTEXT, stateId, bounds);
       }
      }
      else if (!Utils.IsColorEmpty(backColor))
@@ -328,7 +328,7 @@
 
    protected override void PrepareButtonBackground(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state)
    {
-    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)PUSHBUTTON.BP_PUSHBUTTON, (int)ControlStateToPushButtonState(state), CLASSES.BUTTON))
+    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)BUTTONPARTS.BP_PUSHBUTTON, (int)ControlStateToPushButtonState(state), CLASSES.BUTTON))
      XPTheme.DrawParentBackground(controlHandle, dc.Dc, bounds);
    }
 
@@ -338,7 +338,7 @@
     if (XPTheme.Available)
     {
      int stateId = (int)ControlStateToPushButtonState(state);
-     Rectangle contentArea = _xpTheme.GetBackgroundContentRect(CLASSES.BUTTON, dc.Dc, (int)PUSHBUTTON.BP_PUSHBUTTON, stateId, bounds);
+     Rectangle contentArea = _xpTheme.GetBackgroundContentRect(CLASSES.BUTTON, dc.Dc, (int)BUTTONPARTS.BP_PUSHBUTTON, stateId, bounds);
      // With a custom back color, the fill, the text and the focus rectangle are drawn first and
      // the content area is then clipped out, so the themed frame only paints around them.
      if (!Utils.IsColorEmpty(backColor))
@@ -346,12 +346,12 @@
       dc.FillRect(contentArea, backColor);
       contentArea.Inflate(-1, -1);
       DrawText(dc.Dc, contentArea, s, f, foreColor, (uint)Win32.DrawTextFormatFlags.WordBreak | ContentAlignmentToDT(textAlign),
-       CLASSES.BUTTON, (int)PUSHBUTTON.BP_PUSHBUTTON, stateId, state);
+       CLASSES.BUTTON, (int)BUTTONPARTS.BP_PUSHBUTTON, stateId, state);
       if ((state & ControlStateEnum.Focused) != 0)
        dc.DrawFocusRect(contentArea);
       dc.SetClipRegion(contentArea, GraphicsUtils.GdiDc.ClipData.Xor);
      }
-     _xpTheme.DrawBackground(CLASSES.BUTTON, dc.Dc, (int)PUSHBUTTON.BP_PUSHBUTTON, stateId, bounds);
+     _xpTheme.DrawBackground(CLASSES.BUTTON, dc.Dc, (int)BUTTONPARTS.BP_PUSHBUTTON, stateId, bounds);
      // Without a custom color the theme background is drawn first, and the text and focus go on
      // top. contentArea shrinks by one pixel in only one of the two branches, so the inset is
      // never applied twice.
@@ -359,7 +359,7 @@
      {
       contentArea.Inflate(-1, -1);
       DrawText(dc.Dc, contentArea, s, f, foreColor, (uint)Win32.DrawTextFormatFlags.WordBreak | ContentAlignmentToDT(textAlign),
-       CLASSES.BUTTON, (int)PUSHBUTTON.BP_PUSHBUTTON, stateId, state);
+       CLASSES.BUTTON, (int)BUTTONPARTS.BP_PUSHBUTTON, stateId, state);
       if ((state & ControlStateEnum.Focused) != 0)
        dc.DrawFocusRect(contentArea);
      }
@@ -370,7 +370,7 @@
 
    protected override void PrepareCheckBoxBackground(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state)
    {
-    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)BUTTON.BP_CHECKBOX, (int)ControlStateToCheckBoxState(state), CLASSES.BUTTON))
+    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)BUTTONPARTS.BP_CHECKBOX, (int)ControlStateToCheckBoxState(state), CLASSES.BUTTON))
      XPTheme.DrawParentBackground(controlHandle, dc.Dc, bounds);
    }
 
@@ -381,7 +381,7 @@
     // glyph, so the text color matches the glyph state.
     if (XPTheme.Available)
      DrawText(dc.Dc, bounds, s, f, foreColor, (uint)Win32.DrawTextFormatFlags.WordBreak | ContentAlignmentToDT(textAlign),
-      CLASSES.BUTTON, (int)BUTTON.BP_CHECKBOX, (int)ControlStateToCheckBoxState(state), state);
+      CLASSES.BUTTON, (int)BUTTONPARTS.BP_CHECKBOX, (int)ControlStateToCheckBoxState(state), state);
     else
      base.DrawCheckBoxText(controlHandle, dc, bounds, state, foreColor, s, f, textAlign);
    }
@@ -389,14 +389,14 @@
    protected override void DrawCheckBoxCheck(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state)
    {
     if (XPTheme.Available)
-     _xpTheme.DrawBackground(CLASSES.BUTTON, dc.Dc, (int)BUTTON.BP_CHECKBOX, (int)ControlStateToCheckBoxState(state), bounds);
+     _xpTheme.DrawBackground(CLASSES.BUTTON, dc.Dc, (int)BUTTONPARTS.BP_CHECKBOX, (int)ControlStateToCheckBoxState(state), bounds);
     else
      base.DrawCheckBoxCheck(controlHandle, dc, bounds, state);
    }
 
    protected override void PrepareRadioButtonBackground(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state)
    {
-    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)BUTTON.BP_RADIOBUTTON, (int)ControlStateToRadioButtonState(state), CLASSES.BUTTON))
+    if (_xpTheme.IsThemeBackgroundPartiallyTransparent((int)BUTTONPARTS.BP_RADIOBUTTON, (int)ControlStateToRadioButtonState(state), CLASSES.BUTTON))
      XPTheme.DrawParentBackground(controlHandle, dc.Dc, bounds);
    }
 
@@ -405,7 +405,7 @@
    {
     if (XPTheme.Available)
      DrawText(dc.Dc, bounds, s, f, foreColor, (uint)Win32.DrawTextFormatFlags.WordBreak | ContentAlignmentToDT(textAlign),
-      CLASSES.BUTTON, (int)BUTTON.BP_RADIOBUTTON, (int)ControlStateToRadioButtonState(state), state);
+      CLASSES.BUTTON, (int)BUTTONPARTS.BP_RADIOBUTTON, (int)ControlStateToRadioButtonState(state), state);
     else
      base.DrawRadioButtonText(controlHandle, dc, bounds, state, foreColor, s, f, textAlign);
    }
@@ -413,7 +413,7 @@
    protected override void DrawRadioButtonCheck(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state)
    {
     if (XPTheme.Available)
-     _xpTheme.DrawBackground(CLASSES.BUTTON, dc.Dc, (int)BUTTON.BP_RADIOBUTTON, (int)ControlStateToRadioButtonState(state), bounds);
+     _xpTheme.DrawBackground(CLASSES.BUTTON, dc.Dc, (int)BUTTONPARTS.BP_RADIOBUTTON, (int)ControlStateToRadioButtonState(state), bounds);
     else
      base.DrawRadioButtonCheck(controlHandle, dc, bounds, state);
    }
