@@ -27,7 +27,7 @@ namespace C1.FenleVel
     /// <summary>
     /// Represents barcode size and rendering options.
     /// </summary>
-    [C1ClassSerialization(isTypeAttributeNecessary: true)]
+    [C1ClassSerialization(false)]
     public class BarcodeSizeOptions : BarCodeOptionsBase
     {
         /// <summary>

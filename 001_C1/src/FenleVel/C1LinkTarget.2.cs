@@ -8,7 +8,7 @@ using System.Xml.Serialization;
 using C1.FenleVel.NativeSerialization;
 
 #region Obfuscation
-[assembly: Obfuscation(Feature = "short tagged enum names", Exclude = false, Module = "*", ApplyToMembers = true)]
+[assembly: Obfuscation(Feature = "short tagged enum names", Exclude = false, ApplyToMembers = true)]
 #endregion
 
 namespace C1.FenleVel

@@ -8,7 +8,7 @@ namespace C1.FenleVel
 	/// Lets shared code test and reset each image-align setting one by one. ImageAlign always
 	/// reports every setting as present.
 	/// </summary>
-	internal interface IImageAlign
+	public interface IImageAlign
 	{
 		void ResetAll();
 

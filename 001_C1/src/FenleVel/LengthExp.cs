@@ -5,7 +5,6 @@ using System.ComponentModel.Design.Serialization;
 using System.Drawing.Design;
 using System.Collections;
 using System.Collections.Generic;
-using C1.Win.FenleVel;
 
 namespace C1.FenleVel
 {

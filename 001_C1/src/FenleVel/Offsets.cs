@@ -6,7 +6,7 @@ namespace C1.FenleVel
 	/// Lets shared code test and reset each side one by one. Offsets always reports every side as
 	/// present.
 	/// </summary>
-	internal interface IOffsets
+	public interface IOffsets
 	{
 		void ResetAll();
 

@@ -15,7 +15,6 @@ namespace C1.FenleVel
     using System.Drawing.Design;
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
-    using C1.Win.FenleVel;
 #if WPF
     using System.Linq;
     using C1.WPF;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.Drawing.Design;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 
 using C1.FenleVel.Serialization;
 using C1.FenleVel.NativeSerialization;
