@@ -39,7 +39,7 @@ namespace C1.BarCode
 			get { return m_Options; }
 		}
 
-		private GS1CompositeType m_GS1CompositeType = GS1CompositeType.NoLinkageRequired;
+		private GS1CompositeType m_GS1CompositeType = GS1CompositeType.None;
 		public GS1CompositeType GS1CompositeType
 		{
 			get { return m_GS1CompositeType; }

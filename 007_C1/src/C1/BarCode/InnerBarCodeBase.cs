@@ -9,7 +9,7 @@ namespace C1.BarCode
 	/// Per-symbology encoder: Value produces bytes, ConvertCode encodes them once, CalculateSize
 	/// fixes the module size and extent, Render draws at an offset.
 	/// </summary>
-	internal abstract class InnerBarCodeBase
+	internal abstract partial class InnerBarCodeBase
 	{
 		protected const char SpecialCharFrom = '\u2000';
 		protected const char SpecialCharTo = '\u200F';
@@ -213,7 +213,7 @@ namespace C1.BarCode
 				throw new BarCodeException(BarCodeException.EnumErrorCode.NotHaveValue);
 			}
 
-			if (this.GS1CompositeType != GS1CompositeType.NoLinkageRequired)
+			if (this.GS1CompositeType != GS1CompositeType.None)
 			{
 				this.Linkage = true;
 			}

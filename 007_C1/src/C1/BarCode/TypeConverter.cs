@@ -216,3 +216,71 @@ namespace C1.BarCode
         }
     }
 }
+
+namespace C1.BarCode
+{
+    // Code49
+    internal class Code49Converter : TypeConverterBase
+    {
+        protected override object ConvertFromStringImpl(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            return new Code49Options(value.ToString());
+        }
+    }
+
+    // EAN128FNC1
+    internal class Code128Converter : TypeConverterBase
+    {
+        protected override object ConvertFromStringImpl(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            return new Ean128Fnc1Options(value.ToString());
+        }
+    }
+
+    // MaxiCode
+    internal class MaxiCodeConverter : TypeConverterBase
+    {
+        protected override object ConvertFromStringImpl(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            return new MaxiCodeOptions(value.ToString());
+        }
+    }
+
+    // RSS Expanded Stacked
+    internal class RssExpandedStackedConverter : TypeConverterBase
+    {
+        protected override object ConvertFromStringImpl(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            return new RssExpandedStackedOptions(value.ToString());
+        }
+    }
+
+    // GS1 Composite: reads the "Type=..., Value=..." text that GS1CompositeOptions.ToString writes.
+    internal class GS1CompositeOptionsConverter : TypeConverterBase
+    {
+        protected override object ConvertFromStringImpl(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            GS1CompositeType type = GS1CompositeType.None;
+            string data = string.Empty;
+            string text = value.ToString();
+            string typeKey = "Type=";
+            string valueKey = ", Value=";
+            if (text.StartsWith(typeKey))
+            {
+                int end = text.IndexOf(',');
+                string name = end < 0 ? text.Substring(typeKey.Length) : text.Substring(typeKey.Length, end - typeKey.Length);
+                type = (GS1CompositeType)Enum.Parse(typeof(GS1CompositeType), name.Trim());
+                text = end < 0 ? string.Empty : text.Substring(end);
+            }
+            else
+            {
+                text = ", " + text;
+            }
+            if (text.StartsWith(valueKey))
+            {
+                data = text.Substring(valueKey.Length);
+            }
+            return new GS1CompositeOptions(type, data);
+        }
+    }
+}

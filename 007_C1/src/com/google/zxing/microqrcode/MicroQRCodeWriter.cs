@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
 using System.Linq;
-using zxing.microqrcode.common;
+using com.google.zxing.microqrcode.common;
 using com.google.zxing.microqrcode.encoder;
-using com.google.zxing.qrcode;
-using ErrorCorrectionLevel = com.google.zxing.qrcode.decoder.ErrorCorrectionLevel;
+using ByteMatrix = ZXing.QrCode.Internal.ByteMatrix;
+using ErrorCorrectionLevel = ZXing.QrCode.Internal.ErrorCorrectionLevel;
 
 namespace com.google.zxing.microqrcode
 {

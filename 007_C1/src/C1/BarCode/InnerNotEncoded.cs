@@ -1,0 +1,136 @@
+using System.Text;
+
+namespace C1.BarCode
+{
+	/// <summary>
+	/// Symbologies whose encoders are not written in this build (ZXing.Net has no writer for
+	/// them): they refuse every value with a BarCodeException that names the symbology.
+	/// </summary>
+	internal abstract class InnerNotEncoded : InnerGridBarCode
+	{
+		protected abstract string SymbologyName { get; }
+
+		protected override void OnConvertCode()
+		{
+			base.OnConvertCode();
+			throw NotEncoded(SymbologyName);
+		}
+
+		internal static BarCodeException NotEncoded(string symbology)
+		{
+			return new BarCodeException(symbology + " is not encoded in this build.");
+		}
+	}
+
+	internal class InnerMicroPDF417 : InnerNotEncoded
+	{
+		public MicroPDF417SymbolCompactionMode CompactionMode;
+		public int FileID;
+		public int SegmentCount;
+		public int SegmentIndex;
+		public MicroPDF417SymbolVersion SymbolVersion;
+		protected override string SymbologyName { get { return "MicroPDF417"; } }
+	}
+
+	internal class InnerCode49 : InnerNotEncoded
+	{
+		public bool Grouping;
+		public int GroupNo;
+		protected override string SymbologyName { get { return "Code 49"; } }
+	}
+
+	internal class InnerMaxiCode : InnerNotEncoded
+	{
+		public MaxiCodeMode Mode;
+		protected override string SymbologyName { get { return "MaxiCode"; } }
+	}
+
+	internal class InnerRSSExpanded : InnerNotEncoded
+	{
+		protected override string SymbologyName { get { return "GS1 DataBar Expanded"; } }
+	}
+
+	internal class InnerCCB : InnerNotEncoded
+	{
+		private readonly int _column;
+
+		public InnerCCB(int column)
+		{
+			_column = column;
+		}
+
+		protected override string SymbologyName { get { return "GS1 Composite CC-B"; } }
+	}
+
+	/// <summary>
+	/// The CC-A module rows that InnerCCA draws.
+	/// </summary>
+	internal class InnerCCACore
+	{
+		public int Column;
+		public Encoding Encoding;
+		public string CCA_Value;
+		public int Row;
+
+		public void CodeConv()
+		{
+			throw InnerNotEncoded.NotEncoded("GS1 Composite CC-A");
+		}
+
+		public bool[,] DrawBar()
+		{
+			return new bool[Row, GetElementCount()];
+		}
+
+		public int GetElementCount()
+		{
+			return 0;
+		}
+	}
+
+	internal class InnerDataMatrix140 : InnerDataMatrix
+	{
+		protected override void Encode()
+		{
+			throw InnerNotEncoded.NotEncoded("Data Matrix ECC 000-140");
+		}
+
+		protected override void CalculateAutoModuleSize()
+		{
+		}
+
+		protected override C1.Win.Interop.Size OnCalculateSize()
+		{
+			return new C1.Win.Interop.Size();
+		}
+
+		protected override void OnRender(IDrawingDevice dc, System.Drawing.Color fillColor)
+		{
+		}
+	}
+}
+
+namespace C1.BarCode
+{
+	internal class InnerRSS14 : InnerNotEncoded
+	{
+		protected override string SymbologyName { get { return "GS1 DataBar"; } }
+	}
+
+	internal class InnerRSS14Truncated : InnerRSS14
+	{
+	}
+
+	internal class InnerRSS14Stacked : InnerRSS14
+	{
+	}
+
+	internal class InnerRSS14StackedOmnidirectional : InnerRSS14
+	{
+	}
+
+	internal class InnerRSSLimited : InnerNotEncoded
+	{
+		protected override string SymbologyName { get { return "GS1 DataBar Limited"; } }
+	}
+}
