@@ -580,11 +580,9 @@ namespace C1.Win.BarCode
         {
             get
             {
-                // Unlike the other option getters, this one assigns the field directly rather than
-                // going through the setter.
                 if (_microQrCodeOptions == null)
                 {
-                    _microQrCodeOptions = new MicroQRCodeOptions();
+                    MicroQRCodeOptions = new MicroQRCodeOptions();
                 }
                 return _microQrCodeOptions;
             }
@@ -850,6 +848,41 @@ namespace C1.Win.BarCode
                     _ean128Fnc1Options = value ?? new Ean128Fnc1Options();
                     this._ean128Fnc1Options.SetNotify(this);
                     _ean128Fnc1Options.UpdateBarEngine(_engine);
+
+                    Refresh();
+                }
+            }
+        }
+
+        private MaxiCodeOptions _maxiCodeOptions;
+        /// <summary>
+        /// Gets or sets the options related to MaxiCode type encoding.
+        /// </summary>
+        [
+        C1Description("C1BarCode.MaxiCodeOptions", "MaxiCode options."),
+        Category("Behavior"),
+        DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)
+        ]
+        public MaxiCodeOptions MaxiCodeOptions
+        {
+            get
+            {
+                if (_maxiCodeOptions == null)
+                    MaxiCodeOptions = new MaxiCodeOptions();
+                return _maxiCodeOptions;
+            }
+            set
+            {
+                if (!object.ReferenceEquals(_maxiCodeOptions, value))
+                {
+                    if (_maxiCodeOptions != null)
+                    {
+                        _maxiCodeOptions.SetNotify(null);
+                    }
+
+                    _maxiCodeOptions = value ?? new MaxiCodeOptions();
+                    this._maxiCodeOptions.SetNotify(this);
+                    _maxiCodeOptions.UpdateBarEngine(_engine);
 
                     Refresh();
                 }
@@ -1679,6 +1712,9 @@ namespace C1.Win.BarCode
                     break;
                 case CodeType.EAN128FNC1:
                     Ean128Fnc1Options.UpdateBarEngine(_engine);
+                    break;
+                case CodeType.MaxiCode:
+                    MaxiCodeOptions.UpdateBarEngine(_engine);
                     break;
             }
         }
