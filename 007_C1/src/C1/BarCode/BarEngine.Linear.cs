@@ -986,7 +986,7 @@ namespace C1.BarCode
 			}
 		}
 		/// <summary>
-		/// Intelligent Mail bar positions of the 13 bits (most significant first) of characters A-J,
+		/// Intelligent Mail bar positions of the 13 bits (least significant first) of characters A-J,
 		/// with A for an ascender and D for a descender.
 		/// </summary>
 		private static readonly int[][] ImbBarPositions = {
@@ -1107,7 +1107,7 @@ namespace C1.BarCode
 					character = ~character & 0x1FFF;
 				for (int j = 0; j < 13; j++)
 				{
-					if ((character >> (12 - j) & 1) != 0)
+					if ((character >> j & 1) != 0)
 						states[ImbBarPositions[i][j] - 1] |= ImbBarTypes[i][j] == 'A' ? 1 : 2;
 				}
 			}

@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Drawing;
+using C1.BarCode;
+using C1.Win.BarCode;
+using Xunit;
+using ZXing;
+
+namespace C1.Tests
+{
+    public class C1BarCodeTests
+    {
+        // The test host meets the licence check on its design-time branch.
+        private static C1BarCode Create(CodeType type, string text)
+        {
+            var barCode = new C1BarCode { CodeType = type, Text = text, ModuleSize = 2 };
+            barCode.QuietZone = new QuietZone(20, 10, 20, 10);
+            return barCode;
+        }
+
+        [Theory]
+        [InlineData(CodeType.QRCode, "Hello, World 123", BarcodeFormat.QR_CODE)]
+        [InlineData(CodeType.Pdf417, "PDF417 with ZXing", BarcodeFormat.PDF_417)]
+        [InlineData(CodeType.DataMatrix, "DataMatrix 200", BarcodeFormat.DATA_MATRIX)]
+        [InlineData(CodeType.Code_128auto, "Code128 123456", BarcodeFormat.CODE_128)]
+        [InlineData(CodeType.EAN_13, "590123412345", BarcodeFormat.EAN_13)]
+        public void RenderedImageDecodes(CodeType type, string text, BarcodeFormat format)
+        {
+            using (var barCode = Create(type, text))
+            using (var image = (Bitmap)barCode.Image)
+            {
+                var reader = new BarcodeReader();
+                reader.Options.PossibleFormats = new List<BarcodeFormat> { format };
+                reader.Options.TryHarder = true;
+                var result = reader.Decode(image);
+                Assert.NotNull(result);
+                // EAN-13 carries its check digit.
+                Assert.Equal(type == CodeType.EAN_13 ? text + "7" : text, result.Text);
+            }
+        }
+
+        [Fact]
+        public void Code128BarsFollowThePublishedTable()
+        {
+            using (var barCode = Create(CodeType.Code_128_B, "A"))
+            using (var image = (Bitmap)barCode.Image)
+            {
+                // Start B (104), 'A' (33), check (104 + 33) % 103 = 34, stop.
+                Assert.Equal("211214" + "111323" + "131123" + "2331112", Runs(image, image.Height / 2, 2));
+            }
+        }
+
+        [Fact]
+        public void InvalidTextRaisesEncodingError()
+        {
+            using (var barCode = Create(CodeType.EAN_13, "59012341234X"))
+            {
+                EncodingErrorEventArgs error = null;
+                barCode.EncodingError += (s, e) => error = e;
+                barCode.Image.Dispose();
+                Assert.NotNull(error);
+                Assert.Equal(BarCodeException.EnumErrorCode.BadValue, error.ErrorCode);
+            }
+        }
+
+        /// <summary>Widths of the dark and light runs of a row, in modules, from the first dark pixel.</summary>
+        private static string Runs(Bitmap image, int y, int module)
+        {
+            var sb = new System.Text.StringBuilder();
+            int x = 0;
+            while (x < image.Width && image.GetPixel(x, y).R > 128) x++;
+            int last = image.Width - 1;
+            while (last > x && image.GetPixel(last, y).R > 128) last--;
+            while (x <= last)
+            {
+                bool dark = image.GetPixel(x, y).R <= 128;
+                int start = x;
+                while (x <= last && (image.GetPixel(x, y).R <= 128) == dark) x++;
+                sb.Append((x - start) / module);
+            }
+            return sb.ToString();
+        }
+    }
+}
