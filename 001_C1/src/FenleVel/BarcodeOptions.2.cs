@@ -524,9 +524,9 @@ namespace C1.FenleVel
         /// Changing one changes what is written as non-default.
         /// </summary>
         private const double c_DefNarrowBarWidth = 15.0;
-        private const TextAlignment c_DefTextAlign = TextAlignment.CenterBottom;
-        private const BarCodeDirection c_DefBarDirection = BarCodeDirection.Left;
-        private const BarCodeCaptionPosition c_DefCaptionPosition = BarCodeCaptionPosition.BelowBarCode;
+        private const TextAlignment c_DefTextAlign = TextAlignment.Center;
+        private const BarCodeDirection c_DefBarDirection = BarCodeDirection.LeftToRight;
+        private const BarCodeCaptionPosition c_DefCaptionPosition = BarCodeCaptionPosition.Below;
         private const bool c_DefCaptionGrouping = true;
         private const bool c_DefCheckSumEnabled = true;
 
@@ -775,10 +775,10 @@ namespace C1.FenleVel
             return (
                 !_checkSumEnabled ||
                 !_captionGrouping ||
-                _textAlign != TextAlignment.CenterBottom ||
+                _textAlign != TextAlignment.Center ||
                 ShouldSerializeSupplementNumber() ||
-                _barDirection != BarCodeDirection.Left ||
-                _captionPosition != BarCodeCaptionPosition.BelowBarCode ||
+                _barDirection != BarCodeDirection.LeftToRight ||
+                _captionPosition != BarCodeCaptionPosition.Below ||
                 _sizeOptions.ShouldSerialize() ||
                 _qrCodeOptions.ShouldSerialize() ||
                 _code49Options.ShouldSerialize() ||
@@ -912,7 +912,7 @@ namespace C1.FenleVel
         {
             get
             {
-                return BarDirection == BarCodeDirection.Up || BarDirection == BarCodeDirection.Down;
+                return BarDirection == BarCodeDirection.BottomToTop || BarDirection == BarCodeDirection.TopToBottom;
             }
         }
 

@@ -68,11 +68,11 @@ namespace C1.FenleVel.BarCode
             // Any other composite type leaves CodeType at whatever the reused engine held before.
             switch (Options.GS1Composite.Type)
             {
-                case GS1CompositeType.Gs1_128:
-                    _barEngineDependent.CodeType = BarStyle.Ean128;
+                case GS1CompositeType.CCA:
+                    _barEngineDependent.CodeType = BarStyle.cbsCCA;
                     break;
-                case GS1CompositeType.Rss:
-                    _barEngineDependent.CodeType = BarStyle.RssComposite;
+                case GS1CompositeType.CCB:
+                    _barEngineDependent.CodeType = BarStyle.cbsCCB;
                     break;
             }
             // The column count follows the main symbology, so the dependent code lines up with the
@@ -102,8 +102,8 @@ namespace C1.FenleVel.BarCode
             _barEngine.FixedModuleSize = (float)GetModuleSize();
             _barEngine.Code128ModuleSize = (int)_barEngine.FixedModuleSize;
 
-            _barEngine.GS1CompositeType = BarEngine.IsCompositeBarcode(this.CodeStyle, Options.GS1Composite) ? GS1CompositeType.Gs1_128 : GS1CompositeType.None;
-            _barEngine.CodeType = this.CodeStyle;
+            _barEngine.GS1CompositeType = BarEngine.IsCompositeBarcode(this.CodeStyle, Options.GS1Composite) ? GS1CompositeType.CCA : GS1CompositeType.None;
+            _barEngine.CodeType = (BarStyle)this.CodeStyle;
             _barEngine.TextAlign = Options.TextAlign;
             _barEngine.CaptionPos = Options.CaptionPosition;
             _barEngine.CaptionGrouping = Options.CaptionGrouping;
@@ -297,7 +297,7 @@ namespace C1.FenleVel.BarCode
                     // Only a two-character supplement gets the two-digit symbology; any other
                     // length is drawn as five-digit. This changes the shared engine's CodeType,
                     // which the next GetBarEngine call resets.
-                    be.CodeType = Options.SupplementNumber.Length == 2 ? BarStyle.Upca2 : BarStyle.Upca5;
+                    be.CodeType = Options.SupplementNumber.Length == 2 ? BarStyle.cbsSupplement2 : BarStyle.cbsSupplement5;
                     var supplementSize = be.CalculateSize2(device, Options.SupplementNumber);
                     // Rounded up so the gap is never narrower than requested.
                     double supplementSpacing = Math.Ceiling(TwipsToPixels(Options.SizeOptions.SupplementSpacing, _graphics.DpiX));
@@ -389,7 +389,7 @@ namespace C1.FenleVel.BarCode
                             var sz = device.MeasureString(text);
                             switch(Options.TextAlign)
                             {
-                                case TextAlignment.Centered:
+                                case TextAlignment.Center:
                                     // Math.Max keeps the caption from starting left of the barcode
                                     // when the text is wider than the code.
                                     device.DrawString(text, new Point(offs.X + Math.Max(0d, metrics.Size.Width - sz.Width) / 2, offs.Y + metrics.CompositeCaptionY));
@@ -454,7 +454,7 @@ namespace C1.FenleVel.BarCode
                         be.DrawEx(device, new Rect(offs.X, offs.Y, metrics.MainBarcodeWidth, metrics.Size.Height), text);
                         if (BarEngine.ContainsSupplementBarcode(this.CodeStyle, Options.SupplementNumber))
                         {
-                            be.CodeType = Options.SupplementNumber.Length == 2 ? BarStyle.Upca2 : BarStyle.Upca5;
+                            be.CodeType = Options.SupplementNumber.Length == 2 ? BarStyle.cbsSupplement2 : BarStyle.cbsSupplement5;
                             be.DrawEx(device, new Rect(offs.X + metrics.SupplementBarcodeX, offs.Y, metrics.SupplementBarcodeWidth, metrics.Size.Height), Options.SupplementNumber);
                         }
                     }
