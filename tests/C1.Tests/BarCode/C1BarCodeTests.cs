@@ -39,6 +39,23 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void Rss14FitsTheControlAndDecodes()
+        {
+            using (var barCode = Create(CodeType.RSS14, "2001234567890"))
+            {
+                barCode.AutoSize = false;
+                barCode.BarHeight = 0;
+                barCode.Size = new Size(400, 140);
+                using (var image = (Bitmap)barCode.Image)
+                {
+                    var reader = new BarcodeReader();
+                    reader.Options.PossibleFormats = new List<BarcodeFormat> { BarcodeFormat.RSS_14 };
+                    Assert.Equal("20012345678909", reader.Decode(image)?.Text);
+                }
+            }
+        }
+
+        [Fact]
         public void Code128BarsFollowThePublishedTable()
         {
             using (var barCode = Create(CodeType.Code_128_B, "A"))

@@ -112,23 +112,6 @@ namespace C1.BarCode
 
 namespace C1.BarCode
 {
-	internal class InnerRSS14 : InnerNotEncoded
-	{
-		protected override string SymbologyName { get { return "GS1 DataBar"; } }
-	}
-
-	internal class InnerRSS14Truncated : InnerRSS14
-	{
-	}
-
-	internal class InnerRSS14Stacked : InnerRSS14
-	{
-	}
-
-	internal class InnerRSS14StackedOmnidirectional : InnerRSS14
-	{
-	}
-
 	internal class InnerRSSLimited : InnerNotEncoded
 	{
 		protected override string SymbologyName { get { return "GS1 DataBar Limited"; } }
