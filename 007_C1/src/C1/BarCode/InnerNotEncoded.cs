@@ -45,11 +45,6 @@ namespace C1.BarCode
 		protected override string SymbologyName { get { return "MaxiCode"; } }
 	}
 
-	internal class InnerRSSExpanded : InnerNotEncoded
-	{
-		protected override string SymbologyName { get { return "GS1 DataBar Expanded"; } }
-	}
-
 	internal class InnerCCB : InnerNotEncoded
 	{
 		private readonly int _column;
