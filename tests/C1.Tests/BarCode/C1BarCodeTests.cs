@@ -23,6 +23,7 @@ namespace C1.Tests
         [InlineData(CodeType.DataMatrix, "DataMatrix 200", BarcodeFormat.DATA_MATRIX)]
         [InlineData(CodeType.Code_128auto, "Code128 123456", BarcodeFormat.CODE_128)]
         [InlineData(CodeType.EAN_13, "590123412345", BarcodeFormat.EAN_13)]
+        [InlineData(CodeType.MaxiCode, "MaxiCode Test 123 abc", BarcodeFormat.MAXICODE)]
         public void RenderedImageDecodes(CodeType type, string text, BarcodeFormat format)
         {
             using (var barCode = Create(type, text))
@@ -31,6 +32,8 @@ namespace C1.Tests
                 var reader = new BarcodeReader();
                 reader.Options.PossibleFormats = new List<BarcodeFormat> { format };
                 reader.Options.TryHarder = true;
+                // ZXing.Net reads MaxiCode only as a pure symbol.
+                reader.Options.PureBarcode = format == BarcodeFormat.MAXICODE;
                 var result = reader.Decode(image);
                 Assert.NotNull(result);
                 // EAN-13 carries its check digit.

@@ -39,12 +39,6 @@ namespace C1.BarCode
 		protected override string SymbologyName { get { return "Code 49"; } }
 	}
 
-	internal class InnerMaxiCode : InnerNotEncoded
-	{
-		public MaxiCodeMode Mode;
-		protected override string SymbologyName { get { return "MaxiCode"; } }
-	}
-
 	internal class InnerCCB : InnerNotEncoded
 	{
 		private readonly int _column;
