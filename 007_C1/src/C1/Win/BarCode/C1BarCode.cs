@@ -1647,10 +1647,11 @@ namespace C1.Win.BarCode
 
                 if (this.IsVertical)
                 {
-                    // When vertical, the quiet-zone margins on each axis are swapped to match the
-                    // mapping in CalculateOutBounds.
-                    resultWidth = width + this.QuietZone.Top + this.QuietZone.Bottom;
-                    resultHeight = height + this.QuietZone.Left + this.QuietZone.Right;
+                    // When vertical, the symbol's length runs down the control, and the
+                    // quiet-zone margins on each axis are swapped to match the mapping in
+                    // CalculateOutBounds.
+                    resultWidth = height + this.QuietZone.Top + this.QuietZone.Bottom;
+                    resultHeight = width + this.QuietZone.Left + this.QuietZone.Right;
                 }
                 else
                 {
@@ -1666,7 +1667,7 @@ namespace C1.Win.BarCode
                 _wholeWidth = (float)resultWidth;
                 _wholeHeight = (float)resultHeight;
             }
-            return new Rect(originalBounds.X, originalBounds.Y, width, height);
+            return this.IsVertical ? new Rect(originalBounds.X, originalBounds.Y, height, width) : new Rect(originalBounds.X, originalBounds.Y, width, height);
         }
 
         #endregion
