@@ -6,7 +6,7 @@ using ZXing.Common.ReedSolomon;
 namespace C1.BarCode
 {
 	/// <summary>
-	/// MaxiCode (ISO/IEC 16023) in modes 4, 5 and 6: the text in code sets A-E, a primary message
+	/// MaxiCode (ISO/IEC 16023) in modes 2-6: the text in code sets A-E, a primary message
 	/// of 10 data and 10 error correction codewords and a secondary message whose odd and even
 	/// codewords carry their own Reed-Solomon blocks over GF(64) (ZXing.Net). The 33 rows of
 	/// hexagonal modules, odd rows offset by half a module, are drawn around the bullseye.
@@ -108,42 +108,106 @@ namespace C1.BarCode
 			return codewords;
 		}
 
+		/// <summary>Primary message bit positions (1-based, six to a codeword) of the structured carrier message.</summary>
+		private static readonly byte[] PostCode2Bits = { 33, 34, 35, 36, 25, 26, 27, 28, 29, 30, 19, 20, 21, 22, 23, 24, 13, 14, 15, 16, 17, 18, 7, 8, 9, 10, 11, 12, 1, 2 };
+		private static readonly byte[] PostCode2LengthBits = { 39, 40, 41, 42, 31, 32 };
+		private static readonly byte[] PostCode3Bits = { 39, 40, 41, 42, 31, 32, 33, 34, 35, 36, 25, 26, 27, 28, 29, 30, 19, 20, 21, 22, 23, 24, 13, 14, 15, 16, 17, 18, 7, 8, 9, 10, 11, 12, 1, 2 };
+		private static readonly byte[] CountryBits = { 53, 54, 43, 44, 45, 46, 47, 48, 37, 38 };
+		private static readonly byte[] ServiceClassBits = { 55, 56, 57, 58, 59, 60, 49, 50, 51, 52 };
+
+		private static void SetBits(int[] codewords, byte[] positions, int from, int count, long value)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				int position = positions[from + i] - 1;
+				if ((value >> (count - 1 - i) & 1) != 0)
+					codewords[position / 6] |= 1 << (5 - position % 6);
+			}
+		}
+
+		/// <summary>
+		/// Modes 2 and 3 carry "postal code GS country GS service class GS message" (optionally
+		/// after the "[)>RS01GSyy" header, which stays in the message) with the first three fields
+		/// packed into the primary message: a numeric postal code of up to nine digits (mode 2) or
+		/// six code set A characters (mode 3).
+		/// </summary>
+		private byte[] EncodeCarrier(int[] primary)
+		{
+			string text = Value;
+			string prefix = string.Empty;
+			if (text.StartsWith("[)>\u001e01\u001d") && text.Length >= 9)
+			{
+				// The header with its two-digit year.
+				prefix = text.Substring(0, 9);
+				text = text.Substring(9);
+			}
+			string[] parts = text.Split(new[] { '\u001d' }, 4);
+			int country, service;
+			if (parts.Length < 4 || !int.TryParse(parts[1], out country) || !int.TryParse(parts[2], out service) || country > 999 || service > 999)
+				throw new BarCodeException(BarCodeException.EnumErrorCode.BadValue);
+			string postcode = parts[0];
+			if (Mode == MaxiCodeMode.Mode2)
+			{
+				long number;
+				if (postcode.Length == 0 || postcode.Length > 9 || !long.TryParse(postcode, out number))
+					throw new BarCodeException(BarCodeException.EnumErrorCode.BadValue);
+				SetBits(primary, PostCode2Bits, 0, 30, number);
+				SetBits(primary, PostCode2LengthBits, 0, 6, postcode.Length);
+			}
+			else
+			{
+				postcode = postcode.PadRight(6).Substring(0, 6);
+				for (int i = 0; i < 6; i++)
+				{
+					int index = IndexIn(0, postcode[i]);
+					if (index < 0 || index > 58)
+						throw new BarCodeException(BarCodeException.EnumErrorCode.BadValue);
+					SetBits(primary, PostCode3Bits, 6 * i, 6, index);
+				}
+			}
+			SetBits(primary, CountryBits, 0, 10, country);
+			SetBits(primary, ServiceClassBits, 0, 10, service);
+			return StringToByteArray(prefix + parts[3], Encoding);
+		}
+
 		protected override void OnConvertCode()
 		{
 			base.OnConvertCode();
-			if (Mode == MaxiCodeMode.Mode2 || Mode == MaxiCodeMode.Mode3)
-			{
-				throw InnerNotEncoded.NotEncoded("MaxiCode structured carrier message (mode 2 and 3)");
-			}
+			bool carrier = Mode == MaxiCodeMode.Mode2 || Mode == MaxiCodeMode.Mode3;
 			bool enhanced = Mode == MaxiCodeMode.Mode5;
 			int secondaryData = enhanced ? 68 : 84;
 			int secondaryEc = enhanced ? 56 : 40;
-			List<int> message = EncodeText(m_Symbol);
-			if (message.Count > 9 + secondaryData)
+			int[] primary = new int[20];
+			List<int> message = EncodeText(carrier ? EncodeCarrier(primary) : m_Symbol);
+			int primaryData = carrier ? 0 : 9;
+			if (message.Count > primaryData + secondaryData)
 			{
 				throw new BarCodeException(BarCodeException.EnumErrorCode.TooBigValue);
 			}
-			while (message.Count < 9 + secondaryData)
+			while (message.Count < primaryData + secondaryData)
 			{
 				message.Add(33);
 			}
+			if (!carrier)
+			{
+				message.CopyTo(0, primary, 1, 9);
+			}
+			message.RemoveRange(0, primaryData);
+			primary[0] |= (int)Mode;
 
 			ReedSolomonEncoder rs = new ReedSolomonEncoder(GenericGF.MAXICODE_FIELD_64);
 			int[] codewords = new int[144];
-			int[] primary = new int[20];
-			primary[0] = (int)Mode;
-			message.CopyTo(0, primary, 1, 9);
 			rs.encode(primary, 10);
 			Array.Copy(primary, codewords, 20);
 			for (int i = 0; i < secondaryData; i++)
 			{
-				codewords[20 + i] = message[9 + i];
+				codewords[20 + i] = message[i];
 			}
 			for (int parity = 0; parity < 2; parity++)
 			{
 				int[] block = new int[(secondaryData + secondaryEc) / 2];
 				for (int i = 0; i < secondaryData / 2; i++)
-					block[i] = message[9 + 2 * i + parity];
+					block[i] = message[2 * i + parity];
 				rs.encode(block, secondaryEc / 2);
 				for (int i = 0; i < secondaryEc / 2; i++)
 					codewords[20 + secondaryData + 2 * i + parity] = block[secondaryData / 2 + i];
