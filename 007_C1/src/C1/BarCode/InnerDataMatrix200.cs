@@ -15,6 +15,10 @@ namespace C1.BarCode
 		protected override void Encode()
 		{
 			base.Encode();
+			if (StructuredAppend)
+			{
+				throw InnerNotEncoded.NotEncoded("Data Matrix structured append");
+			}
 			Dictionary<EncodeHintType, object> hints = new Dictionary<EncodeHintType, object>();
 			hints[EncodeHintType.CHARACTER_SET] = Encoding.WebName;
 			string name = Ecc200SymbolSize.ToString();
