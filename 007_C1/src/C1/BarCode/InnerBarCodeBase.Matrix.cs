@@ -71,6 +71,19 @@ namespace C1.BarCode
 			}
 		}
 
+		/// <summary>Copies a ZXing QR byte matrix (1 = dark) into m_Modules.</summary>
+		protected void SetModules(ZXing.QrCode.Internal.ByteMatrix matrix)
+		{
+			m_Modules = new bool[matrix.Height, matrix.Width];
+			for (int r = 0; r < matrix.Height; r++)
+			{
+				for (int c = 0; c < matrix.Width; c++)
+				{
+					m_Modules[r, c] = matrix[c, r] == 1;
+				}
+			}
+		}
+
 		/// <summary>Copies a ZXing bit matrix into m_Modules.</summary>
 		protected void SetModules(ZXing.Common.BitMatrix matrix)
 		{

@@ -22,15 +22,7 @@ namespace C1.BarCode
 			hints[EncodeHintType.MICROQRCODE_VERSION] = (int)Version;
 			hints[EncodeHintType.MASK] = (int)Mask;
 			hints[EncodeHintType.CHARACTER_SET] = EncodingCodePage;
-			ZXing.QrCode.Internal.ByteMatrix matrix = new MicroQRCodeWriter().encode(Value, hints);
-			m_Modules = new bool[matrix.Height, matrix.Width];
-			for (int r = 0; r < matrix.Height; r++)
-			{
-				for (int c = 0; c < matrix.Width; c++)
-				{
-					m_Modules[r, c] = matrix[c, r] == 1;
-				}
-			}
+			SetModules(new MicroQRCodeWriter().encode(Value, hints));
 		}
 	}
 }

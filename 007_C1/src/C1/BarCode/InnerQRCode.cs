@@ -68,18 +68,6 @@ namespace C1.BarCode
 			SetModules(code.Matrix);
 		}
 
-		private void SetModules(ByteMatrix matrix)
-		{
-			m_Modules = new bool[matrix.Height, matrix.Width];
-			for (int r = 0; r < matrix.Height; r++)
-			{
-				for (int c = 0; c < matrix.Width; c++)
-				{
-					m_Modules[r, c] = matrix[c, r] == 1;
-				}
-			}
-		}
-
 		/// <summary>
 		/// Structured append: the value, as bytes, is cut into the parts that fit the version,
 		/// and this symbol carries part ConnectionNo, led by the structured append header (part,
