@@ -70,6 +70,30 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void Rm4sccCheckCharacterCountsRowsAndColumnsFromOne()
+        {
+            using (var barCode = Create(CodeType.RM4SCC, "SN34RD1A"))
+            using (var image = (Bitmap)barCode.Image)
+            {
+                // Bars every two modules from the first dark column: A ascender, D descender,
+                // F full, T tracker. "SN34RD1A" takes the check character K (row 4, column 3).
+                int left = 0;
+                while (image.GetPixel(left, image.Height / 2).R > 128) left++;
+                int top = 10, bottom = image.Height - 11;
+                var states = new System.Text.StringBuilder();
+                for (int x = left + 1; x < image.Width; x += 4)
+                {
+                    if (image.GetPixel(x, image.Height / 2).R > 128) break;
+                    bool up = image.GetPixel(x, top + 2).R <= 128, down = image.GetPixel(x, bottom - 2).R <= 128;
+                    states.Append(up ? (down ? 'F' : 'A') : (down ? 'D' : 'T'));
+                }
+                Assert.Equal(38, states.Length);
+                Assert.Equal("ADDA", states.ToString(33, 4));
+                Assert.Equal('F', states[37]);
+            }
+        }
+
+        [Fact]
         public void InvalidTextRaisesEncodingError()
         {
             using (var barCode = Create(CodeType.EAN_13, "59012341234X"))

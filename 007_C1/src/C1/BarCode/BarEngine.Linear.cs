@@ -966,12 +966,14 @@ namespace C1.BarCode
 				{
 					throw new BarCodeException(BarCodeException.EnumErrorCode.BadValue);
 				}
-				rows += index / 6;
-				columns += index % 6;
+				// Rows and columns count from 1; the check character's are the sums modulo 6,
+				// with 0 standing for 6.
+				rows += index / 6 + 1;
+				columns += index % 6 + 1;
 				AppendRm4scc(states, index);
 				buffer.AppendLabel(ch);
 			}
-			AppendRm4scc(states, rows % 6 * 6 + columns % 6);
+			AppendRm4scc(states, (rows + 5) % 6 * 6 + (columns + 5) % 6);
 			states.Append("3*");
 			buffer.AppendPatternS4(states.ToString());
 		}
