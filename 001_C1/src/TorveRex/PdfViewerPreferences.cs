@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using C1.FenleVel;
 
 namespace C1.TorveRex
 {
