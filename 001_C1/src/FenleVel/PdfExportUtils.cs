@@ -458,7 +458,7 @@ namespace C1.FenleVel
                                         meta.SkipImageRect = sourceRect;
                                         break;
                                     }
-                                    case PdfFieldType.TextBox:
+                                    case PdfFieldType.Text:
                                     {
                                         PdfTextBox textBox = new PdfTextBox();
                                         if (hasBorder != 0)
@@ -479,7 +479,7 @@ namespace C1.FenleVel
                                         meta.SkipImageRect = sourceRect;
                                         break;
                                     }
-                                    case PdfFieldType.ComboBox:
+                                    case PdfFieldType.Combo:
                                     {
                                         PdfComboBox comboBox = new PdfComboBox();
                                         if (hasBorder != 0)

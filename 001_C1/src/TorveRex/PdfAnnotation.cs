@@ -251,8 +251,8 @@ namespace C1.TorveRex {
           using (var zs = new C1ZStreamWriter(ms)) {
             zs.Write(data, 0, data.Length);
             zs.Flush();
-            data = ms.ToArray();
           }
+          data = ms.ToArray();
         }
       }
       return data;

@@ -453,7 +453,7 @@ namespace C1.FenleVel.Export
                 _torveRexDoc.Compression = _useCompression ? CompressionEnum.Default : CompressionEnum.None;
                 _torveRexDoc.FontType = _embedTrueTypeFonts ? FontTypeEnum.Embedded : FontTypeEnum.TrueType;
                 _torveRexDoc.ImageQuality = ImageQualityEnum.High;
-                _torveRexDoc.ConformanceLevel = _pdfA2b ? PdfAConformanceLevel.PdfA2B : PdfAConformanceLevel.None;
+                _torveRexDoc.ConformanceLevel = _pdfA2b ? PdfConformanceLevel.PdfA2B : PdfConformanceLevel.None;
                 _torveRexDoc.ParseEmfPlus = this.ParseEmfPlus;
 
                 if (this.DocumentInfo != null)

@@ -1,0 +1,71 @@
+using System.Drawing;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using C1.TorveRex;
+using Xunit;
+
+namespace C1.Tests
+{
+	public class PdfEngineTests
+	{
+		static string Save(TorveRexDocument doc)
+		{
+			using (var ms = new MemoryStream())
+			{
+				doc.Save(ms);
+				return Encoding.GetEncoding(28591).GetString(ms.ToArray());
+			}
+		}
+
+		[Fact]
+		public void WritesTextLineImageBookmarkLinkFieldAndPassword()
+		{
+			var doc = new TorveRexDocument();
+			using (var font = new Font("Arial", 12))
+			using (var bmp = new Bitmap(4, 4))
+			{
+				doc.DrawString("Hello PDF", font, Brushes.Black, new PointF(72, 72));
+				doc.DrawLine(Pens.Red, new PointF(72, 100), new PointF(300, 100));
+				doc.DrawImage(bmp, new RectangleF(72, 120, 40, 40), RectangleF.Empty);
+				doc.AddBookmark("Chapter", 0, 72);
+				doc.AddLink("#second", new RectangleF(72, 60, 100, 14));
+				doc.AddField(new PdfTextBox { Name = "name", Text = "value", Font = font }, new RectangleF(72, 200, 150, 20));
+				doc.NewPage();
+				doc.AddTarget("second", new RectangleF(10, 10, 1, 1));
+				doc.AddBookmark("Section", 1, 10);
+				doc.Security.UserPassword = "secret";
+				string pdf = Save(doc);
+
+				Assert.StartsWith("%PDF-1.", pdf);
+				Assert.Matches(@"/Type /Pages\r\n/Kids \[\d+ 0 R \d+ 0 R\]\r\n/Count 2", pdf);
+				Assert.Matches(@"/Outlines \d+ 0 R", pdf);
+				Assert.Matches(@"/Annots \[\d+ 0 R \d+ 0 R\]", pdf);
+				Assert.Matches(@"/AcroForm \d+ 0 R", pdf);
+				Assert.Matches(@"/Encrypt \d+ 0 R", pdf);
+				Assert.Matches(@"/Subtype /Image", pdf);
+				Assert.EndsWith("%%EOF\r\n", pdf);
+			}
+		}
+
+		[Fact]
+		public void XrefOffsetsPointAtTheirObjects()
+		{
+			var doc = new TorveRexDocument { Compression = CompressionEnum.None };
+			using (var font = new Font("Arial", 10))
+				doc.DrawString("x", font, Brushes.Black, new PointF(10, 10));
+			doc.AddBookmark("b", 0, 0);
+			string pdf = Save(doc);
+
+			int xref = int.Parse(Regex.Match(pdf, @"startxref\r\n(\d+)").Groups[1].Value);
+			Assert.Equal("xref", pdf.Substring(xref, 4));
+			var entries = Regex.Matches(pdf.Substring(xref), @"(\d{10}) 00000 n");
+			Assert.True(entries.Count > 5);
+			for (int i = 0; i < entries.Count; i++)
+			{
+				int offset = int.Parse(entries[i].Groups[1].Value);
+				Assert.StartsWith((i + 1) + " 0 obj", pdf.Substring(offset));
+			}
+		}
+	}
+}
