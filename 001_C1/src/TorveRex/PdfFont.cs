@@ -176,15 +176,7 @@ namespace C1.TorveRex
 		/// </summary>
 		internal static string EncodeDBCS(string name)
 		{
-			StringBuilder sb = new StringBuilder();
-			foreach (byte b in CurrentEncoding.Encoding.GetBytes(name.Replace(" ", string.Empty)))
-			{
-				if (b <= 32 || b >= 127 || "#/%()<>[]{}".IndexOf((char)b) >= 0)
-					sb.AppendFormat("#{0:X2}", b);
-				else
-					sb.Append((char)b);
-			}
-			return sb.ToString();
+			return TorveRexDocumentBase.EscapeName(CurrentEncoding.Encoding.GetBytes(name.Replace(" ", string.Empty)));
 		}
 
 		/// <summary>
@@ -205,7 +197,7 @@ namespace C1.TorveRex
 			if (_embedded)
 			{
 				StringBuilder tag = new StringBuilder();
-				uint h = (uint)(name + Font.Style).GetHashCode();
+				uint h = (uint)((name + Font.Style).GetHashCode() ^ System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this));
 				for (int i = 0; i < 6; i++, h /= 26)
 					tag.Append((char)('A' + h % 26));
 				name = tag + "+" + name;

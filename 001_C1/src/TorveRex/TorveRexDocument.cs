@@ -149,7 +149,7 @@ namespace C1.TorveRex
 		{
 			if (pen == null)
 				return;
-			Color color = GetColor(pen.Brush) ?? pen.Color;
+			Color color = GetColor(pen.Brush) ?? Color.Black;
 			SetGraphicsState(color);
 			Write(color, true);
 			Write("{0} w\r\n", FmtDouble(pen.Width));
@@ -303,8 +303,8 @@ namespace C1.TorveRex
 				draw();
 				return;
 			}
-			if ((pen == null && brush == null) || (pen != null && pen.Color.A == 0 && !(pen.Brush is SolidBrush && ((SolidBrush)pen.Brush).Color.A > 0))
-				|| (brush != null && GetColor(brush) == null))
+			Color? color = pen != null ? GetColor(pen.Brush) : GetColor(brush);
+			if (color == null || color.Value.A == 0)
 				return;
 			Write("q\r\n");
 			if (pen != null)
@@ -719,7 +719,8 @@ namespace C1.TorveRex
 		/// </summary>
 		internal void TextOut(List<PdfTextBlock> blocks, Brush brush, PointF pt, StringAlignment align, bool clip, bool baseline, float angle, float[] widths, float widthCoeff)
 		{
-			if (blocks == null || blocks.Count == 0 || GetColor(brush) == null)
+			Color? brushColor = GetColor(brush);
+			if (blocks == null || blocks.Count == 0 || brushColor == null || brushColor.Value.A == 0)
 				return;
 			float scale = widthCoeff > 0 ? widthCoeff : 1f;
 			double width = 0;
@@ -740,7 +741,7 @@ namespace C1.TorveRex
 			PointF origin = new PointF((float)(pt.X + ascent * sin - shift * cos), (float)(pt.Y + ascent * cos + shift * sin));
 			origin = ConvertCoordinates(origin);
 
-			Color color = GetColor(brush).Value;
+			Color color = brushColor.Value;
 			if (color.A < 255)
 				Write("q\r\n");
 			Write("BT\r\n");

@@ -298,8 +298,16 @@ namespace C1.TorveRex
 		/// </summary>
 		internal static string FmtName(string name)
 		{
-			StringBuilder sb = new StringBuilder("/");
-			foreach (byte b in Encoding.UTF8.GetBytes(name))
+			return "/" + EscapeName(Encoding.UTF8.GetBytes(name));
+		}
+
+		/// <summary>
+		/// The bytes of a name, those outside the printable ASCII set and delimiters as #xx.
+		/// </summary>
+		internal static string EscapeName(byte[] bytes)
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (byte b in bytes)
 			{
 				if (b <= 32 || b >= 127 || "#/%()<>[]{}".IndexOf((char)b) >= 0)
 					sb.AppendFormat("#{0:X2}", b);
@@ -331,17 +339,24 @@ namespace C1.TorveRex
 		/// </summary>
 		internal void SetOneFont(Font font, string chars)
 		{
-			for (int i = 0; i < _fonts.Count; i++)
+			PdfFont created = null;
+			for (int pass = 0; pass < 2; pass++)
 			{
-				PdfFont f = _fonts[i];
-				if (!f._closed && f.Font != null && f.Font.Name == font.Name && f.Font.Bold == font.Bold && f.Font.Italic == font.Italic
-					&& f.GetType() == typeof(PdfFont) && f.CanEncode(chars))
+				for (int i = 0; i < _fonts.Count; i++)
 				{
-					_currentFont = i;
-					return;
+					PdfFont f = _fonts[i];
+					if (!f._closed && f.Font != null && f.Font.Name == font.Name && f.Font.Bold == font.Bold && f.Font.Italic == font.Italic
+						&& f.GetType() == typeof(PdfFont) && (pass == 0 ? f.CanEncode(chars) : f._dbcs == created._dbcs))
+					{
+						_currentFont = i;
+						return;
+					}
 				}
+				// a font that can't hold the characters is taken when a new one would be no better
+				if (pass == 0)
+					created = PdfFont.Create(font, EmbedTrueTypeFonts, chars);
 			}
-			_fonts.Add(PdfFont.Create(font, EmbedTrueTypeFonts, chars));
+			_fonts.Add(created);
 			_currentFont = _fonts.Count - 1;
 		}
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using C1.TorveRex;
+using C1.Util;
 using Xunit;
 
 namespace C1.Tests
@@ -65,6 +66,44 @@ namespace C1.Tests
 			{
 				int offset = int.Parse(entries[i].Groups[1].Value);
 				Assert.StartsWith((i + 1) + " 0 obj", pdf.Substring(offset));
+			}
+		}
+
+		[Fact]
+		public void EmbedsTrueTypeSubsetWithUnicodeMap()
+		{
+			const string file = "/usr/share/fonts/truetype/dejavu/DejaVuSansMono-BoldOblique.ttf";
+			if (!File.Exists(file))
+				return;
+			FontSubSet.SetFontSubSet(new FontKey("DejaVu Sans Mono", true, true), RawFontSubSet.GetFontSubSet(file));
+			var doc = new TorveRexDocument { FontType = FontTypeEnum.Embedded, Compression = CompressionEnum.None };
+			using (var font = new Font("DejaVu Sans Mono", 14, FontStyle.Bold | FontStyle.Italic))
+				doc.DrawString("\u03A9", font, Brushes.Black, new PointF(72, 72));
+			string pdf = Save(doc);
+
+			Assert.Matches(@"/Subtype /Type0\r\n/BaseFont /[A-Z]{6}\+DejaVuSansMono", pdf);
+			Assert.Contains("/FontFile2", pdf);
+			// the ToUnicode map takes the glyph back to the character
+			Assert.Matches(@"<[0-9A-F]{4}> <03A9>", pdf);
+		}
+
+		[Fact]
+		public void AesStreamLengthsMatchTheirData()
+		{
+			var doc = new TorveRexDocument();
+			doc.Security.Encryption = PdfEncryptionType.Aes128;
+			doc.Security.OwnerPassword = "owner";
+			using (var font = new Font("Arial", 10))
+				doc.DrawString("text", font, Brushes.Black, new PointF(10, 10));
+			string pdf = Save(doc);
+
+			Assert.Contains("/CFM /AESV2", pdf);
+			var streams = Regex.Matches(pdf, @"/Length (\d+)\r\n(?:/[^\r]*\r\n)*>>\r\nstream\r\n");
+			Assert.NotEmpty(streams);
+			foreach (Match m in streams)
+			{
+				int start = m.Index + m.Length;
+				Assert.Equal(start + int.Parse(m.Groups[1].Value), pdf.IndexOf("\r\nendstream", start));
 			}
 		}
 	}
