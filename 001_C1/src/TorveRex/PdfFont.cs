@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using C1.Util;
+using C1.Util.Win;
 
 namespace C1.TorveRex
 {
@@ -23,6 +24,8 @@ namespace C1.TorveRex
 		internal bool _used;
 		internal bool _dbcs;
 		internal FontSubSet _fss;
+		// metrics a GDI font reports (PdfFontEUDC reads them through GetOutlineTextMetrics)
+		internal Win32.OUTLINETEXTMETRIC _tm;
 
 		// base-14 font name, or null
 		string _standard;

@@ -67,7 +67,7 @@ namespace C1.TorveRex
                         Win32.TEXTMETRIC text = _tm.otmTextMetrics;
                         // Widths are only read for single-byte codes, so the last char is capped
                         // at 0xFF and the array holds at most 256 entries.
-                        text.tmLastChar = (char)Math.Min(0xFF, text.tmLastChar);
+                        text.tmLastChar = (char)Math.Min(0xFF, (int)text.tmLastChar);
                         int[] widths = new int[text.tmLastChar - text.tmFirstChar + 1];
                         if (Environment.OSVersion.Platform >= PlatformID.Win32NT)
                         {
