@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -48,14 +49,24 @@ namespace C1.TorveRex
 				Write("1 0 0 1 {0} {1} cm\r\n", FmtDouble(dx), FmtDouble(-dy));
 				xform = new float[] { 1f, 1f, dx, -dy };
 			}
-			converter.Render(meta, false, xform, parseEmfPlus);
-			FillStrokeInternal(false, false, false, _fillMode, false);
-			if (_stopPathClip)
+			try
 			{
-				Write("Q EMC\r\n");
-				_stopPathClip = false;
+				converter.Render(meta, false, xform, parseEmfPlus);
 			}
-			Write("Q\r\n");
+			catch (Exception e) when (e is NotImplementedException || e is EntryPointNotFoundException || e is DllNotFoundException)
+			{
+				// the platform can't play metafiles (no GDI, no EnumerateMetafile): the area stays empty
+			}
+			finally
+			{
+				FillStrokeInternal(false, false, false, _fillMode, false);
+				if (_stopPathClip)
+				{
+					Write("Q EMC\r\n");
+					_stopPathClip = false;
+				}
+				Write("Q\r\n");
+			}
 		}
 
 		/// <summary>

@@ -133,12 +133,13 @@ namespace C1.TorveRex
 		}
 
 		/// <summary>
-		/// Places a form field on the current page. Names are unique, apart from radio buttons,
-		/// which are grouped by name.
+		/// Places a form field on the current page. Fields that share a name must be of one type
+		/// (radio buttons of one name make a group).
 		/// </summary>
 		internal void AddField(PdfFieldBase field, RectangleF rc)
 		{
-			if (!(field is PdfRadioButton) && field.Name.Length > 0 && _acrofields.IndexOf(field.Name) >= 0)
+			int index = field.Name.Length > 0 ? _acrofields.IndexOf(field.Name) : -1;
+			if (index >= 0 && _acrofields[index]._field.FieldType != field.FieldType)
 				throw new ArgumentException(Strings.Errors.DuplicateAcroFieldName);
 			_acrofields.Add(new PdfAcrofield(field, Page, ConvertCoordinates(rc)));
 		}
