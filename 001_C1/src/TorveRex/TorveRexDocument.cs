@@ -581,9 +581,11 @@ namespace C1.TorveRex
 		PdfFont GetFont(Font font)
 		{
 			int current = _currentFont;
+			Font textFont = _textFont;
 			SetOneFont(font, null);
 			PdfFont result = PdfFont;
 			_currentFont = current;
+			_textFont = textFont;
 			return result;
 		}
 
@@ -599,11 +601,11 @@ namespace C1.TorveRex
 		}
 
 		/// <summary>
-		/// The current font's text as one block.
+		/// The text as one block in the current font, at the size SetFont was given.
 		/// </summary>
 		internal List<PdfTextBlock> GetFontBlocks(string text, bool vertical)
 		{
-			return new List<PdfTextBlock> { new PdfTextBlock(text, PdfFont.Font, _currentFont) };
+			return new List<PdfTextBlock> { new PdfTextBlock(text, _textFont, _currentFont) };
 		}
 
 		/// <summary>
@@ -732,6 +734,7 @@ namespace C1.TorveRex
 				foreach (PdfTextBlock block in blocks)
 				{
 					_currentFont = block.FontIndex;
+					_textFont = block.Font;
 					width += block.GetWidth(this) * scale;
 				}
 			PdfFont first = _fonts[blocks[0].FontIndex];
@@ -771,7 +774,7 @@ namespace C1.TorveRex
 						string s = ch.ToString();
 						sb.Append(FmtHex(font.GetBytes(s, EmbedTrueTypeFonts, font._vertical)));
 						if (index < widths.Length && size > 0)
-							sb.Append(' ').Append(FmtDouble(font.MeasureWidth(s) * scale - widths[index] * 1000.0 / size)).Append(' ');
+							sb.Append(' ').Append(FmtDouble(font.MeasureWidth(s) - widths[index] * 1000.0 / (size * scale))).Append(' ');
 						index++;
 					}
 					Write("{0}] TJ\r\n", sb.ToString().TrimEnd());

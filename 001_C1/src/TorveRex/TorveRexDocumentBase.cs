@@ -20,6 +20,8 @@ namespace C1.TorveRex
 		internal PdfObjectCollection _objects;
 		internal List<PdfFont> _fonts;
 		internal int _currentFont;
+		// the font (with its size) that SetOneFont last made current
+		internal Font _textFont;
 		internal PdfImageCollection _images;
 		internal PdfGraphicsStateCollection _gss;
 		internal PdfAcrofieldCollection _acrofields;
@@ -339,6 +341,7 @@ namespace C1.TorveRex
 		/// </summary>
 		internal void SetOneFont(Font font, string chars)
 		{
+			_textFont = font;
 			PdfFont created = null;
 			for (int pass = 0; pass < 2; pass++)
 			{
@@ -380,14 +383,14 @@ namespace C1.TorveRex
 		}
 
 		/// <summary>
-		/// Size of the text in the current font, in points.
+		/// Size of the text in the current font at the size of _textFont, in points.
 		/// </summary>
 		internal SizeF MeasureText(string text)
 		{
 			PdfFont font = PdfFont;
-			if (font == null || font.Font == null)
+			if (font == null || _textFont == null)
 				return SizeF.Empty;
-			float size = font.Font.SizeInPoints;
+			float size = _textFont.SizeInPoints;
 			return new SizeF(font.MeasureWidth(text) * size / 1000f, size);
 		}
 

@@ -106,5 +106,22 @@ namespace C1.Tests
 				Assert.Equal(start + int.Parse(m.Groups[1].Value), pdf.IndexOf("\r\nendstream", start));
 			}
 		}
+	
+		[Fact]
+		public void OneFontServesEverySize()
+		{
+			var doc = new TorveRexDocument { Compression = CompressionEnum.None };
+			using (var small = new Font("Arial", 12))
+			using (var large = new Font("Arial", 20))
+			{
+				doc.DrawString("a", small, Brushes.Black, new PointF(10, 10));
+				doc.DrawString("b", large, Brushes.Black, new PointF(10, 40));
+			}
+			string pdf = Save(doc);
+
+			Assert.Contains("/F0 12 Tf", pdf);
+			Assert.Contains("/F0 20 Tf", pdf);
+			Assert.DoesNotContain("/F1 ", pdf);
+		}
 	}
 }
