@@ -101,7 +101,12 @@ namespace C1.TorveRex
 		/// </summary>
 		internal RectangleF ConvertCoordinates(RectangleF rc)
 		{
-			return new RectangleF(rc.X, PageSize.Height - rc.Y - rc.Height, rc.Width, rc.Height);
+			return Flip(rc, PageSize.Height);
+		}
+
+		static RectangleF Flip(RectangleF rc, float height)
+		{
+			return new RectangleF(rc.X, height - rc.Y - rc.Height, rc.Width, rc.Height);
 		}
 		#endregion
 
@@ -124,7 +129,8 @@ namespace C1.TorveRex
 
 		internal void AddTarget(string name, int page, RectangleF rc)
 		{
-			_targets.Add(new PdfTarget(name, Pages[page], ConvertCoordinates(rc)));
+			PdfPage target = Pages[page];
+			_targets.Add(new PdfTarget(name, target, Flip(rc, target._size.Height)));
 		}
 
 		internal void AddLink(string url, RectangleF rc)
