@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 
@@ -175,28 +176,14 @@ namespace C1.TorveRex
 						ms.WriteByte(c.G);
 						ms.WriteByte(c.B);
 					}
-			byte[] data = TorveRexDocumentBase.CompressData(ms.ToArray(), doc.Compression);
-			_objID = doc.BeginObj(IsMask ? "Image mask" : "Image");
-			doc.BeginDict();
-			doc.AddDictEntry("Type", "/XObject");
-			doc.AddDictEntry("Subtype", "/Image");
-			if (doc.IsCompressed)
-				doc.AddDictEntry("Filter", "/FlateDecode");
-			doc.AddDictEntry("Length", doc.Security.GetStreamLength(data));
-			doc.AddDictEntry("Width", w);
-			doc.AddDictEntry("Height", h);
-			if (IsMask)
-				doc.AddDictEntry("ImageMask", true);
-			else
-				doc.AddDictEntry("ColorSpace", "/DeviceRGB");
-			doc.AddDictEntry("BitsPerComponent", IsMask ? 1 : 8);
+			List<string> entries = new List<string> { "Type", "/XObject", "Subtype", "/Image", "Width", w.ToString(), "Height", h.ToString(),
+				"BitsPerComponent", IsMask ? "1" : "8" };
+			entries.AddRange(IsMask ? new[] { "ImageMask", "true" } : new[] { "ColorSpace", "/DeviceRGB" });
 			if (_invert)
-				doc.AddDictEntry("Decode", "[1 0]");
+				entries.AddRange(new[] { "Decode", "[1 0]" });
 			if (_mask != null)
-				doc.AddDictEntry("Mask", doc.FmtReference(_mask._objID));
-			doc.EndDict();
-			doc.WriteStream(_objID, data);
-			doc.EndObj();
+				entries.AddRange(new[] { "Mask", doc.FmtReference(_mask._objID) });
+			_objID = doc.WriteStreamObj(IsMask ? "Image mask" : "Image", ms.ToArray(), entries.ToArray());
 		}
 	}
 }
