@@ -176,11 +176,6 @@ namespace C1.BarCode
 		{
 			get { return CaptionGrouping && CaptionPos == BarCodeCaptionPosition.Below && IsEanUpc(CodeType); }
 		}
-
-		private bool GroupedCaption(RenderBuffer buffer)
-		{
-			return IsGroupedCaptionMode;
-		}
 		#endregion
 
 		#region drawing

@@ -286,7 +286,7 @@ namespace C1.BarCode
 				{
 					dc.DrawRectangle(new Rect(bounds.X, top, width, height), Code25IntlvLineStrokeThickness, Code25IntlvLineStroke);
 				}
-				if (caption != null && !GroupedCaption(buffer))
+				if (caption != null && !IsGroupedCaptionMode)
 				{
 					DrawCaption(dc, caption, bounds.X, width, CaptionPos == BarCodeCaptionPosition.Above ? bounds.Y : top + height);
 				}
