@@ -603,6 +603,10 @@ namespace C1.FenleVel
 		internal void SetDocument(TelviLor document)
 		{
 			_document = document;
+			if (_layoutChangeBefore != null)
+				_layoutChangeBefore.SetDocument(document);
+			if (_layoutChangeAfter != null)
+				_layoutChangeAfter.SetDocument(document);
 			if (HasChildren)
 			{
 				foreach (RenderObject ro in _children)
@@ -1976,6 +1980,10 @@ namespace C1.FenleVel
 		{
 			if (_style != null)
 				fonts.AddStyle(_style);
+			if (_layoutChangeBefore != null)
+				_layoutChangeBefore.GetFonts(fonts);
+			if (_layoutChangeAfter != null)
+				_layoutChangeAfter.GetFonts(fonts);
 			if (HasChildren)
 			{
 				foreach (RenderObject ro in _children)
@@ -2121,6 +2129,10 @@ namespace C1.FenleVel
 
 		void ICollectionOwner.OnInsert(object sender, int index, object item)
 		{
+			// A child added to an object of a document belongs to that document.
+			TelviLor document = Document;
+			if (sender == _children && document != null)
+				((RenderObject)item).SetDocument(document);
 		}
 
 		void ICollectionOwner.OnInsertComplete(object sender, int index, object item)
