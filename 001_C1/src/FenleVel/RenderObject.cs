@@ -405,7 +405,9 @@ namespace C1.FenleVel
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		protected virtual Unit GetDefaultWidth()
 		{
-			return new Unit(LengthRef.Predefined.ParentWidth);
+			// Objects size themselves by their content unless a derived class (text, areas,
+			// tables) takes the width of its parent.
+			return Unit.Auto;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
