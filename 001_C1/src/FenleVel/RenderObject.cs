@@ -1885,8 +1885,13 @@ namespace C1.FenleVel
 		{
 			if (_fragments != null)
 			{
-				foreach (RenderFragment rf in _fragments)
-					rf.DetachFromRenderObject();
+				// Detaching removes each fragment (and its children's) from the fragments of
+				// their objects, so the list is walked from its end.
+				for (int i = _fragments.Count - 1; i >= 0; i--)
+				{
+					if (i < _fragments.Count)
+						_fragments[i].DetachFromRenderObject();
+				}
 				_fragments.Clear();
 			}
 			_mainFragment = null;
