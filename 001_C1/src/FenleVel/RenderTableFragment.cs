@@ -613,6 +613,67 @@ namespace C1.FenleVel
 				null);
 		}
 
+		/// <summary>
+		/// Gets the column and row index ranges (in this fragment) of the cells shown: first
+		/// column, last column, first row, last row.
+		/// </summary>
+		private List<int[]> GetCellSpans()
+		{
+			List<int[]> spans = new List<int[]>();
+			if (!HasChildren)
+				return spans;
+			foreach (RenderFragment rf in Children)
+			{
+				TableCell tc = rf.RenderObject.TableCellInt;
+				if (tc == null || (tc.SpanCols <= 1 && tc.SpanRows <= 1))
+					continue;
+				int c0, c1, r0, r1;
+				IndexesOfNumbersRange(ColsOrdinals, tc.Col, tc.LastCol, out c0, out c1);
+				IndexesOfNumbersRange(RowsOrdinals, tc.Row, tc.LastRow, out r0, out r1);
+				if (c0 != -1 && r0 != -1)
+					spans.Add(new int[] { c0, c1, r0, r1 });
+			}
+			return spans;
+		}
+
+		/// <summary>
+		/// Draws the inner grid line before column (row) <paramref name="index"/>, leaving out the
+		/// parts that cross a cell spanning that line.
+		/// </summary>
+		private static void DrawInnerLine(object cookie, DrawLineCallback drawLine, LineDef line, float width, List<int[]> spans,
+			int index, bool vert, int pos, int[] cross)
+		{
+			int start = -1;
+			for (int k = 0; k <= cross.Length - 1; k++)
+			{
+				bool covered = false;
+				if (k < cross.Length - 1)
+				{
+					foreach (int[] s in spans)
+					{
+						int lo = vert ? s[0] : s[2], hi = vert ? s[1] : s[3];
+						int clo = vert ? s[2] : s[0], chi = vert ? s[3] : s[1];
+						if (lo < index && index <= hi && clo <= k && k <= chi)
+						{
+							covered = true;
+							break;
+						}
+					}
+				}
+				bool end = covered || k == cross.Length - 1;
+				if (!end && start == -1)
+					start = k;
+				if (end && start != -1)
+				{
+					if (vert)
+						drawLine(cookie, new Point(pos, cross[start]), new Point(pos, cross[k]), line, width);
+					else
+						drawLine(cookie, new Point(cross[start], pos), new Point(cross[k], pos), line, width);
+					start = -1;
+				}
+			}
+		}
+
 		private float GetLineWidthPx(LineDef line, float dpi)
 		{
 			LengthAbs la = line.Width.AsUnit as LengthAbs;
@@ -687,19 +748,20 @@ namespace C1.FenleVel
 			if (drawLine != null)
 			{
 				Style style = RenderObject.Style;
+				List<int[]> spans = GetCellSpans();
 				LineDef vert = style.GetGridLineVert(this);
 				if (IsVisible(vert))
 				{
 					float w = GetLineWidthPx(vert, dpiX);
 					for (int i = 1; i < xs.Length - 1; i++)
-						drawLine(cookie, new Point(xs[i], inner.Top), new Point(xs[i], bottom), vert, w);
+						DrawInnerLine(cookie, drawLine, vert, w, spans, i, true, xs[i], ys);
 				}
 				LineDef horz = style.GetGridLineHorz(this);
 				if (IsVisible(horz))
 				{
 					float w = GetLineWidthPx(horz, dpiY);
 					for (int i = 1; i < ys.Length - 1; i++)
-						drawLine(cookie, new Point(inner.Left, ys[i]), new Point(right, ys[i]), horz, w);
+						DrawInnerLine(cookie, drawLine, horz, w, spans, i, false, ys[i], xs);
 				}
 				LineDef left = style.GetGridLineLeft(this), top = style.GetGridLineTop(this),
 					rightLine = style.GetGridLineRight(this), bottomLine = style.GetGridLineBottom(this);
