@@ -544,7 +544,7 @@ namespace C1.FenleVel
             switch (_scriptingOptions.Language)
             {
                 case ScriptLanguageEnum.CSharp:
-                case ScriptLanguageEnum.VisualBasic:
+                case ScriptLanguageEnum.VB:
                     _scriptEngine = new NetScriptEngine();
                     break;
                 default:

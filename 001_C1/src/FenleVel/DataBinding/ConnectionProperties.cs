@@ -8,7 +8,9 @@ using System.Data.Common;
 using System.Data.Odbc;
 using System.Data.OleDb;
 using System.Data.SqlClient;
-using Oracle.ManagedDataAccess.Client;
+// Oracle.ManagedDataAccess (ODP.NET) is not available for net48 here; the framework's own
+// Oracle provider has the same OracleConnection and OracleDataAdapter.
+using System.Data.OracleClient;
 
 namespace C1.FenleVel.DataBinding
 {

@@ -154,11 +154,11 @@ public class Query : ICollectionOwner, IC1NativeSerializable
         switch (_commandType)
         {
             case CommandTypeEnum.Text:
-                cmd.CommandType = CommandType.Text;
+                cmd.CommandType = System.Data.CommandType.Text;
                 cmd.CommandText = CommandText;
                 break;
             case CommandTypeEnum.TableDirect:
-                cmd.CommandType = CommandType.TableDirect;
+                cmd.CommandType = System.Data.CommandType.TableDirect;
                 cmd.CommandText = CommandText;
                 break;
         }
@@ -191,7 +191,7 @@ public class Query : ICollectionOwner, IC1NativeSerializable
     /// location; other providers and read failures give null, and failures are also reported as a
     /// document warning rather than thrown.
     /// </summary>
-    internal DataSet LoadDataSet(TelviLor doc)
+    internal System.Data.DataSet LoadDataSet(TelviLor doc)
     {
         if (_dataSource.ConnectionProperties.DataProvider != DataProviderEnum.XmlFile)
             return null;
@@ -211,7 +211,7 @@ public class Query : ICollectionOwner, IC1NativeSerializable
     /// The DataSet comes back through ds so the caller can dispose it after using the table; ds is
     /// null whenever it could not be loaded.
     /// </summary>
-    internal DataTable LoadDataTable(TelviLor doc, out DataSet ds)
+    internal DataTable LoadDataTable(TelviLor doc, out System.Data.DataSet ds)
     {        
         ds = LoadDataSet(doc);
 
@@ -232,7 +232,7 @@ public class Query : ICollectionOwner, IC1NativeSerializable
     /// </summary>
     internal DataTable LoadDataTable(TelviLor doc)
     {
-        DataSet ds;
+        System.Data.DataSet ds;
         return LoadDataTable(doc, out ds);
     }
 
@@ -244,7 +244,7 @@ public class Query : ICollectionOwner, IC1NativeSerializable
     {
         if (_dataSource.ConnectionProperties.DataProvider == DataProviderEnum.XmlFile)
         {
-            DataSet ds;
+            System.Data.DataSet ds;
             DataTable dt = LoadDataTable(doc, out ds);
             try
             {

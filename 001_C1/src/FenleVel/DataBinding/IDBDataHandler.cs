@@ -9,7 +9,7 @@ namespace C1.FenleVel.DataBinding
 	[EditorBrowsable(EditorBrowsableState.Never)]
   public interface IDBDataHandler : IDataHandler, C1.FenleVel.Scripting.IScriptContext, IDisposable 
   {
-    System.Data.DataSet DataSet { get;}
+    DataSet DataSet { get;}
     object GetFieldValue(string fieldName);
   }
 }

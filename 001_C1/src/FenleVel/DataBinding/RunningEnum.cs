@@ -8,6 +8,8 @@ namespace C1.FenleVel.DataBinding
         /// <summary>Aggregate values will be calculated on whole document.</summary>
         Document,
         /// <summary>Aggregate values will be calculated on group.</summary>
-        Group
+        Group,
+        /// <summary>Aggregate values are reset for each object that shows them.</summary>
+        Page
       }
 }

@@ -35,7 +35,7 @@ namespace C1.FenleVel.NativeSerialization
         public abstract Char ReadChar();
         public abstract MemoryStream ReadStream();
         public abstract void ReadStruct<T>(ref T v) where T : IC1NativeSerializable;
-        public abstract Object ReadObject(Object v, ObjectSerializerBase objectSerializer, System.Type type);
+        public abstract Object ReadObject(Object v = null, ObjectSerializerBase objectSerializer = null, System.Type type = null);
         public abstract void ReadRef(SetReferencedObjectDelegate method);
         public abstract void ReadRef(IList l);
         public abstract void ReadEnd();

@@ -32,8 +32,8 @@ namespace C1.FenleVel.NativeSerialization
         public abstract void WriteChar(char v);
         public abstract void WriteStream(Stream v);
         public abstract void WriteStruct<T>(T v) where T : IC1NativeSerializable;
-        public abstract void WriteObject(IC1NativeSerializable v, bool canBeReferenced, bool writeType);
-        public abstract void WriteObject(object v, ObjectSerializerBase objectSerializer, bool canBeReferenced, bool writeType, bool writeObjectSerializerType);
+        public abstract void WriteObject(IC1NativeSerializable v, bool canBeReferenced = true, bool writeType = true);
+        public abstract void WriteObject(object v, ObjectSerializerBase objectSerializer, bool canBeReferenced = true, bool writeType = false, bool writeObjectSerializerType = false);
         public abstract void WriteObject(object v, bool canBeReferenced, bool throwExceptionIfCanNotBeSerialized);
         public abstract void WriteRef(object v);
         public abstract void WriteImage(Image v);
@@ -282,12 +282,12 @@ namespace C1.FenleVel.NativeSerialization
             }
         }
 
-        public void WriteObjectProp(Int32 id, IC1NativeSerializable v, bool canBeReferenced, bool writeType)
+        public void WriteObjectProp(Int32 id, IC1NativeSerializable v, bool canBeReferenced = true, bool writeType = true)
         {
             WriteInt(id);
             WriteObject(v, canBeReferenced, writeType);
         }
-        public void WriteObjectPropIfNotNull(Int32 id, IC1NativeSerializable v, bool canBeReferenced, bool writeType)
+        public void WriteObjectPropIfNotNull(Int32 id, IC1NativeSerializable v, bool canBeReferenced = true, bool writeType = true)
         {
             if (v != null)
             {
@@ -295,13 +295,13 @@ namespace C1.FenleVel.NativeSerialization
             }
         }
 
-        public void WriteObjectProp(Int32 id, object v, ObjectSerializerBase objectSerializer, bool canBeReferenced, bool writeType, bool writeObjectSerializerType)
+        public void WriteObjectProp(Int32 id, object v, ObjectSerializerBase objectSerializer, bool canBeReferenced = true, bool writeType = false, bool writeObjectSerializerType = false)
         {
             WriteInt(id);
             WriteObject(v, objectSerializer, canBeReferenced, writeType, writeObjectSerializerType);
         }
 
-        public void WriteObjectPropIfNotNull(Int32 id, object v, ObjectSerializerBase objectSerializer, bool canBeReferenced, bool writeType, bool writeObjectSerializerType)
+        public void WriteObjectPropIfNotNull(Int32 id, object v, ObjectSerializerBase objectSerializer, bool canBeReferenced = true, bool writeType = false, bool writeObjectSerializerType = false)
         {
             if (v != null)
             {
@@ -309,12 +309,12 @@ namespace C1.FenleVel.NativeSerialization
             }
         }
 
-        public void WriteObjectProp(Int32 id, object v, bool canBeReferenced, bool throwExceptionIfCanNotBeSerialized)
+        public void WriteObjectProp(Int32 id, object v, bool canBeReferenced = true, bool throwExceptionIfCanNotBeSerialized = false)
         {
             WriteInt(id);
             WriteObject(v, canBeReferenced, throwExceptionIfCanNotBeSerialized);
         }
-        public void WriteObjectPropIfNotNull(Int32 id, object v, bool canBeReferenced, bool throwExceptionIfCanNotBeSerialized)
+        public void WriteObjectPropIfNotNull(Int32 id, object v, bool canBeReferenced = true, bool throwExceptionIfCanNotBeSerialized = false)
         {
             if (v != null)
             {
@@ -476,7 +476,7 @@ namespace C1.FenleVel.NativeSerialization
         }
 
 
-        public void WriteListPropIfNotEmpty(int id, IList v, ObjectSerializerBase objectSerializer, bool canBeReferenced)
+        public void WriteListPropIfNotEmpty(int id, IList v, ObjectSerializerBase objectSerializer, bool canBeReferenced = true)
         {
             if (v != null && v.Count > 0)
             {

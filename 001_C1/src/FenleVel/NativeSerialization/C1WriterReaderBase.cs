@@ -22,88 +22,94 @@ namespace C1.FenleVel.NativeSerialization
 		#region Constants
 		/// <summary>
 		/// These codes are stored in saved files, so existing values must never change or be
-		/// reused; 17 is not assigned.
+		/// reused; 17 (TYP_IC1NATIVESERIALIZABLEREF) is never written, and reading it is an error.
 		/// </summary>
 		protected const int
 			// object type stored in the stream
-			c_otNativeSerializable = 1,		// serialized using NativeSerializable interface
-			c_otObjectSerializer = 2,		// serialized using custom object serializer
-			c_otCustom = 3,					// serialized using custom object serializer
-			c_otByte = 4,					// byte
-			c_otInt = 5,					// int
-			c_otInt16 = 6,					// Int16
-			c_otInt64 = 7,					// Int64
-			c_otUint = 8,					// uint
-			c_otUint16 = 9,					// UInt16
-			c_otUint64 = 10,				// UInt64
-			c_otDecimal = 11,				// decimal
-			c_otFloat = 12,					// float
-			c_otDouble = 13,				// double
-			c_otString = 14,				// string
-			c_otBool = 15,					// bool
-			c_otColor = 16,					// Color
-			c_otImageAlignHorzEnum = 18,	// ImageAlignHorzEnum
-			c_otImageAlignVertEnum = 19,	// ImageAlignVertEnum
-			c_otAlignHorzEnum = 20,			// AlignHorzEnum
-			c_otAlignVertEnum = 21,			// AlignVertEnum
-			c_otTextPositionEnum = 22,		// TextPositionEnum
-			c_otFlowAlignEnum = 23,			// FlowAlignEnum
-			c_otWordWrapMode = 24,			// WordWrapMode
-			c_otDateTime = 25,				// DateTime
-			c_otType = 26,					// Type object
-			c_otRectangle = 27,				// Rectangle
-			c_otChar = 28,					// char
-			c_otCharArray = 29,				// char[]
-			c_otRectangleD = 30,			// RectangleD structure
-			c_otOffsetsD = 31,				// OffsetsD structure
-			c_otIntArray = 32,				// int[]
-			c_otStringArray = 33,			// string[]
-			c_otFloatArray = 34,			// float[]
-			c_otDoubleArray = 35,			// double[]
-			c_otColorArray = 36,			// Color[]
-			c_otWpfColorArray = 37,			// WpfColor[]
-			c_otRectangleF = 38,			// RectangleF
-			c_otPointF = 39,				// PointFs
-			c_otByteArray = 40,				// byte[]
-			c_otPointDArray = 41,			// PointD[]
-			c_otUnitArray = 42,				// UnitD
-			c_otPointD = 43,				// PointD
-			c_otUnitPointArray = 44,		// UnitPoint[]
+			TYP_IC1NATIVESERIALIZABLE = 1,		// serialized using NativeSerializable interface
+			TYP_OBJECTSERIALIZERBASE = 2,		// serialized using custom object serializer
+			TYP_TYPECONVERTER = 3,					// serialized as a string by the type's TypeConverter
+			TYP_BYTE = 4,					// byte
+			TYP_INT = 5,					// int
+			TYP_SHORT = 6,					// Int16
+			TYP_LONG = 7,					// Int64
+			TYP_UINT = 8,					// uint
+			TYP_USHORT = 9,					// UInt16
+			TYP_ULONG = 10,				// UInt64
+			TYP_DECIMAL = 11,				// decimal
+			TYP_FLOAT = 12,					// float
+			TYP_DOUBLE = 13,				// double
+			TYP_STRING = 14,				// string
+			TYP_BOOL = 15,					// bool
+			TYP_COLOR = 16,					// Color
+			TYP_IC1NATIVESERIALIZABLEREF = 17,	// never written
+			TYP_IMAGEALIGNHORZ = 18,	// ImageAlignHorzEnum
+			TYP_IMAGEALIGNVERT = 19,	// ImageAlignVertEnum
+			TYP_ALIGNHORZ = 20,			// AlignHorzEnum
+			TYP_ALIGNVERT = 21,			// AlignVertEnum
+			TYP_TEXTPOSITION = 22,		// TextPositionEnum
+			TYP_FLOWALIGN = 23,			// FlowAlignEnum
+			TYP_WORDWRAPMODE = 24,			// WordWrapMode
+			TYP_DATETIME = 25,				// DateTime
+			TYP_TYPE = 26,					// Type object
+			TYP_RECTANGLE = 27,				// Rectangle
+			TYP_CHAR = 28,					// char
+			TYP_CHARARRAY = 29,				// char[]
+			TYP_RECTD = 30,			// RectangleD structure
+			TYP_OFFSETSD = 31,				// OffsetsD structure
+			TYP_INTARRAY = 32,				// int[]
+			TYP_STRINGARRAY = 33,			// string[]
+			TYP_FLOATARRAY = 34,			// float[]
+			TYP_DOUBLEARRAY = 35,			// double[]
+			TYP_COLORARRAY = 36,			// Color[]
+			TYP_ENUMCOLORARRAY = 37,			// WpfColor[]
+			TYP_RECTF = 38,			// RectangleF
+			TYP_POINTF = 39,				// PointFs
+			TYP_BYTEARRAY = 40,				// byte[]
+			TYP_POINTDARRAY = 41,			// PointD[]
+			TYP_UNITARRAY = 42,				// UnitD
+			TYP_POINTD = 43,				// PointD
+			TYP_UNITPOINTARRAY = 44,		// UnitPoint[]
 			c_otContentTypeEnum = 45,		// ContentTypeEnum
 			c_otRectangleArray = 46,		// Rectangle[]
-			c_otImage = 47,					// Image
-			c_otIcon = 48,					// Icon
-			c_otLength = 49,				// Length
+			TYP_IMAGE = 47,					// Image
+			TYP_ICON = 48,					// Icon
+			TYP_LENGTH = 49,				// Length
 			c_otOrientationEnum = 50,		// OrientationEnum
 			c_otGrowShrinkModeEnum = 51,	// GrowShrinkModeEnum
 			c_otHdrFtrEnum = 52,			// HdrFtrEnum
-			c_otPaperKind = 53,				// PaperKind
-			c_otDBNull = 54;				// System.DBNull
+			TYP_PAPERKIND = 53,				// PaperKind
+			TYP_DBNULL = 54;				// System.DBNull
+
+		/// <summary>
+		/// Written after the properties of an object; ReadProp stops at any id of 0 or less.
+		/// </summary>
+		protected const int OBJECT_END = 0;
 
 		// lenght kind:
 		protected const int
-			c_lenNull = 1,					// length is NULL
-			c_lenAuto = 2,					// length is Auto
-			c_lenAbs = 3,					// length is Abs(absolute length in points)
-			c_lenRef = 4,					// length is Ref(reference)
-			c_lenExp = 5;					// length is Exp(composite expression)
+			LENGTH_NULL = 1,					// length is NULL
+			LENGTH_AUTO = 2,					// length is Auto
+			LENGTH_ABS = 3,					// length is Abs(absolute length in points)
+			LENGTH_REF = 4,					// length is Ref(reference)
+			LENGTH_EXP = 5;					// length is Exp(composite expression)
 
 		// length expression identifiers:
 		protected const int
-			c_lexpidBracket = 1,			// (
-			c_lexpidEmptyArg = 2,			// empty argument
-			c_lexpidUnit = 3,				// measurement unit
-			c_lexpidLength = 4,				// length
-			c_lexpidCustom = 5,				// custom length expression operator/function
-			c_lexpidOpAdd = 6,				// + operator
-			c_lexpidOpSub = 7,				// - operator
-			c_lexpidOpMul = 8,				// * operator
-			c_lexpidOpDiv = 9,				// / operator
-			c_lexpidOpPercent = 10,			// % operator
-			c_lexpidOpUnMinus = 11,			// unirary - operator
-			c_lexpidOpUnPlus = 12,			// unirary + operator
-			c_lexpidMaxFunction = 13,		// Max() function
-			c_lexpidMinFunction = 14;		// Min() function
+			EXP_BRACKET = 1,			// (
+			EXP_EMPTYARG = 2,			// empty argument
+			EXP_UNIT = 3,				// measurement unit
+			EXP_LENGTH = 4,				// length
+			EXP_OBJ = 5,				// custom length expression operator/function
+			EXP_ADD = 6,				// + operator
+			EXP_SUB = 7,				// - operator
+			EXP_MUL = 8,				// * operator
+			EXP_DIV = 9,				// / operator
+			EXP_PERCENT = 10,			// % operator
+			EXP_UNMINUS = 11,			// unirary - operator
+			EXP_UNPLUS = 12,			// unirary + operator
+			EXP_MAX = 13,		// Max() function
+			EXP_MIN = 14;		// Min() function
 		#endregion //Constants
 
 		/// <summary>
