@@ -8,7 +8,6 @@ using C1.FenleVel;
 using C1.FenleVel.Localization;
 using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Serialization;
-using C1.FenleVel.Internal;
 using C1.FenleVel.Forms;
 using C1.FenleVel.Scripting;
 using C1.BarCode;
@@ -545,7 +544,7 @@ namespace C1.FenleVel
             switch (_scriptingOptions.Language)
             {
                 case ScriptLanguageEnum.CSharp:
-                case ScriptLanguageEnum.VisualBasic:
+                case ScriptLanguageEnum.VB:
                     _scriptEngine = new NetScriptEngine();
                     break;
                 default:
