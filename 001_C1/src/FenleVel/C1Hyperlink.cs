@@ -23,7 +23,15 @@ namespace C1.FenleVel
 		/// <summary>
 		/// Dark red foreground color and single-underline style.
 		/// </summary>
-		Visited
+		Visited,
+		/// <summary>
+		/// The mouse is over the hyperlink (hover).
+		/// </summary>
+		Highlight = 4,
+		/// <summary>
+		/// The mouse button is pressed on the hyperlink (active).
+		/// </summary>
+		Pressed = 8
 	}
 
 	/// <summary>

@@ -1224,13 +1224,13 @@ namespace C1.FenleVel
 			if (anchors == null) return;
 
 			// append info about each anchors
-			foreach (var anchor in anchors)
+			foreach (C1Anchor anchor in anchors)
 			{
 				// finish if no style rendering fragments found
 				if (!ro.HasFragments) return;
 
 				// check each style rendering fragment for an anchor presence
-				foreach (var f in ro.Fragments)
+				foreach (RenderFragment f in ro.Fragments)
 				{
 					string anchorName = f.GetAnchorName(anchor);
 					if (!string.IsNullOrEmpty(anchorName))
@@ -1262,7 +1262,7 @@ namespace C1.FenleVel
 
 		void BuildAnchors(RenderObjectCollection roc, C1AnchorInfoCollection aic)
 		{
-			foreach (var ro in roc)
+			foreach (RenderObject ro in roc)
 			{
 				if (ro.HasAnchors)
 				{
@@ -1274,7 +1274,7 @@ namespace C1.FenleVel
 					}
 					else
 					{
-						foreach (var copy in ro.Copies)
+						foreach (RenderObject copy in ro.Copies)
 						{
 							BuildAnchors(copy, aic);
 						}

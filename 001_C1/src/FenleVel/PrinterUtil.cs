@@ -159,7 +159,7 @@ namespace C1.FenleVel
 
 				Win32.PRINTER_INFO_2 info = new Win32.PRINTER_INFO_2();
 				Marshal.PtrToStructure(printerInfo, info);
-				string portName = Marshal.PtrToStringAuto(info.pPortName);
+				string portName = info.pPortName;
 
 				int papersCount = Win32.DeviceCapabilities(printerName, portName, 2 /* DC_PAPERS */, IntPtr.Zero, devMode);
 				if (papersCount <= 0)

@@ -49,6 +49,15 @@ namespace C1.FenleVel
     /// <summary>
     /// Size as line spacing of the current font
     /// </summary>
-    LineSpacing
+    LineSpacing,
+    /// <summary>
+    /// Size is in the units of the browser showing an HTML export (its pixels); it is converted
+    /// from and to other units through Document and Pixel.
+    /// </summary>
+    Browser,
+    /// <summary>
+    /// No unit: a location without coordinates.
+    /// </summary>
+    None
   }
 }

@@ -130,10 +130,10 @@ namespace C1.FenleVel.Export
     {
       switch (state)
       {
-        case C1HyperlinkStateEnum.Active:
+        case C1HyperlinkStateEnum.Pressed:
           return style.GetActiveHyperlinkAttrs(sc);
 
-        case C1HyperlinkStateEnum.Hover:
+        case C1HyperlinkStateEnum.Highlight:
           return style.GetHoverHyperlinkAttrs(sc);
 
         // Unknown states fall back to the normal hyperlink attributes.
@@ -447,6 +447,31 @@ namespace C1.FenleVel.Export
       return false;
     }
 
+    // Name of the anchor written at the top of a page: "page" and the page number, as in the
+    // navigation links of HtmlExporter; a page whose number an earlier page already has (the
+    // numbering restarted) gets its 1-based index appended.
+    internal string GetNewPageBookmark(int pageNo, int pageIndex)
+    {
+      if (_printDocument != null)
+      {
+        for (int i = 0; i < pageIndex && i < _printDocument.Pages.Count; i++)
+        {
+          if (_printDocument.Pages[i].PageNo == pageNo)
+            return "page" + pageNo.ToString() + "_" + (pageIndex + 1).ToString();
+        }
+      }
+      return "page" + pageNo.ToString();
+    }
+
+    // Name of the anchor of a page that a link targets; an index of -1 finds the first page with
+    // the number.
+    internal string GetExistPageBookmark(int pageNo, int pageIndex)
+    {
+      if (_printDocument != null && pageIndex >= 0 && pageIndex < _printDocument.Pages.Count)
+        pageNo = _printDocument.Pages[pageIndex].PageNo;
+      return GetNewPageBookmark(pageNo, pageIndex);
+    }
+
     // Use RectangleD.
     internal RectangleD GetRenderBounds(RenderObject ro)
     {
@@ -698,7 +723,7 @@ namespace C1.FenleVel.Export
       // Font-relative units need the document font and its resolved unit, so they convert only
       // when a print document exists.
       if (_printDocument != null &&
-        (unitType == UnitTypeEnum.Line || unitType == UnitTypeEnum.Char || unitType == UnitTypeEnum.Em))
+        (unitType == UnitTypeEnum.LineSpacing || unitType == UnitTypeEnum.Ex || unitType == UnitTypeEnum.Em))
       {
         return value * GraphicsUtils.GetFontMetric(_printDocument.ResolvedUnit, GraphicsUtils.ScreenDpiY,
           _printDocument.Style.Font, unitType);
@@ -745,7 +770,7 @@ namespace C1.FenleVel.Export
           }
         }
         // first, another font metrics are not supported
-        if (unitType == UnitTypeEnum.Line || unitType == UnitTypeEnum.Char || unitType == UnitTypeEnum.Em)
+        if (unitType == UnitTypeEnum.LineSpacing || unitType == UnitTypeEnum.Ex || unitType == UnitTypeEnum.Em)
         {
           return unit.Value * GraphicsUtils.GetFontMetric(_printDocument.ResolvedUnit, GraphicsUtils.ScreenDpiY,
             _printDocument.Style.Font, unit.Units);

@@ -160,7 +160,7 @@ namespace C1.FenleVel.Export.Xps
             WriteC1Background(bounds, clip, style, rf, li);
         }
 
-        public void WriteC1Background(RectangleD draw, RoundRectangleD clip, Style style, IScriptContext context, LinksInfo li)
+        public void WriteC1Background(RectangleD draw, RoundRectangleD clip, Style style, IScriptContext context, LinksInfo li = null)
         {
             WriteC1Background(draw, clip, 0, style, context, li);
         }

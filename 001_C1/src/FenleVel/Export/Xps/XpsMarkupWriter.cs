@@ -337,6 +337,23 @@ namespace C1.FenleVel.Export.Xps
             _xmlWriter.WriteEndElement();            
         }
         
+        /// <summary>
+        /// Ends of the sides of a round rectangle, as indices of the points of
+        /// GetRoundRectanglePoints for DrawRoundRectangleFragment: a side runs from the middle of
+        /// one corner arc to the middle of the next, so adjacent sides share a corner midpoint.
+        /// </summary>
+        public enum RectTo
+        {
+            TopLeft = 11,
+            TopRight = 2,
+            RightTop = 2,
+            RightBottom = 5,
+            BottomRight = 5,
+            BottomLeft = 8,
+            LeftBottom = 8,
+            LeftTop = 11
+        }
+
         [Obfuscation(Exclude = true, ApplyToMembers = true)]
         [DoNotObfuscateType]
         public enum LineCap

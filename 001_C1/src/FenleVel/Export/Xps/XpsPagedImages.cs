@@ -196,7 +196,7 @@ namespace C1.FenleVel.Export.Xps
 
         private void _addBackgroundImage(Style style, IScriptContext context, int pageIndex)
         {
-            DictionaryImageLink dil = (DictionaryImageLink)style.GetPropValue(StyleDef.Background, context);
+            DictionaryImageLink dil = (DictionaryImageLink)style.GetPropValue((int)DocumentStylePropEnum.BackgroundImage, context);
             if (dil != null)
                 _addImage(dil.Image, dil.ItemName, pageIndex);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using C1.FenleVel.Scripting;
+using C1.FenleVel.Util;
 
 namespace C1.FenleVel.Export.Xps
 {
