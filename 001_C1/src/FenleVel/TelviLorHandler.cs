@@ -79,7 +79,7 @@ namespace C1.FenleVel
 						}
 				}
 
-				private void DocPageAdded(TelviLor sender, PageEventArgs e)
+				private void DocPageAdded(object sender, PageEventArgs e)
 				{
 						// Page indexes are item-local; FirstPageIndex turns them into
 						// multi-document indexes.
@@ -269,7 +269,7 @@ namespace C1.FenleVel
 				}
 				public override int GetPageNo(C1Page page)
 				{
-						if (GenerationState != GenerationStateEnum.Generated)
+						if (GenerationState != GenerationStateEnum.None)
 						{
 								return Int32.MinValue;
 						}
@@ -278,7 +278,7 @@ namespace C1.FenleVel
 
 				public override int GetPageCount(C1Page page)
 				{
-						if (GenerationState != GenerationStateEnum.Generated)
+						if (GenerationState != GenerationStateEnum.None)
 						{
 								return Int32.MinValue;
 						}

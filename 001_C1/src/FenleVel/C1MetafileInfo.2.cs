@@ -1,0 +1,29 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace C1.FenleVel
+{
+    public partial class C1MetafileInfoReader
+    {
+        /// <summary>
+        /// Looks at the comment records for the metafile info (see C1MetafileInfo.WriteToMetafile);
+        /// the enumeration stops at the first one found.
+        /// </summary>
+        private bool FindMetafileInfoCallback(EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, PlayRecordCallback callbackData)
+        {
+            if (recordType == EmfPlusRecordType.EmfGdiComment || recordType == EmfPlusRecordType.Comment)
+            {
+                HyperlinksHelper.CommentRecordTypeEnum type;
+                string tag;
+                Rectangle rect;
+                if (HyperlinksHelper.ParseCommentRecord(data, dataSize, recordType, out type, out tag, out rect)
+                    && type == HyperlinksHelper.CommentRecordTypeEnum.C1MetafileInfo)
+                {
+                    _metafileInfo = C1MetafileInfo.FromMetafileTag(tag);
+                }
+            }
+            return _metafileInfo == null;
+        }
+    }
+}
