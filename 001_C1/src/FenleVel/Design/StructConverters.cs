@@ -1,76 +1,85 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
+using System.Globalization;
+using System.Reflection;
 
 namespace C1.FenleVel.Design
 {
 	/// <summary>
-	/// Expandable converter of a structure whose properties are edited one by one in a property
-	/// grid: a structure is a value, so every change of a sub-property builds a new instance.
+	/// Shows an <see cref="Offsets"/> value as expandable sides in a property grid, builds it
+	/// again from the edited sides, and describes it to the designer code serializer.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public abstract class StructPropertiesConverter : ExpandableObjectConverter
+	public class OffsetsConverter : ExpandableObjectConverter
 	{
-		private readonly Type _type;
-
-		/// <summary>
-		/// Creates a converter for the structure of the specified type.
-		/// </summary>
-		protected StructPropertiesConverter(Type type)
+		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
 		{
-			_type = type;
+			return destinationType == typeof(InstanceDescriptor) || base.CanConvertTo(context, destinationType);
 		}
 
-		/// <summary>
-		/// A new instance is built from the property values.
-		/// </summary>
+		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+		{
+			if (destinationType == typeof(InstanceDescriptor) && value is Offsets)
+			{
+				Offsets o = (Offsets)value;
+				ConstructorInfo ctor = typeof(Offsets).GetConstructor(new Type[] { typeof(string), typeof(string), typeof(string), typeof(string) });
+				return new InstanceDescriptor(ctor, new object[] { o.Left.ToString(), o.Top.ToString(), o.Right.ToString(), o.Bottom.ToString() });
+			}
+			return base.ConvertTo(context, culture, value, destinationType);
+		}
+
 		public override bool GetCreateInstanceSupported(ITypeDescriptorContext context)
 		{
 			return true;
 		}
 
-		/// <summary>
-		/// Builds an instance with the writable properties taken from <paramref name="propertyValues"/>.
-		/// </summary>
 		public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
 		{
-			object result = Activator.CreateInstance(_type);
-			foreach (PropertyDescriptor pd in TypeDescriptor.GetProperties(_type))
+			return new Offsets(propertyValues["Left"].ToString(), propertyValues["Top"].ToString(),
+				propertyValues["Right"].ToString(), propertyValues["Bottom"].ToString());
+		}
+	}
+
+	/// <summary>
+	/// Shows an <see cref="ImageAlign"/> value as expandable settings in a property grid, builds
+	/// it again from the edited settings, and describes it to the designer code serializer.
+	/// </summary>
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public class ImageAlignConverter : ExpandableObjectConverter
+	{
+		private static readonly Type[] s_CtorTypes = new Type[]
+		{
+			typeof(ImageAlignHorzEnum), typeof(ImageAlignVertEnum), typeof(bool), typeof(bool), typeof(bool), typeof(bool), typeof(bool)
+		};
+
+		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
+		{
+			return destinationType == typeof(InstanceDescriptor) || base.CanConvertTo(context, destinationType);
+		}
+
+		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+		{
+			if (destinationType == typeof(InstanceDescriptor) && value is ImageAlign)
 			{
-				if (!pd.IsReadOnly && propertyValues.Contains(pd.Name))
-					pd.SetValue(result, propertyValues[pd.Name]);
+				ImageAlign a = (ImageAlign)value;
+				return new InstanceDescriptor(typeof(ImageAlign).GetConstructor(s_CtorTypes), new object[]
+					{ a.AlignHorz, a.AlignVert, a.StretchHorz, a.StretchVert, a.KeepAspectRatio, a.TileHorz, a.TileVert });
 			}
-			return result;
+			return base.ConvertTo(context, culture, value, destinationType);
 		}
-	}
 
-	/// <summary>
-	/// Converter of <see cref="Offsets"/>.
-	/// </summary>
-	[EditorBrowsable(EditorBrowsableState.Never)]
-	public class OffsetsConverter : StructPropertiesConverter
-	{
-		/// <summary>
-		/// Creates a new instance of the converter.
-		/// </summary>
-		public OffsetsConverter()
-			: base(typeof(Offsets))
+		public override bool GetCreateInstanceSupported(ITypeDescriptorContext context)
 		{
+			return true;
 		}
-	}
 
-	/// <summary>
-	/// Converter of <see cref="ImageAlign"/>.
-	/// </summary>
-	[EditorBrowsable(EditorBrowsableState.Never)]
-	public class ImageAlignConverter : StructPropertiesConverter
-	{
-		/// <summary>
-		/// Creates a new instance of the converter.
-		/// </summary>
-		public ImageAlignConverter()
-			: base(typeof(ImageAlign))
+		public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
 		{
+			return new ImageAlign((ImageAlignHorzEnum)propertyValues["AlignHorz"], (ImageAlignVertEnum)propertyValues["AlignVert"],
+				(bool)propertyValues["StretchHorz"], (bool)propertyValues["StretchVert"], (bool)propertyValues["KeepAspectRatio"],
+				(bool)propertyValues["TileHorz"], (bool)propertyValues["TileVert"]);
 		}
 	}
 }
