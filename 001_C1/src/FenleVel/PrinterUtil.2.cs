@@ -75,8 +75,10 @@ namespace C1.FenleVel
 		#region Printer parameters
 
 		/// <summary>
-		/// Gets the default page settings of a printer: paper sizes are in tenths of a millimetre,
-		/// of the paper in portrait orientation. Returns false if the printer is not valid.
+		/// Gets the default page settings of a printer. Paper sizes are in tenths of a millimetre:
+		/// <paramref name="paperWidth"/> gets the length of the paper (its vertical side in
+		/// portrait) and <paramref name="paperHeight"/> its width, the order in which the callers
+		/// read them (they swap the two for portrait). Returns false if the printer is not valid.
 		/// </summary>
 		internal static bool GetPrinterParams(string printerName, ref bool color, ref PaperKind paperKind, ref int paperWidth, ref int paperHeight,
 			ref bool landscape, ref PrinterResolutionKind quality, ref int resolutionX, ref int resolutionY,
@@ -93,8 +95,8 @@ namespace C1.FenleVel
 				landscape = pgs.Landscape;
 				// PaperSize is in hundredths of an inch.
 				paperKind = pgs.PaperSize.Kind;
-				paperWidth = (int)Math.Round(pgs.PaperSize.Width * 2.54);
-				paperHeight = (int)Math.Round(pgs.PaperSize.Height * 2.54);
+				paperWidth = (int)Math.Round(pgs.PaperSize.Height * 2.54);
+				paperHeight = (int)Math.Round(pgs.PaperSize.Width * 2.54);
 				quality = pgs.PrinterResolution.Kind;
 				resolutionX = pgs.PrinterResolution.X;
 				resolutionY = pgs.PrinterResolution.Y;

@@ -135,6 +135,38 @@ namespace C1.FenleVel
 		}
 
 		/// <summary>
+		/// Gets the row groups of the table.
+		/// </summary>
+		public TableVectorGroupCollection RowGroups
+		{
+			get { return RenderObject.RowGroups; }
+		}
+
+		/// <summary>
+		/// Gets the column groups of the table.
+		/// </summary>
+		public TableVectorGroupCollection ColGroups
+		{
+			get { return RenderObject.ColGroups; }
+		}
+
+		/// <summary>
+		/// Gets the user cell groups of the table.
+		/// </summary>
+		public UserCellGroupCollection UserCellGroups
+		{
+			get { return RenderObject.UserCellGroups; }
+		}
+
+		/// <summary>
+		/// Gets the cells of the table.
+		/// </summary>
+		public TableCellCollection Cells
+		{
+			get { return RenderObject.Cells; }
+		}
+
+		/// <summary>
 		/// Gets or sets the ordinals of the rows shown by this fragment, top to bottom.
 		/// </summary>
 		internal int[] RowsOrdinals

@@ -610,13 +610,13 @@ namespace C1.FenleVel
                         // height.
                         if (landscape)
                         {
-                            _printerPaperWidth = GetLengthAbsValue(paper.Height.AsUnit, Style, this);
-                            _printerPaperHeight = GetLengthAbsValue(paper.Width.AsUnit, Style, this);
+                            _printerPaperWidth = GetLengthAbsValue((LengthAbs)paper.Height.AsUnit, Style, this);
+                            _printerPaperHeight = GetLengthAbsValue((LengthAbs)paper.Width.AsUnit, Style, this);
                         }
                         else
                         {
-                            _printerPaperWidth = GetLengthAbsValue(paper.Width.AsUnit, Style, this);
-                            _printerPaperHeight = GetLengthAbsValue(paper.Height.AsUnit, Style, this);
+                            _printerPaperWidth = GetLengthAbsValue((LengthAbs)paper.Width.AsUnit, Style, this);
+                            _printerPaperHeight = GetLengthAbsValue((LengthAbs)paper.Height.AsUnit, Style, this);
                         }
                     }
                     return;
@@ -653,13 +653,13 @@ namespace C1.FenleVel
                         C1PageSettings.Paper paper = C1PageSettings.PaperByKind(printerPaperSize.Kind);
                         if (ps.DefaultPageSettings.Landscape)
                         {
-                            _printerPaperWidth = GetLengthAbsValue(paper.Height.AsUnit, Style, this);
-                            _printerPaperHeight = GetLengthAbsValue(paper.Width.AsUnit, Style, this);
+                            _printerPaperWidth = GetLengthAbsValue((LengthAbs)paper.Height.AsUnit, Style, this);
+                            _printerPaperHeight = GetLengthAbsValue((LengthAbs)paper.Width.AsUnit, Style, this);
                         }
                         else
                         {
-                            _printerPaperWidth = GetLengthAbsValue(paper.Width.AsUnit, Style, this);
-                            _printerPaperHeight = GetLengthAbsValue(paper.Height.AsUnit, Style, this);
+                            _printerPaperWidth = GetLengthAbsValue((LengthAbs)paper.Width.AsUnit, Style, this);
+                            _printerPaperHeight = GetLengthAbsValue((LengthAbs)paper.Height.AsUnit, Style, this);
                         }
                     }
                     return;
