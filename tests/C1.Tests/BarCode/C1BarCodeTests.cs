@@ -94,6 +94,33 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void DataMatrixStructuredAppendSplitsTheValueAcrossSymbols()
+        {
+            // 12 x 12 holds 5 data codewords: the 4 of the header and one of data, so "ABC" takes
+            // three symbols. ZXing.Net skips the header codeword 233 and reads the next three as
+            // ASCII (codeword - 1): sequence 0x0E, 0x1E, 0x2E (part << 4 | 17 - 3), file
+            // identification 1 and 8 (7 in base 254, digits 1-254).
+            var texts = new List<string>();
+            for (int part = 0; part < 3; part++)
+            {
+                using (var barCode = Create(CodeType.DataMatrix, "ABC"))
+                {
+                    barCode.DataMatrixOptions.Ecc200SymbolSize = DataMatrixEcc200SymbolSize.Square12;
+                    barCode.DataMatrixOptions.StructuredAppend = true;
+                    barCode.DataMatrixOptions.StructureNumber = part;
+                    barCode.DataMatrixOptions.FileIdentifier = 7;
+                    using (var image = (Bitmap)barCode.Image)
+                    {
+                        var reader = new BarcodeReader();
+                        reader.Options.PossibleFormats = new List<BarcodeFormat> { BarcodeFormat.DATA_MATRIX };
+                        texts.Add(reader.Decode(image)?.Text);
+                    }
+                }
+            }
+            Assert.Equal(new[] { "\r\0\aA", "\u001D\0\aB", "-\0\aC" }, texts);
+        }
+
+        [Fact]
         public void InvalidTextRaisesEncodingError()
         {
             using (var barCode = Create(CodeType.EAN_13, "59012341234X"))
