@@ -54,10 +54,6 @@ namespace C1.FenleVel
     /// Size is in the units of the browser showing an HTML export (its pixels); it is converted
     /// from and to other units through Document and Pixel.
     /// </summary>
-    Browser,
-    /// <summary>
-    /// No unit: a location without coordinates.
-    /// </summary>
-    None
+    Browser
   }
 }

@@ -297,7 +297,7 @@ namespace C1.FenleVel.Export
                         // with no units, it falls back to 0, the top of the page.
                         if (document != null)
                             y = (float)document.ConvertUnit(loc.Bounds.Y, loc.Units, UnitTypeEnum.Point, 0);
-                        else if (loc.Units == UnitTypeEnum.None)
+                        else if (loc.Units == UnitTypeEnum.Default)
                             y = 0f;
                         else
                             y = (float)Utils.ConvertUnits(loc.Bounds.Y, loc.Units, UnitTypeEnum.Point, loc.Dpi, 0);
