@@ -25,13 +25,13 @@ namespace C1.FenleVel
 		/// </summary>
 		Visited,
 		/// <summary>
-		/// The mouse is over the hyperlink (hover).
+		/// The mouse is over the hyperlink.
 		/// </summary>
-		Highlight = 4,
+		Hover = 4,
 		/// <summary>
-		/// The mouse button is pressed on the hyperlink (active).
+		/// The mouse button is pressed on the hyperlink.
 		/// </summary>
-		Pressed = 8
+		Active = 8
 	}
 
 	/// <summary>

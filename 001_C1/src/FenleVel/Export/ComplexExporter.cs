@@ -130,10 +130,10 @@ namespace C1.FenleVel.Export
     {
       switch (state)
       {
-        case C1HyperlinkStateEnum.Pressed:
+        case C1HyperlinkStateEnum.Active:
           return style.GetActiveHyperlinkAttrs(sc);
 
-        case C1HyperlinkStateEnum.Highlight:
+        case C1HyperlinkStateEnum.Hover:
           return style.GetHoverHyperlinkAttrs(sc);
 
         // Unknown states fall back to the normal hyperlink attributes.

@@ -4560,11 +4560,11 @@ Category("Images")]
 				HtmlStyle normal = null;
 				if (hla != null)
 					normal = GetLinkStyle("", hla, null);
-				if ((hlink.State & C1HyperlinkStateEnum.Pressed) != 0)
+				if ((hlink.State & C1HyperlinkStateEnum.Active) != 0)
 					GetLinkStyle("active", style.GetActiveHyperlinkAttrs(sc), hla);
 				if ((hlink.State & C1HyperlinkStateEnum.Visited) != 0)
 					GetLinkStyle("visited", style.GetVisitedHyperlinkAttrs(sc), hla);
-				if ((hlink.State & C1HyperlinkStateEnum.Highlight) != 0)
+				if ((hlink.State & C1HyperlinkStateEnum.Hover) != 0)
 					GetLinkStyle("hover", style.GetHoverHyperlinkAttrs(sc), hla);
 				
 				if ( normal == null )
