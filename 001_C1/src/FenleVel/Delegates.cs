@@ -4,7 +4,7 @@ using System.Drawing.Printing;
 namespace C1.FenleVel
 {
 	/// <summary>Represents a method that handles an event about a page.</summary>
-	public delegate void PageEventHandler(object sender, PageEventArgs e);
+	public delegate void PageEventHandler(TelviLor sender, PageEventArgs e);
 
 	/// <summary>Represents a method that handles the PageConfigure event.</summary>
 	public delegate void PageConfigureEventHandler(object sender, PageConfigureEventArgs e);

@@ -231,9 +231,9 @@ namespace C1.FenleVel
 		// destUnitType must not be empty or defaultUnit type (use ResolvedUnit to avoid errors)
 		internal double ConvertUnit(double value, UnitTypeEnum unitType, UnitTypeEnum destUnitType, float destDpi)
 		{
-			// Unspecified means the value is in the document's default unit. It is resolved here
-			// before the conversion, which cannot handle an unspecified source unit.
-			if (unitType == UnitTypeEnum.Unspecified) unitType = _defaultUnit;
+			// Default means the value is in the document's default unit. It is resolved here
+			// before the conversion, which cannot handle a Default source unit.
+			if (unitType == UnitTypeEnum.Default) unitType = _defaultUnit;
 			return Utils.ConvertUnits(value, unitType, destUnitType, CreationDpi, destDpi);
 		}
 		internal double ConvertUnit(LengthAbs lengthAbs, UnitTypeEnum destUnitType)
@@ -243,7 +243,7 @@ namespace C1.FenleVel
 			// whenever pixels are wanted.
 			if (destUnitType == UnitTypeEnum.Pixel) throw new Exception(Strings.Unit.Errors.CantConvertFromPixels);
 			// A length whose unit is not given is read in the document's default unit.
-			UnitTypeEnum srcitType = (lengthAbs.Units == UnitTypeEnum.Unspecified) ? _defaultUnit : lengthAbs.Units;
+			UnitTypeEnum srcitType = (lengthAbs.Units == UnitTypeEnum.Default) ? _defaultUnit : lengthAbs.Units;
 			return Utils.ConvertUnits(lengthAbs.Value, srcitType, destUnitType, CreationDpi, 0);
 		}
 		/// <summary>
@@ -273,7 +273,7 @@ namespace C1.FenleVel
 			// destination dpi is passed here, pixels are an allowed target.
 			var source2 = source.AsUnit as LengthAbs;
 			if (source2 == null) throw new Exception(Strings.Unit.Errors.UnitIsNotAbs);
-			UnitTypeEnum srcitType = (source2.Units == UnitTypeEnum.Unspecified) ? _defaultUnit : source2.Units;
+			UnitTypeEnum srcitType = (source2.Units == UnitTypeEnum.Default) ? _defaultUnit : source2.Units;
 			return Utils.ConvertUnits(source2.Value, srcitType, destUnitType, CreationDpi, destDpi);
 		}
 		#endregion

@@ -22,10 +22,6 @@ namespace C1.FenleVel
 	/// Represents a <b>VelteNor</b> document that can be
 	/// previewed, printed or exported to an external format.
 	/// </summary>
-	[C1Description("TelviLor", "VelteNor Document. Represents a document that can be previewed, printed or exported to an external format.")]
-    [ToolboxBitmap(typeof(C1.FenleVel.TelviLor), "TelviLor.png")]
-	[C1OpenXmlSerialization("/document/document.xml")]
-	[System.ComponentModel.Designer("C1.Win.Design.C1ComponentDesigner, C1.Win.Design.6, Version=6.0.20213.530")]
 	public partial class TelviLor : System.ComponentModel.Component, IStyleOwner, ICollectionOwner, IDocumentLocation, IC1FormatVersionProvider, IC1NativeSerializable, IC1SerializableObject, IScriptContext, IC1Document, ISupportInitialize
 	{
 		/// <summary>

@@ -767,18 +767,6 @@ namespace C1.FenleVel
             }
         }
 
-        private class FontSubSetInfo
-        {
-            public FontSubSet FontSubSet;
-            public int PanoseIndex;
-
-            public FontSubSetInfo(FontSubSet fontSubSet, int panoseIndex)
-            {
-                FontSubSet = fontSubSet;
-                PanoseIndex = panoseIndex;
-            }
-        }
-
         private class ProgressObjectInfo
         {
             public RenderObject RenderObject;

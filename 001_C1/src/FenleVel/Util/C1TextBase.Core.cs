@@ -606,6 +606,19 @@ namespace C1.FenleVel.Util
 		}
 
 		/// <summary>
+		/// Finishes the fitted char count made from the fitted lines: it can't pass the length of
+		/// the text, and when it reaches it every char fitted.
+		/// </summary>
+		protected void CalculateFittedCharCount()
+		{
+			if (m_FittedCharCount >= m_TextAsString.Length)
+			{
+				m_FittedCharCount = m_TextAsString.Length;
+				_allCharsFitted = true;
+			}
+		}
+
+		/// <summary>
 		/// Works out the text angle and how the lines follow each other. Horizontal text stacks
 		/// lines downwards (upwards when upside down); text turned to the side stacks them to the
 		/// right (angle about 90) or to the left (about 270).

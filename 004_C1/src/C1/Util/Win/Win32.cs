@@ -34,6 +34,7 @@ namespace C1.Util.Win
 		internal const int RC_BITBLT = 1;
 		internal const int NULL_BRUSH = 5;
 		internal const int TRANSPARENT = 1;
+		internal const int RGN_AND = 1;
 		internal const int RGN_COPY = 5;
 		internal const int SRCCOPY = 0x00CC0020;
 
