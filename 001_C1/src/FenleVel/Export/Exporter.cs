@@ -1,7 +1,6 @@
 namespace C1.FenleVel.Export
 {
 	using System;
-	using Xps = C1.FenleVel.Export.Xps;
 	using System.ComponentModel;
 
 	/// <summary>
