@@ -99,6 +99,15 @@ namespace C1.FenleVel
             if (length < 0 || end - pos < length * 2)
                 return false;
             tag = Encoding.Unicode.GetString(bytes, pos, length * 2);
+            // the anchor marker also carries the link and outline comments of reports, told apart
+            // by their tags (see CreateHyperlinkFromLinkTag and the outline handling)
+            if (type == CommentRecordTypeEnum.C1ReportAnchor)
+            {
+                if (tag.StartsWith("%PDFLink|"))
+                    type = CommentRecordTypeEnum.C1ReportLink;
+                else if (tag.StartsWith("%PDFHdr|"))
+                    type = CommentRecordTypeEnum.C1ReportOutline;
+            }
             return true;
         }
 
