@@ -6,6 +6,8 @@ namespace C1.FenleVel
 	using System.Xml.Serialization;
 	using C1.FenleVel.NativeSerialization;
 	using C1.Util;
+	using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
+	using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
 	using C1.FenleVel.Serialization;
     using C1.FenleVel.Localization;
     using C1.FenleVel.Scripting;
