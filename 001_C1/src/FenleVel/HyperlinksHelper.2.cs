@@ -9,13 +9,16 @@ namespace C1.FenleVel
 
     internal static partial class HyperlinksHelper
     {
+        /// <summary>
+        /// The marker of the comment that <see cref="C1MetafileInfo"/> writes.
+        /// </summary>
         private const uint C1_METAFILE_INFO = 0x88880004;
 
-        #region Writing comments
+        #region Writing
 
         /// <summary>
-        /// Writes the start of a hyperlink as a GDI comment; an empty rectangle lets the reader
-        /// take the area from the drawing records up to the end comment.
+        /// Opens a link: the link comment is written to the metafile being recorded on hdc. An
+        /// empty rectangle leaves the area to the drawing records up to the end comment.
         /// </summary>
         public static void BeginWriteHyperlinkToMetafile(IntPtr hdc,
         C1Hyperlink hyperlink, C1LinkTarget linkTarget, Rectangle hyperlinkMetafileRect)
@@ -24,6 +27,9 @@ namespace C1.FenleVel
             Win32.GdiComment(hdc, (uint)data.Length, data);
         }
 
+        /// <summary>
+        /// Closes the link opened by the last begin comment.
+        /// </summary>
         public static void EndWriteHyperlinkToMetafile(IntPtr hdc)
         {
             byte[] data = EncodeEndOfHyperlink();
@@ -38,14 +44,12 @@ namespace C1.FenleVel
 
         #endregion
 
-        #region Reading comments
+        #region Reading
 
         /// <summary>
-        /// Parses a comment record met while enumerating a metafile. The payload is a marker, then
-        /// (except for a link end) the rectangle as Left, Top, Right, Bottom (not for the metafile
-        /// info), the tag length in characters and the tag in UTF-16. A GDI comment record starts
-        /// with the byte count of the comment, an EMF+ comment does not. Returns false for
-        /// comments of other kinds and for truncated ones.
+        /// Reads a comment record written by this library: a link begin or end, an anchor, or the
+        /// metafile info. For an EMF comment the data starts with the byte count of the comment;
+        /// an EMF+ comment holds the comment bytes alone. Other comments give false.
         /// </summary>
         internal static bool ParseCommentRecord(IntPtr data, int dataSize, EmfPlusRecordType recordType,
             out CommentRecordTypeEnum type, out string tag, out Rectangle rect)
@@ -53,67 +57,68 @@ namespace C1.FenleVel
             type = CommentRecordTypeEnum.Unknown;
             tag = null;
             rect = Rectangle.Empty;
-            if (data == IntPtr.Zero)
+            if (data == IntPtr.Zero || dataSize < 4)
                 return false;
-            int offset = recordType == EmfPlusRecordType.EmfGdiComment ? 4 : 0;
-            if (dataSize < offset + 4)
+            byte[] bytes = new byte[dataSize];
+            Marshal.Copy(data, bytes, 0, dataSize);
+            int pos = 0;
+            int end = dataSize;
+            if (recordType == EmfPlusRecordType.EmfGdiComment)
+            {
+                end = Math.Min(dataSize, 4 + BitConverter.ToInt32(bytes, 0));
+                pos = 4;
+            }
+            if (end - pos < 4)
                 return false;
-            uint marker = (uint)Marshal.ReadInt32(data, offset);
-            offset += 4;
+            uint marker = BitConverter.ToUInt32(bytes, pos);
+            pos += 4;
             switch (marker)
             {
                 case C1_DOCUMENT_LINK_END:
                     type = CommentRecordTypeEnum.C1DocumentLinkEnd;
                     return true;
+                case C1_DOCUMENT_LINK_BEGIN:
+                case C1_DOCUMENT_ANCHOR:
+                    if (end - pos < 20)
+                        return false;
+                    rect = Rectangle.FromLTRB(BitConverter.ToInt32(bytes, pos), BitConverter.ToInt32(bytes, pos + 4),
+                        BitConverter.ToInt32(bytes, pos + 8), BitConverter.ToInt32(bytes, pos + 12));
+                    pos += 16;
+                    type = marker == C1_DOCUMENT_ANCHOR ? CommentRecordTypeEnum.C1ReportAnchor : CommentRecordTypeEnum.C1DocumentLinkBegin;
+                    break;
                 case C1_METAFILE_INFO:
                     type = CommentRecordTypeEnum.C1MetafileInfo;
-                    break;
-                case C1_DOCUMENT_ANCHOR:
-                case C1_DOCUMENT_LINK_BEGIN:
-                    if (dataSize < offset + 16)
-                        return false;
-                    rect = Rectangle.FromLTRB(Marshal.ReadInt32(data, offset), Marshal.ReadInt32(data, offset + 4),
-                        Marshal.ReadInt32(data, offset + 8), Marshal.ReadInt32(data, offset + 12));
-                    offset += 16;
                     break;
                 default:
                     return false;
             }
-
-            if (dataSize < offset + 4)
+            if (end - pos < 4)
                 return false;
-            int length = Marshal.ReadInt32(data, offset);
-            offset += 4;
-            if (length < 0 || dataSize < offset + length * 2)
+            int length = (int)BitConverter.ToUInt32(bytes, pos);
+            pos += 4;
+            if (length < 0 || end - pos < length * 2)
                 return false;
-            byte[] bytes = new byte[length * 2];
-            Marshal.Copy(new IntPtr(data.ToInt64() + offset), bytes, 0, bytes.Length);
-            tag = Encoding.Unicode.GetString(bytes);
-
-            if (marker == C1_DOCUMENT_LINK_BEGIN)
-                type = CommentRecordTypeEnum.C1DocumentLinkBegin;
-            else if (marker == C1_DOCUMENT_ANCHOR)
+            tag = Encoding.Unicode.GetString(bytes, pos, length * 2);
+            // the anchor marker also carries the link and outline comments of reports, told apart
+            // by their tags (see CreateHyperlinkFromLinkTag and the outline handling)
+            if (type == CommentRecordTypeEnum.C1ReportAnchor)
             {
-                // the same marker carries the comments of reports, told apart by their tags
-                if (tag.StartsWith("%PDFName|"))
-                    type = CommentRecordTypeEnum.C1ReportAnchor;
-                else if (tag.StartsWith("%PDFLink|"))
+                if (tag.StartsWith("%PDFLink|"))
                     type = CommentRecordTypeEnum.C1ReportLink;
                 else if (tag.StartsWith("%PDFHdr|"))
                     type = CommentRecordTypeEnum.C1ReportOutline;
-                else
-                    return false;
             }
             return true;
         }
 
         /// <summary>
-        /// Gets the bounds (in device units) of an EMF drawing record whose data starts with them:
-        /// polygons, lines and curves, text, bitmaps, regions and gradients. Returns false for
-        /// other records and for empty bounds.
+        /// Gets the bounds of an EMF drawing record (in device units) from the rectangle the
+        /// record starts with; false for records without one or with empty bounds.
         /// </summary>
         internal static bool GetEmfRecordRect(EmfPlusRecordType recordType, IntPtr data, ref Rectangle rect)
         {
+            if (data == IntPtr.Zero)
+                return false;
             switch (recordType)
             {
                 case EmfPlusRecordType.EmfPolyBezier:
@@ -130,38 +135,25 @@ namespace C1.FenleVel
                 case EmfPlusRecordType.EmfPolylineTo16:
                 case EmfPlusRecordType.EmfPolyPolyline16:
                 case EmfPlusRecordType.EmfPolyPolygon16:
-                case EmfPlusRecordType.EmfPolyDraw:
-                case EmfPlusRecordType.EmfPolyDraw16:
                 case EmfPlusRecordType.EmfExtTextOutA:
                 case EmfPlusRecordType.EmfExtTextOutW:
-                case EmfPlusRecordType.EmfPolyTextOutA:
-                case EmfPlusRecordType.EmfPolyTextOutW:
                 case EmfPlusRecordType.EmfBitBlt:
                 case EmfPlusRecordType.EmfStretchBlt:
-                case EmfPlusRecordType.EmfMaskBlt:
-                case EmfPlusRecordType.EmfPlgBlt:
-                case EmfPlusRecordType.EmfSetDIBitsToDevice:
                 case EmfPlusRecordType.EmfStretchDIBits:
-                case EmfPlusRecordType.EmfAlphaBlend:
-                case EmfPlusRecordType.EmfTransparentBlt:
-                case EmfPlusRecordType.EmfFillRgn:
-                case EmfPlusRecordType.EmfFrameRgn:
-                case EmfPlusRecordType.EmfInvertRgn:
-                case EmfPlusRecordType.EmfPaintRgn:
-                case EmfPlusRecordType.EmfGradientFill:
-                    break;
-                default:
-                    return false;
+                case EmfPlusRecordType.EmfRectangle:
+                case EmfPlusRecordType.EmfEllipse:
+                case EmfPlusRecordType.EmfRoundRect:
+                case EmfPlusRecordType.EmfFillPath:
+                case EmfPlusRecordType.EmfStrokePath:
+                case EmfPlusRecordType.EmfStrokeAndFillPath:
+                    Rectangle r = Rectangle.FromLTRB(Marshal.ReadInt32(data, 0), Marshal.ReadInt32(data, 4),
+                        Marshal.ReadInt32(data, 8), Marshal.ReadInt32(data, 12));
+                    if (r.Width <= 0 || r.Height <= 0)
+                        return false;
+                    rect = r;
+                    return true;
             }
-            if (data == IntPtr.Zero)
-                return false;
-            Rectangle bounds = Rectangle.FromLTRB(Marshal.ReadInt32(data, 0), Marshal.ReadInt32(data, 4),
-                Marshal.ReadInt32(data, 8), Marshal.ReadInt32(data, 12));
-            // (0, 0, -1, -1) is how a record says it has no bounds
-            if (bounds.Width < 0 || bounds.Height < 0)
-                return false;
-            rect = bounds;
-            return true;
+            return false;
         }
 
         #endregion
