@@ -209,7 +209,7 @@ namespace C1.FenleVel
 		{
 			// Without GDI+ text rendering the old scaling flag is used, and empty text is flagged
 			// so drawing can skip content.
-			DrawingFlagsEnum res = Document.UseGdiPlusTextRendering ? DrawingFlagsEnum.None : DrawingFlagsEnum.UseOldScaling;
+			DrawingFlagsEnum res = Document.UseGdiPlusTextRendering || !C1TextBase.IsGdiTextAvailable ? DrawingFlagsEnum.None : DrawingFlagsEnum.UseOldScaling;
 			if (!RenderObject.HasText)
 				res |= DrawingFlagsEnum.ContentIsEmpty;
 			return res;
@@ -281,7 +281,7 @@ namespace C1.FenleVel
 		internal C1TextBase BuildC1Text(bool drawing)
 		{
 			C1TextBase c1Text;
-			if (Document.UseGdiPlusTextRendering)
+			if (Document.UseGdiPlusTextRendering || !C1TextBase.IsGdiTextAvailable)
 				c1Text = new C1GdiPlusText();
 			else
 				c1Text = new C1Text();

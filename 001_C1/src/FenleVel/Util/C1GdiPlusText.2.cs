@@ -137,7 +137,8 @@ namespace C1.FenleVel.Util
 				{
 					IntPtr font = Win32.CreateFontIndirect(lf);
 					IntPtr oldobj = Win32.SelectObject(hdc, font);
-					Win32.GetTextMetrics(hdc, ref tm);
+					if (!Win32.GetTextMetrics(hdc, ref tm))
+						GetTextMetrics(this._font, ref tm);
 					Win32.SelectObject(hdc, oldobj);
 					Win32.DeleteObject(font);
 
@@ -162,7 +163,8 @@ namespace C1.FenleVel.Util
 
 						font = Win32.CreateFontIndirect(slf);
 						oldobj = Win32.SelectObject(hdc, font);
-						Win32.GetTextMetrics(hdc, ref tm);
+						if (!Win32.GetTextMetrics(hdc, ref tm))
+							GetTextMetrics(this._scriptFont, ref tm);
 						Win32.SelectObject(hdc, oldobj);
 						Win32.DeleteObject(font);
 
@@ -180,6 +182,18 @@ namespace C1.FenleVel.Util
 					// held.
 					measurementGraphics.ReleaseHdc(hdc);
 				}
+			}
+
+			/// <summary>
+			/// Where GDI is not at hand, the ascent and height the layout needs (only their ratio is
+			/// used) are taken from the font family, in its design units.
+			/// </summary>
+			private static void GetTextMetrics(Font font, ref Win32.TEXTMETRIC tm)
+			{
+				FontFamily family = font.FontFamily;
+				tm.tmAscent = family.GetCellAscent(font.Style);
+				tm.tmDescent = family.GetCellDescent(font.Style);
+				tm.tmHeight = tm.tmAscent + tm.tmDescent;
 			}
 
 			#region IDisposable Members

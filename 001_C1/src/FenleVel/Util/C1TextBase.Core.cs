@@ -230,6 +230,15 @@ namespace C1.FenleVel.Util
 		}
 
 		/// <summary>
+		/// GDI text (C1Text) needs gdi32, which is there on Windows only; elsewhere the text is
+		/// measured and drawn with GDI+ (C1GdiPlusText).
+		/// </summary>
+		internal static bool IsGdiTextAvailable
+		{
+			get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
+		}
+
+		/// <summary>
 		/// Vertical text is laid out as text turned by 270 degrees, so lines run top to bottom
 		/// and follow each other from right to left.
 		/// </summary>
