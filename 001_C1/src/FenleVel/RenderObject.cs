@@ -603,6 +603,10 @@ namespace C1.FenleVel
 		internal void SetDocument(TelviLor document)
 		{
 			_document = document;
+			if (_layoutChangeBefore != null)
+				_layoutChangeBefore.SetDocument(document);
+			if (_layoutChangeAfter != null)
+				_layoutChangeAfter.SetDocument(document);
 			if (HasChildren)
 			{
 				foreach (RenderObject ro in _children)
@@ -1567,8 +1571,14 @@ namespace C1.FenleVel
 				return;
 			foreach (RenderObject ro in new List<RenderObject>(ToList(_children)))
 			{
+				// The object of a table cell goes into the same cell of the copied table.
 				if (ro._tableCell != null)
+				{
+					RenderTable table = copiesParent as RenderTable;
+					if (table != null)
+						ro.AddDataBindingCopy(null, table.Cells[ro._tableCell.Row, ro._tableCell.Col], parentOutline);
 					continue;
+				}
 				ro.AddDataBindingCopy(copiesParent, null, parentOutline);
 			}
 		}
@@ -1661,7 +1671,13 @@ namespace C1.FenleVel
 			get
 			{
 				if (_mainFragment == null)
+				{
+					// The script values and style expressions of the object are calculated before
+					// its fragment is built, so the fragment lays out what will be shown.
+					ResolveCalculatedValues();
+					ResolveStyles();
 					_mainFragment = InternalBuildFragment();
+				}
 				return _mainFragment;
 			}
 		}
@@ -1843,8 +1859,6 @@ namespace C1.FenleVel
 		{
 			if (_visibility == VisibilityEnum.Collapse)
 				return;
-			ResolveCalculatedValues();
-			ResolveStyles();
 			MainFragment.Resolve();
 		}
 
@@ -1966,6 +1980,10 @@ namespace C1.FenleVel
 		{
 			if (_style != null)
 				fonts.AddStyle(_style);
+			if (_layoutChangeBefore != null)
+				_layoutChangeBefore.GetFonts(fonts);
+			if (_layoutChangeAfter != null)
+				_layoutChangeAfter.GetFonts(fonts);
 			if (HasChildren)
 			{
 				foreach (RenderObject ro in _children)
@@ -2111,6 +2129,10 @@ namespace C1.FenleVel
 
 		void ICollectionOwner.OnInsert(object sender, int index, object item)
 		{
+			// A child added to an object of a document belongs to that document.
+			TelviLor document = Document;
+			if (sender == _children && document != null)
+				((RenderObject)item).SetDocument(document);
 		}
 
 		void ICollectionOwner.OnInsertComplete(object sender, int index, object item)
