@@ -5,6 +5,8 @@ namespace C1.FenleVel
     using System.Drawing;
     using System.Windows.Forms;
     using C1.FenleVel.Localization;
+    using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
+    using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
     using C1.FenleVel.NativeSerialization;
     using C1.FenleVel.Scripting;
 

@@ -1,4 +1,6 @@
 using System;
+using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
+using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
 using System.Collections.Generic;
 using System.Text;
 using System.Drawing;

@@ -1,4 +1,6 @@
 using System;
+using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
+using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Printing;
