@@ -60,7 +60,7 @@ namespace C1.FenleVel.DataBinding
 			return InternalGetValue(fieldName, _scriptRecordId);
 		}
 
-		System.Data.DataSet IDBDataHandler.DataSet { get { return (System.Data.DataSet)Owner.CalculatedDataSource; } }
+		DataSet IDBDataHandler.DataSet { get { return (DataSet)Owner.CalculatedDataSource; } }
 		#endregion
 		#endregion
 
