@@ -63,12 +63,12 @@ namespace C1.FenleVel.BarCode
 		}
 
 		/// <summary>
-		/// Code set C pays off for 4 digits or more, or for the 2 digits that make the whole text.
+		/// Code set C pays off for 4 digits or more, or, at the start, for 2 digits that end the text.
 		/// </summary>
 		private static bool UseCodeC(string s, int pos, bool atStart)
 		{
 			int run = DigitRun(s, pos);
-			return run >= 4 || (atStart && run == 2 && s.Length == 2);
+			return run >= 4 || (atStart && run == 2 && pos + run == s.Length);
 		}
 
 		protected override string GetPattern()
@@ -83,10 +83,14 @@ namespace C1.FenleVel.BarCode
 			}
 
 			List<int> values = new List<int>();
+			// Leading FNC1s (GS1-128) don't decide the start code set.
+			int first = 0;
+			while (first < s.Length && s[first] == c_Fnc1Char)
+				first++;
 			int set;
-			if (UseCodeC(s, 0, true))
+			if (UseCodeC(s, first, true))
 				set = c_StartC;
-			else if (s.Length > 0 && s[0] < 32)
+			else if (first < s.Length && s[first] < 32)
 				set = c_StartA;
 			else
 				set = c_StartB;
