@@ -12,10 +12,8 @@ namespace C1.Win.FenleVel
     using C1.Win.Themes.Shared;
     using C1.Win.Themes;
     using C1.FenleVel;
-    using C1.Util.Win.Parsers;
     using C1.Util;
     using C1.Util.Licensing;
-    using C1.Win.FenleVel.Localization;
 
     public partial class FenleVelPane : Panel, C1.Win.Themes.Shared.IC1ThemeControl, INotifyPropertyChanged, System.ComponentModel.ISupportInitialize, ICollectionOwner
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using C1.Win.FenleVel.CollectionsSupport;
+using System.ComponentModel;
 using System.Drawing.Printing;
 
 namespace C1.Win.FenleVel
@@ -253,8 +253,9 @@ namespace C1.Win.FenleVel
 			else
 				return _pane.DocumentToClient(pageIdx, new PointF((float)ptPage.X, (float)ptPage.Y), out pt);
 		}
-		public bool DocumentToClient(int pageIdx, C1.FenleVel.RectangleD rcPage, ref Rectangle rc)
+		public bool DocumentToClient(int pageIdx, C1.FenleVel.RectangleD rcPage, out Rectangle rc)
 		{
+			rc = Rectangle.Empty;
 			Point pt;
 			if (!DocumentToClient(pageIdx, rcPage.TopLeft, out pt))
 				return false;

@@ -10,7 +10,6 @@ using System.IO;
 
 namespace C1.Win.FenleVel
 {
-	using CollectionsSupport;
 
 	// document handler adapter to support serialized flat lists of System.Drawing.Image
 	internal class DocumentHandlerPageList : DocumentHandlerBase

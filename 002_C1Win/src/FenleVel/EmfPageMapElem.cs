@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using C1.EMF;
 
 namespace C1.Win.FenleVel
 {

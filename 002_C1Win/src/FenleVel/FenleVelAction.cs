@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Reflection;
-using C1.Util.Localization;
 
 #endregion
 

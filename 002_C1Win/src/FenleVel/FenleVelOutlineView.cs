@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.Reflection;
 using System.Windows.Forms;
 using C1.FenleVel;
-using C1.Win.PreviewUtils;
 using System.Collections;
 using System.Collections.Generic;
 using SmartAssembly.Attributes;

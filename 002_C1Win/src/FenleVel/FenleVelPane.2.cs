@@ -2,7 +2,6 @@ using C1.Win.Themes.Shared;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using C1.Win.FenleVel.Localization;
 using C1.Win.Localization;
 using C1.FenleVel;
 using C1.Util.Win;

@@ -529,7 +529,6 @@ namespace C1.Win.FenleVel
 
 		private Size _toolsArea = Size.Empty;
 		private Brush _printerMarginsBrush = new SolidBrush(Color.FromArgb(44, Color.Black));
-		private Color _backColor = SystemColors.ControlDark;
 		private StringFormat _rulersFmt = StringFormat.GenericDefault.Clone() as StringFormat;
 		private SizeF _printerPageSize = SizeF.Empty;
 		private RectangleF _printableArea = RectangleF.Empty;

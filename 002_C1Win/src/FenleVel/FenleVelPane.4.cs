@@ -10,7 +10,7 @@ using C1.FenleVel;
 using C1.FenleVel.Export;
 
 using C1.Win.Themes.Shared;
-using C1.Win.FenleVel.Util;
+using static C1.Win.FenleVel.Util;
 
 namespace C1.Win.FenleVel
 {

@@ -10,9 +10,6 @@ using System.Xml.Serialization;
 using System.Security;
 using C1.FenleVel;
 using C1.Util;
-using C1.Util.Compatibility;
-using C1.Win.FenleVel.Compatibility;
-using C1.Win.FenleVel.Localization;
 using C1.Win.Themes;
 using C1.Win.Themes.Shared;
 

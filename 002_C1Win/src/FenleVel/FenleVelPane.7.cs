@@ -13,9 +13,7 @@ using System.Collections;
 using System.Drawing.Printing;
 using System.Drawing.Design;
 using System.Drawing.Text;
-using C1.Util.Localization;
 using System.Globalization;
-using C1.Win.Design;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 

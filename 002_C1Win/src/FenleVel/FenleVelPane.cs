@@ -1,7 +1,6 @@
 using System;
 using C1.Framework;
 using C1.FenleVel;
-using C1.PrintDocument;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -10,7 +9,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
-using C1.Win.FenleVel.Util;
+using static C1.Win.FenleVel.Util;
 using C1.Util.Licensing;
 
 namespace C1.Win.FenleVel
@@ -57,7 +56,6 @@ namespace C1.Win.FenleVel
 		PreviewPages _pages;
 		bool	_busy;
 		internal bool _busySetting;
-		bool	_initializing;
 
 		int _inPageLayout;
 		int _visibleRowIdx;
@@ -65,7 +63,6 @@ namespace C1.Win.FenleVel
 		int _scrollingToPageIdx;
 		MouseOpEnum				_mouseOpInProgress;
 		CursorOpEnum			_possibleCursorOp;
-		bool					_inCursorGet;
 		PreviewToolTip			_toolTip;
 		int						_scrollingToolTipWidth;
 		bool					_mouseOpAltMode;

@@ -22,8 +22,6 @@ using System.Xml.Serialization;
 
 using Microsoft.Win32;
 using C1.Win.Localization;
-using C1.Win.ContextMenu;
-using C1.Win.FenleVel.Localization;
 using C1.FenleVel;
 using C1.Win;
 using C1.Util;
@@ -32,9 +30,6 @@ using C1.Util.Licensing;
 
 using Trace = System.Diagnostics.Trace;
 
-using ImageEventHandler = C1.FenleVel.ImageEventHandler;
-using C1.Drawing;
-using C1.Util.Serialization.Json;
 #endregion
 
 namespace C1.Win.FenleVel
@@ -334,7 +329,6 @@ namespace C1.Win.FenleVel
 			get { return false; }
 		}
 
-		private Cursor _lastCursor;
 		private bool _inCursorGet = false;
 
 		[EditorBrowsable(EditorBrowsableState.Never)]

@@ -53,6 +53,52 @@ namespace C1.Win.FenleVel
 		}
 
 		/// <summary>
+		/// Performs a document action (of a form button etc.) unless a DocumentAction handler
+		/// has handled it: follows a link, opens, saves, prints, sets up pages, reflows, moves in
+		/// the history or changes the page view.
+		/// </summary>
+		/// <param name="actionHandler">The action to perform.</param>
+		internal void DoDocumentAction(C1.FenleVel.ActionHandlerBase actionHandler)
+		{
+			bool handled = false;
+			OnDocumentAction(actionHandler, ref handled);
+			if (handled)
+				return;
+
+			if (actionHandler is ActionHandlerLink)
+				DoLinkJump(((ActionHandlerLink)actionHandler).LinkTarget, null);
+			else if (actionHandler is ActionHandlerFileOpen)
+				FileOpen(((ActionHandlerFileOpen)actionHandler).FileName);
+			else if (actionHandler is ActionHandlerFileSave)
+			{
+				ActionHandlerFileSave fs = (ActionHandlerFileSave)actionHandler;
+				FileSave(fs.FileName.Length == 0 ? null : fs.FileName, fs.ExportProvider);
+			}
+			else if (actionHandler is ActionHandlerPrint)
+			{
+				string printerName = ((ActionHandlerPrint)actionHandler).PrinterName;
+				Print(printerName.Length == 0 ? null : printerName, null);
+			}
+			else if (actionHandler is ActionHandlerPageSetup)
+				PageSetup();
+			else if (actionHandler is ActionHandlerReflow)
+				Reflow();
+			else if (actionHandler is ActionHandlerHistoryNext)
+				HistoryForward();
+			else if (actionHandler is ActionHandlerHistoryPrev)
+				HistoryBack();
+			else if (actionHandler is ActionHandlerPageView)
+			{
+				ActionHandlerPageView pv = (ActionHandlerPageView)actionHandler;
+				using (new LayoutSection(this, HistorySavedActionsEnum.PageLayout))
+				{
+					PageLayout = pv.Facing ? PageLayoutEnum.Facing : PageLayoutEnum.Normal;
+					Continuous = pv.Continuous;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Default implementation is called each time <see cref="E:Control.KeyDown"/> occurs.
 		/// </summary>
 		/// <param name="keyData">Keyboard key data.</param>
@@ -193,6 +239,14 @@ namespace C1.Win.FenleVel
 				PointF pt2 = _documentToClient(pd, new PointF(rc.Right, rc.Bottom));
 				_invertRect(g, DrawingUtil.RectFromCorners(Point.Round(pt1), Point.Round(pt2)));
 			}
+		}
+
+		// marks a selected rectangle; drawn while painting, so a translucent highlight
+		// (System.Drawing has no XOR drawing) shows the selection over the page
+		private static void _invertRect(Graphics g, Rectangle rc)
+		{
+			using (Brush brush = new SolidBrush(Color.FromArgb(96, SystemColors.Highlight)))
+				g.FillRectangle(brush, rc);
 		}
 		#endregion
 	}

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using System.Globalization;
-using C1.Win.FenleVel.Interfaces;
 
 namespace C1.Win.FenleVel
 {
@@ -1332,7 +1331,7 @@ namespace C1.Win.FenleVel
             // instead of hiding the panel.
             if (panel.Parent is SplitterPanel && panel.Parent.Controls.Count == 1)
             {
-                SplitContainer container = panel.Parent.Parent as SplitContainer;
+                System.Windows.Forms.SplitContainer container = panel.Parent.Parent as System.Windows.Forms.SplitContainer;
                 if (container != null)
                 {
                     if (panel.Parent == container.Panel2) //Right

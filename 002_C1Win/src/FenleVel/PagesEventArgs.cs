@@ -14,11 +14,23 @@ namespace C1.Win.FenleVel
 		/// <summary>
 		/// Pane has inserted pages (new document loading begins).
 		/// </summary>
-		Inserted,
+		PageAdded,
 		/// <summary>
 		/// Pane has appended pages (a part of some document is loaded).
 		/// </summary>
-		Appended,
+		PageAppended,
+		/// <summary>
+		/// A page of the pane has been replaced.
+		/// </summary>
+		PageChanged,
+		/// <summary>
+		/// A page has been removed from the pane.
+		/// </summary>
+		PageDeleted,
+		/// <summary>
+		/// A page has been moved within the pane.
+		/// </summary>
+		PageMoved,
 	}
 
 	/// <summary>

@@ -11,7 +11,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using SmartAssembly.Attributes;
-using FenleVel;
 using C1.Util.Win;
 
 #endregion
