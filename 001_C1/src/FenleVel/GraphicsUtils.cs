@@ -340,6 +340,27 @@ namespace C1.FenleVel
 		}
 
 		/// <summary>
+		/// Reads a metafile from the data written by <see cref="WriteMetafileToMemory"/>.
+		/// Returns null if the data is empty or holds no metafile.
+		/// </summary>
+		public static Metafile ReadMetafileFromMemory(byte[] data)
+		{
+			if (data == null || data.Length == 0)
+				return null;
+			// the stream stays open for as long as the metafile lives
+			MemoryStream stream = new MemoryStream(data);
+			try
+			{
+				return new Metafile(stream);
+			}
+			catch
+			{
+				stream.Dispose();
+				return null;
+			}
+		}
+
+		/// <summary>
 		/// Finds Image Codec Info for specified format. Needed to get encoder/decoder parameters for EncoderValue format properties.
 		/// </summary>
 		public static ImageCodecInfo FindImageCodecInfo(ImageFormat imageFormat)
