@@ -206,7 +206,7 @@ namespace C1.Win.FenleVel
 				try
 				{
 					// The explicit c1d format is tried next, then the binary format.
-					doc.Load(fileName, C1DocumentFormatEnum.FormatC1d);
+					doc.Load(fileName, C1DocumentFormatEnum.C1d);
 					error = null;
 					return doc;
 				}
@@ -214,7 +214,7 @@ namespace C1.Win.FenleVel
 				{
 					try
 					{
-						doc.Load(fileName, C1DocumentFormatEnum.FormatBin);
+						doc.Load(fileName, C1DocumentFormatEnum.C1db);
 						error = null;
 						return doc;
 					}

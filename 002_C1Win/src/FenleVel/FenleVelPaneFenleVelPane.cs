@@ -299,7 +299,7 @@ namespace C1.Win.FenleVel
 		{
 			// Printer settings are refetched only when rotation or scaling depends on them.
 			if ((PrintOptions.AutoRotate && PrintingUtil.ShouldRotate(_printerPageSize, pageSize))
-			||  PrintOptions.PageScaling != PageScalingEnum.None)
+			||  PrintOptions.PageScaling != PageScalingEnum.DontScale)
 				_getPrinterSettings(false);
 			PrintingUtil.LayoutPrintPage(_printerPageSize, _printableArea, PrintingUtil.LandscapeAngle(_printerSettings),
 				pageSize, pageContent, PrintOptions,

@@ -90,7 +90,7 @@ namespace C1.Win.FenleVel
 				_finishMouseOp(true);
 
 				if (_hyperlinkInfoUnderMouse != null)
-					ChangeHyperlinkState(_hyperlinkInfoUnderMouse, _hyperlinkInfoUnderMouse.State & ~C1HyperlinkStateEnum.Pressed);
+					ChangeHyperlinkState(_hyperlinkInfoUnderMouse, _hyperlinkInfoUnderMouse.State & ~C1HyperlinkStateEnum.Active);
 
 				bool r = false;
 
@@ -108,7 +108,7 @@ namespace C1.Win.FenleVel
 
 					if (_hyperlinkInfoUnderMouse != null)
 					{
-						ChangeHyperlinkState(_hyperlinkInfoUnderMouse, _hyperlinkInfoUnderMouse.State | C1HyperlinkStateEnum.Highlight);
+						ChangeHyperlinkState(_hyperlinkInfoUnderMouse, _hyperlinkInfoUnderMouse.State | C1HyperlinkStateEnum.Hover);
 						StatusText = _hyperlinkInfoUnderMouse != null ? _hyperlinkInfoUnderMouse.StatusText : string.Empty;
 					}
 					else
@@ -130,7 +130,7 @@ namespace C1.Win.FenleVel
 
 		private void DoHyperlinkJump(C1HyperlinkInfo hyperlinkInfo)
 		{
-			ChangeHyperlinkState(hyperlinkInfo, (hyperlinkInfo.State | C1HyperlinkStateEnum.Visited) & ~(C1HyperlinkStateEnum.Highlight | C1HyperlinkStateEnum.Pressed));
+			ChangeHyperlinkState(hyperlinkInfo, (hyperlinkInfo.State | C1HyperlinkStateEnum.Visited) & ~(C1HyperlinkStateEnum.Hover | C1HyperlinkStateEnum.Active));
 			DoLinkJump(hyperlinkInfo.LinkTarget, hyperlinkInfo.Hyperlink);
 		}
 
@@ -160,7 +160,7 @@ namespace C1.Win.FenleVel
 		protected virtual void OnHyperlinkMouseEnter(C1HyperlinkInfo hyperlinkInfo)
 		{
 			if (_mouseOpInProgress == MouseOpEnum.None || _mouseOpInProgress == MouseOpEnum.Select)
-				ChangeHyperlinkState(hyperlinkInfo, hyperlinkInfo.State | C1HyperlinkStateEnum.Highlight);
+				ChangeHyperlinkState(hyperlinkInfo, hyperlinkInfo.State | C1HyperlinkStateEnum.Hover);
 
 			if (_hyperlinkMouseEnter != null)
 				_hyperlinkMouseEnter(this, new HyperlinkEventArgs(hyperlinkInfo.Hyperlink));
@@ -169,7 +169,7 @@ namespace C1.Win.FenleVel
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		protected virtual void OnHyperlinkMouseLeave(C1HyperlinkInfo hyperlinkInfo)
 		{
-			ChangeHyperlinkState(hyperlinkInfo, hyperlinkInfo.State & ~(C1HyperlinkStateEnum.Highlight | C1HyperlinkStateEnum.Pressed));
+			ChangeHyperlinkState(hyperlinkInfo, hyperlinkInfo.State & ~(C1HyperlinkStateEnum.Hover | C1HyperlinkStateEnum.Active));
 
 			if (_hyperlinkMouseLeave != null)
 				_hyperlinkMouseLeave(this, new HyperlinkEventArgs(hyperlinkInfo.Hyperlink));
@@ -194,7 +194,7 @@ namespace C1.Win.FenleVel
 		protected virtual void OnHyperlinkMouseDown(MouseEventArgs e, C1HyperlinkInfo hyperlinkInfo)
 		{
 			if (_mouseOpInProgress == MouseOpEnum.None || _mouseOpInProgress == MouseOpEnum.Select)
-				ChangeHyperlinkState(hyperlinkInfo, hyperlinkInfo.State | C1HyperlinkStateEnum.Pressed);
+				ChangeHyperlinkState(hyperlinkInfo, hyperlinkInfo.State | C1HyperlinkStateEnum.Active);
 
 			if (_hyperlinkMouseDown != null)
 				_hyperlinkMouseDown(this, new HyperlinkMouseEventArgs(e, hyperlinkInfo.Hyperlink));

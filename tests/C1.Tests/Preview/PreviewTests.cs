@@ -1,0 +1,160 @@
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using C1.FenleVel;
+using C1.Win.FenleVel;
+using Xunit;
+
+namespace C1.Tests
+{
+    // The preview on a generated document. Page pictures are metafiles, which this host's
+    // System.Drawing leaves blank, so the jobs are checked on the pane's state.
+    public class PreviewTests
+    {
+        // a generated document with one paragraph and one outline entry per page
+        private static TelviLor MakeDocument(int pageCount)
+        {
+            var doc = new TelviLor();
+            for (int i = 0; i < pageCount; i++)
+            {
+                var rt = new RenderText("Paragraph " + (i + 1));
+                if (i > 0)
+                    rt.BreakBefore = BreakEnum.Page;
+                doc.Body.Children.Add(rt);
+                doc.Outlines.Add(new OutlineNode("Chapter " + (i + 1), rt));
+            }
+            doc.Generate();
+            return doc;
+        }
+
+        private static FenleVelPane MakePane(TelviLor doc)
+        {
+            var pane = new FenleVelPane { Size = new Size(600, 800) };
+            pane.Document = doc;
+            return pane;
+        }
+
+        [Fact]
+        public void PaneShowsEveryPageOfTheDocument()
+        {
+            var doc = MakeDocument(3);
+            using (var pane = MakePane(doc))
+            {
+                Assert.Equal(3, doc.Pages.Count);
+                Assert.Equal(3, pane.Pages.Count);
+                Assert.Same(doc, pane.Document);
+            }
+        }
+
+        [Fact]
+        public void NavigationMovesTheStartPageWithinTheDocument()
+        {
+            using (var pane = MakePane(MakeDocument(4)))
+            {
+                pane.DoGoNextPage();
+                Assert.Equal(1, pane.StartPageIdx);
+                pane.StartPageIdx = 3;
+                Assert.Equal(3, pane.StartPageIdx);
+                // past the last page the index stays on the last one
+                pane.DoGoNextPage();
+                Assert.Equal(3, pane.StartPageIdx);
+                pane.DoGoPreviousPage();
+                Assert.Equal(2, pane.StartPageIdx);
+                pane.StartPageIdx = 0;
+                Assert.Equal(0, pane.StartPageIdx);
+            }
+        }
+
+        [Fact]
+        public void ZoomStepsAndModes()
+        {
+            using (var pane = MakePane(MakeDocument(1)))
+            {
+                pane.ZoomFactor = 1;
+                Assert.Equal(ZoomModeEnum.ActualSize, pane.ZoomMode);
+                pane.DoZoomIn();
+                Assert.True(pane.ZoomFactor > 1);
+                Assert.Equal(ZoomModeEnum.Custom, pane.ZoomMode);
+                pane.ZoomFactor = 1;
+                pane.DoZoomOut();
+                Assert.True(pane.ZoomFactor < 1);
+                // the factor is kept within the limits
+                pane.ZoomFactor = 100;
+                Assert.Equal(pane.MaxZoomFactor, pane.ZoomFactor);
+                pane.ZoomMode = ZoomModeEnum.WholePage;
+                Assert.Equal(ZoomModeEnum.WholePage, pane.ZoomMode);
+            }
+        }
+
+        [Fact]
+        public void LayoutsSetTheViewOfThePane()
+        {
+            using (var pane = MakePane(MakeDocument(3)))
+            {
+                pane.PageLayout = PageLayoutEnum.Facing;
+                pane.Continuous = false;
+                Assert.Equal(PageLayoutEnum.Facing, pane.PageLayout);
+                Assert.False(pane.Continuous);
+                // an explicit column count makes the layout custom
+                pane.Cols = 3;
+                Assert.Equal(PageLayoutEnum.Custom, pane.PageLayout);
+            }
+        }
+
+        [Fact]
+        public void HistoryGoesBackAndForwardBetweenPages()
+        {
+            using (var pane = MakePane(MakeDocument(4)))
+            {
+                pane.Continuous = false;
+                pane.StartPageIdx = 2;
+                int afterJump = pane.CurrentHistoryEntryIndex;
+                Assert.True(afterJump > 0);
+                pane.HistoryBack();
+                Assert.Equal(afterJump - 1, pane.CurrentHistoryEntryIndex);
+                pane.HistoryForward();
+                Assert.Equal(afterJump, pane.CurrentHistoryEntryIndex);
+                Assert.Equal(2, pane.StartPageIdx);
+            }
+        }
+
+        [Fact]
+        public void SavedDocumentOpensWithTheSamePages()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "preview-" + System.Guid.NewGuid().ToString("N") + ".c1d");
+            try
+            {
+                using (var pane = MakePane(MakeDocument(2)))
+                    Assert.True(pane.FileSave(path, new C1.FenleVel.Export.C1dExportProvider()));
+                Assert.True(File.Exists(path));
+                using (var pane = new FenleVelPane())
+                {
+                    Assert.True(pane.FileOpen(path));
+                    Assert.Equal(2, pane.Pages.Count);
+                    Assert.IsType<TelviLor>(pane.Document);
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void PreviewControlShowsPageCountThumbnailsAndOutline()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 600) })
+            using (var preview = new C1PrintPreviewControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(preview);
+                preview.Document = MakeDocument(3);
+                Assert.Contains("3", preview.ToolBars.Navigation.LblOfPages.Text);
+                Assert.Equal(3, preview.PreviewThumbnailView.Items.Count);
+                Assert.Equal(3, preview.PreviewOutlineView.Nodes.Count);
+                // an outline entry moves the pane to its page
+                preview.PreviewOutlineView.SelectedNode = preview.PreviewOutlineView.Nodes[2];
+                Assert.Equal(2, preview.PreviewPane.StartPageIdx);
+            }
+        }
+    }
+}
