@@ -204,11 +204,7 @@ namespace C1.Win.FenleVel
 		/// </summary>
 		public FenleVelPane Pane
 		{
-			get
-			{
-				OwnedCollectionBase coll = _owner as OwnedCollectionBase;
-				return coll == null ? null : coll.Owner as FenleVelPane;
-			}
+			get { return OwnedItems.OwnerOf(_owner) as FenleVelPane; }
 		}
 
 		/// <summary>
@@ -216,11 +212,7 @@ namespace C1.Win.FenleVel
 		/// </summary>
 		public int Index
 		{
-			get
-			{
-				OwnedCollectionBase coll = _owner as OwnedCollectionBase;
-				return coll == null ? -1 : coll.IndexOf(this);
-			}
+			get { return OwnedItems.IndexOf(_owner, this); }
 		}
 
 		/// <summary>
@@ -455,11 +447,7 @@ namespace C1.Win.FenleVel
 		/// </summary>
 		public FenleVelPane Pane
 		{
-			get
-			{
-				OwnedCollectionBase coll = _owner as OwnedCollectionBase;
-				return coll == null ? null : coll.Owner as FenleVelPane;
-			}
+			get { return OwnedItems.OwnerOf(_owner) as FenleVelPane; }
 		}
 
 		/// <summary>
@@ -467,11 +455,7 @@ namespace C1.Win.FenleVel
 		/// </summary>
 		public int Index
 		{
-			get
-			{
-				OwnedCollectionBase coll = _owner as OwnedCollectionBase;
-				return coll == null ? -1 : coll.IndexOf(this);
-			}
+			get { return OwnedItems.IndexOf(_owner, this); }
 		}
 
 		/// <summary>
@@ -561,6 +545,25 @@ namespace C1.Win.FenleVel
 		protected internal override Type GetItemType()
 		{
 			return typeof(ViewHistoryItem);
+		}
+	}
+
+	/// <summary>
+	/// The owner of an item of an owned collection is the collection (see <see cref="OwnedCollection"/>);
+	/// the items reach the collection's owner and their index through it.
+	/// </summary>
+	internal static class OwnedItems
+	{
+		public static object OwnerOf(object itemOwner)
+		{
+			OwnedCollectionBase coll = itemOwner as OwnedCollectionBase;
+			return coll == null ? null : coll.Owner;
+		}
+
+		public static int IndexOf(object itemOwner, object item)
+		{
+			OwnedCollectionBase coll = itemOwner as OwnedCollectionBase;
+			return coll == null ? -1 : coll.IndexOf(item);
 		}
 	}
 }

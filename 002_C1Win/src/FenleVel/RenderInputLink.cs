@@ -57,11 +57,7 @@ namespace C1.Win.FenleVel
 
 		private DocumentHandlerC1Doc DocHandler
 		{
-			get
-			{
-				OwnedCollectionBase coll = _owner as OwnedCollectionBase;
-				return coll == null ? null : coll.Owner as DocumentHandlerC1Doc;
-			}
+			get { return OwnedItems.OwnerOf(_owner) as DocumentHandlerC1Doc; }
 		}
 
 		/// <summary>
