@@ -106,12 +106,13 @@ namespace C1.Tests
         {
             using (var pane = MakePane(MakeDocument(4)))
             {
-                pane.Continuous = false;
+                // opening the document is the first entry, going to a page the next
                 pane.StartPageIdx = 2;
                 int afterJump = pane.CurrentHistoryEntryIndex;
                 Assert.True(afterJump > 0);
                 pane.HistoryBack();
                 Assert.Equal(afterJump - 1, pane.CurrentHistoryEntryIndex);
+                Assert.Equal(0, pane.StartPageIdx);
                 pane.HistoryForward();
                 Assert.Equal(afterJump, pane.CurrentHistoryEntryIndex);
                 Assert.Equal(2, pane.StartPageIdx);
