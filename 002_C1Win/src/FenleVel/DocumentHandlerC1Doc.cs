@@ -127,7 +127,7 @@ namespace C1.Win.FenleVel
                 return;
             }
 
-            if (((TelviLor)sender).BusyState == BusyStateEnum.Idle)
+            if (((TelviLor)sender).BusyState == BusyStateEnum.Ready)
             {
                 if (_paneBusySection != null)
                 {

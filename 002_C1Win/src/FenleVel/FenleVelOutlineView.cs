@@ -171,7 +171,7 @@ namespace C1.Win.FenleVel
 					_md = null;
 				}
 
-        if (md.BusyState == C1.FenleVel.BusyStateEnum.Busy)
+        if (md.BusyState == C1.FenleVel.BusyStateEnum.Generating)
 				{
 					_md = md;
 					_md.DocumentEnded += new EventHandler(_md_DocumentEnded);

@@ -87,7 +87,7 @@ namespace C1.Win.FenleVel
 	    /// For FirstPageIndex 5 and PageCount 3, pages go in at 5, 6 and 7. Pane indices must match
 	    /// document indices, so FirstPageIndex must not exceed the current pane page count.
 	    /// </summary>
-	    private void DocPagesAdded( C1MultiDocument sender, PagesEventArgs e)
+	    private void DocPagesAdded( object sender, PagesEventArgs e)
         {
 	        // The changing section groups the whole batch into one document change instead of one
 	        // per page.
@@ -102,7 +102,7 @@ namespace C1.Win.FenleVel
 	    /// Replaces pages in place, so the pane already has to hold every index from FirstPageIndex
 	    /// to FirstPageIndex + PageCount - 1; otherwise the indexer throws.
 	    /// </summary>
-	    private void DocPagesChanged( C1MultiDocument sender, PagesEventArgs e)
+	    private void DocPagesChanged( object sender, PagesEventArgs e)
         {
 	        using (new DocumentChangingSection(this))
 	        {
