@@ -24,23 +24,12 @@ namespace C1.Win.FenleVel
 		}
 
 		/// <summary>
-		/// Gets the preview control of the dialog.
+		/// Gets the preview pane of the dialog's preview control.
 		/// </summary>
 		[Browsable(false)]
-		public C1PrintPreviewControl PrintPreviewControl
+		public FenleVelPane PreviewPane
 		{
-			get { return _previewControl; }
-		}
-
-		/// <summary>
-		/// Gets or sets the document shown by the dialog.
-		/// </summary>
-		[Browsable(false)]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public object Document
-		{
-			get { return _previewControl.Document; }
-			set { _previewControl.Document = value; }
+			get { return _previewControl.PreviewPane; }
 		}
 	}
 }

@@ -245,7 +245,7 @@ namespace C1.FenleVel.Export
             return false;
         }
 
-        private static readonly string s_WinPreviewAsmbName = "C1.Win.PrintPreview.5";
+        private static readonly string s_WinPreviewAsmbName = typeof(C1dExporter).Assembly.FullName;
         private static readonly string s_WinPreivewTypeName = "C1.Win.FenleVel.C1PrintPreviewDialog";
 
         /// <summary>
@@ -262,9 +262,8 @@ namespace C1.FenleVel.Export
                 return;
             }
 
-            // Cannot create instance of PrintPreviewDialog. 
-            // Determines whether the C1.Win.PrintPreview.5.dll file is available.
-            // If it is the instance of PrintPreviewDialog is created by using reflection.
+            // The preview dialog (in the print preview part of this library) is created by
+            // reflection.
             object frm = null;
             object pp = null;
 		    try
