@@ -13,12 +13,13 @@ namespace C1.Win.FenleVel
 	{
 		internal const int def_maxHistoryLength = 100;
 		internal const int def_maxVisitedDocuments = 10;
-		// scrolling changes the view continuously, so it is not saved by default
+		// the user's document and view changes; not scrolling, which changes the view continuously,
+		// nor printer settings, which the pane also sets up by itself when it first needs them
 		internal const HistorySavedActionsEnum def_savedActions = HistorySavedActionsEnum.DocumentAction | HistorySavedActionsEnum.HyperlinkJump
 			| HistorySavedActionsEnum.StartPageChange | HistorySavedActionsEnum.Zoom | HistorySavedActionsEnum.PageLayout
 			| HistorySavedActionsEnum.Rows | HistorySavedActionsEnum.Cols | HistorySavedActionsEnum.Continuous
 			| HistorySavedActionsEnum.ShowRulers | HistorySavedActionsEnum.HideMarginsState | HistorySavedActionsEnum.ShowPrintableArea
-			| HistorySavedActionsEnum.PrinterSettings | HistorySavedActionsEnum.PrintingLayout;
+			| HistorySavedActionsEnum.PrintingLayout;
 
 		private FenleVelPane _pane;
 		private int _maxHistoryLength = def_maxHistoryLength;
