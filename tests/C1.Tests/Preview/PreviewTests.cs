@@ -157,5 +157,29 @@ namespace C1.Tests
                 Assert.Equal(2, preview.PreviewPane.StartPageIdx);
             }
         }
+
+        [Fact]
+        public void ToolbarButtonsPageThroughZoomAndLayTheDocumentOut()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 600) })
+            using (var preview = new C1PrintPreviewControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(preview);
+                preview.Document = MakeDocument(3);
+                FenleVelPane pane = preview.PreviewPane;
+                preview.ToolBars.Navigation.GoLast.PerformClick();
+                Assert.Equal(2, pane.StartPageIdx);
+                preview.ToolBars.Navigation.GoPrev.PerformClick();
+                Assert.Equal(1, pane.StartPageIdx);
+                preview.ToolBars.Navigation.GoFirst.PerformClick();
+                Assert.Equal(0, pane.StartPageIdx);
+                double zoom = pane.ZoomFactor;
+                preview.ToolBars.Zoom.ZoomIn.PerformClick();
+                Assert.True(pane.ZoomFactor > zoom);
+                preview.ToolBars.Page.Facing.PerformClick();
+                Assert.Equal(C1.Win.FenleVel.PageLayoutEnum.Facing, pane.PageLayout);
+                Assert.False(pane.Continuous);
+            }
+        }
     }
 }
