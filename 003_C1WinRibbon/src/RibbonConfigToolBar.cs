@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Xml;
-using C1.Win.Ribbon.Design;
 namespace C1.Win.Ribbon
 {
     /// <summary>

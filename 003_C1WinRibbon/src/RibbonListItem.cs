@@ -56,7 +56,7 @@ namespace C1.Win.Ribbon
 		internal override void CreateCollections()
 		{
 			// Only the Items list exists; every other list type is answered with null below.
-			_items = new RibbonItemCollection(this, RibbonItem.ItemListType.Items);
+			_items = new RibbonItemCollection(this, ItemListType.Items);
 		}
 		internal override void ClearCollections()
 		{
@@ -100,7 +100,7 @@ namespace C1.Win.Ribbon
 		{
 			return RibbonItemTypeCode.ListItem;
 		}
-		internal override RibbonItemCollectionBase GetItems(RibbonItem.ItemListType listType)
+		internal override RibbonItemCollectionBase GetItems(ItemListType listType)
 		{
 			switch (listType)
 			{
@@ -109,7 +109,7 @@ namespace C1.Win.Ribbon
 			}
 			return null;
 		}
-		internal override C1.Framework.ElementList GetElements(RibbonItem.ItemListType listType)
+		internal override C1.Framework.ElementList GetElements(ItemListType listType)
 		{
 			switch (listType)
 			{
@@ -118,7 +118,7 @@ namespace C1.Win.Ribbon
 			}
 			return null;
 		}
-		internal override System.Type[] GetEditorNewItemTypes(RibbonItem.ItemListType listType)
+		internal override System.Type[] GetEditorNewItemTypes(ItemListType listType)
 		{
 			switch (listType)
 			{
@@ -129,7 +129,7 @@ namespace C1.Win.Ribbon
 			}
 			return null;
 		}
-		internal override bool IsValidItem(IRibbonItem item, RibbonItem.ItemListType listType)
+		internal override bool IsValidItem(IRibbonItem item, ItemListType listType)
 		{
 			switch (listType)
 			{
@@ -150,7 +150,7 @@ namespace C1.Win.Ribbon
 			}
 			return false;
 		}
-		internal override string GetEditorCaption(RibbonItem.ItemListType listType)
+		internal override string GetEditorCaption(ItemListType listType)
 		{
 			switch (listType)
 			{

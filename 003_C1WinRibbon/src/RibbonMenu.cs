@@ -50,7 +50,7 @@ namespace C1.Win.Ribbon
         {
             return RibbonItemTypeCode.Menu;
         }
-        internal override string GetEditorCaption(RibbonItem.ItemListType listType)
+        internal override string GetEditorCaption(ItemListType listType)
         {
             switch (listType)
             {

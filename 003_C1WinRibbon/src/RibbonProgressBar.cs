@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using C1.Win.Localization;
 using C1.Win.Ribbon.Localization;
 using System.ComponentModel;
 

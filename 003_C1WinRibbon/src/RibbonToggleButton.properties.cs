@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing.Design;
 using C1.Framework;
-using C1.Win.Ribbon.Design;
 using C1.Win.Ribbon.Localization;
 
 namespace C1.Win.Ribbon

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Xml;
 using C1.Framework;
-using C1.Win.Ribbon.Collections;
-using C1.Win.Ribbon.Design;
 using C1.Win.Ribbon.Localization;
 
 namespace C1.Win.Ribbon

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using C1.Framework;
-using C1.Win.Ribbon.Collections;
-using C1.Win.Ribbon.Design;
 using C1.Win.Ribbon.Localization;
 
 namespace C1.Win.Ribbon

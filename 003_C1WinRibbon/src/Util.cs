@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using C1.Util.Win;
 using C1.Win.SuperTooltip;
 using C1.Framework;
-using C1.Win.Ribbon.Localization.Strings;
+using static C1.Win.Ribbon.Localization.Strings;
 
 namespace C1.Win.Ribbon
 {

@@ -1,6 +1,5 @@
 using C1.Framework;
 using System.Drawing.Drawing2D;
-using C1.Ribbon;
 using C1.Win.Localization;
 
 namespace C1.Win.Ribbon

@@ -21,6 +21,15 @@ namespace C1.Win.Ribbon.Localization
       : base(typeof(DesignStrings), key, description)
     {
     }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="C1DescriptionAttribute"/> class whose text is found by its key alone.
+    /// </summary>
+    /// <param name="key">The key.</param>
+    public C1DescriptionAttribute(string key)
+      : this(key, null)
+    {
+    }
   }
 
   /// <summary>
