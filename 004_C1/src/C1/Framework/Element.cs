@@ -189,11 +189,15 @@ namespace C1.Framework
 			return false;
 		}
 
-		/// <summary>The dynamic part of the render style for the current state, or null.</summary>
+		/// <summary>
+		/// The dynamic part of the render style for the current state, or null. A style frozen
+		/// with DynamicStyle.Empty is static; one never frozen is updated by the elements from
+		/// scratch each time it paints.
+		/// </summary>
 		internal DynamicStyle GetDynamicStyle(Style s)
 		{
-			DynamicStyle frozen = s.Dynamic;
-			if (frozen == null || frozen.IsEmpty)
+			DynamicStyle frozen = s.Dynamic ?? new DynamicStyle(s);
+			if (frozen.IsEmpty)
 				return null;
 			DynamicStyle ds = frozen.Clone();
 			ds.RightToLeft = RightToLeft;
