@@ -87,7 +87,7 @@ namespace C1.Win.Ribbon
 		}
 
 		// place the tooltip below the popup, aligned with the edge of the item
-		protected override void HandleToolTipPopup(PopupEventArgs e)
+		protected override void HandleToolTipPopup(C1.Win.SuperTooltip.PopupEventArgs e)
 		{
 			if (XView.EffectiveTooltip.IsBalloon)
 				return;

@@ -1,0 +1,42 @@
+using System.Drawing;
+using C1.Framework;
+
+namespace C1.Win.Ribbon
+{
+	/// <summary>
+	/// The caption of a ribbon group, under its items. It is the accessible text of its group,
+	/// and a caption wider than the group is cut with an ellipsis instead of widening the group
+	/// beyond its items when the group trims its caption.
+	/// </summary>
+	internal class RibbonGroupTextElement : RibbonTextElement
+	{
+		private readonly XRibbonGroup _group;
+
+		internal RibbonGroupTextElement(XRibbonGroup group)
+			: base(group)
+		{
+			_group = group;
+		}
+
+		/// <summary>A trimmed caption (TrimLongCaption) takes no width of its own.</summary>
+		protected override Size MeasureContent(Graphics g, Style s, int maxWidth)
+		{
+			Size size = base.MeasureContent(g, s, maxWidth);
+			if (_group.TrimLongCaption)
+				size.Width = 0;
+			return size;
+		}
+
+		public override void RenderContent(Graphics g, Rectangle r)
+		{
+			Style s = RenderStyle;
+			if (s.Trimming != StringTrimming.EllipsisCharacter)
+			{
+				s = s.Clone();
+				s.Trimming = StringTrimming.EllipsisCharacter;
+				s.WordWrap = false;
+			}
+			RenderContent(s, g, GetValue(), r);
+		}
+	}
+}
