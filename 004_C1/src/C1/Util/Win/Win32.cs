@@ -64,6 +64,22 @@ namespace C1.Util.Win
 		internal const int GWL_WNDPROC = -4;
 		internal const int GWL_STYLE = -16;
 		internal const int GWL_EXSTYLE = -20;
+
+		// window classes, styles, messages and mouse activation the ribbon's popups and form use
+		internal const int CS_SAVEBITS = 0x0800;
+		internal const int CS_DROPSHADOW = 0x00020000;
+		internal const int WS_CLIPSIBLINGS = 0x04000000;
+		internal const int WS_EX_TOPMOST = 0x00000008;
+		internal const int WS_EX_TOOLWINDOW = 0x00000080;
+		internal const int WS_EX_NOACTIVATE = 0x08000000;
+		internal const int WM_SETFOCUS = 0x0007;
+		internal const int WM_PAINT = 0x000F;
+		internal const int WM_MOUSEACTIVATE = 0x0021;
+		internal const int WM_CONTEXTMENU = 0x007B;
+		internal const int WM_RBUTTONDOWN = 0x0204;
+		internal const int MA_NOACTIVATE = 3;
+		internal const int SC_SIZE = 0xF000;
+		internal static readonly IntPtr HWND_TOPMOST = new IntPtr(-1);
 		internal const int GCL_STYLE = -26;
 		internal const int CS_NOCLOSE = 0x0200;
 
