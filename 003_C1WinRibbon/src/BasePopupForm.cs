@@ -273,15 +273,15 @@ namespace C1.Win.Ribbon
 			get
 			{
 				CreateParams cp = base.CreateParams;
-				cp.ClassStyle |= Const.CS_SAVEBITS;
+				cp.ClassStyle |= Win32.CS_SAVEBITS;
 
 				if (Util.IsWinXPOrBetter && HasShadow)
-					cp.ClassStyle |= Const.CS_DROPSHADOW;
+					cp.ClassStyle |= Win32.CS_DROPSHADOW;
 
-				cp.Style |= (int)WindowStyles.WS_CLIPSIBLINGS;
+				cp.Style |= (int)Win32.WS_CLIPSIBLINGS;
 				cp.Style &= ~0x00070000;		// WS_THICKFRAME | WS_MINIMIZEBOX | WS_MAXIMIZEBOX
 
-				cp.ExStyle |= Const.WS_EX_TOOLWINDOW;
+				cp.ExStyle |= Win32.WS_EX_TOOLWINDOW;
 
 				if (IsHostedInForm())
 					cp.ExStyle |= 0x00000008;	// WS_EX_TOPMOST
@@ -289,7 +289,7 @@ namespace C1.Win.Ribbon
 				if (!Focusable)
 				{
 					cp.Style |= 0x42000000;		// WS_CHILD | WS_CLIPCHILDREN
-					cp.ExStyle |= (int)ExtendedWindowStyles.WS_EX_NOACTIVATE;
+					cp.ExStyle |= (int)Win32.WS_EX_NOACTIVATE;
 				}
 
 				return cp;
@@ -314,7 +314,7 @@ namespace C1.Win.Ribbon
 
 				if (Focusable && !IsDisposed)
 				{
-					Message msg = Message.Create(Handle, Const.WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
+					Message msg = Message.Create(Handle, Win32.WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
 					this.DefWndProc(ref msg);
 				}
 				else
@@ -377,7 +377,7 @@ namespace C1.Win.Ribbon
 			switch (m.Msg)
 			{
 				// ALT-TAB
-				case Const.WM_ACTIVATEAPP:
+				case Win32.WM_ACTIVATEAPP:
 					// A zero wParam means the application is losing activation, as with Alt+Tab,
 					// so every popup closes.
 					if (m.WParam == IntPtr.Zero)
@@ -392,7 +392,7 @@ namespace C1.Win.Ribbon
 					m.Result = new IntPtr(-1);
 					break;
 
-				case (int)WindowMessages.WM_NCACTIVATE:
+				case (int)Win32.WM_NCACTIVATE:
 					// Lets one deactivation be swallowed so the popup frame does not flicker to
 					// inactive during an expected focus change.
 					if ((int)m.WParam == 0 && IgnoreNextDeactivate)
@@ -403,13 +403,13 @@ namespace C1.Win.Ribbon
 					}
 					break;
 
-				case (int)WindowMessages.WM_SYSCOMMAND:
+				case (int)Win32.WM_SYSCOMMAND:
 					int command = m.WParam.ToInt32();
 					// Window-menu keyboard access is swallowed. A size command is passed on to the
 					// main form instead of resizing the popup.
-					if (command == Const.SC_SIZE || command == 0xF100 /* SC_KEYMENU */)
+					if (command == Win32.SC_SIZE || command == 0xF100 /* SC_KEYMENU */)
 					{
-						if (command == Const.SC_SIZE)
+						if (command == Win32.SC_SIZE)
 						{
 							Form parentForm = GetMainForm();
 							if (parentForm != null)
@@ -425,10 +425,10 @@ namespace C1.Win.Ribbon
 
 			switch (m.Msg)
 			{
-				case Const.WM_MOUSEACTIVATE:
+				case Win32.WM_MOUSEACTIVATE:
 					// Clicking the popup must not activate it. The result is overwritten after
 					// base processing so that it wins.
-					m.Result = (IntPtr)(int)MouseActivateFlags.MA_NOACTIVATE;
+					m.Result = (IntPtr)(int)Win32.MA_NOACTIVATE;
 					break;
 
 				case 0x0084:		// WM_NCHITTEST
@@ -479,7 +479,7 @@ namespace C1.Win.Ribbon
 			if (base.ProcessCmdKey(ref msg, keyData))
 				return true;
 
-			if (msg.Msg == Const.WM_SYSKEYDOWN)
+			if (msg.Msg == Win32.WM_SYSKEYDOWN)
 			{
 				C1RibbonForm rf = ((Control)OwnerDropDown.RibbonItem.RibbonControl).Parent as C1RibbonForm;
 				if (rf != null)
@@ -1079,7 +1079,7 @@ namespace C1.Win.Ribbon
 			{
 				if (mf != null && mf != Form.ActiveForm)
 					Win32.SendMessage(
-						mf.Handle, (int)WindowMessages.WM_NCACTIVATE, (IntPtr)1, IntPtr.Zero);
+						mf.Handle, (int)Win32.WM_NCACTIVATE, (IntPtr)1, IntPtr.Zero);
 				if (doFocus && mf.CanFocus)
 				{
 					SetInternalFocusMovement();
@@ -1150,7 +1150,7 @@ namespace C1.Win.Ribbon
 			if (!IsDisposed)
 			{
 				bool dontForward = false;
-				if (m.Msg == (int)WindowMessages.WM_LBUTTONDOWN)
+				if (m.Msg == (int)Win32.WM_LBUTTONDOWN)
 				{
 					IKeyTipControl ribbon = OwnerDropDown.RibbonItem.RibbonControl as IKeyTipControl;
 					if (ribbon != null)
@@ -1160,7 +1160,7 @@ namespace C1.Win.Ribbon
 				// Checked on every paint message. If focus has moved outside the nearest focusable
 				// form in the popup chain, another window has taken it and the popups should
 				// close.
-				if (m.Msg == (int)WindowMessages.WM_PAINT)
+				if (m.Msg == (int)Win32.WM_PAINT)
 				{
 					Form f = GetFocusableForm();
 					IntPtr focusHandle = Win32.GetFocus();
@@ -1169,8 +1169,8 @@ namespace C1.Win.Ribbon
 				}
 				else
 				{
-					if (m.Msg == (int)WindowMessages.WM_LBUTTONDOWN || m.Msg == 0x0203 /* WM_LBUTTONDBLCLK */
-					 || m.Msg == (int)WindowMessages.WM_RBUTTONDOWN || m.Msg == (int)WindowMessages.WM_NCLBUTTONDOWN
+					if (m.Msg == (int)Win32.WM_LBUTTONDOWN || m.Msg == 0x0203 /* WM_LBUTTONDBLCLK */
+					 || m.Msg == (int)Win32.WM_RBUTTONDOWN || m.Msg == (int)Win32.WM_NCLBUTTONDOWN
 					 || m.Msg == 0x00A3 /* WM_NCLBUTTONDBLCLK */)
 					{
 						// Detect which window got the message
@@ -1183,7 +1183,7 @@ namespace C1.Win.Ribbon
 						if (!dontForward)
 						{
 							IntPtr wnd = Win32.GetAncestor(main, 2 /* GA_PARENT */);
-							int style = Win32.GetWindowLong(wnd, Const.GWL_EXSTYLE);
+							int style = Win32.GetWindowLong(wnd, Win32.GWL_EXSTYLE);
 							const int TOPMOST_AND_TOOLWINDOW = 0x00000008 /* WS_EX_TOPMOST */ | 0x80 /* WS_EX_TOOLWINDOW */;
 							if ((style & TOPMOST_AND_TOOLWINDOW) != TOPMOST_AND_TOOLWINDOW)
 							{

@@ -70,7 +70,7 @@ namespace C1.Win.Ribbon
                 // subclassed. A handle missing from the map would make the indexer throw.
                 IntPtr procAddr = _hooks[hWnd];
 
-                if (msg != (int)WindowMessage.WM_NCHITTEST)
+                if (msg != (int)Win32.WM_NCHITTEST)
                 {
                     result = Win32.CallWindowProc(procAddr, hWnd, msg, wParam, lParam);
                 }
@@ -3179,7 +3179,7 @@ namespace C1.Win.Ribbon
             // WM_SETREDRAW with 0 freezes drawing only when the handle exists. A control without a
             // handle just counts.
             if (IsHandleCreated)
-                Win32.SendMessage(Handle, (int)WindowMessage.WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
+                Win32.SendMessage(Handle, (int)Win32.WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
         }
 
         /// <summary>
@@ -3203,7 +3203,7 @@ namespace C1.Win.Ribbon
 
             if (IsHandleCreated)
             {
-                Win32.SendMessage(Handle, (int)WindowMessage.WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
+                Win32.SendMessage(Handle, (int)Win32.WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
                 Invalidate(true);
             }
 
@@ -3746,7 +3746,7 @@ namespace C1.Win.Ribbon
             {
                 // Closing the ribbon window closes the attached form instead. Capture is released
                 // first so the form does not get stuck in a captured state.
-                case WindowMessage.WM_CLOSE:
+                case Win32.WM_CLOSE:
                     m.Result = IntPtr.Zero;
                     if (RibbonForm != null)
                     {
@@ -3757,7 +3757,7 @@ namespace C1.Win.Ribbon
 
                 // While updates are suspended, returning 1 marks the background as erased. This
                 // stops flicker while painting is frozen.
-                case WindowMessage.WM_ERASEBKGND:
+                case Win32.WM_ERASEBKGND:
                     if (_updating != 0)
                     {
                         m.Result = new IntPtr(1);
@@ -3768,11 +3768,11 @@ namespace C1.Win.Ribbon
                         goto default;
                     }
 
-                case WindowMessage.WM_LBUTTONDOWN:
+                case Win32.WM_LBUTTONDOWN:
                     _keyTipService.StopKeyTipMode();
                     goto default;
 
-                case WindowMessage.WM_CONTEXTMENU:
+                case Win32.WM_CONTEXTMENU:
                     if (DesignMode)
                         break;
                     else
@@ -3781,7 +3781,7 @@ namespace C1.Win.Ribbon
                 // For a bordered ribbon form, points over the caption or over the empty part of
                 // the tab row answer -1 (HTTRANSPARENT). The form then handles them as its own
                 // caption or border. The parents are subclassed first so they pass the message on.
-                case WindowMessage.WM_NCHITTEST:
+                case Win32.WM_NCHITTEST:
                     if (FormHasBorder && !DesignMode)
                     {
                         int x = Win32.GET_X_LPARAM(m.LParam);
@@ -3824,7 +3824,7 @@ namespace C1.Win.Ribbon
                             {
                                 // A point over the form icon reports the system menu area, so the
                                 // usual icon behaviour still works.
-                                m.Result = (IntPtr)HitTestResult.HTSYSMENU;
+                                m.Result = (IntPtr)Win32.HTSYSMENU;
                                 break;
                             }
                         }

@@ -39,7 +39,7 @@ namespace C1.Win.Ribbon
 		{
 			get
 			{
-				XRibbonBase r = OwnerDropDown.RibbonItem.RibbonControl;
+				IRibbonControl r = OwnerDropDown.RibbonItem.RibbonControl;
 				return base.PopupBackground;
 			}
 		}

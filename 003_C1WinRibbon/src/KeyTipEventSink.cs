@@ -80,7 +80,7 @@ namespace C1.Win.Ribbon
                     {
                         // Alt+F4 would otherwise be eaten here; posting SC_CLOSE closes the ribbon
                         // form as the system shortcut would.
-                        Win32.PostMessage(rf.Handle, (uint)WM.WM_SYSCOMMAND, (IntPtr)SC.SC_CLOSE, IntPtr.Zero);
+                        Win32.PostMessage(rf.Handle, (uint)Win32.WM_SYSCOMMAND, (IntPtr)Win32.SC_CLOSE, IntPtr.Zero);
                     }
                 }
                 else

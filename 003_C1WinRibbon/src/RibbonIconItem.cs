@@ -318,7 +318,7 @@ namespace C1.Win.Ribbon
 			// Items placed directly in an application menu's Items list, or inside a non-list
 			// child of that menu, get the large default image; all others get the small one.
 			if (itemOwner != null 
-				&& ((itemOwner is RibbonApplicationMenu && collection.ListType == RibbonListType.Items)
+				&& ((itemOwner is RibbonApplicationMenu && collection.ListType == ItemListType.Items)
 					|| (!(itemOwner is RibbonListItem) && itemOwner.Owner is RibbonApplicationMenu)))
 			{
 				icon.Key = "DefaultLargeImage";

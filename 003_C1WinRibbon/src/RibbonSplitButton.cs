@@ -94,7 +94,7 @@ namespace C1.Win.Ribbon
 		{
 			switch (listType)
 			{
-				case ItemListType.DropDownItems:
+				case ItemListType.Items:
 					return Strings.MiscStrings.SplitButtonItemsCE;
 				default:
 					return null;

@@ -312,6 +312,13 @@ namespace C1.Win.Ribbon
             ConstSet[StyleConst.LargeMenuSeparatorLeftPadding] = Util.Scale(41);
             ConstSet[StyleConst.QatIndent] = Util.Scale(5);
             ConstSet[StyleConst.SimplifiedEditPadding] = Util.Scale(4);
+            // The application button is as high as the tab row, or as the QAT row it moves to
+            // when the tab header row is hidden; the top and bottom toolbars are QAT rows.
+            ConstSet[StyleConst.TabSectionHeight] = ConstSet[StyleConst.TabAreaHeight];
+            ConstSet[StyleConst.TabSectionHeightQat] = ConstSet[StyleConst.QatItemHeight];
+            ConstSet[StyleConst.AppButtonTabHeight] = ConstSet[StyleConst.TabAreaHeight];
+            ConstSet[StyleConst.AppButtonTabConnectedHeight] = ConstSet[StyleConst.QatItemHeight];
+            ConstSet[StyleConst.ToolBarHeight] = ConstSet[StyleConst.QatItemHeight];
 
             // MaxSize is set before Size for each font. This keeps the two in that order if the
             // font set limits Size by MaxSize.

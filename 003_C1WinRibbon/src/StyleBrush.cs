@@ -268,6 +268,10 @@ namespace C1.Win.Ribbon
 		/// <summary>
 		/// Yellow contextual tab group color
 		/// </summary>
-		TabGroup_Yellow
+		TabGroup_Yellow,
+		BackstageCurtain,
+		DropDownHeader,
+		ToggledHot,
+		ToolBarToggledHot,
 	}
 }

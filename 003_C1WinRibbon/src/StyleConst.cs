@@ -188,6 +188,11 @@ namespace C1.Win.Ribbon
 		/// <summary>
 		/// Tool tip's gradient.
 		/// </summary>
-		TooltipGradient
+		TooltipGradient,
+		AppButtonTabConnectedHeight,
+		AppButtonTabHeight,
+		TabSectionHeight,
+		TabSectionHeightQat,
+		ToolBarHeight,
 	}
 }

@@ -140,6 +140,10 @@ namespace C1.Win.Ribbon
 		/// <summary>
 		/// Tab's more button's glyph.
 		/// </summary>
-		TabMore
+		TabMore,
+		MenuScrollDown,
+		MenuScrollUp,
+		PopupScrollDownEnabled,
+		PopupScrollUpEnabled,
 	}
 }

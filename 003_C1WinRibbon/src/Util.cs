@@ -188,7 +188,7 @@ namespace C1.Win.Ribbon
             return (int)(n / _scaleFactor + (n > 0 ? 0.4995f : -0.4995f));
         }
 
-        internal static int Scale(int n)
+        internal static int Scale(this int n)
         {
             return (int)(_scaleFactor * n + (n > 0 ? 0.4995f : -0.4995f));
         }
@@ -366,7 +366,7 @@ namespace C1.Win.Ribbon
             return keys;
         }
 
-        internal static Color MakeOpaque(Color color)
+        internal static Color MakeOpaque(this Color color)
         {
             if (color.A < 255) color = Color.FromArgb(255, color);
             return color;
@@ -544,7 +544,7 @@ namespace C1.Win.Ribbon
             }
         }
 
-        internal static Image ExtractImageH(Image batchImage, int index, int count)
+        internal static Image ExtractImageH(this Image batchImage, int index, int count)
         {
             Bitmap image = null;
             if (batchImage != null && index < count)
@@ -789,6 +789,38 @@ namespace C1.Win.Ribbon
                 startIndex = pos + 2;
             }
             return text;
+        }
+
+        /// <summary>
+        /// True when the mouse pointer is over the visible client area of the window.
+        /// </summary>
+        internal static bool IsMouseInWindow(IntPtr handle)
+        {
+            Control control = Control.FromHandle(handle);
+            if (control == null || control.IsDisposed || !control.Visible)
+                return false;
+            return control.RectangleToScreen(control.ClientRectangle).Contains(Control.MousePosition);
+        }
+
+        /// <summary>
+        /// Puts the visible forms on top of the z-order, in their order (owned forms after their owner).
+        /// </summary>
+        internal static void BringFormsToFront(Form[] forms)
+        {
+            if (forms == null)
+                return;
+            foreach (Form form in forms)
+                if (form != null && !form.IsDisposed && form.Visible)
+                    form.BringToFront();
+        }
+
+        /// <summary>
+        /// True when the application that owns the window is the active one (one of its forms is active).
+        /// </summary>
+        internal static bool IsAppActive(IntPtr handle)
+        {
+            Control control = Control.FromHandle(handle);
+            return control != null && Form.ActiveForm != null;
         }
 
         internal static bool RestoreFocus(IRibbonControl rc)

@@ -346,7 +346,7 @@ namespace C1.Win.Ribbon
 
 			// Outside DotNet DPI mode the text is centered vertically. In DotNet mode it is moved
 			// down by the style's text offset instead.
-			if (Util.DpiMode != DpiMode.DotNet)
+			if (Util.DpiMode != DpiMode.Default)
 			{
 				tff |= TextFormatFlags.VerticalCenter;
 			}

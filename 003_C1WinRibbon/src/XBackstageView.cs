@@ -304,7 +304,7 @@ namespace C1.Win.Ribbon
             // A fully transparent palette colour leaves the existing foreground as it is instead
             // of tinting with it.
             if (c.A != 0) _iconElement.Style.ForeColor = c;
-            _iconElement.ShowAsMonochrome = ShowAsMonochrome.AllImages;
+            _iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
             var icons = GetIconSet();
             if (icons != null)
             {

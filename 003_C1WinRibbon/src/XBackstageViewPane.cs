@@ -1144,7 +1144,7 @@ namespace C1.Win.Ribbon
 
         // In the non-default DPI modes the text is centred vertically; otherwise a fixed offset
         // from the style is used.
-        if (Util.DpiMode != Util.DpiRenderMode.Default)
+        if (Util.DpiMode != DpiMode.Default)
         {
           dtFlags |= TextFormatFlags.VerticalCenter;
         }

@@ -477,7 +477,7 @@ namespace C1.Win.Ribbon
 				actualMonochromeColor = rs.GetPaletteColor(pal);
 			if (actualMonochromeColor.A != 0)
 				_iconElement.Style.ForeColor = actualMonochromeColor;
-			_iconElement.ShowAsMonochrome = ShowAsMonochrome.IgnoreColors;
+			_iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
 
 			IconSet icons = GetIconSet();
 			if (icons != null)

@@ -21,6 +21,8 @@ namespace C1.Win.Ribbon
 		SpinUpArrow,
 		SpinDownArrow,
 		MenuComboBox,
-		MorePaneComboBox
-    }
+		MorePaneComboBox,
+        SmallComboEdit,
+        UpDownOuterPanelSpecial,
+       }
 }

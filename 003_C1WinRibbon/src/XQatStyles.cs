@@ -20,6 +20,20 @@ namespace C1.Win.Ribbon
         Separator, 
         QatText,
 		QatButtonImage,
-		QatButtonImageFlip
-    }
+		QatButtonImageFlip,
+        ConfigButton,
+        ConfigButtonFlip,
+        IconContentCell,
+        IconContentCellFlip,
+        LeftImage,
+        LeftImageStyle,
+        QatButton,
+        QatButtonFlip,
+        QatImage,
+        QatImage16,
+        QatImage16Flip,
+        QatImageFlip,
+        RightImage,
+        RightImageStyle,
+       }
 }

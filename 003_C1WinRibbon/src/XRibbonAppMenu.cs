@@ -309,7 +309,7 @@ namespace C1.Win.Ribbon
 			{
 				_iconElement.Style.ForeColor = color;
 			}
-			_iconElement.ShowAsMonochrome = ShowAsMonochrome.MonochromeWhenDisabled;
+			_iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
 			IconSet iconSet = this.GetIconSet();
 			if (iconSet != null)
 			{

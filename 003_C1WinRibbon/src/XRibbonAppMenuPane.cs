@@ -230,7 +230,7 @@ namespace C1.Win.Ribbon
 			// color.
 			if (glyphColor.A != 0)
 				_iconElement.Style.ForeColor = glyphColor;
-			_iconElement.ShowAsMonochrome = ShowAsMonochrome.RibbonTheme;
+			_iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
 
 			IconSet imgset = _appMenu.GetIconSet();
 			_iconElement.AllowImageScaling = _appMenu.AllowImageScaling;

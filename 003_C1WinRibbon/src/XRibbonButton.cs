@@ -640,10 +640,10 @@ namespace C1.Win.Ribbon
                 return true;
             }
 
-            // This branch runs only when TextImageRelation is not Overlay and the button has an
+            // This branch runs only when TextImageRelation is not Automatic and the button has an
             // image. It is skipped, and the button falls through to the large or small layouts
             // below, when small images exist, SmallToCG is set and SupportedGroupSizing is 0.
-            if (this.TextImageRelation != TextImageRelation.Overlay && this.HasImage)
+            if (this.TextImageRelation != TextImageRelation.Automatic && this.HasImage)
             {
                 if (false == hasSmallImages || (sizing & GroupSizing.SmallToCG) == 0 ||
                     this.SupportedGroupSizing != 0)
@@ -764,8 +764,8 @@ namespace C1.Win.Ribbon
                     else
                         ds.ForeColor = cs[StyleColor.DropDownText];
                     break;
-                case nameof(XCommonStyles.AppSubButtonImage):
-                case nameof(XCommonStyles.AppSubButtonImageFlip):
+                case nameof(XMenuStyles.AppSubButtonImage):
+                case nameof(XMenuStyles.AppSubButtonImageFlip):
                     ds.ForeColor = cs[StyleColor.MenuBoldText];
                     break;
                 case nameof(XCommonStyles.ConfigButtonImage):
@@ -1056,7 +1056,7 @@ namespace C1.Win.Ribbon
         {
             if (IsHostedInQAT)
             {
-                _iconElement.ShowAsMonochrome = ShowAsMonochrome.Yes;
+                _iconElement.ShowAsMonochrome = ShowAsMonochrome.OnDarkTheme;
             }
             else
             {
@@ -1069,7 +1069,7 @@ namespace C1.Win.Ribbon
                 {
                     _iconElement.Style.ForeColor = c;
                 }
-                _iconElement.ShowAsMonochrome = ShowAsMonochrome.No;
+                _iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
             }
 
             IconSet iconSet = this.GetIconSet();

@@ -94,7 +94,7 @@ namespace C1.Win.Ribbon
 			// The label is hidden only when shrinking to a small-or-content-group size with an
 			// image on a Large-only item. The label then moves into an empty tooltip and is
 			// flagged for cleanup later.
-			if ((sizing & GroupSizing.SmallToCG) == 0 || !HasImage || SupportedGroupSizing != GroupSizing.Large)
+			if ((sizing & GroupSizing.SmallToCG) == 0 || !HasImage || SupportedGroupSizing != SupportedGroupSizing.Any)
 				_textElement.Visible = true;
 			else
 			{

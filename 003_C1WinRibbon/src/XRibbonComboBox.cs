@@ -1338,7 +1338,7 @@ namespace C1.Win.Ribbon
 				_labelElement.Style = xss[XQatStyles.QatText];
 				_labelElement.Height = _labelElement.Style.InflateHeight(xss.TextFontHeight);
 				Style = xss[XComboEditStyles.ComboEdit];
-				IconElement.Style = xss[FlipImageRtl ? XQatStyles.InnerButtonImageFlip : XQatStyles.InnerButtonImage];
+				IconElement.Style = xss[FlipImageRtl ? XCommonStyles.InnerButtonImageFlip : XCommonStyles.InnerButtonImage];
 
 				_comboOuterPanel.Height = rs.ConstSet[StyleConst.QatItemHeight];
 				_comboOuterPanel.Style = xss[XComboEditStyles.ComboPanel];

@@ -1345,7 +1345,7 @@ namespace C1.Win.Ribbon
 		{
 			// The label is hidden only in the SmallToCG sizing with Auto support. It is then moved
 			// into the tooltip, and LabelInToolTip records this so it can be taken back.
-			bool showLabel = ((sizing & GroupSizing.SmallToCG) == 0 || SupportedGroupSizing != GroupSizing.Auto);
+			bool showLabel = ((sizing & GroupSizing.SmallToCG) == 0 || SupportedGroupSizing != SupportedGroupSizing.Any);
 			_labelElement.Visible = showLabel && Label.Length > 0;
 			if (showLabel)
 			{

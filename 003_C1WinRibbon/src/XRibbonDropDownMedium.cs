@@ -93,7 +93,7 @@ namespace C1.Win.Ribbon
             // as monochrome.
             if (IsHostedInQAT)
             {
-                IconElement.ShowAsMonochrome = ShowAsMonochrome.SingleImage;
+                IconElement.ShowAsMonochrome = ShowAsMonochrome.OnDarkTheme;
             }
             else
             {
@@ -106,7 +106,7 @@ namespace C1.Win.Ribbon
                 if (tintColor.A != 0)
                     IconElement.Style.ForeColor = tintColor;
 
-                IconElement.ShowAsMonochrome = ShowAsMonochrome.AllImages;
+                IconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
             }
             var icons = GetIconSet();
             if (icons != null)

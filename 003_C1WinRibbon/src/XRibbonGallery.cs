@@ -906,13 +906,13 @@ namespace C1.Win.Ribbon
                 }
                 else
                 {
-                    if (TextImageRelation != TextImageRelation.Overlay && HasImage)
+                    if (TextImageRelation != TextImageRelation.Automatic && HasImage)
                     {
                         // Without a small image, or when small-to-collapsed sizing is not allowed,
                         // or when not all sizings are supported, the image-with-text layout is
                         // used and the method returns early.
                         if (!supportsSmallImage 
-                            || (sizing & GroupSizing.SmallToCG) == 0 || SupportedGroupSizing != SupportedGroupSizing.All)
+                            || (sizing & GroupSizing.SmallToCG) == 0 || SupportedGroupSizing != SupportedGroupSizing.Any)
                         {
                             VerticalLayout = false;
                             SetFlags(ElementFlags.IsHot, true, false); // Css hook
@@ -979,7 +979,7 @@ namespace C1.Win.Ribbon
                     // The text is hidden only for an icon-only small button; then the label
                     // becomes the tooltip unless a tooltip already exists.
                     if ((sizing & GroupSizing.SmallToCG) == 0 || !HasImage
-                        || SupportedGroupSizing != SupportedGroupSizing.All)
+                        || SupportedGroupSizing != SupportedGroupSizing.Any)
                     {
                         _textElement.Visible = true;
                     }
@@ -1354,7 +1354,7 @@ namespace C1.Win.Ribbon
         {
             if (IsHostedInQAT)
             {
-                _iconElement.ShowAsMonochrome = ShowAsMonochrome.WhenMouseThrough;
+                _iconElement.ShowAsMonochrome = ShowAsMonochrome.OnDarkTheme;
             }
             else
             {
@@ -1367,7 +1367,7 @@ namespace C1.Win.Ribbon
                 // only override when explicit alpha
                 if (c.A != 0)
                     _iconElement.Style.ForeColor = c;
-                _iconElement.ShowAsMonochrome = ShowAsMonochrome.Always;
+                _iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
             }
             IconSet iconSet = GetIconSet();
             if (iconSet != null)

@@ -333,7 +333,7 @@ namespace C1.Win.Ribbon
             {
                 IconElement.Style.ForeColor = palColor;
             }
-            IconElement.ShowAsMonochrome = ShowAsMonochrome.OtherTypes;
+            IconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
             IconSet iconSet = GetIconSet();
             if (iconSet != null)
             {
@@ -552,9 +552,9 @@ namespace C1.Win.Ribbon
             
             public void SetTextImageRelation(GalleryItemTextImageRelation relation)
             {
-                // For Overlay the text element is moved to the end of the list so it comes after
+                // For ImageAboveText the text element is moved to the end of the list so it comes after
                 // the icon in the vertical stack.
-                if (relation == GalleryItemTextImageRelation.Overlay)
+                if (relation == GalleryItemTextImageRelation.ImageAboveText)
                 {
                     this.Orientation = Orientation.Vertical;
                     if (this.Children[0] == _textElement)

@@ -156,7 +156,7 @@ namespace C1.Win.Ribbon
                 _iconElement.Style.ForeColor = color;
             }
 
-            _iconElement.ShowAsMonochrome = ShowAsMonochrome.Default;
+            _iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
 
             IconSet iconSet = GetIconSet();
             _iconElement.AllowImageScaling = this.AllowImageScaling;

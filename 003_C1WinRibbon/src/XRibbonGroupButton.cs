@@ -247,7 +247,7 @@ namespace C1.Win.Ribbon
       // non-transparent drop-down palette colour replaces the style's fore colour.
       if(IsHostedInQAT)
       {
-        _iconElement.ShowAsMonochrome = ShowAsMonochrome.True;
+        _iconElement.ShowAsMonochrome = ShowAsMonochrome.OnDarkTheme;
       }
       else
       {
@@ -256,7 +256,7 @@ namespace C1.Win.Ribbon
         {
           _iconElement.Style.ForeColor = crSub;
         }
-        _iconElement.ShowAsMonochrome = ShowAsMonochrome.Palette;
+        _iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
       }
 
       IconSet icons = _group.Icons;

@@ -92,7 +92,7 @@ namespace C1.Win.Ribbon
             // QAT items skip the palette tint and show only single images as monochrome.
             if (IsHostedInQAT)
             {
-                IconElement.ShowAsMonochrome = ShowAsMonochrome.SingleImage;
+                IconElement.ShowAsMonochrome = ShowAsMonochrome.OnDarkTheme;
             }
             else
             {
@@ -103,7 +103,7 @@ namespace C1.Win.Ribbon
                 // A transparent palette colour means no tint, so the current foreground stays.
                 if (tintColor.A != 0) IconElement.Style.ForeColor = tintColor;
 
-                IconElement.ShowAsMonochrome = ShowAsMonochrome.AllImages;
+                IconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
             }
             var icons = GetIconSet();
             if (icons != null)

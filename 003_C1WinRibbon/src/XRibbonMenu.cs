@@ -380,8 +380,8 @@ namespace C1.Win.Ribbon
             else
             {
                 // strip single text & image?
-                if (TextImageRelation != C1.Win.Ribbon.TextImageRelation.TextOnly && HasImage
-                    && !(hasSmallImage && (sizing & GroupSizing.SmallToCG) != 0  && SupportedGroupSizing == SupportedGroupSizing.default_)
+                if (TextImageRelation != C1.Win.Ribbon.TextImageRelation.Automatic && HasImage
+                    && !(hasSmallImage && (sizing & GroupSizing.SmallToCG) != 0  && SupportedGroupSizing == SupportedGroupSizing.Any)
                     )
                 {
                     VerticalLayout = false;
@@ -443,7 +443,7 @@ namespace C1.Win.Ribbon
                     // Under SmallToCG with an image and default sizing support, only the icon is
                     // shown and the label is moved into an empty tooltip, marked with
                     // LabelInToolTip so the next pass can remove it.
-                    if ((sizing & GroupSizing.SmallToCG) != 0 && HasImage && SupportedGroupSizing == SupportedGroupSizing.default_)
+                    if ((sizing & GroupSizing.SmallToCG) != 0 && HasImage && SupportedGroupSizing == SupportedGroupSizing.Any)
                     {
                         _textElement.Visible = false;
                         if (ToolTip.Length == 0)
@@ -903,7 +903,7 @@ namespace C1.Win.Ribbon
             // update foreground color of icon element
             if (IsHostedInQAT)
             {
-                _iconElement.ShowAsMonochrome = ShowAsMonochrome.NotMonochrome;
+                _iconElement.ShowAsMonochrome = ShowAsMonochrome.OnDarkTheme;
             }
             else
             {
@@ -916,7 +916,7 @@ namespace C1.Win.Ribbon
                 {
                     _iconElement.Style.ForeColor = fg;
                 }
-                _iconElement.ShowAsMonochrome = ShowAsMonochrome.ByForeColor;
+                _iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
             }
             // The normal-state icon set is added only when one exists; without it the icon keeps
             // its current images.

@@ -81,7 +81,7 @@ namespace C1.Win.Ribbon
 		{
 			switch (listType)
 			{
-				case ItemListType.AllItems:
+				case ItemListType.Items:
 					return this.Items;
 			}
 

@@ -171,7 +171,7 @@ namespace C1.Win.Ribbon
 
 			if (_group.IsHostedInQAT)
 			{
-				_iconElement.ShowAsMonochrome = ShowAsMonochrome.IfStateless;
+				_iconElement.ShowAsMonochrome = ShowAsMonochrome.OnDarkTheme;
 			}
 			else
 			{
@@ -182,7 +182,7 @@ namespace C1.Win.Ribbon
 				// kept.
 				if (c.A != 0)
 					_iconElement.Style.ForeColor = c;
-				_iconElement.ShowAsMonochrome = ShowAsMonochrome.IfStateful;
+				_iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
 			}
 			_iconElement.AddVisualStateGroup(IconVisualState.Normal, _group.Icons);
 			_iconElement.AllowImageScaling = true;

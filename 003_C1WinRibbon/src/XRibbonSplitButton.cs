@@ -1407,7 +1407,7 @@ namespace C1.Win.Ribbon
         {
             if (this.IsHostedInQAT)
             {
-                this._iconElement.ShowAsMonochrome = ShowAsMonochrome.On;
+                this._iconElement.ShowAsMonochrome = ShowAsMonochrome.OnDarkTheme;
             }
             else
             {
@@ -1420,7 +1420,7 @@ namespace C1.Win.Ribbon
                 {
                     this._iconElement.Style.ForeColor = forecolor;
                 }
-                this._iconElement.ShowAsMonochrome = ShowAsMonochrome.Off;
+                this._iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
             }
 
             IconSet icons = this.GetIconSet();

@@ -448,7 +448,7 @@ namespace C1.Win.Ribbon
             {
                 IconElement.Style.ForeColor = c;
             }
-            IconElement.ShowAsMonochrome = ShowAsMonochrome.SetValue;
+            IconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
             IconElement.AddVisualStateGroup(IconVisualState.Normal, IconSet);
             IconElement.Visible = !IconElement.IsDefaultImage;
         }

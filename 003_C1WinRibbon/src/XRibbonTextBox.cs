@@ -283,7 +283,7 @@ namespace C1.Win.Ribbon
             // The label stays visible unless the group is shrinking to small size and this item
             // supports some group sizing.
             bool enabled = (sizing & GroupSizing.SmallToCG) == 0 ||
-                (SupportedGroupSizing != GroupSizing.None);
+                (SupportedGroupSizing != SupportedGroupSizing.Any);
 
             _labelElement.Visible = enabled && Label.Length > 0;
             if (enabled)

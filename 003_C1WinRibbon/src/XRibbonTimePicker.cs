@@ -701,7 +701,7 @@ namespace C1.Win.Ribbon
 			else if (_textAlign == HorizontalAlignment.Right)
 			{
 				style = style.Clone();
-				style.HorizontalAlignment = Alignment.Right;
+				style.HorizontalAlignment = Alignment.Far;
 			}
 
 			_textBoxElement.Style = style;

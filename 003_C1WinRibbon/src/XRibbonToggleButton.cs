@@ -864,15 +864,15 @@ namespace C1.Win.Ribbon
                 Height = rs.ConstSet[StyleConst.StatusBarHeight];
                 Button.Style = xss[XStatusBarStyles.StatusButton];
 
-                _iconElement.Style = xss[FlipImageRtl ? XStatusBarStyles.RIghtImageStyle : XStatusBarStyles.LeftImageStyle];
+                _iconElement.Style = xss[FlipImageRtl ? XStatusBarStyles.RightImageStyle : XStatusBarStyles.LeftImageStyle];
                 _textCell.Style = xss[XCommonStyles.SpreadContents];
                 // In the status bar, the hot-key text style is used only while the owning
                 // C1StatusBar is in AltMode.
                 C1StatusBar owner = this.RibbonItem.RibbonControl as C1StatusBar;
                 if (owner != null && owner.AltMode)
-                    _textElement.Style = xss[XStatusBarStyles.OuterTextWithHotKey];
+                    _textElement.Style = xss[XCommonStyles.OuterTextWithHotKey];
                 else
-                    _textElement.Style = xss[XStatusBarStyles.OuterText];
+                    _textElement.Style = xss[XCommonStyles.OuterText];
 
                 _textElement.Size = _textElement.Style.Inflate(xss.TextFontHeight, 0);
                 SwitchToSmallImage();

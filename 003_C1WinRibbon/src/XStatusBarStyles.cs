@@ -16,6 +16,8 @@ namespace C1.Win.Ribbon
 		StatusSplitButton,
 		StatusSplitDropDown,
 		ItemSeparator,
-		TextArea
-    }
+		TextArea,
+        LeftImageStyle,
+        RightImageStyle,
+       }
 }

@@ -1711,6 +1711,80 @@ namespace C1.Win.Ribbon
 
             this[XMenuStyles.MenuButtonImage] = this[XCommonStyles.ButtonImage].Clone();
             this[XMenuStyles.MenuButtonImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+
+            // The image styles the elements name by place (small, large, left, right, menu, QAT,
+            // status bar ...) are the common button image styles, the flipping ones where the name
+            // says Flip; the remaining panel styles follow the panels they stand for.
+            this[XCommonStyles.ButtonInPanel] = this[XCommonStyles.MoreSpreadContents].Clone();
+            this[XCommonStyles.ConfigImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.ConfigImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XCommonStyles.GroupItem] = this[XCommonStyles.SpreadContents].Clone();
+            this[XCommonStyles.IconContentCell] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.IconContentCellFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XCommonStyles.Image16] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.Image16FlipSb] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XCommonStyles.LargeImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.LargeImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XCommonStyles.LayoutMenuItem] = this[XCommonStyles.MoreSpreadContents].Clone();
+            this[XCommonStyles.LeftImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.LeftImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.OuterImage16] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.OuterImage16Flip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XCommonStyles.OuterTextImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.OuterTextImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XCommonStyles.RightImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.RightImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.SimpleButton] = this[XCommonStyles.SpreadContents].Clone();
+            this[XCommonStyles.SimpleContent] = this[XCommonStyles.SpreadContents].Clone();
+            this[XCommonStyles.SimplifiedInnerImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.SimplifiedInnerImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XCommonStyles.SmallImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.SmallImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XCommonStyles.SmallItem] = this[XCommonStyles.MoreSpreadContents].Clone();
+            this[XMenuStyles.AppMenuButtonImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.AppMenuButtonImage2] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.AppMenuButtonImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XMenuStyles.AppMenuButtonImageFlip2] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XMenuStyles.AppMenuItem] = this[XMenuStyles.MenuItem].Clone();
+            this[XMenuStyles.AppMenuSplitImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.AppMenuSplitImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XMenuStyles.AppSubMenuSplitImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.AppSubMenuSplitImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XMenuStyles.BackStageMenuImageCell] = this[XMenuStyles.MenuImageCell].Clone();
+            this[XMenuStyles.Image16Single] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.Image16SingleFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XMenuStyles.LargeImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.LargeImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XMenuStyles.LargeImageLeftStyle] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.LargeImageRightStyle] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.LargeMenuImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.LargeMenuImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XMenuStyles.LeftImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.MenuImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.MenuImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XMenuStyles.RightImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.SmallImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.SmallImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XMenuStyles.SmallMenuSplitImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XMenuStyles.SmallMenuSplitImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XQatStyles.ConfigButton] = this[XCommonStyles.ButtonImage].Clone();
+            this[XQatStyles.ConfigButtonFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XQatStyles.IconContentCell] = this[XCommonStyles.ButtonImage].Clone();
+            this[XQatStyles.IconContentCellFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XQatStyles.LeftImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XQatStyles.LeftImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            this[XQatStyles.QatButton] = this[XCommonStyles.ButtonImage].Clone();
+            this[XQatStyles.QatButtonFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XQatStyles.QatImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XQatStyles.QatImage16] = this[XCommonStyles.ButtonImage].Clone();
+            this[XQatStyles.QatImage16Flip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XQatStyles.QatImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+            this[XQatStyles.RightImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XQatStyles.RightImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            this[XComboEditStyles.SmallComboEdit] = this[XComboEditStyles.ComboEdit].Clone();
+            this[XComboEditStyles.UpDownOuterPanelSpecial] = this[XComboEditStyles.UpDownOuterPanel].Clone();
+            this[XStatusBarStyles.LeftImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            this[XStatusBarStyles.RightImageStyle] = this[XCommonStyles.ButtonImage].Clone();
         }
 
     }
