@@ -35,6 +35,7 @@ namespace C1.Framework
 		private int _updating;
 		private bool _showToolTips;
 		private C1SuperTooltipBase _innerTooltip;
+		private C1SuperTooltipBase _superTooltip;
 		private string _toolTipText;
 
 		public XView()
@@ -571,12 +572,33 @@ namespace C1.Framework
 			}
 		}
 
-		/// <summary>The tooltip that shows the elements' texts.</summary>
+		/// <summary>
+		/// A tooltip component of the program that shows the elements' tooltips instead of the
+		/// control's own (null: the control's own).
+		/// </summary>
+		[DefaultValue(null)]
+		public C1SuperTooltipBase SuperTooltip
+		{
+			get { return _superTooltip; }
+			set
+			{
+				if (_superTooltip != value)
+				{
+					C1SuperTooltipBase old = EffectiveTooltip;
+					old.Hide();
+					_superTooltip = value;
+					_toolTipText = null;
+					ResubscribeTooltip(old, EffectiveTooltip);
+				}
+			}
+		}
+
+		/// <summary>The tooltip that shows the elements' texts: SuperTooltip, else the control's own.</summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public C1SuperTooltipBase EffectiveTooltip
 		{
-			get { return InnerTooltip; }
+			get { return _superTooltip ?? InnerTooltip; }
 		}
 
 		/// <summary>Moves event handlers when the effective tooltip changes.</summary>
@@ -610,7 +632,9 @@ namespace C1.Framework
 
 		public void HideToolTip()
 		{
-			if (_innerTooltip != null)
+			if (_superTooltip != null)
+				_superTooltip.Hide();
+			else if (_innerTooltip != null)
 				_innerTooltip.Hide();
 		}
 
