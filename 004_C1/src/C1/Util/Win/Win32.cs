@@ -1367,6 +1367,14 @@ namespace C1.Util.Win
 			return s_native ? GetDCN(hWnd) : IntPtr.Zero;
 		}
 
+		[DllImport("user32.dll", EntryPoint = "GetWindowDC")]
+		private static extern IntPtr GetWindowDCN(IntPtr hWnd);
+		/// <summary>The device context of the whole window, frame included (none where there is no user32).</summary>
+		internal static IntPtr GetWindowDC(IntPtr hWnd)
+		{
+			return s_native ? GetWindowDCN(hWnd) : IntPtr.Zero;
+		}
+
 		[DllImport("user32.dll", EntryPoint = "ReleaseDC")]
 		private static extern int ReleaseDCN(IntPtr hWnd, IntPtr hdc);
 		internal static int ReleaseDC(IntPtr hWnd, IntPtr hdc)
