@@ -663,6 +663,16 @@ namespace C1.Framework
 		{
 		}
 
+		/// <summary>
+		/// Paints the background, border and back image of style s (in its state for this
+		/// element) into r; an element has no value of its own to draw.
+		/// </summary>
+		public void RenderContent(Style s, Graphics g, object value, Rectangle r)
+		{
+			if (s != null && r.Width > 0 && r.Height > 0)
+				s.RenderBackground(g, r, GetDynamicStyle(s), RightToLeft);
+		}
+
 		/// <summary>Paints the children, offset by the element's own rectangle (rect).</summary>
 		public virtual void RenderChildren(Graphics g, Rectangle rect)
 		{
@@ -824,15 +834,16 @@ namespace C1.Framework
 			}
 		}
 
-		/// <summary>Whether the application owning the host window is active.</summary>
-		public bool ApplicationHasFocus(bool checkHost)
+		/// <summary>
+		/// Whether the application is active (one of its forms is); with checkFocus, also whether
+		/// the active form holds the keyboard focus.
+		/// </summary>
+		public static bool ApplicationHasFocus(bool checkFocus)
 		{
-			if (Form.ActiveForm == null)
+			Form active = Form.ActiveForm;
+			if (active == null)
 				return false;
-			if (!checkHost)
-				return true;
-			XView host = HostControl;
-			return host != null && host.ContainsFocus;
+			return !checkFocus || active.ContainsFocus;
 		}
 
 		/// <summary>

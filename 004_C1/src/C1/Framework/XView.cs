@@ -231,7 +231,7 @@ namespace C1.Framework
 		}
 
 		/// <summary>Distance the content moves for one wheel notch or arrow.</summary>
-		public int SmallChange { get; set; } = 16;
+		public Size SmallChange { get; set; } = new Size(16, 16);
 
 		private Size MaxScroll
 		{
@@ -497,7 +497,7 @@ namespace C1.Framework
 			if (el != null && el.OnMouseWheel(e))
 				return;
 			if (_scrollBars == ScrollBars.Vertical || _scrollBars == ScrollBars.Both)
-				ScrollPosition = new Point(_scrollPosition.X, _scrollPosition.Y - Math.Sign(e.Delta) * SmallChange);
+				ScrollPosition = new Point(_scrollPosition.X, _scrollPosition.Y - Math.Sign(e.Delta) * SmallChange.Height);
 		}
 
 		protected override void OnMouseCaptureChanged(EventArgs e)
