@@ -985,9 +985,10 @@ namespace C1.Framework
 			_owner.SetDirty();
 		}
 
-		public Element Last()
+		/// <summary>The last element (null when the list is empty).</summary>
+		public Element Last
 		{
-			return Count > 0 ? this[Count - 1] : null;
+			get { return Count > 0 ? this[Count - 1] : null; }
 		}
 
 		public new Element[] ToArray()
