@@ -78,7 +78,7 @@ namespace C1.Win.Ribbon
       // The item order here sets the Up/Down order: application button, then the left pane, then
       // the left bottom pane.
       _items.Clear();
-      _items.Add(_backstageViewPane.ApplicationButtonElement);
+      _items.Add((ISelectableItem)_backstageViewPane.ApplicationButtonElement);
 
       AddItems(_backstageViewPane.LeftPane.Children);
       AddItems(_backstageViewPane.LeftBottomPane.Children);

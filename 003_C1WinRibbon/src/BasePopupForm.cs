@@ -1123,6 +1123,27 @@ namespace C1.Win.Ribbon
 
 			return null;
 		}
+		/// <summary>
+		/// Looks for the window (one that got a click, or the focus) in the popup chain, from this
+		/// popup down to the first one. When one of the popups holds it, the popups above that one
+		/// close and true is returned; false when the window is outside the chain. No window at
+		/// all (or none the platform can name) counts as inside.
+		/// </summary>
+		private bool ClosePopupIfOtherWindowHasFocus(IntPtr hwnd)
+		{
+			if (hwnd == IntPtr.Zero)
+				return true;
+			for (BasePopupForm p = this; p != null; p = p.GetParentForm() as BasePopupForm)
+			{
+				if (p.IsHandleCreated && (p.Handle == hwnd || Win32.IsChild(p.Handle, hwnd)))
+				{
+					if (p != this)
+						CloseAllPopups(p);
+					return true;
+				}
+			}
+			return false;
+		}
 		internal Form GetParentForm()
 		{
 			Control par = GetHostControl();

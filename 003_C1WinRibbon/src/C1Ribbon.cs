@@ -3742,7 +3742,7 @@ namespace C1.Win.Ribbon
         /// <param name="m">A Windows Message to process.</param>
         protected override void WndProc(ref Message m)
         {
-            switch ((WindowMessage)m.Msg)
+            switch (m.Msg)
             {
                 // Closing the ribbon window closes the attached form instead. Capture is released
                 // first so the form does not get stuck in a captured state.
@@ -4039,7 +4039,7 @@ namespace C1.Win.Ribbon
 
             if (_backstageView != null && _backstageView.DroppedDown)
             {
-                foreach (var item in _backstageView.LeftPaneItems)
+                foreach (RibbonItem item in _backstageView.LeftPaneItems)
                 {
                     var element = item.XRibbonElement;
                     if (element.Visible)
@@ -4050,7 +4050,7 @@ namespace C1.Win.Ribbon
                     }
                 }
 
-                foreach (var item in _backstageView.LeftBottomPaneItems)
+                foreach (RibbonItem item in _backstageView.LeftBottomPaneItems)
                 {
                     var element = item.XRibbonElement;
                     if (element.Visible)

@@ -270,7 +270,7 @@ namespace C1.Win.Ribbon
         C1Description("RibbonApplicationMenu.LeftPaneItems", "Gets the collection of items in the left pane of the application menu."),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)
         ]
-        public RibbonItemCollection LeftPaneItems { get { return _items; } }
+        public RibbonItemCollection LeftPaneItems { get { return (RibbonItemCollection)_items; } }
         protected bool ShouldSerializeLeftPaneItems() { return _items.Count > 0; }
         [
         C1Category("DropDown", "Drop-Down"),

@@ -578,7 +578,7 @@ namespace C1.Win.Ribbon
                         throw new IndexOutOfRangeException(C1.Win.Ribbon.Localization.Strings.MiscStrings.IndexOutOfRange);
                 }
 
-                RibbonButton item = _items[value] as RibbonButton;
+                RibbonButton item = Items[value] as RibbonButton;
                 if (item != null)
                     XRibbonComboBox.SetSelectedItem(item.XRibbonButton, true);
             }

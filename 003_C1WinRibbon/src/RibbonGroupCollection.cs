@@ -277,7 +277,7 @@ namespace C1.Win.Ribbon
 				// remove from qat
 				C1Ribbon rbn = Tab.Ribbon;
 				if (rbn != null)
-					RibbonUtil.RemoveFromQat(rbn.Qat, (IRibbonItem)group);
+					RibbonUtil.RemoveFromQat(rbn.Qat, group);
 			}
 		}
 

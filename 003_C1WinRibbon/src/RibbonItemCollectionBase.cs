@@ -164,7 +164,7 @@ namespace C1.Win.Ribbon
 				// from its ribbon element (could happen with synchronized items)
 				if (ribbonControl != null && element != null && element.IsVisible)
 				{
-					ribbonControl.Update(updateTheme: true, updatePadding: true);
+					ribbonControl.Update(true, true);
 				}
 			}
 		}

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Collections;
 using System.ComponentModel;
 using C1.Win.Ribbon.Localization;
+using StringsManager = C1.Win.Localization.StringsManager;
 using System.Xml;
 using C1.Framework;
 

@@ -137,7 +137,7 @@ namespace C1.Win.Ribbon
 			{
 				// ... move these items from the ItemsHolder to ItemLinks if required
 				// and try to resore the order they had in Items
-				_qat.UpdateQatItemsVisibility(updateItemLinks: false);
+				_qat.UpdateQatItemsVisibility(false);
 			}
 			base.ReapplyTheme();
 		}

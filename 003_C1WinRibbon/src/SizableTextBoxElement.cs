@@ -423,7 +423,7 @@ namespace C1.Win.Ribbon
 					XView xview = _owner.RibbonItem.RibbonControl as XView;
 					if (xview != null)
 					{
-						xview.Focus(null);
+						xview.FocusedElement = null;
 						xview.Focus();
 					}
 				}

@@ -115,7 +115,7 @@ namespace C1.Win.Ribbon
         /// <param name="styleGlyph">Style glyph the colored image should be based on.</param>
         /// <param name="foreColor">Color of colored image.</param>
         /// <param name="flipRtl">Whether or not the colored image should be flipped for RTL.</param>
-        public Image GetColored(StyleGlyph styleGlyph, Color foreColor, bool flipRtl)
+        public Image GetColored(StyleGlyph styleGlyph, Color foreColor, bool flipRtl = false)
         {
             int index = (int)styleGlyph;
             int color = foreColor.ToArgb() & 0xffffff;

@@ -71,7 +71,7 @@ namespace C1.Win.Ribbon
             _toolTip.BorderColor = _defaultBorderColor;
             // _defaultGradient is still the enum's zero value at this point, because nothing has
             // assigned it yet.
-            _toolTip.BackgroundGradient = _defaultGradient;
+            _toolTip.BackgroundGradient = (C1.Win.SuperTooltip.BackgroundGradient)_defaultGradient;
             _toolTip.Font = defaultFont;
             _toolTip.BackColor = _defaultBackColor;
             _toolTip.ForeColor = _defaultForeColor;
@@ -322,7 +322,7 @@ namespace C1.Win.Ribbon
                 // _serializeBackgroundGradient flag decides this, not a value comparison.
                 if (!this.ShouldSerializeBackgroundGradient())
                 {
-                    _toolTip.BackgroundGradient = value;
+                    _toolTip.BackgroundGradient = (C1.Win.SuperTooltip.BackgroundGradient)value;
                 }
                 _defaultGradient = value;
             }
@@ -600,10 +600,10 @@ namespace C1.Win.Ribbon
         [C1Description("ToolTipSettings.BackgroundGradient", "Specifies a background gradient for the tooltips.")]
         public ToolTipGradient BackgroundGradient
         {
-            get { return _toolTip.BackgroundGradient; }
+            get { return (ToolTipGradient)_toolTip.BackgroundGradient; }
             set
             {
-                _toolTip.BackgroundGradient = value;
+                _toolTip.BackgroundGradient = (C1.Win.SuperTooltip.BackgroundGradient)value;
                 // Any assignment marks the value as explicit, even one equal to the default, so
                 // Load assigning a read value keeps it saved on the next Save. Only
                 // ResetBackgroundGradient clears the flag.
@@ -620,7 +620,7 @@ namespace C1.Win.Ribbon
         {
             // This writes the tooltip directly, bypassing the setter, so the explicit flag is not
             // set again.
-            _toolTip.BackgroundGradient = _defaultGradient;
+            _toolTip.BackgroundGradient = (C1.Win.SuperTooltip.BackgroundGradient)_defaultGradient;
             _serializeBackgroundGradient = false;
         }
         
@@ -807,8 +807,8 @@ namespace C1.Win.Ribbon
         [DefaultValue(C1.Win.Ribbon.BackgroundImageLayout.TileStretch)]
         public C1.Win.Ribbon.BackgroundImageLayout BackgroundImageLayout
         {
-            get { return _toolTip.BackgroundImageLayout; }
-            set { _toolTip.BackgroundImageLayout = value; }
+            get { return (BackgroundImageLayout)_toolTip.BackgroundImageLayout; }
+            set { _toolTip.BackgroundImageLayout = (ImageLayout)value; }
         }
         
         /// <summary>

@@ -237,7 +237,7 @@ namespace C1.Win.Ribbon
             StyleBrushSet bs = rs.BrushSet;
             switch (ds.Name)
             {
-                case XAppMenuStyles.AppButton:
+                case nameof(XAppMenuStyles.AppButton):
                     // Disabled wins over dropped-down, dropped-down over hot; the text colours
                     // below follow the same order.
                     if (IsEnabled == false)
@@ -251,7 +251,7 @@ namespace C1.Win.Ribbon
                     else
                         ds.BackBrushProvider = bs.GetBrushProvider(StyleBrush.AppButton);
                     break;
-                case XAppMenuStyles.AppButtonText:
+                case nameof(XAppMenuStyles.AppButtonText):
                     if (IsEnabled == false)
                         ds.ForeColor = cs[StyleColor.AppButtonDisabledText];
                     else if (IsDroppedDown)
@@ -261,7 +261,7 @@ namespace C1.Win.Ribbon
                     else
                         ds.ForeColor = cs[StyleColor.AppButtonText];
                     break;
-                case XAppMenuStyles.AppButtonImage:
+                case nameof(XAppMenuStyles.AppButtonImage):
                     // The image foreground always uses the normal text colour, whatever the button
                     // state.
                     ds.ForeColor = cs[StyleColor.AppButtonText];
@@ -379,7 +379,7 @@ namespace C1.Win.Ribbon
 
             // The XOR is true only when the design-mode flag differs from before, so the host is
             // updated only on entering or leaving design mode.
-            if (RibbonItem != null && ((IsDesignMode ^ ((oldFlags & Element.ElementFlags.IsInDesignMode) == Element.ElementFlags.IsInDesignMode) ? true : false)))
+            if (RibbonItem != null && ((IsDesignMode() ^ ((oldFlags & Element.ElementFlags.IsInDesignMode) == Element.ElementFlags.IsInDesignMode) ? true : false)))
             {
                 var xrc = RibbonItem.RibbonControl;
                 if (xrc != null)

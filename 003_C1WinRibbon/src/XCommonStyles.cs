@@ -55,5 +55,7 @@ namespace C1.Win.Ribbon
         SmallImage,
         SmallImageFlip,
         SmallItem,
+        ConfigSplitImage,
+        ConfigSplitImageFlip,
        }
 }

@@ -129,7 +129,7 @@ namespace C1.Win.Ribbon
 			}
 			else
 			{
-				XRibbon ribbon = RibbonItem.XRibbon;
+				XRibbon ribbon = XRibbon;
 				foreColor = cs[ribbon.CaptionActive ? StyleColor.TabText : StyleColor.TabTextInactive];
 			}
 
@@ -172,7 +172,7 @@ namespace C1.Win.Ribbon
 		private void MinimizeButton_Click(object sender, EventArgs e)
 		{
 			// When there is no ribbon form the click does nothing.
-			IC1RibbonForm ribbonForm = RibbonItem.RibbonControl.RibbonForm;
+			IC1RibbonForm ribbonForm = ((C1Ribbon)RibbonItem.RibbonControl).RibbonForm;
 			if (ribbonForm != null)
 			{
 				ribbonForm.ClickChildMinimize();
@@ -181,7 +181,7 @@ namespace C1.Win.Ribbon
 
 		private void RestoreButton_Click(object sender, EventArgs e)
 		{
-			IC1RibbonForm ribbonForm = RibbonItem.RibbonControl.RibbonForm;
+			IC1RibbonForm ribbonForm = ((C1Ribbon)RibbonItem.RibbonControl).RibbonForm;
 
 			if (ribbonForm != null)
 			{
@@ -191,7 +191,7 @@ namespace C1.Win.Ribbon
 
 		private void CloseButton_Click(object sender, EventArgs e)
 		{
-			IC1RibbonForm ribbonForm = RibbonItem.RibbonControl.RibbonForm;
+			IC1RibbonForm ribbonForm = ((C1Ribbon)RibbonItem.RibbonControl).RibbonForm;
 
 			if (ribbonForm != null)
 			{

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 
 using System.ComponentModel.Design;
@@ -23,9 +22,9 @@ namespace C1.Win.Ribbon
             var icons = GetIconSet();
             var item = RibbonItem as RibbonColorPicker;
             // Only the small-size entry is touched; other sizes keep their own colours.
-            if (item != null && icons != null && ((KeyedCollection<System.Drawing.Size, C1.Framework.C1Icon>)icons).Contains(RibbonConst.Ribbon_SmallImageSize))
+            if (item != null && icons != null && icons.Contains(RibbonConst.Ribbon_SmallImageSize))
             {
-                var composite = ((KeyedCollection<System.Drawing.Size, C1.Framework.C1Icon>)icons)[RibbonConst.Ribbon_SmallImageSize] as C1.Framework.C1CompositeIcon;
+                var composite = icons[RibbonConst.Ribbon_SmallImageSize] as C1.Framework.C1CompositeIcon;
 
                 if (composite != null && composite.Icons.Count > 1)
                 {

@@ -139,14 +139,14 @@ namespace C1.Win.Ribbon
                 StyleColor sc;
                 switch (ds.Name)
                 {
-                    case XRibbonStyles.TabArrowButton:
+                    case nameof(XRibbonStyles.TabArrowButton):
                         // With no press or hover the background provider is left unchanged.
                         if (IsPressed)
                             ds.BackBrushProvider = bs.GetBrushProvider(StyleBrush.Pressed);
                         else if (IsHot)
                             ds.BackBrushProvider = bs.GetBrushProvider(StyleBrush.Hot);
                         break;
-                    case XRibbonStyles.TabArrow:
+                    case nameof(XRibbonStyles.TabArrow):
                         sc = StyleColor.DropDownArrow;
                         if (IsPressed)
                             sc = StyleColor.DropDownArrowPressed;

@@ -1381,7 +1381,7 @@ namespace C1.Win.Ribbon
 			}
 			else if (attached || IsHostedInToolConfigBar)
 			{
-				if (!IsHostedInConfigBar && RibbonItem.IsHostedInSimplifiedView)
+				if (!IsHostedInConfigBar && IsHostedInSimplifiedView)
 				{
 					// Default mode
 					if (IsMenuItem)

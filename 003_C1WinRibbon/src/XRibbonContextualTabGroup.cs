@@ -312,7 +312,7 @@ namespace C1.Win.Ribbon
 
 			switch (ds.Name)
 			{
-				case XRibbonStyles.ContextTabGroup:
+				case nameof(XRibbonStyles.ContextTabGroup):
 					// Only the top border has a width, drawn as the coloured line over the group.
 					ds.Border = new Thickness(0, rs.ConstSet[StyleConst.TabGroupTopLineHeight], 0, 0);
 
@@ -356,7 +356,7 @@ namespace C1.Win.Ribbon
 					ds.BorderBrush = cs.GetBrush(borderColor);
 					break;
 
-				case XRibbonStyles.TabGroupText:
+				case nameof(XRibbonStyles.TabGroupText):
 					// Transparent stands for "no custom color"; any other ForeColor overrides the
 					// theme, even when disabled.
 					if (this.ForeColor != Color.Transparent)

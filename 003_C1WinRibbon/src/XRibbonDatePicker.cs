@@ -1072,7 +1072,7 @@ namespace C1.Win.Ribbon
 
 		RibbonItem ITextBoxHolder.RibbonItem
 		{
-			get { return RibbonItem; }
+			get { return (RibbonItem)RibbonItem; }
 		}
 
 		#endregion

@@ -187,7 +187,7 @@ namespace C1.Win.Ribbon
 
         RibbonItem ITextBoxHolder.RibbonItem
         {
-            get { return RibbonItem; }
+            get { return (RibbonItem)RibbonItem; }
         }
 
         protected override AccessibleRole AccRole

@@ -152,7 +152,7 @@ namespace C1.Win.Ribbon
 			StyleColorSet scs = rs.ColorSet;
 			switch (ds.Name)
 			{
-				case XElementStyles.ProgressBarInner:
+				case nameof(XElementStyles.ProgressBarInner):
 					{
 						// The border thickness is DPI scaled in both ribbon and status bar hosts;
 						// only the colors differ by host.
@@ -184,7 +184,7 @@ namespace C1.Win.Ribbon
 							}
 						}
 					} break;
-				case XElementStyles.ProgressBarProgress:
+				case nameof(XElementStyles.ProgressBarProgress):
 					{
 						if (!IsStatusBarItem)
 						{

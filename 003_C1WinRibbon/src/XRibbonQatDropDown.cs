@@ -140,7 +140,7 @@ namespace C1.Win.Ribbon
       {
         var item = val as RibbonItem;
         // Only items whose parent is visible get a toggle; separators never do.
-        if (item != null && item.ParentVisible && !(item is RibbonSeparator))
+        if (item != null && ((IRibbonItem)item).ParentVisible && !(item is RibbonSeparator))
         {
           var tb = new XRibbonToggleButton(RibbonItem);
           var gtb = item as RibbonQatGroupButton;

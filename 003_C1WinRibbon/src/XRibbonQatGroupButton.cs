@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using C1.Framework;
 using C1.Win.Ribbon.Localization;
 using System.Windows.Forms;
 

@@ -105,7 +105,7 @@ namespace C1.Win.Ribbon
 				case "QatShevron":
 					// Below the ribbon the usual ribbon brushes apply; in the title bar, form
 					// button brushes. Dropped-down wins over hot.
-					if (RibbonItem.RibbonControl.Qat.BelowRibbon)
+					if (((C1Ribbon)RibbonItem.RibbonControl).Qat.BelowRibbon)
 					{
 						if (IsDroppedDown)
 						{
@@ -128,7 +128,7 @@ namespace C1.Win.Ribbon
 				case "QatDropDownArrow":
 					// Below the ribbon the arrow has four colours, in order pressed, hot, enabled,
 					// disabled. In the title bar only enabled and disabled differ.
-					if (RibbonItem.RibbonControl.Qat.BelowRibbon)
+					if (((C1Ribbon)RibbonItem.RibbonControl).Qat.BelowRibbon)
 					{
 						StyleColor sc;
 						if (IsDroppedDown)

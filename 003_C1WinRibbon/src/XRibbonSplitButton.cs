@@ -107,7 +107,7 @@ namespace C1.Win.Ribbon
             this._iconElement = new IconElementWithStates(this.RibbonItem);
             this._iconElement.Visible = false;
 
-            this._textElement = new RibbonTextElement();
+            this._textElement = new RibbonTextElement(this);
 
             this._arrowElement = new ImageElement();
 
@@ -1545,7 +1545,7 @@ namespace C1.Win.Ribbon
                         this._textElement.Style = xss[XCommonStyles.ConfigText];
                         this._arrowElement.Style = xss[XCommonStyles.ToolBarArrow];
 
-                        this._iconElement.Style = xss[this.FlipImageRtl ? XConfig.ConfigSplitImageFlip : XConfig.ConfigSplitImage];
+                        this._iconElement.Style = xss[this.FlipImageRtl ? XCommonStyles.ConfigSplitImageFlip : XCommonStyles.ConfigSplitImage];
                     }
                     else
                     {

@@ -129,7 +129,7 @@ namespace C1.Win.Ribbon
 		{
 			get
 			{
-				return RibbonItem;
+				return (RibbonItem)RibbonItem;
 			}
 		}
 

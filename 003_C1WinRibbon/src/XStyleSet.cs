@@ -1741,6 +1741,8 @@ namespace C1.Win.Ribbon
             this[XCommonStyles.SmallImage] = this[XCommonStyles.ButtonImage].Clone();
             this[XCommonStyles.SmallImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
             this[XCommonStyles.SmallItem] = this[XCommonStyles.MoreSpreadContents].Clone();
+            this[XCommonStyles.ConfigSplitImage] = this[XCommonStyles.ButtonImage].Clone();
+            this[XCommonStyles.ConfigSplitImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
             this[XMenuStyles.AppMenuButtonImage] = this[XCommonStyles.ButtonImage].Clone();
             this[XMenuStyles.AppMenuButtonImage2] = this[XCommonStyles.ButtonImage].Clone();
             this[XMenuStyles.AppMenuButtonImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();

@@ -77,7 +77,7 @@ namespace C1.Win.Ribbon
 			StyleColorSet colorSet = rst.ColorSet;
 			switch (ds.Name)
 			{
-				case XMenuStyles.StackScrollButton:
+				case nameof(XMenuStyles.StackScrollButton):
 					ds.Border = Util.ThickScale(1);
 					if (te.IsHot)
 					{
@@ -91,13 +91,13 @@ namespace C1.Win.Ribbon
 						ds.BorderBrush = colorSet.GetBrush(StyleColor.ButtonBoxBorder);
 					}
 					break;
-				case XMenuStyles.StackScrollArrowHPrev:
+				case nameof(XMenuStyles.StackScrollArrowHPrev):
 
 					// The arrow's colour follows its button's hover state rather than the arrow
 					// element's own.
 					ds.BackImage = rst.GlyphSet.GetColored(StyleGlyph.SmallArrowLeft, colorSet[ButtonPrevious.IsHot ? StyleColor.GlyphHot : StyleColor.GlyphNormal], false);
 					break;
-				case XMenuStyles.StackScrollArrowHNext:
+				case nameof(XMenuStyles.StackScrollArrowHNext):
 					ds.BackImage = rst.GlyphSet.GetColored(StyleGlyph.SmallArrowRight, colorSet[ButtonNext.IsHot ? StyleColor.GlyphHot : StyleColor.GlyphNormal], false);
 					break;
 				default:
