@@ -1338,7 +1338,7 @@ namespace C1.Win.Ribbon
 				_labelElement.Style = xss[XQatStyles.QatText];
 				_labelElement.Height = _labelElement.Style.InflateHeight(xss.TextFontHeight);
 				Style = xss[XComboEditStyles.ComboEdit];
-				IconElement.Style = xss[FlipImageRtl ? XQatStyles.InnerButtonImageFlip : XQatStyles.InnerButtonImage];
+				IconElement.Style = xss[FlipImageRtl ? XCommonStyles.InnerButtonImageFlip : XCommonStyles.InnerButtonImage];
 
 				_comboOuterPanel.Height = rs.ConstSet[StyleConst.QatItemHeight];
 				_comboOuterPanel.Style = xss[XComboEditStyles.ComboPanel];
@@ -1381,7 +1381,7 @@ namespace C1.Win.Ribbon
 			}
 			else if (attached || IsHostedInToolConfigBar)
 			{
-				if (!IsHostedInConfigBar && RibbonItem.IsHostedInSimplifiedView)
+				if (!IsHostedInConfigBar && IsHostedInSimplifiedView)
 				{
 					// Default mode
 					if (IsMenuItem)
