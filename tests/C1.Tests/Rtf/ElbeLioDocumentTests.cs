@@ -11,12 +11,15 @@ namespace C1.Tests
 {
 	public class ElbeLioDocumentTests
 	{
-		// A document with a paragraph, a 2x2 table and a picture, written in the given format
+		// A document with a paragraph holding a hyperlink, a 2x2 table and a picture, written in the given format
 		// and read back by the engine's own reader.
 		private static ElbeLioDocument RoundTrip(FileFormat format)
 		{
 			ElbeLioDocument doc = new ElbeLioDocument();
-			doc.AddParagraph("Hello engine");
+			RtfParagraph paragraph = doc.AddParagraph("Hello engine ");
+			RtfHyperlink link = new RtfHyperlink("http://example.com/");
+			link.Add(new RtfString("here"));
+			paragraph.Add(link);
 			RtfTable table = new RtfTable(2, 2);
 			for (int r = 0; r < 2; r++)
 				for (int c = 0; c < 2; c++)
@@ -67,6 +70,9 @@ namespace C1.Tests
 			List<object> all = Walk(loaded).ToList();
 
 			Assert.Contains("Hello engine", Text(loaded));
+			RtfHyperlink link = all.OfType<RtfHyperlink>().Single();
+			Assert.Equal("http://example.com/", link.Target);
+			Assert.Equal("here", Text(link));
 
 			RtfTable table = all.OfType<RtfTable>().Single();
 			Assert.Equal(2, table.Rows.Count);

@@ -86,7 +86,7 @@ namespace C1.ElbeLio.Objects
 		/// </summary>		
 		void WriteParameters(out string s);
 	}
-	internal interface IRtfContainer : IRtfContent
+	internal interface IRtfContainer : IRtfContent, IContent
 	{
 		/// <summary>
 		/// The name is used as it stands. Implementations report whether the reader's current input
@@ -142,17 +142,18 @@ namespace C1.ElbeLio.Objects
 	/// <summary>
 	/// Marks an object that may stand in the body of a document, a cell or a header/footer.
 	/// </summary>
-	internal interface IDocumentContent
+	internal interface IDocumentContent : IContent
 	{
 	}
 	/// <summary>
-	/// Marks an object that may stand inside a paragraph.
+	/// Marks an object that may stand inside a paragraph (loose ones are gathered into one).
 	/// </summary>
-	internal interface IParagraphContent
+	internal interface IParagraphContent : IContent
 	{
 	}
 	/// <summary>
-	/// Marks an item of an inner content whose neighbours are looked up (see RtfInnerContent.GetNext).
+	/// Marks an object that an inner content (RtfInnerContent) accepts: document and paragraph
+	/// content, and containers such as sections, headers/footers and hyperlinks.
 	/// </summary>
 	internal interface IContent
 	{

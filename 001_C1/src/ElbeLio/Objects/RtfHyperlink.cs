@@ -10,7 +10,7 @@ namespace C1.ElbeLio.Objects
 	/// A HYPERLINK field whose result text gets the link's underline and colors applied just before
 	/// writing.
 	/// </summary>
-	internal class RtfHyperlink : RtfField, IRtfContainer
+	internal class RtfHyperlink : RtfField, IRtfContainer, IParagraphContent
 	{
 		private bool _history;
 		private bool _bookmark;

@@ -12,7 +12,7 @@ namespace C1.ElbeLio.Objects
   /// Table made of rows of cells. After reading, AfterRead rebuilds one column grid for all rows
   /// from the cells' right edges.
   /// </summary>
-  internal class RtfTable : RtfDiagonalObject, IDocumentContent, IContent
+  internal class RtfTable : RtfDiagonalObject, IDocumentContent
   {
     #region Private class variable declarations
 
