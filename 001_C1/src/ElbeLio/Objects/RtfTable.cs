@@ -231,6 +231,7 @@ namespace C1.ElbeLio.Objects
           }
         }
       }
+      rights.Sort();
       // Set grid column count
       _columnCount = maxColumns = Math.Max(maxColumns, rights.Count);
 
