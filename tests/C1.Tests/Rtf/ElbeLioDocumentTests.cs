@@ -83,5 +83,31 @@ namespace C1.Tests
 			Assert.Equal(new Size(16, 8), picture.Image.Size);
 			Assert.Equal(Color.Red.ToArgb(), ((Bitmap)picture.Image).GetPixel(3, 3).ToArgb());
 		}
+
+		[Fact]
+		public void RtfTableWithHorizontalSpanKeepsCellsInTheirColumns()
+		{
+			ElbeLioDocument doc = new ElbeLioDocument();
+			RtfTable table = new RtfTable(2, 3);
+			for (int r = 0; r < 2; r++)
+				for (int c = 0; c < 3; c++)
+					table[r, c].Width = 100 + 10 * c;
+			table[0, 0].SetMerged(1, 2);
+			table[0, 0].Content.Add(doc.GetParagraph("wide"));
+			table[0, 2].Content.Add(doc.GetParagraph("right"));
+			table[1, 2].Content.Add(doc.GetParagraph("below"));
+			doc.Add(table);
+
+			MemoryStream ms = new MemoryStream();
+			doc.Save(ms, FileFormat.Rtf);
+			ms.Position = 0;
+			ElbeLioDocument loaded = new ElbeLioDocument();
+			loaded.LoadFromRtf(ms);
+
+			RtfTable read = Walk(loaded).OfType<RtfTable>().Single();
+			Assert.Equal(2, read[0, 0].MergedColumns);
+			Assert.Equal("right", Text(read[0, 2].Content));
+			Assert.Equal("below", Text(read[1, 2].Content));
+		}
 	}
 }
