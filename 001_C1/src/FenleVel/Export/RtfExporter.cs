@@ -299,30 +299,49 @@ namespace C1.FenleVel.Export
 			Add(p, content);
 		}
 
-		// One run of text in the style's font and colour; page tags are replaced.
+		// Runs of text in the style's font and colour (page tags replaced, one line break between
+		// lines), inside a HYPERLINK field when the text has a link.
 		private void AddRun(RtfParagraph p, string text, Style style, IScriptContext sc, C1Hyperlink link)
 		{
 			System.Text.StringBuilder sb = new System.Text.StringBuilder(text ?? string.Empty);
 			TextReplaces(sb, link);
-			text = sb.ToString().TrimEnd('\r', '\n');
-			RtfString run = new RtfString(text, style.GetFont(sc).Font);
+			bool created;
+			// The run keeps the font until the document is saved, so it is not disposed here.
+			Font font = style.GetFont(sc, out created) ?? _rtf.CurrentFont;
 			Color color = style.GetTextColor(sc);
-			if (!Utils.IsColorEmpty(color))
-				run.ForeColor = color;
-			p.Add(Link(run, link));
+			RtfHyperlink h = NewLink(link);
+			IRtfContent target = h != null ? (IRtfContent)h : p;
+			string[] lines = sb.ToString().Replace("\r\n", "\n").TrimEnd('\n').Split('\n', '\r');
+			for (int i = 0; i < lines.Length; i++)
+			{
+				if (i > 0)
+					target.Add(new RtfLineBreak());
+				RtfString run = new RtfString(lines[i], font);
+				if (!Utils.IsColorEmpty(color))
+					run.ForeColor = color;
+				target.Add(run);
+			}
+			if (h != null)
+				p.Add(h);
 		}
 
 		// The object inside a HYPERLINK field when the link has a target.
 		private RtfObject Link(RtfObject obj, C1Hyperlink link)
 		{
-			if (link == null || link.LinkTarget == null)
+			RtfHyperlink h = NewLink(link);
+			if (h == null)
 				return obj;
-			string url = BuildLinkURL(link);
-			if (string.IsNullOrEmpty(url))
-				return obj;
-			RtfHyperlink h = new RtfHyperlink(url);
 			h.Add(obj);
 			return h;
+		}
+
+		// A HYPERLINK field to the link's URL, or null when the link leads nowhere.
+		private RtfHyperlink NewLink(C1Hyperlink link)
+		{
+			if (link == null || link.LinkTarget == null)
+				return null;
+			string url = BuildLinkURL(link);
+			return string.IsNullOrEmpty(url) ? null : new RtfHyperlink(url);
 		}
 
 		// A picture (with its link) in a paragraph of its own.
