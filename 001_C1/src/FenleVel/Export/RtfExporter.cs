@@ -128,7 +128,8 @@ namespace C1.FenleVel.Export
 			try
 			{
 				_rtf.ShapesWord2007Compatible = ShapesWord2007Compatible;
-				SetDocumentInfo(_doc.DocumentInfo);
+				if (DocumentInfo != null)
+					SetDocumentInfo(DocumentInfo);
 
 				if (UseDrawingCanvas)
 					ExportPages();
@@ -160,6 +161,7 @@ namespace C1.FenleVel.Export
 
 		#region ** document and pages
 
+		// The exporter's document info (by default the document's) becomes the file's info.
 		private void SetDocumentInfo(DocumentInfo di)
 		{
 			IC1WordInfo info = _rtf.Info;
