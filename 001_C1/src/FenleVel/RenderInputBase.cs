@@ -10,8 +10,6 @@ namespace C1.FenleVel
 	using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
 	using C1.FenleVel.Serialization;
     using C1.FenleVel.Localization;
-    using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
-    using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
     using C1.FenleVel.Scripting;
     using System.Diagnostics.CodeAnalysis;
     using System.ComponentModel;

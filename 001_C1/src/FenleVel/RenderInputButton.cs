@@ -9,8 +9,6 @@ namespace C1.FenleVel
     using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
     using C1.FenleVel.NativeSerialization;
     using C1.FenleVel.Scripting;
-    using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
-    using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
 
     /// <summary>
     /// Represents a visual button rendered on the generated document. The button can post back to server

@@ -12,8 +12,6 @@ using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Serialization;
 using C1.FenleVel.Design;
 using C1.FenleVel.Scripting;
-using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
-using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
 
 namespace C1.FenleVel
 {

@@ -9,8 +9,6 @@ using System.Xml.Serialization;
 using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Design;
 using C1.FenleVel.Scripting;
-using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
-using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
 
 namespace C1.FenleVel
 {
