@@ -219,6 +219,14 @@ namespace C1.FenleVel
       throw new Exception(string.Format("{0} fails, error code: [{1}].", function, errorCode));
     }
 
+    /// <summary>
+    /// The font data read with the document, or null when none was loaded.
+    /// </summary>
+    internal byte[] LoadedFontData
+    {
+      get { return _fontData; }
+    }
+
     internal void AddGlyphs(UnicodeRange unicodeRange)
     {
       // Narrowing to char keeps only code points up to 0xFFFF.
@@ -397,6 +405,11 @@ namespace C1.FenleVel
 
     public void AddGlyphs(UnicodeRangeEnum unicodeRange)
     {
+      if (unicodeRange == UnicodeRangeEnum.Empty)
+      {
+        _codeRanges.Add('\0');
+        return;
+      }
       UnicodeRange ur = UnicodeRange.GetRangeByNumber(unicodeRange);
       _codeRanges.Add((char)ur.First, (char)ur.Last);
     }

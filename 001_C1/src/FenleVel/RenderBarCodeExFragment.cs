@@ -49,7 +49,8 @@ namespace C1.FenleVel
             using BarcodeExRendererOwner barcodeExRendererOwner = new BarcodeExRendererOwner(this.RenderObject, this);
             using GraphicsUtils.ClipRec clipRec = new GraphicsUtils.ClipRec(graphics, drawParams.ContentClip);
             BarcodeExRenderer barcodeExRenderer = new BarcodeExRenderer(barcodeExRendererOwner, graphics);
-            barcodeExRenderer.Draw(drawParams.DrawInnerPx,
+            Rectangle innerPx = drawParams.DrawInnerPx;
+            barcodeExRenderer.Draw(new Rect(innerPx.X, innerPx.Y, innerPx.Width, innerPx.Height),
                 barcodeExRendererOwner.Text,
                 BarCodeUtils.ImageAlignHorzToBarcodeAlign((ImageAlignHorzEnum)this.RenderObject.Style.GetPropValue((int)StylePropEnum.ImageAlignHorz, this)),
                 BarCodeUtils.ImageAlignVertToBarcodeAlign((ImageAlignVertEnum)this.RenderObject.Style.GetPropValue((int)StylePropEnum.ImageAlignVert, this))

@@ -322,7 +322,7 @@ namespace C1.FenleVel
     {
       // Fonts are reported only when the document alters font handling. Only text pieces reach the
       // handler, each with its own resolved font.
-      if (Document.FontHandling != TelviLor.FontHandlingEnum.AsIs && HasContent)
+      if (Document.FontHandling != FontHandling.None && HasContent)
       {
         foreach (ParagraphObject po in Content)
         {

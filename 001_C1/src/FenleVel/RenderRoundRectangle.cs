@@ -236,9 +236,9 @@ namespace C1.FenleVel
 					// width.
 					ellipseSizePx = new Size(
 						Document.FromRU(RoundRectangle.ResolvedEllipseWidth *
-							shapeParams.ShadowParams.SizeKoef, g.DpiX),
+							shapeParams.ShadowParams.SizeKoef, g.DpiX, false),
 						Document.FromRU(RoundRectangle.ResolvedEllipseHeight *
-							shapeParams.ShadowParams.SizeKoef, g.DpiY));
+							shapeParams.ShadowParams.SizeKoef, g.DpiY, false));
 
 					using (GraphicsPath shadowPath =
 						GraphicsUtils.CreateRoundRectPath(shadowPenPx,
@@ -259,10 +259,10 @@ namespace C1.FenleVel
 					// division drops the half pixel.
 					ellipseSizePx = new Size(
 						Document.FromRU(RoundRectangle.ResolvedEllipseWidth *
-							shapeParams.ShadowParams.SizeKoef, g.DpiX) +
+							shapeParams.ShadowParams.SizeKoef, g.DpiX, false) +
 							(shapeParams.PenWidth / 2),
 						Document.FromRU(RoundRectangle.ResolvedEllipseHeight *
-							shapeParams.ShadowParams.SizeKoef, g.DpiY) +
+							shapeParams.ShadowParams.SizeKoef, g.DpiY, false) +
 							(shapeParams.PenWidth / 2));
 
 					using (GraphicsPath shadowPath =
@@ -280,8 +280,8 @@ namespace C1.FenleVel
 			// draw main shape
 
 			ellipseSizePx = new Size(
-				Document.FromRU(RoundRectangle.ResolvedEllipseWidth, g.DpiX),
-				Document.FromRU(RoundRectangle.ResolvedEllipseHeight, g.DpiY));
+				Document.FromRU(RoundRectangle.ResolvedEllipseWidth, g.DpiX, false),
+				Document.FromRU(RoundRectangle.ResolvedEllipseHeight, g.DpiY, false));
 
 			// The main shape uses the unscaled corner size, so its corners can differ from the
 			// shadow's when the size factor is not 1.

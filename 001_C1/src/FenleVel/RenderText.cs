@@ -283,7 +283,7 @@ namespace C1.FenleVel
 			#region CR
 			// With external font handling the document is told which characters are used with
 			// which font, so it can handle the font for exactly the text that will be rendered.
-			if (Document.FontHandling != FontHandlingMethod.Internal)
+			if (Document.FontHandling != FontHandling.None)
 			{
 				using (Style.FontRef fontRef = Style.GetFont(null))
 				{

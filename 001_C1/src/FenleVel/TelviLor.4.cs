@@ -316,8 +316,8 @@ namespace C1.FenleVel
             PageLayout.Overlay = overlay;
 
             RenderParagraph p = new RenderParagraph();
-            p.X = new Unit(0);
-            p.Y = new Unit(0);
+            p.X = new Unit(0, UnitTypeEnum.Default);
+            p.Y = new Unit(0, UnitTypeEnum.Default);
             p.Width = new Unit("100%parent");
             p.Height = new Unit("100%parent");
 

@@ -283,7 +283,7 @@ namespace C1.FenleVel
         private DocumentOriginEnum _origin;
 
 		[XmlAttribute("PageNumberingChange")]
-        private PageNumberingChange _pageNumberingChange = 0;
+        private PageNumberingChange _pageNumberingChange = null;
         #endregion
 
 		#region ** properties for serialization below

@@ -170,6 +170,12 @@ namespace C1.FenleVel
       SmallFormVariants,
       ArabicPresentationFormsB,
       HalfwidthandFullwidthForms,
-      Specials
+      Specials,
+      /// <summary>
+      /// No Unicode block: added to an embedded font, it starts a glyph selection holding only
+      /// the character U+0000 (so the font is subset instead of embedded whole). It has no entry
+      /// in the range table.
+      /// </summary>
+      Empty = 255
   };
 }

@@ -346,7 +346,7 @@ namespace C1.FenleVel.BarCode
                                 return;
                             }
                             break;
-                        case BarcodeSizeMode.Scale:
+                        case BarcodeSizeMode.Fit:
                             // The caption height is left out of the ratio because only the bars
                             // scale and the text keeps its font size. This can divide by zero when
                             // the metrics hold only a caption height.
@@ -415,7 +415,7 @@ namespace C1.FenleVel.BarCode
                                 return;
                             }
                             break;
-                        case BarcodeSizeMode.Scale:
+                        case BarcodeSizeMode.Fit:
                             // Plain bar codes cannot scale their module width. They only need the
                             // width to fit, and their bars are stretched to the full rect height.
                             // That height is not transposed for vertical directions.

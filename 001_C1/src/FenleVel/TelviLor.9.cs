@@ -1,0 +1,111 @@
+using System;
+
+namespace C1.FenleVel
+{
+	public partial class TelviLor
+	{
+		#region Creation graphics after deserialization
+
+		/// <summary>
+		/// Called once a document has been read (native or XML): the creation graphics are rebuilt
+		/// for the creation device and printer stored with the document. A document stored without
+		/// creation settings (no creation dpi read) takes the process-wide measurement device, as
+		/// a new document does. A stored printer that cannot be opened here is replaced by the best
+		/// printer, or by the screen; the stored device and printer name are kept, so they are
+		/// written back unchanged.
+		/// </summary>
+		private void InitCreationGraphicsAfterDeserialization()
+		{
+			if (_creationGraphicsHolder != null)
+			{
+				_creationGraphicsHolder.Dispose();
+				_creationGraphicsHolder = null;
+			}
+
+			if (_deserializedCreationDpi <= 0)
+			{
+				_creationPropertiesChanged = false;
+				InitCreationGraphics();
+				return;
+			}
+
+			EnsureMeasurementDeviceCreated();
+			_creationGraphicsHolder = CreateCreationGraphicsHolder(_creationDevice, _creationPrinterName,
+				out _actualCreationDevice, out _actualCreationPrinterName);
+			_creationPropertiesChanged = true;
+		}
+
+		/// <summary>
+		/// Called when the designer has finished setting the creation properties (EndInit) and by
+		/// SetCreationDevice: when the creation device or printer were set, the creation graphics
+		/// are rebuilt for them; otherwise they stay as they are (made on first use from the
+		/// process-wide measurement device). A printer that cannot be opened falls back to the
+		/// best printer or the screen instead of failing the load of the form.
+		/// </summary>
+		private void InitCreationGraphicsAfterDesignTimeDeserialization()
+		{
+			if (!_creationPropertiesChanged)
+				return;
+
+			EnsureMeasurementDeviceCreated();
+			MeasurementDeviceEnum actualDevice;
+			string actualPrinterName;
+			GraphicsHolder holder = CreateCreationGraphicsHolder(_creationDevice, _creationPrinterName,
+				out actualDevice, out actualPrinterName);
+			if (_creationGraphicsHolder != null)
+				_creationGraphicsHolder.Dispose();
+			_creationGraphicsHolder = holder;
+			_actualCreationDevice = actualDevice;
+			_actualCreationPrinterName = actualPrinterName;
+		}
+
+		/// <summary>
+		/// Makes the reference graphics for the creation device <paramref name="device"/> and
+		/// printer <paramref name="printerName"/>: a named printer by its information context, the
+		/// best printer when no name is given (or the named one can't be opened), the screen for
+		/// <see cref="MeasurementDeviceEnum.Screen"/> or when no printer fits. Never throws for a
+		/// missing printer.
+		/// </summary>
+		private static GraphicsHolder CreateCreationGraphicsHolder(MeasurementDeviceEnum device, string printerName,
+			out MeasurementDeviceEnum actualDevice, out string actualPrinterName)
+		{
+			GraphicsHolder holder = null;
+			if (device == MeasurementDeviceEnum.Printer)
+			{
+				if (!string.IsNullOrEmpty(printerName))
+				{
+					IntPtr dc = IntPtr.Zero;
+					try
+					{
+						dc = PrinterUtil.CreatePrinterIC(printerName);
+					}
+					catch (Exception)
+					{
+						dc = IntPtr.Zero;
+					}
+					if (dc != IntPtr.Zero)
+					{
+						actualDevice = MeasurementDeviceEnum.Printer;
+						actualPrinterName = printerName;
+						return GraphicsHolder.FromDC(dc);
+					}
+				}
+				try
+				{
+					SelectBestMeasurementDevice(false, out actualDevice, out actualPrinterName, out holder);
+					if (holder != null)
+						return holder;
+				}
+				catch (Exception)
+				{
+					holder = null;
+				}
+			}
+			actualDevice = MeasurementDeviceEnum.Screen;
+			actualPrinterName = null;
+			return GraphicsHolder.FromScreen();
+		}
+
+		#endregion
+	}
+}
