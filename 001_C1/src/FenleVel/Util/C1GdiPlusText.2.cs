@@ -472,7 +472,7 @@ namespace C1.FenleVel.Util
 						if (regions == null || regions.Length != 1)
 							return RectangleD.Empty;
 
-						return (RectangleD)regions[0].GetBounds(c1Text.m_DocumentCreationGraphics);
+						return (RectangleD)ToPageUnits(c1Text.m_DocumentCreationGraphics, regions[0].GetBounds(c1Text.m_DocumentCreationGraphics));
 					}
 					finally
 					{
@@ -610,11 +610,11 @@ namespace C1.FenleVel.Util
 							if (c1Text.RightToLeft)
 							{
 								float width = c1Text.MeasureStringWidth(graphics, txt, font, format);
-								graphics.DrawString(txt, font, brush, (float)bounds.X + width, (float)bounds.Y, format);
+								graphics.DrawString(txt, font, brush, ToTextOrigin(graphics, (float)bounds.X + width, (float)bounds.Y), format);
 							}
 							else
 							{
-								graphics.DrawString(txt, font, brush, (float)bounds.X, (float)bounds.Y, format);
+								graphics.DrawString(txt, font, brush, ToTextOrigin(graphics, (float)bounds.X, (float)bounds.Y), format);
 							}
 						}
 						return;
@@ -649,11 +649,11 @@ namespace C1.FenleVel.Util
 						if (c1Text.RightToLeft)
 						{
 							float width = c1Text.MeasureStringWidth(graphics, txt, font, format);
-							graphics.DrawString(txt, font, brush, (float)bounds.X + width, (float)bounds.Y, format);
+							graphics.DrawString(txt, font, brush, ToTextOrigin(graphics, (float)bounds.X + width, (float)bounds.Y), format);
 						}
 						else
 						{
-							graphics.DrawString(txt, font, brush, (float)bounds.X, (float)bounds.Y, format);
+							graphics.DrawString(txt, font, brush, ToTextOrigin(graphics, (float)bounds.X, (float)bounds.Y), format);
 						}
 					}
 				}

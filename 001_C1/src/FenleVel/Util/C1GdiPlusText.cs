@@ -162,7 +162,7 @@ namespace C1.FenleVel.Util
 		/// </summary>
 		private float MeasureStringWidth(Graphics g, string s, Font font, StringFormat sf)
 		{
-			SizeF size = g.MeasureString(s, font, int.MaxValue, sf);
+			SizeF size = ToPageUnits(g, g.MeasureString(s, font, int.MaxValue, sf));
 			if (VerticalText)
 			{
 				return size.Height;
