@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using System.Text;
+using C1.FenleVel;
+using C1.FenleVel.BarCode;
+using C1.FenleVel.Util;
+using Xunit;
+
+namespace C1.Tests
+{
+    // The document engine without a preview: documents made with new TelviLor(), generated,
+    // and checked on their pages and fragments (what is computed before the page metafiles).
+    public class DocumentTests
+    {
+        private static string LongText(int sentences)
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i < sentences; i++)
+                sb.Append("Line of text number " + i + " with some more words to wrap around. ");
+            return sb.ToString();
+        }
+
+        [Fact]
+        public void ShortTextMakesOnePage()
+        {
+            var doc = new TelviLor();
+            var rt = new RenderText("Hello world");
+            doc.Body.Children.Add(rt);
+            doc.Generate();
+            Assert.Equal(1, doc.Pages.Count);
+            Assert.Equal(1, rt.Fragments.Count);
+            Assert.Equal(BusyStateEnum.Ready, doc.BusyState);
+        }
+
+        [Fact]
+        public void LongTextSplitsAcrossPagesWithoutLosingChars()
+        {
+            string text = LongText(400);
+            var doc = new TelviLor();
+            var rt = new RenderText(text);
+            doc.Body.Children.Add(rt);
+            doc.Generate();
+
+            // about 105 chars a line and 66 lines a page on A4 with the default font
+            Assert.InRange(doc.Pages.Count, 3, 6);
+            Assert.Equal(doc.Pages.Count, rt.Fragments.Count);
+
+            // the fragments follow each other: each starts where the one before ended
+            int next = 0;
+            for (int i = 0; i < rt.Fragments.Count; i++)
+            {
+                var tf = (IRenderTextFragment)rt.Fragments[i];
+                Assert.Equal(i, rt.Fragments[i].PageIndex);
+                Assert.Equal(next, tf.FirstCharIndex);
+                int length = tf.Length < 0 ? text.Length - tf.FirstCharIndex : tf.Length;
+                Assert.True(length > 0);
+                next = tf.FirstCharIndex + length;
+            }
+            Assert.Equal(text.Length, next);
+        }
+
+        [Fact]
+        public void TextLinesBreakBetweenWords()
+        {
+            string text = LongText(20);
+            var doc = new TelviLor();
+            var rt = new RenderText(text);
+            doc.Body.Children.Add(rt);
+            doc.Generate();
+
+            RenderFragment f = rt.Fragments[0];
+            C1TextBase c1Text = ((IRenderTextFragment)f).BuildC1Text(false);
+            c1Text.Measure(doc, f.Bounds.Width, f.Bounds.Height, false, false);
+            Assert.True(c1Text.Lines.Count > 1);
+            int from = 0;
+            foreach (C1TextBase.LineBase line in c1Text.Lines)
+            {
+                Assert.Equal(from, line.From);
+                string s = text.Substring(line.From, line.Length);
+                // every line but the last ends after a space, so no word is cut
+                if (line.From + line.Length < text.Length)
+                    Assert.EndsWith(" ", s);
+                from += line.Length;
+            }
+            Assert.Equal(text.Length, from);
+        }
+
+        [Fact]
+        public void TableSplitsByRows()
+        {
+            var doc = new TelviLor();
+            var table = new RenderTable();
+            for (int r = 0; r < 200; r++)
+                for (int c = 0; c < 3; c++)
+                    table.Cells[r, c].Text = "R" + r + "C" + c;
+            doc.Body.Children.Add(table);
+            doc.Generate();
+
+            Assert.True(doc.Pages.Count > 1);
+            Assert.Equal(doc.Pages.Count, table.Fragments.Count);
+            // each row is on exactly one page, in order
+            var rows = new List<int>();
+            foreach (RenderTableFragment tf in table.Fragments)
+                rows.AddRange(tf.RowsOrdinals);
+            Assert.Equal(200, rows.Count);
+            for (int i = 0; i < rows.Count; i++)
+                Assert.Equal(i, rows[i]);
+        }
+
+        [Fact]
+        public void TagsResolveInText()
+        {
+            var doc = new TelviLor();
+            doc.Tags.Add(new Tag("Name", "World"));
+            var rt = new RenderText("Hello [Name]!");
+            doc.Body.Children.Add(rt);
+            doc.Generate();
+            Assert.Equal("Hello World!", rt.GetRenderedText());
+        }
+
+        [Fact]
+        public void EveryLegacyBarCodeTypeMakesAFragment()
+        {
+            var doc = new TelviLor();
+            var barCodes = new List<RenderBarCode>();
+            foreach (BarCodeEnum type in System.Enum.GetValues(typeof(BarCodeEnum)))
+            {
+                if (!BarCodeUtils.IsBarcodeSupportedByOldEngine(type))
+                    continue;
+                var b = new RenderBarCode();
+                b.BarCodeType = type;
+                b.Text = type == BarCodeEnum.Codabar ? "A123456B" : "1234567890";
+                doc.Body.Children.Add(b);
+                barCodes.Add(b);
+            }
+            doc.Generate();
+            Assert.Contains(barCodes, b => b.BarCodeType == BarCodeEnum.Code_128auto);
+            Assert.Contains(barCodes, b => b.BarCodeType == BarCodeEnum.Code25intlv);
+            foreach (RenderBarCode b in barCodes)
+                Assert.Equal(1, b.Fragments.Count);
+        }
+    }
+}
