@@ -138,5 +138,22 @@ namespace C1.Tests
             foreach (RenderBarCode b in barCodes)
                 Assert.Equal(1, b.Fragments.Count);
         }
+
+        [Fact]
+        public void DirectApiMakesPages()
+        {
+            var doc = new TelviLor();
+            doc.AllowNonReflowableDocs = true;
+            doc.StartDoc();
+            doc.RenderBlockText("Title");
+            doc.RenderBlockText(LongText(150));
+            doc.NewPage();
+            doc.RenderBlockText("Last page");
+            doc.RenderDirect(new Unit("1in"), new Unit("5in"), new RenderText("placed"));
+            doc.EndDoc();
+            // the long text fills the first page and part of the second, NewPage starts the third
+            Assert.Equal(3, doc.Pages.Count);
+            Assert.Equal(0, doc.Warnings.Count);
+        }
     }
 }
