@@ -127,7 +127,8 @@ namespace C1.FenleVel.Export
 
 		/// <summary>
 		/// Gets the first provider whose default extension is the given one (without the dot,
-		/// case ignored), or null.
+		/// case ignored; "html", "jpeg" and "tiff" also find the providers of "htm", "jpg" and
+		/// "tif", and the other way round), or null.
 		/// </summary>
 		public ExportProvider this[string extension]
 		{
@@ -138,6 +139,21 @@ namespace C1.FenleVel.Export
 				extension = extension.TrimStart('.');
 				foreach (ExportProvider ep in _list)
 					if (string.Compare(ep.DefaultExtension, extension, StringComparison.OrdinalIgnoreCase) == 0)
+						return ep;
+				// the other common spelling of an extension ("html" for "htm", "jpeg" for "jpg")
+				string alias;
+				switch (extension.ToLowerInvariant())
+				{
+					case "html": alias = "htm"; break;
+					case "htm": alias = "html"; break;
+					case "jpeg": alias = "jpg"; break;
+					case "jpg": alias = "jpeg"; break;
+					case "tiff": alias = "tif"; break;
+					case "tif": alias = "tiff"; break;
+					default: return null;
+				}
+				foreach (ExportProvider ep in _list)
+					if (string.Compare(ep.DefaultExtension, alias, StringComparison.OrdinalIgnoreCase) == 0)
 						return ep;
 				return null;
 			}
