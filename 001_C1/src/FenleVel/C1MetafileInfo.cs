@@ -341,7 +341,14 @@ namespace C1.FenleVel {
                 // Enumeration replays every record through the callback, which is expected to
                 // store any info it finds in _metafileInfo. The bitmap-backed Graphics is only a
                 // host for the enumeration.
-                gh.Graphics.EnumerateMetafile(metafile, PointF.Empty, new Graphics.EnumerateMetafileProc(FindMetafileInfoCallback));
+                try
+                {
+                    gh.Graphics.EnumerateMetafile(metafile, PointF.Empty, new Graphics.EnumerateMetafileProc(FindMetafileInfoCallback));
+                }
+                catch (NotImplementedException)
+                {
+                    // libgdiplus (Mono) cannot enumerate metafiles: no info can be read
+                }
             }
             return _metafileInfo;
         }

@@ -385,7 +385,7 @@ Category("Images")]
 				FileInfo fi = new FileInfo(OutputFileName);
 				string html = Path.GetFileNameWithoutExtension(fi.Name);
 				
-				_exportFolder = fi.DirectoryName + "\\";
+				_exportFolder = fi.DirectoryName + Path.DirectorySeparatorChar;
 				
 				_ext = Path.GetExtension(OutputFileName);
 				if (_ext.Length <= 1) _ext = ".htm";
@@ -645,7 +645,7 @@ Category("Images")]
 			ImageFormat imf = img.RawFormat;
 			do
 			{
-				path = imgfolder + "\\" + _imgCount.ToString();
+				path = imgfolder + Path.DirectorySeparatorChar + _imgCount.ToString();
 				++_imgCount;
 				
 				if (imf.Equals(ImageFormat.Jpeg) || imf.Guid.Equals(ImageFormat.Jpeg.Guid))
@@ -653,7 +653,7 @@ Category("Images")]
 					path += ".jpg";
 					imf = ImageFormat.Jpeg;
 				}
-				else if (imf.Equals(ImageFormat.Gif) || imf.Guid.Equals(ImageFormat.Jpeg.Guid))
+				else if (imf.Equals(ImageFormat.Gif) || imf.Guid.Equals(ImageFormat.Gif.Guid))
 				{
 					path += ".gif";
 					imf = ImageFormat.Gif;

@@ -62,6 +62,15 @@ namespace C1.FenleVel.Export
 
 			// Scales images
 			Size imgSize = new Size(pageImage.Width, pageImage.Height);
+			float dpiX = pageImage.HorizontalResolution;
+			float dpiY = pageImage.VerticalResolution;
+			// libgdiplus (Mono) gives no valid resolution for a recorded metafile: the one stored
+			// in the metafile info is taken then, else the screen's the page was laid out for.
+			if (!(dpiX >= 1 && dpiX < 100000 && dpiY >= 1 && dpiY < 100000))
+			{
+				dpiX = metafileInfo != null ? metafileInfo.DpiX : GraphicsUtils.ScreenDpiX;
+				dpiY = metafileInfo != null ? metafileInfo.DpiY : GraphicsUtils.ScreenDpiY;
+			}
 			int newWidth, newHeight;
 			if (_resoltion == 0)
 			{
@@ -72,15 +81,15 @@ namespace C1.FenleVel.Export
 			{
 				// Pixel size scales by the ratio of target to source resolution. For example, 850
 				// px at 96 dpi exported at 192 dpi gives 1700 px.
-				newWidth = Utils.Round(imgSize.Width * _resoltion / pageImage.HorizontalResolution);
-				newHeight = Utils.Round(imgSize.Height * _resoltion / pageImage.VerticalResolution);
+				newWidth = Utils.Round(imgSize.Width * _resoltion / dpiX);
+				newHeight = Utils.Round(imgSize.Height * _resoltion / dpiY);
 			}
 
 			using (Bitmap postProcessedImg = new Bitmap(newWidth, newHeight))
 			{
 				if (_resoltion == 0)
 				{
-					postProcessedImg.SetResolution(pageImage.HorizontalResolution, pageImage.VerticalResolution);
+					postProcessedImg.SetResolution(dpiX, dpiY);
 				}
 				else
 				{
