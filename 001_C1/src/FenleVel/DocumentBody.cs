@@ -68,7 +68,14 @@ namespace C1.FenleVel
         internal virtual void NS_DeserializeProp(C1ReaderBase reader)
         {
             if (reader.PropId == c_pidChildren)
+            {
                 _children = (RenderObjectCollection)reader.ReadObject(_children, OwnedCollectionBaseSerializer.Instance, typeof(RenderObjectCollection));
+                // read objects are not inserted through the collection, so they get the document
+                // here, as OnInsert gives it to added ones
+                if (_children != null)
+                    foreach (RenderObject ro in _children)
+                        ro.SetDocument(_document);
+            }
         }
         #endregion
         #endregion

@@ -1883,7 +1883,8 @@ namespace C1.FenleVel
 		{
 			if (_fragments != null)
 			{
-				foreach (RenderFragment rf in _fragments)
+				// a copy: detaching removes the fragment from _fragments
+				foreach (RenderFragment rf in new System.Collections.ArrayList(_fragments))
 					rf.DetachFromRenderObject();
 				_fragments.Clear();
 			}

@@ -30,11 +30,12 @@ namespace C1.FenleVel.Export
 				return (pageNo > 0) && (pageNo - 1 < pages.Count);
 			else
 			{
-				// Only a TelviLor is checked here; any other document without a page list
+				// A C1 document (a TelviLor or a multi-document, as in GetPages and
+				// GetPageMetafile) is checked here; any other document without a page list
 				// throws.
-				TelviLor doc = Utils.AsTelviLor(document);
+				var doc = Utils.AsC1Document(document);
 				if (doc != null)
-					return (pageNo > 0) && (pageNo - 1 < doc.Pages.Count);
+					return (pageNo > 0) && (pageNo - 1 < doc.PageCount);
 				else
 					throw new Exception(Localization.Strings.Export.ErrorUnknownDocType);
 			}

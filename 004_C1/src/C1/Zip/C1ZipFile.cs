@@ -330,13 +330,18 @@ namespace C1.Zip
         }
 
         /// <summary>
-        /// Opens a stream that reads the uncompressed data of an entry of an opened archive.
+        /// Opens a stream that reads the uncompressed data of an entry of an opened archive. The
+        /// stream knows its length and can seek (readers of document parts ask for both).
         /// </summary>
         public Stream OpenReader()
         {
             if (_entry == null)
                 throw new NotSupportedException("Entries of a zip file being created cannot be read.");
-            return _entry.Open();
+            MemoryStream ms = new MemoryStream();
+            using (Stream s = _entry.Open())
+                s.CopyTo(ms);
+            ms.Position = 0;
+            return ms;
         }
     }
 
