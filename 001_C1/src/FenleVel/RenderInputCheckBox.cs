@@ -1,4 +1,6 @@
 using System;
+using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
+using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
 using System.Collections.Generic;
 using System.Text;
 using System.Drawing;
@@ -10,8 +12,6 @@ using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Serialization;
 using C1.FenleVel.Design;
 using C1.FenleVel.Scripting;
-using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
-using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
 
 namespace C1.FenleVel
 {
