@@ -230,6 +230,15 @@ namespace C1.FenleVel.Util
 		}
 
 		/// <summary>
+		/// GDI text (C1Text) needs gdi32, which is there on Windows only; elsewhere the text is
+		/// measured and drawn with GDI+ (C1GdiPlusText).
+		/// </summary>
+		internal static bool IsGdiTextAvailable
+		{
+			get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
+		}
+
+		/// <summary>
 		/// Vertical text is laid out as text turned by 270 degrees, so lines run top to bottom
 		/// and follow each other from right to left.
 		/// </summary>
@@ -603,6 +612,19 @@ namespace C1.FenleVel.Util
 			m_FittedCharCount = 0;
 			_allCharsFitted = true;
 			_autoTextSize = false;
+		}
+
+		/// <summary>
+		/// Finishes the fitted char count made from the fitted lines: it can't pass the length of
+		/// the text, and when it reaches it every char fitted.
+		/// </summary>
+		protected void CalculateFittedCharCount()
+		{
+			if (m_FittedCharCount >= m_TextAsString.Length)
+			{
+				m_FittedCharCount = m_TextAsString.Length;
+				_allCharsFitted = true;
+			}
 		}
 
 		/// <summary>
