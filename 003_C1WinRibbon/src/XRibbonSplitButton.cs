@@ -107,7 +107,7 @@ namespace C1.Win.Ribbon
             this._iconElement = new IconElementWithStates(this.RibbonItem);
             this._iconElement.Visible = false;
 
-            this._textElement = new RibbonTextElement();
+            this._textElement = new RibbonTextElement(this);
 
             this._arrowElement = new ImageElement();
 
@@ -1407,7 +1407,7 @@ namespace C1.Win.Ribbon
         {
             if (this.IsHostedInQAT)
             {
-                this._iconElement.ShowAsMonochrome = ShowAsMonochrome.On;
+                this._iconElement.ShowAsMonochrome = ShowAsMonochrome.OnDarkTheme;
             }
             else
             {
@@ -1420,7 +1420,7 @@ namespace C1.Win.Ribbon
                 {
                     this._iconElement.Style.ForeColor = forecolor;
                 }
-                this._iconElement.ShowAsMonochrome = ShowAsMonochrome.Off;
+                this._iconElement.ShowAsMonochrome = ShowAsMonochrome.OnMatchedControlColor;
             }
 
             IconSet icons = this.GetIconSet();
@@ -1545,7 +1545,7 @@ namespace C1.Win.Ribbon
                         this._textElement.Style = xss[XCommonStyles.ConfigText];
                         this._arrowElement.Style = xss[XCommonStyles.ToolBarArrow];
 
-                        this._iconElement.Style = xss[this.FlipImageRtl ? XConfig.ConfigSplitImageFlip : XConfig.ConfigSplitImage];
+                        this._iconElement.Style = xss[this.FlipImageRtl ? XCommonStyles.ConfigSplitImageFlip : XCommonStyles.ConfigSplitImage];
                     }
                     else
                     {

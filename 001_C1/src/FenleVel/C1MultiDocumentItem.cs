@@ -1274,7 +1274,7 @@ namespace C1.FenleVel
 					}
 					else
 					{
-						foreach (var copy in ro.Copies)
+						foreach (RenderObject copy in ro.Copies)
 						{
 							BuildAnchors(copy, aic);
 						}

@@ -38,6 +38,7 @@ namespace C1.Framework
 		private bool _inLayout;
 		private bool _showToolTips;
 		private C1SuperTooltipBase _innerTooltip;
+		private C1SuperTooltipBase _superTooltip;
 		private string _toolTipText;
 
 		public XView()
@@ -238,7 +239,7 @@ namespace C1.Framework
 		}
 
 		/// <summary>Distance the content moves for one wheel notch or arrow.</summary>
-		public int SmallChange { get; set; } = 16;
+		public Size SmallChange { get; set; } = new Size(16, 16);
 
 		private Size MaxScroll
 		{
@@ -527,7 +528,7 @@ namespace C1.Framework
 			if (el != null && el.OnMouseWheel(e))
 				return;
 			if (_scrollBars == ScrollBars.Vertical || _scrollBars == ScrollBars.Both)
-				ScrollPosition = new Point(_scrollPosition.X, _scrollPosition.Y - Math.Sign(e.Delta) * SmallChange);
+				ScrollPosition = new Point(_scrollPosition.X, _scrollPosition.Y - Math.Sign(e.Delta) * SmallChange.Height);
 		}
 
 		protected override void OnMouseCaptureChanged(EventArgs e)
@@ -602,12 +603,33 @@ namespace C1.Framework
 			}
 		}
 
-		/// <summary>The tooltip that shows the elements' texts.</summary>
+		/// <summary>
+		/// A tooltip component of the program that shows the elements' tooltips instead of the
+		/// control's own (null: the control's own).
+		/// </summary>
+		[DefaultValue(null)]
+		public C1SuperTooltipBase SuperTooltip
+		{
+			get { return _superTooltip; }
+			set
+			{
+				if (_superTooltip != value)
+				{
+					C1SuperTooltipBase old = EffectiveTooltip;
+					old.Hide();
+					_superTooltip = value;
+					_toolTipText = null;
+					ResubscribeTooltip(old, EffectiveTooltip);
+				}
+			}
+		}
+
+		/// <summary>The tooltip that shows the elements' texts: SuperTooltip, else the control's own.</summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public C1SuperTooltipBase EffectiveTooltip
 		{
-			get { return InnerTooltip; }
+			get { return _superTooltip ?? InnerTooltip; }
 		}
 
 		/// <summary>Moves event handlers when the effective tooltip changes.</summary>
@@ -643,7 +665,9 @@ namespace C1.Framework
 
 		public void HideToolTip()
 		{
-			if (_innerTooltip != null)
+			if (_superTooltip != null)
+				_superTooltip.Hide();
+			else if (_innerTooltip != null)
 				_innerTooltip.Hide();
 		}
 
