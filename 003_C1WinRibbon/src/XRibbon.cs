@@ -43,6 +43,7 @@ namespace C1.Win.Ribbon
 		private readonly XRibbonQatShevron _qatShevron;
 		private readonly XRibbonContextMenuHolder _contextMenuHolder;
 
+		private XStyleSet _xStyleSet;
 		private XRibbonTab _selectedTab;
 		private XBackstageView _backstageView;
 		private bool _isHidden;
@@ -136,9 +137,23 @@ namespace C1.Win.Ribbon
 			get { return _ribbon; }
 		}
 
+		/// <summary>
+		/// The styles of the ribbon's parts, created on first use and rebuilt when the ribbon
+		/// marks them stale (its style, font or layout direction changed).
+		/// </summary>
 		internal XStyleSet XStyleSet
 		{
-			get { return ((IRibbonControl)_ribbon).XStyleSet; }
+			get
+			{
+				if (_xStyleSet == null)
+					_xStyleSet = new XStyleSet(_ribbon);
+				if (_ribbon.StyleSetNeedsRefresh)
+				{
+					_xStyleSet.Refresh();
+					_ribbon.StyleSetNeedsRefresh = false;
+				}
+				return _xStyleSet;
+			}
 		}
 
 		internal XRibbonWindowCaption WindowCaption

@@ -1769,24 +1769,30 @@ namespace C1.Win.Ribbon
             this[XMenuStyles.SmallImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
             this[XMenuStyles.SmallMenuSplitImage] = this[XCommonStyles.ButtonImage].Clone();
             this[XMenuStyles.SmallMenuSplitImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
-            this[XQatStyles.ConfigButton] = this[XCommonStyles.ButtonImage].Clone();
-            this[XQatStyles.ConfigButtonFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
-            this[XQatStyles.IconContentCell] = this[XCommonStyles.ButtonImage].Clone();
-            this[XQatStyles.IconContentCellFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
-            this[XQatStyles.LeftImage] = this[XCommonStyles.ButtonImage].Clone();
-            this[XQatStyles.LeftImageStyle] = this[XCommonStyles.ButtonImage].Clone();
-            this[XQatStyles.QatButton] = this[XCommonStyles.ButtonImage].Clone();
-            this[XQatStyles.QatButtonFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
-            this[XQatStyles.QatImage] = this[XCommonStyles.ButtonImage].Clone();
-            this[XQatStyles.QatImage16] = this[XCommonStyles.ButtonImage].Clone();
-            this[XQatStyles.QatImage16Flip] = this[XCommonStyles.ButtonImageFlip].Clone();
-            this[XQatStyles.QatImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
-            this[XQatStyles.RightImage] = this[XCommonStyles.ButtonImage].Clone();
-            this[XQatStyles.RightImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            if (_qatStyles != null)
+            {
+                this[XQatStyles.ConfigButton] = this[XCommonStyles.ButtonImage].Clone();
+                this[XQatStyles.ConfigButtonFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+                this[XQatStyles.IconContentCell] = this[XCommonStyles.ButtonImage].Clone();
+                this[XQatStyles.IconContentCellFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+                this[XQatStyles.LeftImage] = this[XCommonStyles.ButtonImage].Clone();
+                this[XQatStyles.LeftImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+                this[XQatStyles.QatButton] = this[XCommonStyles.ButtonImage].Clone();
+                this[XQatStyles.QatButtonFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+                this[XQatStyles.QatImage] = this[XCommonStyles.ButtonImage].Clone();
+                this[XQatStyles.QatImage16] = this[XCommonStyles.ButtonImage].Clone();
+                this[XQatStyles.QatImage16Flip] = this[XCommonStyles.ButtonImageFlip].Clone();
+                this[XQatStyles.QatImageFlip] = this[XCommonStyles.ButtonImageFlip].Clone();
+                this[XQatStyles.RightImage] = this[XCommonStyles.ButtonImage].Clone();
+                this[XQatStyles.RightImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            }
             this[XComboEditStyles.SmallComboEdit] = this[XComboEditStyles.ComboEdit].Clone();
             this[XComboEditStyles.UpDownOuterPanelSpecial] = this[XComboEditStyles.UpDownOuterPanel].Clone();
-            this[XStatusBarStyles.LeftImageStyle] = this[XCommonStyles.ButtonImage].Clone();
-            this[XStatusBarStyles.RightImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            if (_statusBarStyles != null)
+            {
+                this[XStatusBarStyles.LeftImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+                this[XStatusBarStyles.RightImageStyle] = this[XCommonStyles.ButtonImage].Clone();
+            }
         }
 
     }
