@@ -191,13 +191,13 @@ namespace C1.Framework
 
 		/// <summary>
 		/// The dynamic part of the render style for the current state, or null. A style frozen
-		/// with DynamicStyle.Empty is static; one never frozen is updated by the elements from
-		/// scratch each time it paints.
+		/// with DynamicStyle.Empty is static; one of a style sheet (it has an owner) that was never
+		/// frozen is updated by the elements from scratch each time it paints.
 		/// </summary>
 		internal DynamicStyle GetDynamicStyle(Style s)
 		{
-			DynamicStyle frozen = s.Dynamic ?? new DynamicStyle(s);
-			if (frozen.IsEmpty)
+			DynamicStyle frozen = s.Dynamic ?? (s.Owner != null ? new DynamicStyle(s) : null);
+			if (frozen == null || frozen.IsEmpty)
 				return null;
 			DynamicStyle ds = frozen.Clone();
 			ds.RightToLeft = RightToLeft;
