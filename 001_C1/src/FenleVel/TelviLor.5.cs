@@ -5,13 +5,13 @@ using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.Drawing.Design;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 
 using C1.FenleVel.Serialization;
 using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Scripting;
 using C1.FenleVel.Localization;
 using C1.Util;
-using C1.Util.TrueType.Metrics;
 
 namespace C1.FenleVel
 {

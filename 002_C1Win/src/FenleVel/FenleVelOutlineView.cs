@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.Reflection;
 using System.Windows.Forms;
 using C1.FenleVel;
-using C1.Win.PreviewUtils;
 using System.Collections;
 using System.Collections.Generic;
 using SmartAssembly.Attributes;
@@ -172,7 +171,7 @@ namespace C1.Win.FenleVel
 					_md = null;
 				}
 
-        if (md.BusyState == C1.FenleVel.BusyStateEnum.Busy)
+        if (md.BusyState == C1.FenleVel.BusyStateEnum.Generating)
 				{
 					_md = md;
 					_md.DocumentEnded += new EventHandler(_md_DocumentEnded);
