@@ -1,6 +1,5 @@
 using System;
 using C1.Win.Ribbon;
-using C1.Util.Localization;
 using System.ComponentModel;
 using C1.Win.RibbonPreview.Localization;
 

@@ -1,6 +1,5 @@
 using System;
 using C1.Win.Ribbon;
-using C1.Util.Localization;
 using System.ComponentModel;
 using C1.Framework;
 using System.Drawing;
@@ -46,7 +45,7 @@ namespace C1.Win.RibbonPreview
 			// Subscribed after a possible replacement, so the handler is attached to the set that
 			// is actually kept.
 			_iconSet.CollectionChanged += _iconSet_CollectionChanged;
-			_compactLayoutDefault = ribbonItem.TextImageRelation == TextImageRelation.Overlay;
+			_compactLayoutDefault = ribbonItem.TextImageRelation == TextImageRelation.Automatic;
 			// Reads the current QAT membership as the default. The ribbon's QAT must already be
 			// populated.
 			_showInQatDefault = this.ShowInQat;
@@ -324,7 +323,7 @@ namespace C1.Win.RibbonPreview
 			{
 				var ritem = RibbonItem as RibbonIconItem;
 				if (ritem != null)
-					return ritem.TextImageRelation == TextImageRelation.Overlay;
+					return ritem.TextImageRelation == TextImageRelation.Automatic;
 				// Items without icons report compact, which keeps it equal to the default.
 				return true; 
 			}
@@ -332,7 +331,7 @@ namespace C1.Win.RibbonPreview
 			{
 				var ritem = RibbonItem as RibbonIconItem;
 				if (ritem != null)
-					ritem.TextImageRelation = value ? TextImageRelation.Overlay : TextImageRelation.ImageAboveText;
+					ritem.TextImageRelation = value ? TextImageRelation.Automatic : TextImageRelation.ImageAboveText;
 			}
 		}
 

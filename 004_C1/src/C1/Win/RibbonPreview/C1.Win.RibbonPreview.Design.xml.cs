@@ -59,7 +59,7 @@ namespace C1.Win.RibbonPreview
 
             // The first-page and previous-page wrappers come next.
             _firstPage = new ButtonPreviewElement(rpc, rpc._tbFirstPageButton,RibbonPreviewAction.FirstPage, true);
-            _prevPage = new ButtonPreviewElement(rpc, rpc._tbPrevPageButton, RibbonPreviewAction.FirstPage, true);
+            _prevPage = new ButtonPreviewElement(rpc, rpc._tbPrevPageButton, RibbonPreviewAction.PrevPage, true);
 
             // The page box and page count label sit between the page navigation buttons.
             _pageNumberBox = new TextBoxPreviewElement(rpc, rpc._tbPageNumberBox, RibbonPreviewAction.PageNumberBox, true);

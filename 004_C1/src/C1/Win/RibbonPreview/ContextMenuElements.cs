@@ -1,5 +1,4 @@
 using C1.Win.Ribbon;
-using C1.Util.Localization;
 using System.ComponentModel;
 using C1.Win.RibbonPreview.Localization;
 
