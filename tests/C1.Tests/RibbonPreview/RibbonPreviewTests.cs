@@ -1,0 +1,207 @@
+using System.Collections.Generic;
+using System.Drawing;
+using C1.FenleVel;
+using C1.Win.FenleVel;
+using C1.Win.Ribbon;
+using C1.Win.RibbonPreview;
+using Xunit;
+
+namespace C1.Tests
+{
+    // The ribbon preview on a generated document: each button changes the pane as its action
+    // says, and the pane's state shows back in the ribbon, toolbar and status bar.
+    public class RibbonPreviewTests
+    {
+        private static TelviLor MakeDocument(int pageCount)
+        {
+            var doc = new TelviLor();
+            for (int i = 0; i < pageCount; i++)
+            {
+                var rt = new RenderText("Paragraph " + (i + 1));
+                if (i > 0)
+                    rt.BreakBefore = BreakEnum.Page;
+                doc.Body.Children.Add(rt);
+                doc.Outlines.Add(new OutlineNode("Chapter " + (i + 1), rt));
+            }
+            doc.Generate();
+            return doc;
+        }
+
+        private static C1RibbonPreview MakePreview(int pageCount)
+        {
+            var rp = new C1RibbonPreview { Size = new Size(900, 700) };
+            rp.Document = MakeDocument(pageCount);
+            return rp;
+        }
+
+        private static void Click(BasePreviewElement element)
+        {
+            ((RibbonButton)element.RibbonItem).PerformClick();
+        }
+
+        [Fact]
+        public void ShowsTheDocumentWithTheRibbonGroups()
+        {
+            using (var rp = MakePreview(3))
+            {
+                Assert.Equal(3, rp.PreviewPane.Pages.Count);
+                Assert.Equal(new[] { "Document", "Page", "Navigation", "Zoom", "Tools" },
+                    new[] { rp.Groups.Document.Text, rp.Groups.Page.Text, rp.Groups.Navigation.Text, rp.Groups.Zoom.Text, rp.Groups.Tools.Text });
+                Assert.Equal(5, rp._rpcRibbon.Tabs[0].Groups.Count);
+                Assert.Equal("1", rp._tbPageNumberBox.Text);
+                Assert.Equal(" of 3", rp._tbPageCountLabel.Text);
+                Assert.True(rp.ToolBar.Export.ShowInQat);
+            }
+        }
+
+        [Fact]
+        public void PageButtonsMoveThroughTheDocument()
+        {
+            using (var rp = MakePreview(4))
+            {
+                var pane = rp.PreviewPane;
+                Assert.False(rp._tbFirstPageButton.Enabled);
+                Click(rp.ToolBar.NextPage);
+                Assert.Equal(1, pane.StartPageIdx);
+                Assert.Equal("2", rp._tbPageNumberBox.Text);
+                Click(rp.ToolBar.LastPage);
+                Assert.Equal(3, pane.StartPageIdx);
+                Assert.False(rp._tbNextPageButton.Enabled);
+                Click(rp.ToolBar.PrevPage);
+                Assert.Equal(2, pane.StartPageIdx);
+                Click(rp.ToolBar.FirstPage);
+                Assert.Equal(0, pane.StartPageIdx);
+            }
+        }
+
+        [Fact]
+        public void PageNumberBoxGoesToTheTypedPageWithinTheDocument()
+        {
+            using (var rp = MakePreview(4))
+            {
+                rp._tbPageNumberBox.Text = "3";
+                rp.CommitPageNumber(rp._tbPageNumberBox);
+                Assert.Equal(2, rp.PreviewPane.StartPageIdx);
+                // past the end the box goes to the last page and shows it
+                rp._tbPageNumberBox.Text = "99";
+                rp.CommitPageNumber(rp._tbPageNumberBox);
+                Assert.Equal(3, rp.PreviewPane.StartPageIdx);
+                Assert.Equal("4", rp._tbPageNumberBox.Text);
+            }
+        }
+
+        [Fact]
+        public void DisablingThePreviousPageElementLeavesFirstPageEnabled()
+        {
+            using (var rp = MakePreview(3))
+            {
+                rp.PreviewPane.StartPageIdx = 2;
+                rp.ToolBar.PrevPage.Enabled = false;
+                Assert.False(rp._tbPrevPageButton.Enabled);
+                Assert.True(rp._tbFirstPageButton.Enabled);
+            }
+        }
+
+        [Fact]
+        public void ZoomButtonsAndTrackBarZoomThePane()
+        {
+            using (var rp = MakePreview(1))
+            {
+                var pane = rp.PreviewPane;
+                pane.ZoomFactor = 1;
+                Click(rp.ContextMenu.ZoomIn);
+                double zoomedIn = pane.ZoomFactor;
+                Assert.True(zoomedIn > 1);
+                int percent = (int)System.Math.Round(zoomedIn * 100);
+                Assert.Equal(percent, rp._zoomTrackBar.Value);
+                Assert.Equal(string.Format("   {0}%", percent), rp._sbZoomLevelButton.Text);
+                Click(rp.ContextMenu.ZoomOut);
+                Assert.True(pane.ZoomFactor < zoomedIn);
+                rp._zoomTrackBar.Value = 150;
+                Assert.Equal(1.5, pane.ZoomFactor, 2);
+            }
+        }
+
+        [Fact]
+        public void ViewButtonsSetTheLayoutAndShowWhichIsOn()
+        {
+            using (var rp = MakePreview(3))
+            {
+                var pane = rp.PreviewPane;
+                Click(rp.StatusBar.PageViewTwoUp);
+                Assert.Equal(PageLayoutEnum.Facing, pane.PageLayout);
+                Assert.False(pane.Continuous);
+                Assert.True(rp._twoPagesButton.Pressed);
+                Assert.False(rp._singlePageButton.Pressed);
+                Click(rp.StatusBar.PageViewContinuous);
+                Assert.Equal(PageLayoutEnum.Normal, pane.PageLayout);
+                Assert.True(pane.Continuous);
+                Assert.True(rp._continuousViewButton.Pressed);
+                Click(rp.StatusBar.PageViewSingle);
+                Assert.False(pane.Continuous);
+                Assert.True(rp._singlePageButton.Pressed);
+            }
+        }
+
+        [Fact]
+        public void SideBarButtonsOpenAndCloseTheirPanels()
+        {
+            using (var rp = MakePreview(3))
+            {
+                Click(rp.ToolBar.ThumbnailPanel);
+                Assert.True(rp._pagesPanel.Visible);
+                Assert.True(rp._tbThumbnailsButton.Pressed);
+                Assert.Same(rp.PreviewPane, rp._previewPages.PreviewPane);
+                Click(rp.ToolBar.OutlinePanel);
+                Assert.True(rp._outlinePanel.Visible);
+                Click(rp.ToolBar.TextSearchPanel);
+                Assert.True(rp._searchPanel.Visible);
+                Assert.True(rp.PreviewTextSearchPanel.DesiredVisible);
+                Click(rp.ToolBar.ThumbnailPanel);
+                Assert.False(rp._pagesPanel.Visible);
+                Assert.False(rp._tbThumbnailsButton.Pressed);
+                // the search panel closing itself closes its side bar
+                rp.PreviewTextSearchPanel.DesiredVisible = false;
+                Assert.False(rp._searchPanel.Visible);
+                Assert.False(rp._tbTextSearchButton.Pressed);
+            }
+        }
+
+        [Fact]
+        public void ExportAndPrintAreOfferedToTheUserActionFirst()
+        {
+            using (var rp = MakePreview(2))
+            {
+                var seen = new List<RibbonPreviewAction>();
+                rp.UserAction += (s, e) => { seen.Add(e.Action); e.Cancel = true; };
+                Click(rp.ToolBar.Export);
+                Click(rp.ToolBar.Print);
+                Click(rp.ToolBar.NextPage);
+                Assert.Equal(new[] { RibbonPreviewAction.Export, RibbonPreviewAction.Print, RibbonPreviewAction.NextPage }, seen);
+                // a cancelled action leaves the pane as it was
+                Assert.Equal(0, rp.PreviewPane.StartPageIdx);
+            }
+        }
+
+        [Fact]
+        public void BusyPaneShowsItsProgressInTheStatusBar()
+        {
+            using (var rp = MakePreview(2))
+            {
+                var pane = rp.PreviewPane;
+                Assert.False(rp._sbProgressBar.Visible);
+                using (new FenleVelPane.BusySection(pane))
+                {
+                    Assert.True(rp._sbProgressBar.Visible);
+                    pane.OnLongOperation(0.4, false);
+                    Assert.Equal(40, rp._sbProgressBar.Value);
+                    Assert.False(rp._tbExportButton.Enabled);
+                }
+                Assert.False(rp._sbProgressBar.Visible);
+                Assert.True(rp._tbExportButton.Enabled);
+                pane.StatusText = "Done";
+                Assert.Equal("Done", rp._statusLabel.Text);
+            }
+        }
+    }
+}
