@@ -405,7 +405,9 @@ namespace C1.FenleVel
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		protected virtual Unit GetDefaultWidth()
 		{
-			return new Unit(LengthRef.Predefined.ParentWidth);
+			// Objects size themselves by their content unless a derived class (text, areas,
+			// tables) takes the width of its parent.
+			return Unit.Auto;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -1883,7 +1885,8 @@ namespace C1.FenleVel
 		{
 			if (_fragments != null)
 			{
-				foreach (RenderFragment rf in _fragments)
+				// a copy: detaching removes the fragment from _fragments
+				foreach (RenderFragment rf in new System.Collections.ArrayList(_fragments))
 					rf.DetachFromRenderObject();
 				_fragments.Clear();
 			}
