@@ -1,9 +1,9 @@
 using System;
 using System.Windows.Forms;
-using C1.Win.Localization;
 using System.Collections;
 using System.ComponentModel;
 using C1.Win.Ribbon.Localization;
+using StringsManager = C1.Win.Localization.StringsManager;
 using System.Xml;
 using C1.Framework;
 

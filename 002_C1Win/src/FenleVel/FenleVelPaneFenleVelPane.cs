@@ -22,8 +22,6 @@ using System.Xml.Serialization;
 
 using Microsoft.Win32;
 using C1.Win.Localization;
-using C1.Win.ContextMenu;
-using C1.Win.FenleVel.Localization;
 using C1.FenleVel;
 using C1.Win;
 using C1.Util;
@@ -32,9 +30,6 @@ using C1.Util.Licensing;
 
 using Trace = System.Diagnostics.Trace;
 
-using ImageEventHandler = C1.FenleVel.ImageEventHandler;
-using C1.Drawing;
-using C1.Util.Serialization.Json;
 #endregion
 
 namespace C1.Win.FenleVel
@@ -304,7 +299,7 @@ namespace C1.Win.FenleVel
 		{
 			// Printer settings are refetched only when rotation or scaling depends on them.
 			if ((PrintOptions.AutoRotate && PrintingUtil.ShouldRotate(_printerPageSize, pageSize))
-			||  PrintOptions.PageScaling != PageScalingEnum.None)
+			||  PrintOptions.PageScaling != PageScalingEnum.DontScale)
 				_getPrinterSettings(false);
 			PrintingUtil.LayoutPrintPage(_printerPageSize, _printableArea, PrintingUtil.LandscapeAngle(_printerSettings),
 				pageSize, pageContent, PrintOptions,
@@ -334,7 +329,6 @@ namespace C1.Win.FenleVel
 			get { return false; }
 		}
 
-		private Cursor _lastCursor;
 		private bool _inCursorGet = false;
 
 		[EditorBrowsable(EditorBrowsableState.Never)]

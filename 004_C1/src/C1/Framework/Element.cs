@@ -189,10 +189,14 @@ namespace C1.Framework
 			return false;
 		}
 
-		/// <summary>The dynamic part of the render style for the current state, or null.</summary>
+		/// <summary>
+		/// The dynamic part of the render style for the current state, or null. A style frozen
+		/// with DynamicStyle.Empty is static; one of a style sheet (it has an owner) that was never
+		/// frozen is updated by the elements from scratch each time it paints.
+		/// </summary>
 		internal DynamicStyle GetDynamicStyle(Style s)
 		{
-			DynamicStyle frozen = s.Dynamic;
+			DynamicStyle frozen = s.Dynamic ?? (s.Owner != null ? new DynamicStyle(s) : null);
 			if (frozen == null || frozen.IsEmpty)
 				return null;
 			DynamicStyle ds = frozen.Clone();
@@ -659,6 +663,16 @@ namespace C1.Framework
 		{
 		}
 
+		/// <summary>
+		/// Paints the background, border and back image of style s (in its state for this
+		/// element) into r; an element has no value of its own to draw.
+		/// </summary>
+		public void RenderContent(Style s, Graphics g, object value, Rectangle r)
+		{
+			if (s != null && r.Width > 0 && r.Height > 0)
+				s.RenderBackground(g, r, GetDynamicStyle(s), RightToLeft);
+		}
+
 		/// <summary>Paints the children, offset by the element's own rectangle (rect).</summary>
 		public virtual void RenderChildren(Graphics g, Rectangle rect)
 		{
@@ -820,15 +834,16 @@ namespace C1.Framework
 			}
 		}
 
-		/// <summary>Whether the application owning the host window is active.</summary>
-		public bool ApplicationHasFocus(bool checkHost)
+		/// <summary>
+		/// Whether the application is active (one of its forms is); with checkFocus, also whether
+		/// the active form holds the keyboard focus.
+		/// </summary>
+		public static bool ApplicationHasFocus(bool checkFocus)
 		{
-			if (Form.ActiveForm == null)
+			Form active = Form.ActiveForm;
+			if (active == null)
 				return false;
-			if (!checkHost)
-				return true;
-			XView host = HostControl;
-			return host != null && host.ContainsFocus;
+			return !checkFocus || active.ContainsFocus;
 		}
 
 		/// <summary>
@@ -970,9 +985,10 @@ namespace C1.Framework
 			_owner.SetDirty();
 		}
 
-		public Element Last()
+		/// <summary>The last element (null when the list is empty).</summary>
+		public Element Last
 		{
-			return Count > 0 ? this[Count - 1] : null;
+			get { return Count > 0 ? this[Count - 1] : null; }
 		}
 
 		public new Element[] ToArray()
