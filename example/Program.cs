@@ -12,6 +12,7 @@ namespace Example
         static int Main(string[] args)
         {
             Application.EnableVisualStyles();
+            MakeDocument();
             var form = new Form { Text = "C1 example", ClientSize = new Size(640, 480) };
             try
             {
@@ -43,6 +44,26 @@ namespace Example
             }
             Application.Run(form);
             return 0;
+        }
+
+        // a document built with the document engine, saved and exported
+        static void MakeDocument()
+        {
+            var doc = new C1.FenleVel.TelviLor();
+            doc.Body.Children.Add(new C1.FenleVel.RenderText("Quarterly report"));
+            var table = new C1.FenleVel.RenderTable();
+            string[] rows = { "North", "South", "East", "West" };
+            for (int i = 0; i < rows.Length; i++)
+            {
+                table.Cells[i, 0].Text = rows[i];
+                table.Cells[i, 1].Text = ((i + 1) * 1250).ToString();
+            }
+            doc.Body.Children.Add(table);
+            doc.Generate();
+            doc.Save("example.c1d");
+            doc.Export("example.htm", false);
+            doc.Export("example.pdf", false);
+            Console.WriteLine("Document: " + doc.Pages.Count + " page(s), saved as example.c1d, exported as example.htm and example.pdf");
         }
 
         static void AddControls(Form form)

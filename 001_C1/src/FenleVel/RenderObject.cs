@@ -38,7 +38,6 @@ namespace C1.FenleVel
 
 		#region Fields
 
-		[C1ParentReference]
 		private TelviLor _document;
 
 		[C1ParentReference]
