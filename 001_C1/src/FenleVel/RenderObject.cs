@@ -99,12 +99,14 @@ namespace C1.FenleVel
 		[XmlElement("Hyperlink")]
 		private C1Hyperlink _hyperlink;
 
+		// Both are created on first use, so the serializer creates them too (no content to fill).
 		[XmlElement("Anchors")]
-		[C1TypeSerialization(C1TypeSerializationEnum.Content)]
+		[C1TypeSerialization(C1TypeSerializationEnum.None)]
 		private C1AnchorCollection _anchors;
 
 		[XmlElement("DataBinding")]
-		[C1TypeSerialization(C1TypeSerializationEnum.Content)]
+		[C1ReferenceDest]
+		[C1TypeSerialization(C1TypeSerializationEnum.None)]
 		private C1DataBinding _dataBinding;
 
 		[C1CollectionSerialization(false, true)]
@@ -128,9 +130,14 @@ namespace C1.FenleVel
 		[C1Reference]
 		[XmlAttribute("Original")]
 		private RenderObject _original;
+		[XmlElement("Copies")]
+		[C1CollectionSerialization(false, true)]
+		[C1TypeSerialization(C1TypeSerializationEnum.None)]
 		private RenderObjectList _copies;
 
 		// The table cell holding the object (set by TableCell.RenderObject).
+		[C1Reference]
+		[XmlAttribute("TableCell")]
 		private TableCell _tableCell;
 
 		// Generation: the fragments of the object and its layout.
@@ -179,7 +186,8 @@ namespace C1.FenleVel
 		private const int c_pidPageNumberingChange = 26;
 		private const int c_pidBordersSplitVertMode = 27;
 		private const int c_pidBordersSplitHorzMode = 28;
-		private const int c_pidFragments = 29;
+		private const int c_pidCopies = 29;
+		private const int c_pidTableCell = 30;
 
 		internal virtual void NS_Serialize(C1WriterBase writer)
 		{
@@ -199,13 +207,13 @@ namespace C1.FenleVel
 			writer.WriteRefProp(c_pidKeepTogether, _keepTogether);
 			writer.WriteIntProp(c_pidBordersSplitVertMode, (int)_bordersSplitVertMode);
 			writer.WriteIntProp(c_pidBordersSplitHorzMode, (int)_bordersSplitHorzMode);
-			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeBefore, _layoutChangeBefore, false, false);
-			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeAfter, _layoutChangeAfter, false, false);
+			// The layout changes are of several types, so their type is written.
+			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeBefore, _layoutChangeBefore, false, true);
+			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeAfter, _layoutChangeAfter, false, true);
 			writer.WriteObjectPropIfNotNull(c_pidPageNumberingChange, _pageNumberingChange, false, false);
 			writer.WriteStylePropIfNotEmpty(c_pidStyle, _style);
 			writer.WriteObjectPropIfNotNull(c_pidHyperlink, _hyperlink, false, false);
-			if (_anchors != null && _anchors.Count > 0)
-				writer.WriteObjectProp(c_pidAnchors, _anchors, false, false);
+			writer.WriteListPropIfNotEmpty(c_pidAnchors, _anchors, ListSerializer.Instance, false);
 			if (_dataBinding != null && _dataBinding.Defined)
 				writer.WriteObjectProp(c_pidDataBinding, _dataBinding, false, false);
 			if (ShouldSerializeChildren())
@@ -214,7 +222,10 @@ namespace C1.FenleVel
 			writer.WriteStringPropIfNotEmpty(c_pidFragmentResolvedScript, _fragmentResolvedScript);
 			writer.WriteObjectPropIfNotNull(c_pidCalculatedValues, _calculatedValues, false, false);
 			writer.WriteRefProp(c_pidOriginal, _original);
-			writer.WriteListPropIfNotEmpty(c_pidFragments, _fragments, OwnedCollectionBaseSerializer.Instance, false);
+			writer.WriteRefProp(c_pidTableCell, _tableCell);
+			// The fragments are written with the pages (and given back to their objects when read);
+			// the copies made by data binding are written here, as fragments refer to them.
+			writer.WriteListPropIfNotEmpty(c_pidCopies, _copies, ListSerializer.Instance, false);
 		}
 
 		internal virtual void NS_Deserialize(C1ReaderBase reader)
@@ -281,13 +292,13 @@ namespace C1.FenleVel
 					_bordersSplitHorzMode = (BordersSplitMode)reader.ReadInt();
 					break;
 				case c_pidLayoutChangeBefore:
-					_layoutChangeBefore = (LayoutChangeBase)reader.ReadObject(null, null, null);
+					_layoutChangeBefore = (LayoutChangeBase)reader.ReadObject(null, null, typeof(LayoutChangeBase));
 					break;
 				case c_pidLayoutChangeAfter:
-					_layoutChangeAfter = (LayoutChangeBase)reader.ReadObject(null, null, null);
+					_layoutChangeAfter = (LayoutChangeBase)reader.ReadObject(null, null, typeof(LayoutChangeBase));
 					break;
 				case c_pidPageNumberingChange:
-					_pageNumberingChange = (PageNumberingChange)reader.ReadObject(null, null, null);
+					_pageNumberingChange = (PageNumberingChange)reader.ReadObject(null, null, typeof(PageNumberingChange));
 					break;
 				case c_pidStyle:
 					_style = reader.ReadStyle(_style);
@@ -296,7 +307,7 @@ namespace C1.FenleVel
 					_hyperlink = (C1Hyperlink)reader.ReadObject(_hyperlink, null, typeof(C1Hyperlink));
 					break;
 				case c_pidAnchors:
-					_anchors = (C1AnchorCollection)reader.ReadObject(Anchors, null, typeof(C1AnchorCollection));
+					_anchors = (C1AnchorCollection)reader.ReadObject(Anchors, ListSerializer.Instance, typeof(C1AnchorCollection));
 					break;
 				case c_pidDataBinding:
 					_dataBinding = (C1DataBinding)reader.ReadObject(DataBinding, null, typeof(C1DataBinding));
@@ -316,8 +327,11 @@ namespace C1.FenleVel
 				case c_pidOriginal:
 					reader.ReadRef(v => _original = (RenderObject)v);
 					break;
-				case c_pidFragments:
-					_fragments = (RenderFragmentCollection)reader.ReadObject(Fragments, OwnedCollectionBaseSerializer.Instance, typeof(RenderFragmentCollection));
+				case c_pidTableCell:
+					reader.ReadRef(v => _tableCell = (TableCell)v);
+					break;
+				case c_pidCopies:
+					_copies = (RenderObjectList)reader.ReadObject(new RenderObjectList(), ListSerializer.Instance, typeof(RenderObjectList));
 					break;
 			}
 		}
@@ -594,7 +608,16 @@ namespace C1.FenleVel
 				if (_document != null)
 					return _document;
 				RenderObject parent = Parent;
-				return parent == null ? null : parent.Document;
+				if (parent != null)
+					return parent.Document;
+				// A top-level object belongs to the document of its part (body, header...).
+				RenderObjectCollection collection = _owner as RenderObjectCollection;
+				object part = collection != null ? collection.Owner : _owner;
+				if (part is DocumentBody)
+					return ((DocumentBody)part).Document;
+				if (part is DocumentPart)
+					return ((DocumentPart)part).Document;
+				return _original != null && _original != this ? _original.Document : null;
 			}
 		}
 
@@ -620,7 +643,15 @@ namespace C1.FenleVel
 		/// </summary>
 		internal IRenderObjectContainer OwnerInt
 		{
-			get { return _owner as IRenderObjectContainer; }
+			get
+			{
+				IRenderObjectContainer owner = _owner as IRenderObjectContainer;
+				// A data binding copy standing beside its template has the owner of the template
+				// (read back from a document, it is owned by the list of copies).
+				if (owner == null && _original != null && _original != this)
+					return _original.OwnerInt;
+				return owner;
+			}
 			set { _owner = value; }
 		}
 
