@@ -316,6 +316,47 @@ namespace C1.FenleVel
 						_colsSizes[i] = w;
 				}
 			}
+			else if (n > 0 && Document.FC.G(innerWidth, fixedSum))
+				StretchColumns(innerWidth - fixedSum);
+		}
+
+		/// <summary>
+		/// Gives the width left over by fixed columns to the columns that stretch: all of them
+		/// (<see cref="StretchTableEnum.AllVectors"/>) or the last one on the page
+		/// (<see cref="StretchTableEnum.LastVectorOnPage"/>), as the table says unless a column
+		/// says otherwise.
+		/// </summary>
+		private void StretchColumns(double extra)
+		{
+			int n = ColsOrdinals.Length;
+			StretchTableEnum tableStretch = RenderObject.StretchColumns;
+			bool[] stretch = new bool[n];
+			int count = 0;
+			for (int i = 0; i < n; i++)
+			{
+				TableCol col = Cols.FindCol(ColsOrdinals[i]);
+				StretchVectorEnum s = col == null ? StretchVectorEnum.Default : col.GetStretch();
+				bool last = i == n - 1;
+				switch (s)
+				{
+					case StretchVectorEnum.Yes:
+						stretch[i] = true;
+						break;
+					case StretchVectorEnum.IfLastOnPage:
+						stretch[i] = last;
+						break;
+					case StretchVectorEnum.Default:
+						stretch[i] = tableStretch == StretchTableEnum.AllVectors || (tableStretch == StretchTableEnum.LastVectorOnPage && last);
+						break;
+				}
+				if (stretch[i])
+					count++;
+			}
+			for (int i = 0; i < n && count > 0; i++)
+			{
+				if (stretch[i])
+					_colsSizes[i] += extra / count;
+			}
 		}
 
 		/// <summary>
