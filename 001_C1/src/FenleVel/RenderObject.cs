@@ -38,7 +38,8 @@ namespace C1.FenleVel
 
 		#region Fields
 
-		[C1ParentReference]
+		// not the parent reference of the XML serializer (a type has one, _owner); the document
+		// is given to the objects when they are added to it or loaded with it
 		private TelviLor _document;
 
 		[C1ParentReference]

@@ -528,6 +528,7 @@ namespace C1.FenleVel
         /// </summary>
         void IC1SerializableObject.AfterDeserialization(SerializerBase serializer)
         {
+            SetDocumentOfLoadedObjects();
             InitCreationGraphicsAfterDeserialization();
             CreateScriptEngine();
             FixReflowableFlag(serializer.FormatVersion);

@@ -106,6 +106,31 @@ namespace C1.FenleVel
 			return GraphicsHolder.FromScreen();
 		}
 
+		/// <summary>
+		/// After an XML load (.c1d/.c1dx): the render objects of the body and of the page layouts
+		/// were added to their collections before their document part knew the document, so the
+		/// document is given to them (and through them to their children) here. The native loader
+		/// gives it while reading.
+		/// </summary>
+		private void SetDocumentOfLoadedObjects()
+		{
+			if (Body != null && Body.Children != null)
+			{
+				foreach (RenderObject ro in Body.Children)
+					ro.SetDocument(this);
+			}
+			if (PageLayouts != null)
+			{
+				foreach (PageLayoutKindEnum kind in new PageLayoutKindEnum[] { PageLayoutKindEnum.Default,
+					PageLayoutKindEnum.FirstPage, PageLayoutKindEnum.LastPage, PageLayoutKindEnum.EvenPages, PageLayoutKindEnum.OddPages })
+				{
+					PageLayout pl = PageLayouts[kind];
+					if (pl != null)
+						pl.SetDocument(this);
+				}
+			}
+		}
+
 		#endregion
 	}
 }

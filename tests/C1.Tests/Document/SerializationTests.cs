@@ -1,0 +1,68 @@
+using System.IO;
+using C1.FenleVel;
+using Xunit;
+
+namespace C1.Tests
+{
+    // A generated document saved in each native format and loaded back.
+    public class DocumentSerializationTests
+    {
+        private static TelviLor MakeDocument(bool withTable)
+        {
+            var doc = new TelviLor();
+            doc.Tags.Add(new Tag("Name", "World"));
+            var sb = new System.Text.StringBuilder("Hello [Name]. ");
+            for (int i = 0; i < 400; i++)
+                sb.Append("Some text " + i + " to fill the page. ");
+            doc.Body.Children.Add(new RenderText(sb.ToString()));
+            if (withTable)
+            {
+                var table = new RenderTable();
+                for (int r = 0; r < 50; r++)
+                    table.Cells[r, 0].Text = "Row " + r;
+                doc.Body.Children.Add(table);
+            }
+            doc.Generate();
+            return doc;
+        }
+
+        private static TelviLor SaveAndLoad(TelviLor doc, C1DocumentFormatEnum format)
+        {
+            var ms = new MemoryStream();
+            doc.Save(ms, format);
+            ms.Position = 0;
+            var loaded = new TelviLor();
+            loaded.Load(ms, format);
+            return loaded;
+        }
+
+        [Theory]
+        [InlineData(C1DocumentFormatEnum.C1d)]
+        [InlineData(C1DocumentFormatEnum.C1dx)]
+        [InlineData(C1DocumentFormatEnum.C1db)]
+        public void SavedDocumentLoadsWithItsPages(C1DocumentFormatEnum format)
+        {
+            TelviLor doc = MakeDocument(true);
+            Assert.True(doc.Pages.Count > 1);
+            TelviLor loaded = SaveAndLoad(doc, format);
+            Assert.Equal(doc.Pages.Count, loaded.Pages.Count);
+            Assert.Equal(2, loaded.Body.Children.Count);
+            // the loaded objects know their document (given after an XML load)
+            Assert.Same(loaded, loaded.Body.Children[0].Document);
+            Assert.Equal(doc.CreationDpi, loaded.CreationDpi);
+            Assert.Equal("World", loaded.Tags["Name"].Value);
+        }
+
+        [Theory]
+        [InlineData(C1DocumentFormatEnum.C1d)]
+        [InlineData(C1DocumentFormatEnum.C1dx)]
+        [InlineData(C1DocumentFormatEnum.C1db)]
+        public void LoadedTextDocumentGeneratesAgain(C1DocumentFormatEnum format)
+        {
+            TelviLor doc = MakeDocument(false);
+            TelviLor loaded = SaveAndLoad(doc, format);
+            loaded.Generate();
+            Assert.Equal(doc.Pages.Count, loaded.Pages.Count);
+        }
+    }
+}
