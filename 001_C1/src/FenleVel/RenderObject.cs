@@ -216,7 +216,9 @@ namespace C1.FenleVel
 			writer.WriteStringPropIfNotEmpty(c_pidFragmentResolvedScript, _fragmentResolvedScript);
 			writer.WriteObjectPropIfNotNull(c_pidCalculatedValues, _calculatedValues, false, false);
 			writer.WriteRefProp(c_pidOriginal, _original);
-			writer.WriteListPropIfNotEmpty(c_pidFragments, _fragments, OwnedCollectionBaseSerializer.Instance, false);
+			// The fragments are not written here: the document writes them page by page
+			// (DocumentFragmentsSerializer), and reading them back adds each one to the fragments
+			// of its object; written here too, they came back twice, as two objects.
 		}
 
 		internal virtual void NS_Deserialize(C1ReaderBase reader)

@@ -495,6 +495,7 @@ namespace C1.FenleVel
         try
         {
           s.Deserialize(stream, this, documentFormat);
+          AfterLoad();
         }
         catch (System.Exception e)
         {
@@ -549,6 +550,7 @@ namespace C1.FenleVel
         try
         {
           s.Deserialize(fileName, this, documentFormat);
+          AfterLoad();
           // LastFileName is set only when deserialization succeeds.
           this._usageInfo.LastFileName = fileName;
         }
@@ -577,7 +579,7 @@ namespace C1.FenleVel
       {
         // A null target makes the serializer build and return a new document instead of filling an
         // existing one.
-        return (C1.FenleVel.TelviLor)s.Deserialize(fileName, null, documentFormat);
+        return AfterLoad((C1.FenleVel.TelviLor)s.Deserialize(fileName, null, documentFormat));
       }
       catch (System.Exception e)
       {
@@ -606,7 +608,7 @@ namespace C1.FenleVel
       SerializerBase s = TelviLor.CreateSerializerStatic(documentFormat, typeof(TelviLor), info);
       try
       {
-        return (C1.FenleVel.TelviLor)s.Deserialize(stream, null, documentFormat);
+        return AfterLoad((C1.FenleVel.TelviLor)s.Deserialize(stream, null, documentFormat));
       }
       catch (System.Exception e)
       {

@@ -114,6 +114,7 @@ namespace C1.FenleVel
 		/// </summary>
 		private void SetDocumentOfLoadedObjects()
 		{
+
 			if (Body != null && Body.Children != null)
 			{
 				foreach (RenderObject ro in Body.Children)
@@ -128,6 +129,43 @@ namespace C1.FenleVel
 					if (pl != null)
 						pl.SetDocument(this);
 				}
+			}
+		}
+
+		/// <summary>
+		/// Called when a load has finished (references resolved): the fragments read with the
+		/// pages are put in the fragments of their objects where they are not yet (an XML load
+		/// doesn't; the native loader adds them while reading).
+		/// </summary>
+		internal void AfterLoad()
+		{
+			if (Pages == null)
+				return;
+			foreach (C1Page page in Pages)
+			{
+				if (!page.HasFragments)
+					continue;
+				foreach (RenderFragment rf in page.Fragments)
+					AddLoadedFragmentToObject(rf);
+			}
+		}
+
+		private static TelviLor AfterLoad(TelviLor doc)
+		{
+			if (doc != null)
+				doc.AfterLoad();
+			return doc;
+		}
+
+		private static void AddLoadedFragmentToObject(RenderFragment rf)
+		{
+			RenderObject ro = rf.RenderObject;
+			if (ro != null && ro.Fragments.IndexOf(rf) < 0)
+				ro.Fragments.AddWhenDeserialize(rf);
+			if (rf.HasChildren)
+			{
+				foreach (RenderFragment child in rf.Children)
+					AddLoadedFragmentToObject(child);
 			}
 		}
 

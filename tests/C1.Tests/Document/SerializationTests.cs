@@ -51,6 +51,10 @@ namespace C1.Tests
             Assert.Same(loaded, loaded.Body.Children[0].Document);
             Assert.Equal(doc.CreationDpi, loaded.CreationDpi);
             Assert.Equal("World", loaded.Tags["Name"].Value);
+            // each fragment read with the pages is also a fragment of its object, once
+            var text = loaded.Body.Children[0];
+            Assert.Equal(doc.Body.Children[0].Fragments.Count, text.Fragments.Count);
+            Assert.Same(loaded.Pages[0].Fragments[0], text.Fragments[0]);
         }
 
         [Theory]
@@ -59,6 +63,7 @@ namespace C1.Tests
         [InlineData(C1DocumentFormatEnum.C1db)]
         public void LoadedTextDocumentGeneratesAgain(C1DocumentFormatEnum format)
         {
+            // (a loaded table does not generate yet: "The dimension RelLeft is not resolved")
             TelviLor doc = MakeDocument(false);
             TelviLor loaded = SaveAndLoad(doc, format);
             loaded.Generate();
