@@ -38,6 +38,8 @@ namespace C1.FenleVel
 
 		#region Fields
 
+		// not the parent reference of the XML serializer (a type has one, _owner); the document
+		// is given to the objects when they are added to it or loaded with it
 		private TelviLor _document;
 
 		[C1ParentReference]
@@ -223,8 +225,10 @@ namespace C1.FenleVel
 			writer.WriteObjectPropIfNotNull(c_pidCalculatedValues, _calculatedValues, false, false);
 			writer.WriteRefProp(c_pidOriginal, _original);
 			writer.WriteRefProp(c_pidTableCell, _tableCell);
-			// The fragments are written with the pages (and given back to their objects when read);
-			// the copies made by data binding are written here, as fragments refer to them.
+			// The fragments are not written here: the document writes them page by page
+			// (DocumentFragmentsSerializer), and reading them back adds each one to the fragments
+			// of its object; written here too, they came back twice, as two objects. The copies
+			// made by data binding are written here, as fragments refer to them.
 			writer.WriteListPropIfNotEmpty(c_pidCopies, _copies, ListSerializer.Instance, false);
 		}
 

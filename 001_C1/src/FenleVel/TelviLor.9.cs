@@ -106,6 +106,69 @@ namespace C1.FenleVel
 			return GraphicsHolder.FromScreen();
 		}
 
+		/// <summary>
+		/// After an XML load (.c1d/.c1dx): the render objects of the body and of the page layouts
+		/// were added to their collections before their document part knew the document, so the
+		/// document is given to them (and through them to their children) here. The native loader
+		/// gives it while reading.
+		/// </summary>
+		private void SetDocumentOfLoadedObjects()
+		{
+
+			if (Body != null && Body.Children != null)
+			{
+				foreach (RenderObject ro in Body.Children)
+					ro.SetDocument(this);
+			}
+			if (PageLayouts != null)
+			{
+				foreach (PageLayoutKindEnum kind in new PageLayoutKindEnum[] { PageLayoutKindEnum.Default,
+					PageLayoutKindEnum.FirstPage, PageLayoutKindEnum.LastPage, PageLayoutKindEnum.EvenPages, PageLayoutKindEnum.OddPages })
+				{
+					PageLayout pl = PageLayouts[kind];
+					if (pl != null)
+						pl.SetDocument(this);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Called when a load has finished (references resolved): the fragments read with the
+		/// pages are put in the fragments of their objects where they are not yet (an XML load
+		/// doesn't; the native loader adds them while reading).
+		/// </summary>
+		internal void AfterLoad()
+		{
+			if (Pages == null)
+				return;
+			foreach (C1Page page in Pages)
+			{
+				if (!page.HasFragments)
+					continue;
+				foreach (RenderFragment rf in page.Fragments)
+					AddLoadedFragmentToObject(rf);
+			}
+		}
+
+		private static TelviLor AfterLoad(TelviLor doc)
+		{
+			if (doc != null)
+				doc.AfterLoad();
+			return doc;
+		}
+
+		private static void AddLoadedFragmentToObject(RenderFragment rf)
+		{
+			RenderObject ro = rf.RenderObject;
+			if (ro != null && ro.Fragments.IndexOf(rf) < 0)
+				ro.Fragments.AddWhenDeserialize(rf);
+			if (rf.HasChildren)
+			{
+				foreach (RenderFragment child in rf.Children)
+					AddLoadedFragmentToObject(child);
+			}
+		}
+
 		#endregion
 	}
 }
