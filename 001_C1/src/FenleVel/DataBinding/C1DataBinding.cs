@@ -533,8 +533,9 @@ namespace C1.FenleVel.DataBinding
 			}
 			set
 			{
-				// Null clears the binding. A string is IEnumerable and so is also accepted.
-				if (value != null && !(value is Expression) && !(value is System.Collections.IEnumerable) && !(value is DataSet))
+				// Null clears the binding. A string is IEnumerable and so is also accepted; a DataTable
+				// or System.Data.DataSet comes in as IListSource, which CreateDataHandler serves.
+				if (value != null && !(value is Expression) && !(value is System.Collections.IEnumerable) && !(value is DataSet) && !(value is System.ComponentModel.IListSource))
 					throw new ArgumentException(FenleVel.Localization.Strings.C1DataBinding.Errors.InvalidDataSource);
 
 				_dataSource = value;

@@ -61,9 +61,6 @@ namespace C1.FenleVel.NativeSerialization
 			if (v is Blend) return BlendSerializer.Instance;
 			if (v is ColorBlend) return ColorBlendSerializer.Instance;
 			if (v is C1.Util.CodeRange) return CodeRangeSerializer.Instance;
-			if (v is C1.FenleVel.Util.FastList) return FastListSerializer.Instance;
-			if (v is OwnedCollectionBase) return OwnedCollectionBaseSerializer.Instance;
-			if (v is IList && !(v is Array)) return ListSerializer.Instance;
 			return null;
 		}
 

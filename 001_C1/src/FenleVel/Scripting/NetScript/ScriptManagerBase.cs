@@ -333,6 +333,11 @@ namespace C1.FenleVel.Scripting.NetScript
 			}
 			if (context.Document.ScriptingOptions.Language == ScriptLanguageEnum.VB)
 			{
+				// The VB runtime library (IIf, late binding, conversions) is referenced implicitly
+				// by the CodeDom VB compiler; Roslyn needs it named.
+				string vbRuntime = GetFullAssemblyPath("Microsoft.VisualBasic.dll");
+				if (File.Exists(vbRuntime))
+					refs.Add(MetadataReference.CreateFromFile(vbRuntime));
 				tree = Microsoft.CodeAnalysis.VisualBasic.VisualBasicSyntaxTree.ParseText(sources);
 				// VB needs scriptClassName here to name its script class. The C# options have no
 				// such setting.
