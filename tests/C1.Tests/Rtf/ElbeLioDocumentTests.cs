@@ -6,6 +6,7 @@ using System.Linq;
 using C1.ElbeLio;
 using C1.ElbeLio.Objects;
 using Xunit;
+using static C1.Tests.RtfContent;
 
 namespace C1.Tests
 {
@@ -40,25 +41,6 @@ namespace C1.Tests
 			else
 				loaded.LoadFromOpenXml(ms);
 			return loaded;
-		}
-
-		// Every object of the content tree: cells of tables, items of enumerable objects.
-		private static IEnumerable<object> Walk(object o)
-		{
-			yield return o;
-			RtfTable table = o as RtfTable;
-			IEnumerable items = table != null
-				? table.Rows.Cast<RtfRow>().SelectMany(r => r.Cells.Cast<RtfCell>()).Select(c => c.Content)
-				: o as IEnumerable;
-			if (items != null)
-				foreach (object item in items)
-					foreach (object x in Walk(item))
-						yield return x;
-		}
-
-		private static string Text(object o)
-		{
-			return string.Concat(Walk(o).OfType<RtfString>().Select(s => s.Text));
 		}
 
 		[Theory]

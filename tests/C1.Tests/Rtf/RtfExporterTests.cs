@@ -8,29 +8,12 @@ using C1.ElbeLio.Objects;
 using C1.FenleVel;
 using C1.FenleVel.Export;
 using Xunit;
+using static C1.Tests.RtfContent;
 
 namespace C1.Tests
 {
 	public class RtfExporterTests
 	{
-		private static IEnumerable<object> Walk(object o)
-		{
-			yield return o;
-			RtfTable table = o as RtfTable;
-			IEnumerable items = table != null
-				? table.Rows.Cast<RtfRow>().SelectMany(r => r.Cells.Cast<RtfCell>()).Select(c => c.Content)
-				: o as IEnumerable;
-			if (items != null)
-				foreach (object item in items)
-					foreach (object x in Walk(item))
-						yield return x;
-		}
-
-		private static string Text(object o)
-		{
-			return string.Concat(Walk(o).OfType<RtfString>().Select(s => s.Text));
-		}
-
 		// A generated document with a text, a hyperlink, a table and an image, exported through
 		// the RTF provider (or the DOCX one) and read back by the engine's reader.
 		[Theory]
