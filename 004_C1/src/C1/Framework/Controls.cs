@@ -28,7 +28,7 @@ namespace C1.Framework
 			{
 				if (_control == value)
 					return;
-				if (_control != null)
+				if (_control != null && !_control.IsDisposed)
 				{
 					Control outer = HostPanel ?? _control;
 					if (outer != _control)
@@ -62,7 +62,7 @@ namespace C1.Framework
 		/// <summary>Parents the control to the host and moves it over the element's content rectangle.</summary>
 		public virtual void UpdateControlBounds()
 		{
-			if (_control == null)
+			if (_control == null || _control.IsDisposed)
 				return;
 			XView host = HostControl;
 			Control outer = HostPanel;
