@@ -45,6 +45,8 @@ namespace C1.Win.Ribbon
 
 		private XStyleSet _xStyleSet;
 		private XRibbonTab _selectedTab;
+		private readonly HashSet<XRibbonTab> _watchedTabs = new HashSet<XRibbonTab>();
+		private bool _selecting;
 		private XBackstageView _backstageView;
 		private bool _isHidden;
 		private bool _isSimplified;
@@ -552,14 +554,22 @@ namespace C1.Win.Ribbon
 		/// <summary>Checks the tab (and unchecks the previous one); its groups fill the tab pages area.</summary>
 		internal void SelectTab(XRibbonTab tab, XRibbonTab prevTab)
 		{
-			if (prevTab != null && prevTab != tab)
-				prevTab.Checked = false;
-			_selectedTab = tab;
-			if (tab != null)
+			_selecting = true;
+			try
 			{
-				if (!tab.Checked)
-					tab.Checked = true;
-				tab.RefreshGroups();
+				if (prevTab != null && prevTab != tab)
+					prevTab.Checked = false;
+				_selectedTab = tab;
+				if (tab != null)
+				{
+					if (!tab.Checked)
+						tab.Checked = true;
+					tab.RefreshGroups();
+				}
+			}
+			finally
+			{
+				_selecting = false;
 			}
 			UpdateActualContentArea();
 			if (prevTab != tab)
@@ -609,9 +619,27 @@ namespace C1.Win.Ribbon
 				_selectedTab = null;
 		}
 
+		/// <summary>
+		/// A tab the user checks (a click on it) becomes the selected tab at once, so that its
+		/// groups (or, while minimized, its popup) are there when the click goes on.
+		/// </summary>
+		private void Tab_CheckedChanged(object sender, EventArgs e)
+		{
+			XRibbonTab tab = (XRibbonTab)sender;
+			if (_selecting || !tab.Checked || tab == _selectedTab)
+				return;
+			_selectedTab = tab;
+			tab.RefreshGroups();
+			UpdateActualContentArea();
+		}
+
 		/// <summary>Shows the content panel of the selected tab in the tab pages area.</summary>
 		internal void UpdateActualContentArea()
 		{
+			foreach (XRibbonTab tab in Tabs)
+				if (_watchedTabs.Add(tab))
+					tab.CheckedChanged += Tab_CheckedChanged;
+
 			Element content = _selectedTab != null ? _selectedTab.ContentPanel : null;
 			if (_tabPagesArea.Children.Count == 1 && _tabPagesArea.Children[0] == content)
 				return;

@@ -1,0 +1,193 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using C1.Framework;
+using C1.Win.Ribbon;
+using Xunit;
+
+namespace C1.Tests
+{
+    public class RibbonTests
+    {
+        /// <summary>A ribbon whose mouse input a test can drive (made from the test host, so behind the licence check).</summary>
+        private class TestRibbon : C1Ribbon
+        {
+            public void Move(Point p) { OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0)); }
+            public void Click(Point p)
+            {
+                // the ribbon's buttons check that the pointer is still over them when released
+                Cursor.Position = PointToScreen(p);
+                Move(p);
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+            }
+            public void Click(Element e)
+            {
+                Rectangle r = GetBounds(e);
+                Click(new Point(r.X + r.Width / 2, r.Y + r.Height / 2));
+            }
+        }
+
+        private class Parts
+        {
+            public TestRibbon Ribbon;
+            public RibbonTab Home, View;
+            public RibbonGroup Clipboard, Zoom;
+            public RibbonButton Paste;
+            public RibbonToggleButton Bold;
+        }
+
+        /// <summary>
+        /// A ribbon with two tabs; the first holds buttons, a toggle and a split button, a menu, a
+        /// combo box and a gallery; the QAT holds the paste button.
+        /// </summary>
+        private static Parts Create(Form form)
+        {
+            var p = new Parts { Ribbon = new TestRibbon() };
+            p.Home = new RibbonTab("&Home");
+            p.Clipboard = new RibbonGroup("Clipboard");
+            p.Paste = new RibbonButton("Paste");
+            p.Bold = new RibbonToggleButton { Text = "Bold" };
+            p.Clipboard.Items.Add(p.Paste);
+            p.Clipboard.Items.Add(new RibbonButton("Copy"));
+            p.Clipboard.Items.Add(p.Bold);
+            var split = new RibbonSplitButton("Undo");
+            split.Items.Add(new RibbonButton("Undo typing"));
+            p.Clipboard.Items.Add(split);
+            var font = new RibbonGroup("Font");
+            var menu = new RibbonMenu { Text = "Styles" };
+            menu.Items.Add(new RibbonButton("Heading"));
+            font.Items.Add(menu);
+            var combo = new RibbonComboBox { Label = "Size" };
+            combo.Items.Add(new RibbonButton("10"));
+            combo.Items.Add(new RibbonButton("12"));
+            font.Items.Add(combo);
+            var gallery = new RibbonGallery { Text = "Shapes" };
+            gallery.Items.Add(new RibbonGalleryItem("Box"));
+            gallery.Items.Add(new RibbonGalleryItem("Oval"));
+            font.Items.Add(gallery);
+            p.Home.Groups.Add(p.Clipboard);
+            p.Home.Groups.Add(font);
+            p.View = new RibbonTab("&View");
+            p.Zoom = new RibbonGroup("Zoom");
+            p.Zoom.Items.Add(new RibbonButton("Zoom in"));
+            p.View.Groups.Add(p.Zoom);
+            p.Ribbon.Tabs.Add(p.Home);
+            p.Ribbon.Tabs.Add(p.View);
+            p.Ribbon.Qat.Items.Add(p.Paste);
+            form.Controls.Add(p.Ribbon);
+            form.Show();
+            Application.DoEvents();
+            return p;
+        }
+
+        private static Form NewForm()
+        {
+            return new Form { Size = new Size(900, 400) };
+        }
+
+        private static bool Shows(C1Ribbon ribbon, Element e)
+        {
+            return e.IsVisible && e.HostControl == ribbon && ribbon.GetBounds(e).Width > 0;
+        }
+
+        [Fact]
+        public void RibbonLaysOutAndPaints()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                TestRibbon ribbon = p.Ribbon;
+                Assert.Equal(DockStyle.Top, ribbon.Dock);
+                Assert.Equal(form.ClientSize.Width, ribbon.Width);
+                Assert.True(Shows(ribbon, p.Paste.XRibbonElement));
+                Assert.True(Shows(ribbon, p.Clipboard.XRibbonGroup));
+                // the QAT holds a copy of the paste button
+                Assert.Single(ribbon.Qat.Items);
+                using (var bmp = new Bitmap(ribbon.Width, ribbon.Height))
+                {
+                    ribbon.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+                    string shot = Environment.GetEnvironmentVariable("RIBBON_SHOT");
+                    if (shot != null)
+                        bmp.Save(shot);
+                    // the caption of the selected tab is drawn: its rectangle holds more than one colour
+                    Rectangle tab = ribbon.GetBounds(p.Home.XRibbonTab);
+                    var colors = new System.Collections.Generic.HashSet<int>();
+                    for (int x = tab.Left; x < tab.Right; x++)
+                        for (int y = tab.Top; y < tab.Bottom; y++)
+                            colors.Add(bmp.GetPixel(x, y).ToArgb());
+                    Assert.True(colors.Count > 1);
+                }
+            }
+        }
+
+        [Fact]
+        public void ClickingAButtonRaisesItsClick()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                int clicks = 0;
+                p.Paste.Click += (s, e) => clicks++;
+                p.Ribbon.Click(p.Paste.XRibbonElement);
+                Assert.Equal(1, clicks);
+
+                bool pressed = p.Bold.Pressed;
+                p.Ribbon.Click(p.Bold.XRibbonElement);
+                Assert.NotEqual(pressed, p.Bold.Pressed);
+            }
+        }
+
+        [Fact]
+        public void SwitchingTabsShowsTheOtherTabsGroups()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                Assert.Same(p.Home, p.Ribbon.SelectedTab);
+                p.Ribbon.Click(p.View.XRibbonTab);
+                Application.DoEvents();
+                Assert.Same(p.View, p.Ribbon.SelectedTab);
+                Assert.True(Shows(p.Ribbon, p.Zoom.XRibbonGroup));
+                Assert.False(p.Clipboard.XRibbonGroup.IsVisible && p.Clipboard.XRibbonGroup.HostControl == p.Ribbon);
+            }
+        }
+
+        [Fact]
+        public void MinimizingAndRestoringTheRibbon()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                int full = p.Ribbon.Height;
+                p.Ribbon.Minimized = true;
+                Application.DoEvents();
+                Assert.True(p.Ribbon.Minimized);
+                Assert.True(p.Ribbon.Height < full);
+                Assert.False(Shows(p.Ribbon, p.Clipboard.XRibbonGroup));
+                p.Ribbon.Minimized = false;
+                Application.DoEvents();
+                Assert.Equal(full, p.Ribbon.Height);
+                Assert.True(Shows(p.Ribbon, p.Clipboard.XRibbonGroup));
+            }
+        }
+
+        [Fact]
+        public void KeyTipsAppearOnAlt()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                form.Activate();
+                IKeyTipService kts = ((IKeyTipControl)p.Ribbon).KeyTipService;
+                kts.HandleAltKeyDown();
+                kts.HandleAltKeyUp();
+                Application.DoEvents();
+                Assert.True(kts.KeyTipsVisible);
+                kts.HideKeyTips();
+                Assert.False(kts.KeyTipsVisible);
+            }
+        }
+    }
+}
