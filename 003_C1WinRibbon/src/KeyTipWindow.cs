@@ -26,6 +26,9 @@ namespace C1.Win.Ribbon
 			ShowInTaskbar = false;
 			StartPosition = FormStartPosition.Manual;
 			TopMost = true;
+			// A tip takes no input: disabled, it can never take the focus (and the activation)
+			// from the form whose keys it shows, where the platform ignores ShowWithoutActivation.
+			Enabled = false;
 			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint, true);
 		}
 
