@@ -122,7 +122,8 @@ namespace C1.Win.Ribbon
         /// <summary>
         /// Non-public Form and Control members are found by reflection. Code that uses them checks
         /// CanAccessParentFields or null first, so a missing member falls back to standard
-        /// behavior. The two Section lookups at the end do not have this null check.
+        /// behavior; the two Sections are read only where their fields exist (and are used only
+        /// where CanAccessParentFields holds).
         /// </summary>
         static C1RibbonForm()
         {
@@ -133,8 +134,8 @@ namespace C1.Win.Ribbon
             _restoreBoundsField = typeof(Form).GetField("restoreBounds", BindingFlags.NonPublic | BindingFlags.Instance);
             _formStateExField = typeof(Form).GetField("formStateEx", BindingFlags.NonPublic | BindingFlags.Instance);
             _forms_AddMethod = typeof(FormCollection).GetMethod("Add", BindingFlags.NonPublic | BindingFlags.Instance);
-            HeightIsClientSize = (BitVector32.Section)typeof(Form).GetField("FormStateExWindowBoundsHeightIsClientSize", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            WidthIsClientSize = (BitVector32.Section)typeof(Form).GetField("FormStateExWindowBoundsWidthIsClientSize", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            HeightIsClientSize = (BitVector32.Section)(typeof(Form).GetField("FormStateExWindowBoundsHeightIsClientSize", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) ?? default(BitVector32.Section));
+            WidthIsClientSize = (BitVector32.Section)(typeof(Form).GetField("FormStateExWindowBoundsWidthIsClientSize", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) ?? default(BitVector32.Section));
         }
 
         static bool CanAccessParentFields
@@ -1141,16 +1142,17 @@ namespace C1.Win.Ribbon
         }
 
         /// <summary>
-        /// Raises the <see cref="Control.DpiChanged"/> event.
+        /// Rescales the form's metrics and ribbon style for a new DPI.
         /// </summary>
-        /// <param name="e">
-        /// The event arguments.
-        /// </param>
-        protected override void OnDpiChanged(DpiChangedEventArgs e)
+        /// <remarks>
+        /// Called from WM_DPICHANGED (WmDpiChanged) rather than as an override of
+        /// Control.OnDpiChanged, whose event arguments type is missing where WinForms predates it
+        /// (the form type would not load there).
+        /// </remarks>
+        void OnDpiChanged(int deviceDpiOld, int deviceDpiNew)
         {
-            base.OnDpiChanged(e);
-            Util.UpdateDeviceDpi(e.DeviceDpiOld, e.DeviceDpiNew);
-            Util.UpdateSystemNtricsForDpi(e.DeviceDpiNew);
+            Util.UpdateDeviceDpi(deviceDpiOld, deviceDpiNew);
+            Util.UpdateSystemNtricsForDpi(deviceDpiNew);
 
             FormUtil.UpdateSystemThemeInfo(true, false);
             RibbonStyle.BeginUpdate();
@@ -3357,7 +3359,10 @@ namespace C1.Win.Ribbon
 
         void WmDpiChanged(ref Message m)
         {
+            int deviceDpiOld = DeviceDpi;
             base.WndProc(ref m);
+            // The low word of wParam is the new DPI.
+            OnDpiChanged(deviceDpiOld, (int)(m.WParam.ToInt64() & 0xFFFF));
         }
 
         void WmGetTitleBarInfoEx(ref Message m)

@@ -189,5 +189,74 @@ namespace C1.Tests
                 Assert.False(kts.KeyTipsVisible);
             }
         }
+            [Fact]
+        public void StatusBarShowsLeftAndRightPanes()
+        {
+            using (var form = NewForm())
+            {
+                var bar = new C1StatusBar();
+                var label = new RibbonLabel("Ready");
+                var zoom = new RibbonTrackBar { Minimum = 10, Maximum = 200, Value = 100 };
+                bar.LeftPaneItems.Add(label);
+                bar.RightPaneItems.Add(zoom);
+                form.Controls.Add(bar);
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal(DockStyle.Bottom, bar.Dock);
+                Rectangle lb = bar.GetBounds(label.XRibbonElement);
+                Rectangle zb = bar.GetBounds(zoom.XRibbonElement);
+                Assert.True(label.XRibbonElement.IsVisible && lb.Width > 0);
+                Assert.True(zoom.XRibbonElement.IsVisible && zb.Width > 0);
+                // the label at the left, the track bar in the right pane
+                Assert.True(lb.Right <= zb.Left);
+                Assert.True(zb.Right <= bar.ClientSize.Width);
+                using (var bmp = new Bitmap(bar.Width, bar.Height))
+                    bar.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+            }
+        }
+
+        [Fact]
+        public void BackstageViewOpensFromTheApplicationButtonAndShowsItsTabs()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                var backstage = new C1BackstageView();
+                var info = new BackstageViewTab("Info");
+                var open = new BackstageViewTab("Open");
+                backstage.Items.Add(info);
+                backstage.Items.Add(open);
+                p.Ribbon.BackstageViewHolder = backstage;
+                Application.DoEvents();
+                Assert.True(Shows(p.Ribbon, backstage.XRibbonElement));
+
+                p.Ribbon.Click(backstage.XRibbonElement);
+                Application.DoEvents();
+                Assert.True(backstage.DroppedDown);
+                Assert.True(info.XRibbonElement.IsVisible);
+                Assert.True(open.XRibbonElement.IsVisible);
+                Assert.NotSame(p.Ribbon, info.XRibbonElement.HostControl);
+
+                backstage.DroppedDown = false;
+                Application.DoEvents();
+                Assert.False(backstage.DroppedDown);
+            }
+        }
+
+        [Fact]
+        public void RibbonFormHostsTheRibbonInItsCaption()
+        {
+            using (var form = new C1RibbonForm { Size = new Size(900, 400), Text = "Document1" })
+            {
+                var ribbon = new C1Ribbon();
+                ribbon.Tabs.Add(new RibbonTab("Home"));
+                form.Controls.Add(ribbon);
+                form.Show();
+                Application.DoEvents();
+                Assert.Same(ribbon, form.Ribbon);
+                Assert.Same(form, ribbon.RibbonForm);
+                Assert.True(ribbon.XRibbon.WindowCaption.IsVisible);
+            }
+        }
     }
 }
