@@ -12,26 +12,14 @@ namespace C1.Tests
     // says, and the pane's state shows back in the ribbon, toolbar and status bar.
     public class RibbonPreviewTests
     {
-        private static TelviLor MakeDocument(int pageCount)
+        // a generated document of one paragraph per page, shown in a ribbon preview
+        private static C1RibbonPreview MakePreview(int pageCount)
         {
             var doc = new TelviLor();
             for (int i = 0; i < pageCount; i++)
-            {
-                var rt = new RenderText("Paragraph " + (i + 1));
-                if (i > 0)
-                    rt.BreakBefore = BreakEnum.Page;
-                doc.Body.Children.Add(rt);
-                doc.Outlines.Add(new OutlineNode("Chapter " + (i + 1), rt));
-            }
+                doc.Body.Children.Add(new RenderText("Paragraph " + (i + 1)) { BreakBefore = i > 0 ? BreakEnum.Page : BreakEnum.None });
             doc.Generate();
-            return doc;
-        }
-
-        private static C1RibbonPreview MakePreview(int pageCount)
-        {
-            var rp = new C1RibbonPreview { Size = new Size(900, 700) };
-            rp.Document = MakeDocument(pageCount);
-            return rp;
+            return new C1RibbonPreview { Size = new Size(900, 700), Document = doc };
         }
 
         private static void Click(BasePreviewElement element)
@@ -50,7 +38,7 @@ namespace C1.Tests
                 Assert.Equal(5, rp._rpcRibbon.Tabs[0].Groups.Count);
                 Assert.Equal("1", rp._tbPageNumberBox.Text);
                 Assert.Equal(" of 3", rp._tbPageCountLabel.Text);
-                Assert.True(rp.ToolBar.Export.ShowInQat);
+                Assert.False(rp.ToolBar.Export.ShowInQat);
             }
         }
 
@@ -177,7 +165,7 @@ namespace C1.Tests
                 Click(rp.ToolBar.Export);
                 Click(rp.ToolBar.Print);
                 Click(rp.ToolBar.NextPage);
-                Assert.Equal(new[] { RibbonPreviewAction.Export, RibbonPreviewAction.Print, RibbonPreviewAction.NextPage }, seen);
+                Assert.Equal(new[] { RibbonPreviewAction.Export, RibbonPreviewAction.Print, RibbonPreviewAction.NextPage }, seen.ToArray());
                 // a cancelled action leaves the pane as it was
                 Assert.Equal(0, rp.PreviewPane.StartPageIdx);
             }

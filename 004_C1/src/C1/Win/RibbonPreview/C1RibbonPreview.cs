@@ -15,7 +15,7 @@ namespace C1.Win.RibbonPreview
 {
 	/// <summary>
 	/// A print preview with a ribbon toolbar: a <see cref="FenleVelPane"/> under a <see cref="C1Ribbon"/>
-	/// (document, page, navigation, zoom and tools groups, and a quick access toolbar), a search bar,
+	/// (document, page, navigation, zoom and tools groups, and a toolbar), a search bar,
 	/// a status bar, a context menu and side bars with page thumbnails, outline and text search.
 	/// </summary>
 	[ToolboxItem(true)]
@@ -229,7 +229,7 @@ namespace C1.Win.RibbonPreview
 				NewToggle(RibbonPreviewAction.TextSearchPanel, Strings.RibbonItems.TextSearchButtonText, Strings.RibbonItems.TextSearchButtonToolTip, FenleVelActionEnum.Find),
 				NewButton(RibbonPreviewAction.CopyText, Strings.RibbonItems.CopyTextButtonText, Strings.RibbonItems.CopyTextButtonToolTip, FenleVelActionEnum.None));
 
-			// the quick access toolbar: export, print, page navigation and the side bars
+			// the toolbar at the top right of the ribbon: export, print, page navigation and the side bars
 			_tbExportButton = NewButton(RibbonPreviewAction.Export, null, Strings.RibbonItems.TbExportButtonToolTip, FenleVelActionEnum.FileSave);
 			_tbPrintButton = NewButton(RibbonPreviewAction.Print, null, Strings.RibbonItems.TbPrintButtonToolTip, FenleVelActionEnum.Print);
 			_tbSeparator1 = new RibbonSeparator();
@@ -246,7 +246,7 @@ namespace C1.Win.RibbonPreview
 			_tbTextSearchButton = NewToggle(RibbonPreviewAction.TextSearchPanel, null, Strings.RibbonItems.TbTextSearchButtonToolTip, FenleVelActionEnum.Find);
 			_tbMinimizeRibbonButton = NewButton(RibbonPreviewAction.MinimizeRibbon, null, Strings.RibbonItems.TbMinimizeRibbonButtonToolTip, FenleVelActionEnum.None);
 			_tbExpandRibbonButton = NewButton(RibbonPreviewAction.ExpandRibbon, null, Strings.RibbonItems.TbExpandRibbonButtonToolTip, FenleVelActionEnum.None);
-			AddItems(_rpcRibbon.Qat.Items, _tbExportButton, _tbPrintButton, _tbSeparator1,
+			AddItems(_rpcRibbon.TopToolBar.Items, _tbExportButton, _tbPrintButton, _tbSeparator1,
 				_tbFirstPageButton, _tbPrevPageButton, _tbPageNumberBox, _tbPageCountLabel, _tbNextPageButton, _tbLastPageButton,
 				_tbSeparator2, _tbThumbnailsButton, _tbOutlineButton, _tbTextSearchButton, _tbMinimizeRibbonButton, _tbExpandRibbonButton);
 		}
@@ -424,8 +424,8 @@ namespace C1.Win.RibbonPreview
 			}
 		}
 
-		/// <summary>Gets the elements of the quick access toolbar.</summary>
-		[C1Description("C1RibbonPreview.ToolBar", "Gets the elements of the quick access toolbar.")]
+		/// <summary>Gets the elements of the toolbar.</summary>
+		[C1Description("C1RibbonPreview.ToolBar", "Gets the elements of the toolbar.")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public ToolBarElements ToolBar { get { return _toolBar; } }
 
@@ -501,8 +501,8 @@ namespace C1.Win.RibbonPreview
 		}
 
 		/// <summary>
-		/// Shows each item as its element says; the quick access toolbar buttons stand in for the
-		/// groups while the ribbon is minimized.
+		/// Shows each item as its element says; the toolbar buttons stand in for the groups while
+		/// the ribbon is minimized.
 		/// </summary>
 		internal void UpdateAllVisible()
 		{
@@ -627,6 +627,15 @@ namespace C1.Win.RibbonPreview
 			UpdateState();
 		}
 
+		/// <summary>
+		/// The pane's page settings are made for its printer, so they are read only when the
+		/// printer is there.
+		/// </summary>
+		private bool HasPageSettings
+		{
+			get { return _pane.Document != null && _pane.CanSetPageSettings && _pane.PrinterSettings != null && _pane.PrinterSettings.IsValid; }
+		}
+
 		private bool IsActionAvailable(RibbonPreviewAction action)
 		{
 			FenleVelPane pane = _pane;
@@ -641,9 +650,10 @@ namespace C1.Win.RibbonPreview
 				case RibbonPreviewAction.Print:
 					return idle && hasDoc && printer;
 				case RibbonPreviewAction.PageSetup:
+					return idle && hasDoc && printer && pane.Reflowable && pane.CanSetPageSettings;
 				case RibbonPreviewAction.Portrait:
 				case RibbonPreviewAction.Landscape:
-					return idle && hasDoc && printer && pane.Reflowable && pane.CanSetPageSettings;
+					return idle && printer && pane.Reflowable && HasPageSettings;
 				case RibbonPreviewAction.Reflow:
 					return idle && hasDoc && pane.Reflowable;
 				case RibbonPreviewAction.FirstPage:
@@ -700,8 +710,7 @@ namespace C1.Win.RibbonPreview
 			{
 				case RibbonPreviewAction.Portrait:
 				case RibbonPreviewAction.Landscape:
-					PageSettings ps = pane.Document != null && pane.CanSetPageSettings ? pane.PageSettings : null;
-					return ps != null && ps.Landscape == (action == RibbonPreviewAction.Landscape);
+					return HasPageSettings && pane.PageSettings.Landscape == (action == RibbonPreviewAction.Landscape);
 				case RibbonPreviewAction.PageWidth: return pane.ZoomMode == ZoomModeEnum.PageWidth;
 				case RibbonPreviewAction.WholePage: return pane.ZoomMode == ZoomModeEnum.WholePage;
 				case RibbonPreviewAction.Zoom100: return pane.ZoomMode == ZoomModeEnum.ActualSize;
@@ -728,7 +737,7 @@ namespace C1.Win.RibbonPreview
 		/// </summary>
 		internal void UpdateState()
 		{
-			if (_updating || _pane.IsDisposed)
+			if (_updating || Disposing || IsDisposed || _pane.IsDisposed)
 				return;
 			_updating = true;
 			try
