@@ -105,8 +105,7 @@ namespace C1.FenleVel
 		[C1TypeSerialization(C1TypeSerializationEnum.Content)]
 		private C1AnchorCollection _anchors;
 
-		[XmlElement("DataBinding")]
-		[C1TypeSerialization(C1TypeSerializationEnum.Content)]
+		[XmlElement("DataBinding"), C1ReferenceDest, C1TypeSerialization(C1TypeSerializationEnum.None)]
 		private C1DataBinding _dataBinding;
 
 		[C1CollectionSerialization(false, true)]
@@ -226,6 +225,8 @@ namespace C1.FenleVel
 			_owner = reader.Serializer.ParentObject;
 			if (_owner is RenderObjectCollection && ((RenderObjectCollection)_owner).Owner is RenderObject)
 				_document = ((RenderObject)((RenderObjectCollection)_owner).Owner).Document;
+			else if (_owner is RenderObjectCollection && ((RenderObjectCollection)_owner).Owner is DocumentBody)
+				_document = ((DocumentBody)((RenderObjectCollection)_owner).Owner).Document;
 			while (reader.ReadProp())
 				NS_DeserializeProp(reader);
 		}
@@ -1596,7 +1597,7 @@ namespace C1.FenleVel
 			if (ro._dataBinding != null && ro._dataBinding.Defined)
 				return ro._dataBinding;
 			RenderObject parent = ro.Parent;
-			return parent == null ? null : parent.GetActiveDataBinding();
+			return parent == null ? null : parent.GetDataBindingForChild(ro);
 		}
 
 		TelviLor IDataBindingOwner.GetDocument()
