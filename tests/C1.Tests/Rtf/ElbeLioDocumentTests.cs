@@ -87,6 +87,7 @@ namespace C1.Tests
 			loaded.LoadFromRtf(ms);
 
 			RtfTable read = Walk(loaded).OfType<RtfTable>().Single();
+			Assert.Equal(3, read.Rows[0].Cells.Count);
 			Assert.Equal(2, read[0, 0].MergedColumns);
 			Assert.Equal("right", Text(read[0, 2].Content));
 			Assert.Equal("below", Text(read[1, 2].Content));

@@ -244,8 +244,10 @@ namespace C1.ElbeLio.Objects
       {
         RtfRow curRow = _rows[rowIndex];
 
-        // Add missing trailing cells
-        for (int i = _rows[rowIndex].Cells.Count; i < maxColumns; i++)
+        // Add missing trailing cells, after the last column the row's last cell reaches (a
+        // spanning cell reaches more than one)
+        int last = curRow.Cells.Count > 0 ? rights.FindIndex(r => Math.Abs(r - curRow.Cells[curRow.Cells.Count - 1].RightInternal) < tolerance) : -1;
+        for (int i = Math.Max(_rows[rowIndex].Cells.Count, last + 1); i < maxColumns; i++)
         {
           RtfCell newCell = new RtfCell(curRow.Cells);
           newCell.RightInternal = rights[i];
