@@ -38,6 +38,8 @@ namespace C1.FenleVel
 
 		#region Fields
 
+		// not the parent reference of the XML serializer (a type has one, _owner); the document
+		// is given to the objects when they are added to it or loaded with it
 		private TelviLor _document;
 
 		[C1ParentReference]
@@ -1884,9 +1886,13 @@ namespace C1.FenleVel
 		{
 			if (_fragments != null)
 			{
-				// a copy: detaching removes the fragment from _fragments
-				foreach (RenderFragment rf in new System.Collections.ArrayList(_fragments))
-					rf.DetachFromRenderObject();
+				// Detaching removes each fragment (and its children's) from the fragments of
+				// their objects, so the list is walked from its end.
+				for (int i = _fragments.Count - 1; i >= 0; i--)
+				{
+					if (i < _fragments.Count)
+						_fragments[i].DetachFromRenderObject();
+				}
 				_fragments.Clear();
 			}
 			_mainFragment = null;
