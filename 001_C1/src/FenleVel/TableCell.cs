@@ -156,6 +156,10 @@ namespace C1.FenleVel
 					reader.ReadRef(delegate(object v)
 					{
 						_renderObject = (RenderObject)v;
+						// the object knows its cell (the RenderObject setter does this when a cell
+						// is filled in code); the table layout finds the cells of its fragments so
+						if (_renderObject != null)
+							_renderObject.TableCellInt = this;
 					});
 					break;
 

@@ -139,6 +139,11 @@ namespace C1.FenleVel
 		/// </summary>
 		internal void AfterLoad()
 		{
+			if (Body != null && Body.Children != null)
+			{
+				foreach (RenderObject ro in Body.Children)
+					SetCellsOfLoadedObjects(ro);
+			}
 			if (Pages == null)
 				return;
 			foreach (C1Page page in Pages)
@@ -147,6 +152,29 @@ namespace C1.FenleVel
 					continue;
 				foreach (RenderFragment rf in page.Fragments)
 					AddLoadedFragmentToObject(rf);
+			}
+		}
+
+		/// <summary>
+		/// The objects of the cells of loaded tables know their cells again (an XML load sets the
+		/// cell's object by reference, past the setter that tells the object its cell).
+		/// </summary>
+		private static void SetCellsOfLoadedObjects(RenderObject ro)
+		{
+			RenderTable table = ro as RenderTable;
+			if (table != null && table.Cells != null)
+			{
+				foreach (TableCell cell in table.Cells)
+				{
+					RenderObject cellObject = cell.RenderObject;
+					if (cellObject != null && cellObject.TableCellInt == null)
+						cellObject.TableCellInt = cell;
+				}
+			}
+			if (ro.HasChildren)
+			{
+				foreach (RenderObject child in ro.Children)
+					SetCellsOfLoadedObjects(child);
 			}
 		}
 

@@ -61,10 +61,9 @@ namespace C1.Tests
         [InlineData(C1DocumentFormatEnum.C1d)]
         [InlineData(C1DocumentFormatEnum.C1dx)]
         [InlineData(C1DocumentFormatEnum.C1db)]
-        public void LoadedTextDocumentGeneratesAgain(C1DocumentFormatEnum format)
+        public void LoadedDocumentGeneratesAgain(C1DocumentFormatEnum format)
         {
-            // (a loaded table does not generate yet: "The dimension RelLeft is not resolved")
-            TelviLor doc = MakeDocument(false);
+            TelviLor doc = MakeDocument(true);
             TelviLor loaded = SaveAndLoad(doc, format);
             loaded.Generate();
             Assert.Equal(doc.Pages.Count, loaded.Pages.Count);
