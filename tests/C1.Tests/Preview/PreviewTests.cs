@@ -119,21 +119,41 @@ namespace C1.Tests
             }
         }
 
+        // the pane's file actions save (without a message box: a failure throws) and open
+        // (a failure goes to the pane's Error event)
         [Fact]
         public void SavedDocumentOpensWithTheSamePages()
         {
-            string path = Path.Combine(Path.GetTempPath(), "preview-" + System.Guid.NewGuid().ToString("N") + ".c1d");
+            string path = Path.Combine(Path.GetTempPath(), "preview-" + System.Guid.NewGuid().ToString("N") + ".c1db");
             try
             {
-                using (var pane = MakePane(MakeDocument(2)))
-                    Assert.True(pane.FileSave(path, new C1.FenleVel.Export.C1dExportProvider()));
+                var actions = new FenleVelFileActions(MakeDocument(2), null);
+                Assert.True(actions.FileSave(path, new C1.FenleVel.Export.C1dbExportProvider(), false));
                 Assert.True(File.Exists(path));
                 using (var pane = new FenleVelPane())
                 {
+                    pane.Error += (s, e) => throw e.GetException();
                     Assert.True(pane.FileOpen(path));
                     Assert.Equal(2, pane.Pages.Count);
                     Assert.IsType<TelviLor>(pane.Document);
                 }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void ExportGoesThroughTheProviderOfTheFormat()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "preview-" + System.Guid.NewGuid().ToString("N") + ".rtf");
+            try
+            {
+                var actions = new FenleVelFileActions(MakeDocument(1), null);
+                Assert.True(actions.FileSave(path, new C1.FenleVel.Export.RtfExportProvider(), false));
+                Assert.StartsWith("{\\rtf", File.ReadAllText(path));
+                Assert.Contains("Paragraph 1", File.ReadAllText(path));
             }
             finally
             {
@@ -152,7 +172,9 @@ namespace C1.Tests
                 Assert.Contains("3", preview.ToolBars.Navigation.LblOfPages.Text);
                 Assert.Equal(3, preview.PreviewThumbnailView.Items.Count);
                 Assert.Equal(3, preview.PreviewOutlineView.Nodes.Count);
-                // an outline entry moves the pane to its page
+                // an outline entry moves the pane to its page (the outline's tab is not shown,
+                // so its window is made here)
+                Assert.NotEqual(System.IntPtr.Zero, preview.PreviewOutlineView.Handle);
                 preview.PreviewOutlineView.SelectedNode = preview.PreviewOutlineView.Nodes[2];
                 Assert.Equal(2, preview.PreviewPane.StartPageIdx);
             }
