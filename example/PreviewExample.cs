@@ -8,7 +8,7 @@ namespace Example
     // The print preview on a generated document: a few pages of text with an outline entry each.
     static class PreviewExample
     {
-        public static void AddControls(Form form)
+        public static void AddControls(Control parent)
         {
             var doc = new TelviLor();
             for (int i = 1; i <= 5; i++)
@@ -24,7 +24,7 @@ namespace Example
             doc.Generate();
 
             var preview = new C1PrintPreviewControl { Dock = DockStyle.Fill };
-            form.Controls.Add(preview);
+            parent.Controls.Add(preview);
             preview.Document = doc;
         }
     }

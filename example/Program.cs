@@ -72,8 +72,11 @@ namespace Example
             var split = new C1.Win.SplitContainer.C1SplitContainer { Dock = DockStyle.Fill };
             split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Folders", Dock = C1.Win.SplitContainer.PanelDockStyle.Left, SizeRatio = 30, Collapsible = true });
             split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Output", Dock = C1.Win.SplitContainer.PanelDockStyle.Bottom, SizeRatio = 35 });
-            split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Document" });
+            var document = new C1.Win.SplitContainer.C1SplitterPanel { Text = "Document" };
+            split.Panels.Add(document);
             form.Controls.Add(split);
+            // the document panel shows a generated document in the print preview
+            PreviewExample.AddControls(document);
         }
     }
 }
