@@ -199,9 +199,9 @@ namespace C1.FenleVel
 			writer.WriteRefProp(c_pidKeepTogether, _keepTogether);
 			writer.WriteIntProp(c_pidBordersSplitVertMode, (int)_bordersSplitVertMode);
 			writer.WriteIntProp(c_pidBordersSplitHorzMode, (int)_bordersSplitHorzMode);
-			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeBefore, _layoutChangeBefore, false, false);
-			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeAfter, _layoutChangeAfter, false, false);
-			writer.WriteObjectPropIfNotNull(c_pidPageNumberingChange, _pageNumberingChange, false, false);
+			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeBefore, _layoutChangeBefore, false, true);
+			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeAfter, _layoutChangeAfter, false, true);
+			writer.WriteObjectPropIfNotNull(c_pidPageNumberingChange, _pageNumberingChange, false, true);
 			writer.WriteStylePropIfNotEmpty(c_pidStyle, _style);
 			writer.WriteObjectPropIfNotNull(c_pidHyperlink, _hyperlink, false, false);
 			if (_anchors != null && _anchors.Count > 0)
