@@ -1,0 +1,59 @@
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using C1.FenleVel;
+using Xunit;
+
+namespace C1.Tests
+{
+	public class DocumentFilesTests
+	{
+		[Theory]
+		[InlineData("c1d")]
+		[InlineData("c1dx")]
+		[InlineData("c1db")]
+		public void SavedDocumentLoadsBackWithItsPagesAndText(string ext)
+		{
+			var doc = DocumentExportTests.MakeDocument();
+			doc.PageLayout.PageHeader = new RenderText("Page [PageNo] of [PageCount]");
+			doc.Generate();
+			string path = Path.Combine(DocumentExportTests.TempDir(), "doc." + ext);
+			doc.Save(path);
+
+			var loaded = TelviLor.FromFile(path);
+			Assert.Equal(3, loaded.Pages.Count);
+			for (int i = 0; i < 3; i++)
+				Assert.Equal(DocumentGenerationTests.Lines(doc.Pages[i]), DocumentGenerationTests.Lines(loaded.Pages[i]));
+			Assert.Contains("B2", DocumentGenerationTests.Lines(loaded.Pages[0]));
+			Assert.Equal("Page 3 of 3", DocumentGenerationTests.Lines(loaded.Pages[2])[0]);
+		}
+
+		[Fact]
+		public void MultiDocumentCountsThePagesOfItsItemsAndRoundTrips()
+		{
+			var multi = new C1MultiDocument();
+			multi.Items.Add(DocumentExportTests.MakeDocument());
+			multi.Items.Add(DocumentExportTests.MakeDocument());
+			multi.Generate();
+			Assert.Equal(6, multi.PageCount);
+
+			string path = Path.Combine(DocumentExportTests.TempDir(), "multi.c1mdx");
+			multi.Save(path);
+			var loaded = new C1MultiDocument();
+			loaded.Load(path);
+			Assert.Equal(2, loaded.Items.Count);
+			Assert.Equal(6, loaded.PageCount);
+		}
+
+		[Fact]
+		public void PrintingSendsEveryPageToThePrinter()
+		{
+			var doc = DocumentExportTests.MakeDocument();
+			var pm = new C1PrintManager { Document = doc };
+			int pages = 0;
+			pm.AdjustPrintPage += (s, e) => pages++;
+			pm.Print(new PrinterSettings());
+			Assert.Equal(doc.Pages.Count, pages);
+		}
+	}
+}
