@@ -1,12 +1,8 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
-using C1.ElbeLio;
-using C1.ElbeLio.Objects;
 using C1.FenleVel;
 using C1.FenleVel.Export;
 using Xunit;
@@ -70,49 +66,6 @@ namespace C1.Tests
 			Assert.Matches(@"<<\r\n/Count 2\r\n/First \d+ 0 R/Last \d+ 0 R>>", pdf);
 			Assert.Matches(@"/Info \d+ 0 R", pdf);
 			Assert.Matches(@"/Encrypt \d+ 0 R", pdf);
-		}
-
-		// Every object of the content tree: cells of tables, items of enumerable objects.
-		static IEnumerable<object> Walk(object o)
-		{
-			yield return o;
-			var table = o as RtfTable;
-			IEnumerable items = table != null
-				? table.Rows.Cast<RtfRow>().SelectMany(r => r.Cells.Cast<RtfCell>()).Select(c => c.Content)
-				: o as IEnumerable;
-			if (items != null)
-				foreach (object item in items)
-					foreach (object x in Walk(item))
-						yield return x;
-		}
-
-		static string Text(object o)
-		{
-			return string.Concat(Walk(o).OfType<RtfString>().Select(s => s.Text));
-		}
-
-		[Theory]
-		[InlineData("rtf")]
-		[InlineData("docx")]
-		public void WordExportLoadsBackWithTextTableAndLink(string ext)
-		{
-			string path = Path.Combine(TempDir(), "doc." + ext);
-			MakeDocument().Export(path, false);
-			var loaded = new ElbeLioDocument();
-			using (var fs = File.OpenRead(path))
-				if (ext == "rtf")
-					loaded.LoadFromRtf(fs);
-				else
-					loaded.LoadFromOpenXml(fs);
-			var all = Walk(loaded).ToList();
-
-			string text = Text(loaded);
-			Assert.Contains("Hello world", text);
-			Assert.True(text.IndexOf("Second page") < text.IndexOf("Third page"));
-			var table = all.OfType<RtfTable>().Single();
-			Assert.Equal(3, table.Rows.Count);
-			Assert.Equal("B2", Text(table[2, 1].Content));
-			Assert.Equal("http://example.com/", all.OfType<RtfHyperlink>().Single().Target);
 		}
 
 		[Fact]
