@@ -532,9 +532,6 @@ namespace C1.FenleVel
             InitCreationGraphicsAfterDeserialization();
             CreateScriptEngine();
             FixReflowableFlag(serializer.FormatVersion);
-            if (_body.HasChildren)
-                foreach (RenderObject ro in _body.Children)
-                    ro.SetDocument(this);
         }
 
         string IC1SerializableObject.Text
