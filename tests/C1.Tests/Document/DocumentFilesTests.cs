@@ -8,16 +8,15 @@ namespace C1.Tests
 {
 	public class DocumentFilesTests
 	{
-		[Theory]
-		[InlineData("c1d")]
-		[InlineData("c1dx")]
-		[InlineData("c1db")]
-		public void SavedDocumentLoadsBackWithItsPagesAndText(string ext)
+		// the XML formats are checked in DocumentSerializationTests; the native one here with page
+		// breaks (layout changes written without their type could not be read back)
+		[Fact]
+		public void DocumentWithPageBreaksSavedAsC1dbLoadsBackWithItsPagesAndText()
 		{
 			var doc = DocumentExportTests.MakeDocument();
 			doc.PageLayout.PageHeader = new RenderText("Page [PageNo] of [PageCount]");
 			doc.Generate();
-			string path = Path.Combine(DocumentExportTests.TempDir(), "doc." + ext);
+			string path = Path.Combine(DocumentExportTests.TempDir(), "doc.c1db");
 			doc.Save(path);
 
 			var loaded = TelviLor.FromFile(path);

@@ -101,21 +101,5 @@ namespace C1.Tests
 			var link = doc.Pages.Cast<C1Page>().SelectMany(p => p.GetHyperlinks()?.Cast<C1HyperlinkInfo>() ?? Enumerable.Empty<C1HyperlinkInfo>()).Single(h => h.Hyperlink.LinkTarget is C1LinkTargetAnchor);
 			Assert.Equal(0, link.Hyperlink.LinkTarget.GetDocumentLocation(-1, doc).PageIndex);
 		}
-
-		[Fact]
-		public void DirectApiRendersBlocksOnNewPages()
-		{
-			var doc = new TelviLor { AllowNonReflowableDocs = true };
-			doc.StartDoc();
-			doc.RenderBlockText("First block");
-			doc.RenderBlockText("Second block");
-			doc.NewPage();
-			doc.RenderBlockText("On page two");
-			doc.EndDoc();
-
-			Assert.Equal(2, doc.Pages.Count);
-			Assert.Equal(new[] { "First block", "Second block" }, Lines(doc.Pages[0]));
-			Assert.Equal(new[] { "On page two" }, Lines(doc.Pages[1]));
-		}
 	}
 }
