@@ -210,7 +210,7 @@ namespace C1.FenleVel
 			// The layout changes are of several types, so their type is written.
 			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeBefore, _layoutChangeBefore, false, true);
 			writer.WriteObjectPropIfNotNull(c_pidLayoutChangeAfter, _layoutChangeAfter, false, true);
-			writer.WriteObjectPropIfNotNull(c_pidPageNumberingChange, _pageNumberingChange, false, false);
+			writer.WriteObjectPropIfNotNull(c_pidPageNumberingChange, _pageNumberingChange, false, true);
 			writer.WriteStylePropIfNotEmpty(c_pidStyle, _style);
 			writer.WriteObjectPropIfNotNull(c_pidHyperlink, _hyperlink, false, false);
 			writer.WriteListPropIfNotEmpty(c_pidAnchors, _anchors, ListSerializer.Instance, false);
