@@ -26,10 +26,13 @@ namespace C1.Framework
 			HitTestable = hitTestable;
 		}
 
-		/// <summary>The main child of the panel (for panels that wrap one element).</summary>
+		/// <summary>
+		/// The main child of the panel (for panels that wrap one element); a panel that wraps
+		/// none is its own content.
+		/// </summary>
 		internal virtual Element ContentElement
 		{
-			get { return _content; }
+			get { return _content ?? this; }
 			set
 			{
 				if (_content == value)
