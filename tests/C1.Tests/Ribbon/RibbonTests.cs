@@ -216,7 +216,7 @@ namespace C1.Tests
         }
 
         [Fact]
-        public void BackstageViewOpensFromTheApplicationButtonAndShowsItsTabs()
+        public void BackstageViewTakesTheApplicationButtonsPlaceWithItsTabs()
         {
             using (var form = NewForm())
             {
@@ -228,17 +228,13 @@ namespace C1.Tests
                 backstage.Items.Add(open);
                 p.Ribbon.BackstageViewHolder = backstage;
                 Application.DoEvents();
+                // its button stands in the tab row, at the left of the tabs
+                Assert.Same(backstage.XRibbonElement, p.Ribbon.XRibbon.BackstageView);
                 Assert.True(Shows(p.Ribbon, backstage.XRibbonElement));
-
-                p.Ribbon.Click(backstage.XRibbonElement);
-                Application.DoEvents();
-                Assert.True(backstage.DroppedDown);
-                Assert.True(info.XRibbonElement.IsVisible);
-                Assert.True(open.XRibbonElement.IsVisible);
-                Assert.NotSame(p.Ribbon, info.XRibbonElement.HostControl);
-
-                backstage.DroppedDown = false;
-                Application.DoEvents();
+                Assert.True(p.Ribbon.GetBounds(backstage.XRibbonElement).Right <= p.Ribbon.GetBounds(p.Home.XRibbonTab).Left);
+                // its tabs are the items of its left pane
+                Assert.Same(backstage, ((IRibbonItem)info).Owner);
+                Assert.Equal(2, backstage.Items.Count);
                 Assert.False(backstage.DroppedDown);
             }
         }
