@@ -47,12 +47,28 @@ namespace Example
 
         static void AddControls(Form form)
         {
+            // a ribbon at the top: a Home tab with a clipboard group, and a status bar at the bottom
+            var ribbon = new C1.Win.Ribbon.C1Ribbon();
+            var home = new C1.Win.Ribbon.RibbonTab("&Home");
+            var clipboard = new C1.Win.Ribbon.RibbonGroup("Clipboard");
+            clipboard.Items.Add(new C1.Win.Ribbon.RibbonButton("Paste"));
+            clipboard.Items.Add(new C1.Win.Ribbon.RibbonButton("Copy"));
+            clipboard.Items.Add(new C1.Win.Ribbon.RibbonToggleButton { Text = "Bold" });
+            home.Groups.Add(clipboard);
+            ribbon.Tabs.Add(home);
+            ribbon.Tabs.Add(new C1.Win.Ribbon.RibbonTab("&View"));
+            var status = new C1.Win.Ribbon.C1StatusBar();
+            status.LeftPaneItems.Add(new C1.Win.Ribbon.RibbonLabel("Ready"));
+            status.RightPaneItems.Add(new C1.Win.Ribbon.RibbonTrackBar { Minimum = 10, Maximum = 200, Value = 100 });
+
             // a split form: folders at the left, output at the bottom, the document fills the rest
             var split = new C1.Win.SplitContainer.C1SplitContainer { Dock = DockStyle.Fill };
             split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Folders", Dock = C1.Win.SplitContainer.PanelDockStyle.Left, SizeRatio = 30, Collapsible = true });
             split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Output", Dock = C1.Win.SplitContainer.PanelDockStyle.Bottom, SizeRatio = 35 });
             split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Document" });
             form.Controls.Add(split);
+            form.Controls.Add(ribbon);
+            form.Controls.Add(status);
         }
     }
 }
