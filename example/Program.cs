@@ -12,6 +12,7 @@ namespace Example
         static int Main(string[] args)
         {
             Application.EnableVisualStyles();
+            MakeDocument();
             var form = new Form { Text = "C1 example", ClientSize = new Size(640, 480) };
             try
             {
@@ -45,6 +46,26 @@ namespace Example
             return 0;
         }
 
+        // a document built with the document engine, saved and exported
+        static void MakeDocument()
+        {
+            var doc = new C1.FenleVel.TelviLor();
+            doc.Body.Children.Add(new C1.FenleVel.RenderText("Quarterly report"));
+            var table = new C1.FenleVel.RenderTable();
+            string[] rows = { "North", "South", "East", "West" };
+            for (int i = 0; i < rows.Length; i++)
+            {
+                table.Cells[i, 0].Text = rows[i];
+                table.Cells[i, 1].Text = ((i + 1) * 1250).ToString();
+            }
+            doc.Body.Children.Add(table);
+            doc.Generate();
+            doc.Save("example.c1d");
+            doc.Export("example.htm", false);
+            doc.Export("example.pdf", false);
+            Console.WriteLine("Document: " + doc.Pages.Count + " page(s), saved as example.c1d, exported as example.htm and example.pdf");
+        }
+
         static void AddControls(Form form)
         {
             // a ribbon at the top: a Home tab with a clipboard group, and a status bar at the bottom
@@ -65,8 +86,11 @@ namespace Example
             var split = new C1.Win.SplitContainer.C1SplitContainer { Dock = DockStyle.Fill };
             split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Folders", Dock = C1.Win.SplitContainer.PanelDockStyle.Left, SizeRatio = 30, Collapsible = true });
             split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Output", Dock = C1.Win.SplitContainer.PanelDockStyle.Bottom, SizeRatio = 35 });
-            split.Panels.Add(new C1.Win.SplitContainer.C1SplitterPanel { Text = "Document" });
+            var document = new C1.Win.SplitContainer.C1SplitterPanel { Text = "Document" };
+            split.Panels.Add(document);
             form.Controls.Add(split);
+            // the document panel shows a generated document in the print preview
+            PreviewExample.AddControls(document);
             form.Controls.Add(ribbon);
             form.Controls.Add(status);
         }

@@ -906,7 +906,7 @@ namespace C1.FenleVel
             }
         }
         /// <summary>
-        /// Up and Down count as vertical. Every other direction is treated as horizontal.
+        /// Bottom-to-top and top-to-bottom count as vertical. Every other direction is treated as horizontal.
         /// </summary>
         internal bool IsVertical
         {

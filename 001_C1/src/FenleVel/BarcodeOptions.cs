@@ -1,4 +1,4 @@
-using C1.FenleVel.Localization.Strings;
+using static C1.FenleVel.Localization.Strings;
 using System;
 using System.ComponentModel;
 using System.Text;
@@ -27,7 +27,7 @@ namespace C1.FenleVel
     /// <summary>
     /// Represents barcode size and rendering options.
     /// </summary>
-    [C1ClassSerialization(isTypeAttributeNecessary: true)]
+    [C1ClassSerialization(false)]
     public class BarcodeSizeOptions : BarCodeOptionsBase
     {
         /// <summary>

@@ -12,16 +12,12 @@ using System.Windows.Forms;
 using System.Runtime.Versioning;
 using System.ComponentModel;
 
-using C1.FenleVel.Debug;
 using C1.FenleVel.Design;
-using C1.FenleVel.Exporters.Pdf;
 using C1.FenleVel.Scripting;
 using C1.Util;
-using C1.Util.Localization;
 using C1.Util.Licensing;
 using C1.Util.Win;
 using C1.Win.BarCode;
-using C1.RichText;
 using Win32 = C1.Util.Win.Win32;
 
 namespace C1.FenleVel
@@ -340,6 +336,27 @@ namespace C1.FenleVel
 					stream.Dispose();
 					return null;
 				}
+			}
+		}
+
+		/// <summary>
+		/// Reads a metafile from the data written by <see cref="WriteMetafileToMemory"/>.
+		/// Returns null if the data is empty or holds no metafile.
+		/// </summary>
+		public static Metafile ReadMetafileFromMemory(byte[] data)
+		{
+			if (data == null || data.Length == 0)
+				return null;
+			// the stream stays open for as long as the metafile lives
+			MemoryStream stream = new MemoryStream(data);
+			try
+			{
+				return new Metafile(stream);
+			}
+			catch
+			{
+				stream.Dispose();
+				return null;
 			}
 		}
 

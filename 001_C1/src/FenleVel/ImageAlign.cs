@@ -8,8 +8,23 @@ namespace C1.FenleVel
 	/// Lets shared code test and reset each image-align setting one by one. ImageAlign always
 	/// reports every setting as present.
 	/// </summary>
-	internal interface IImageAlign
+	public interface IImageAlign
 	{
+		ImageAlignHorzEnum AlignHorz { get; set; }
+		ImageAlignVertEnum AlignVert { get; set; }
+		bool KeepAspectRatio { get; set; }
+		bool StretchHorz { get; set; }
+		bool StretchVert { get; set; }
+		bool TileHorz { get; set; }
+		bool TileVert { get; set; }
+		string AlignHorzExpr { get; set; }
+		string AlignVertExpr { get; set; }
+		string KeepAspectRatioExpr { get; set; }
+		string StretchHorzExpr { get; set; }
+		string StretchVertExpr { get; set; }
+		string TileHorzExpr { get; set; }
+		string TileVertExpr { get; set; }
+
 		void ResetAll();
 
 		void ResetAlignHorz();

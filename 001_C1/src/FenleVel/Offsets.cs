@@ -6,8 +6,17 @@ namespace C1.FenleVel
 	/// Lets shared code test and reset each side one by one. Offsets always reports every side as
 	/// present.
 	/// </summary>
-	internal interface IOffsets
+	public interface IOffsets
 	{
+		Unit Left { get; set; }
+		Unit Top { get; set; }
+		Unit Right { get; set; }
+		Unit Bottom { get; set; }
+		string LeftExpr { get; set; }
+		string TopExpr { get; set; }
+		string RightExpr { get; set; }
+		string BottomExpr { get; set; }
+
 		void ResetAll();
 
 		void ResetLeft();

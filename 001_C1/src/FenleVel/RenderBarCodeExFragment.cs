@@ -1,5 +1,4 @@
 using C1.FenleVel.BarCode;
-using C1.FenleVel.Interop;
 using C1.FenleVel.Scripting;
 using C1.FenleVel.Util;
 using C1.Win.Interop;
@@ -50,7 +49,8 @@ namespace C1.FenleVel
             using BarcodeExRendererOwner barcodeExRendererOwner = new BarcodeExRendererOwner(this.RenderObject, this);
             using GraphicsUtils.ClipRec clipRec = new GraphicsUtils.ClipRec(graphics, drawParams.ContentClip);
             BarcodeExRenderer barcodeExRenderer = new BarcodeExRenderer(barcodeExRendererOwner, graphics);
-            barcodeExRenderer.Draw(drawParams.DrawInnerPx,
+            Rectangle innerPx = drawParams.DrawInnerPx;
+            barcodeExRenderer.Draw(new Rect(innerPx.X, innerPx.Y, innerPx.Width, innerPx.Height),
                 barcodeExRendererOwner.Text,
                 BarCodeUtils.ImageAlignHorzToBarcodeAlign((ImageAlignHorzEnum)this.RenderObject.Style.GetPropValue((int)StylePropEnum.ImageAlignHorz, this)),
                 BarCodeUtils.ImageAlignVertToBarcodeAlign((ImageAlignVertEnum)this.RenderObject.Style.GetPropValue((int)StylePropEnum.ImageAlignVert, this))

@@ -5,9 +5,10 @@ namespace C1.FenleVel
     using System.Drawing;
     using System.Windows.Forms;
     using C1.FenleVel.Localization;
+    using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
+    using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
     using C1.FenleVel.NativeSerialization;
     using C1.FenleVel.Scripting;
-    using C1.Util.Win.Win32;
 
     /// <summary>
     /// Represents a visual button rendered on the generated document. The button can post back to server

@@ -1,11 +1,12 @@
 using System;
+using TorveRexAcrofieldType = C1.TorveRex.TorveRexAcrofieldType;
+using TorveRexAcrofieldFlags = C1.TorveRex.TorveRexAcrofieldFlags;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Design;
 using C1.FenleVel.Scripting;
-using C1.Util.Win.Win32;
 
 namespace C1.FenleVel
 {

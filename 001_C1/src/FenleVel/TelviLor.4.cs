@@ -8,7 +8,6 @@ using C1.FenleVel;
 using C1.FenleVel.Localization;
 using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Serialization;
-using C1.FenleVel.Internal;
 using C1.FenleVel.Forms;
 using C1.FenleVel.Scripting;
 using C1.BarCode;
@@ -317,8 +316,8 @@ namespace C1.FenleVel
             PageLayout.Overlay = overlay;
 
             RenderParagraph p = new RenderParagraph();
-            p.X = new Unit(0);
-            p.Y = new Unit(0);
+            p.X = new Unit(0, UnitTypeEnum.Default);
+            p.Y = new Unit(0, UnitTypeEnum.Default);
             p.Width = new Unit("100%parent");
             p.Height = new Unit("100%parent");
 
@@ -545,7 +544,7 @@ namespace C1.FenleVel
             switch (_scriptingOptions.Language)
             {
                 case ScriptLanguageEnum.CSharp:
-                case ScriptLanguageEnum.VisualBasic:
+                case ScriptLanguageEnum.VB:
                     _scriptEngine = new NetScriptEngine();
                     break;
                 default:
@@ -611,13 +610,13 @@ namespace C1.FenleVel
                         // height.
                         if (landscape)
                         {
-                            _printerPaperWidth = GetLengthAbsValue(paper.Height.AsUnit, Style, this);
-                            _printerPaperHeight = GetLengthAbsValue(paper.Width.AsUnit, Style, this);
+                            _printerPaperWidth = GetLengthAbsValue((LengthAbs)paper.Height.AsUnit, Style, this);
+                            _printerPaperHeight = GetLengthAbsValue((LengthAbs)paper.Width.AsUnit, Style, this);
                         }
                         else
                         {
-                            _printerPaperWidth = GetLengthAbsValue(paper.Width.AsUnit, Style, this);
-                            _printerPaperHeight = GetLengthAbsValue(paper.Height.AsUnit, Style, this);
+                            _printerPaperWidth = GetLengthAbsValue((LengthAbs)paper.Width.AsUnit, Style, this);
+                            _printerPaperHeight = GetLengthAbsValue((LengthAbs)paper.Height.AsUnit, Style, this);
                         }
                     }
                     return;
@@ -654,13 +653,13 @@ namespace C1.FenleVel
                         C1PageSettings.Paper paper = C1PageSettings.PaperByKind(printerPaperSize.Kind);
                         if (ps.DefaultPageSettings.Landscape)
                         {
-                            _printerPaperWidth = GetLengthAbsValue(paper.Height.AsUnit, Style, this);
-                            _printerPaperHeight = GetLengthAbsValue(paper.Width.AsUnit, Style, this);
+                            _printerPaperWidth = GetLengthAbsValue((LengthAbs)paper.Height.AsUnit, Style, this);
+                            _printerPaperHeight = GetLengthAbsValue((LengthAbs)paper.Width.AsUnit, Style, this);
                         }
                         else
                         {
-                            _printerPaperWidth = GetLengthAbsValue(paper.Width.AsUnit, Style, this);
-                            _printerPaperHeight = GetLengthAbsValue(paper.Height.AsUnit, Style, this);
+                            _printerPaperWidth = GetLengthAbsValue((LengthAbs)paper.Width.AsUnit, Style, this);
+                            _printerPaperHeight = GetLengthAbsValue((LengthAbs)paper.Height.AsUnit, Style, this);
                         }
                     }
                     return;

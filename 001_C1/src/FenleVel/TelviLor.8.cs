@@ -528,6 +528,7 @@ namespace C1.FenleVel
         /// </summary>
         void IC1SerializableObject.AfterDeserialization(SerializerBase serializer)
         {
+            SetDocumentOfLoadedObjects();
             InitCreationGraphicsAfterDeserialization();
             CreateScriptEngine();
             FixReflowableFlag(serializer.FormatVersion);
@@ -764,18 +765,6 @@ namespace C1.FenleVel
             {
                 Length = length;
                 FontSubSet = fontSubSet;
-            }
-        }
-
-        private class FontSubSetInfo
-        {
-            public FontSubSet FontSubSet;
-            public int PanoseIndex;
-
-            public FontSubSetInfo(FontSubSet fontSubSet, int panoseIndex)
-            {
-                FontSubSet = fontSubSet;
-                PanoseIndex = panoseIndex;
             }
         }
 
