@@ -38,7 +38,8 @@ namespace C1.FenleVel
 
 		#region Fields
 
-		[C1ParentReference]
+		// not the parent reference of the XML serializer (a type has one, _owner); the document
+		// is given to the objects when they are added to it or loaded with it
 		private TelviLor _document;
 
 		[C1ParentReference]
@@ -104,8 +105,7 @@ namespace C1.FenleVel
 		[C1TypeSerialization(C1TypeSerializationEnum.Content)]
 		private C1AnchorCollection _anchors;
 
-		[XmlElement("DataBinding")]
-		[C1TypeSerialization(C1TypeSerializationEnum.Content)]
+		[XmlElement("DataBinding"), C1ReferenceDest, C1TypeSerialization(C1TypeSerializationEnum.None)]
 		private C1DataBinding _dataBinding;
 
 		[C1CollectionSerialization(false, true)]
@@ -225,6 +225,8 @@ namespace C1.FenleVel
 			_owner = reader.Serializer.ParentObject;
 			if (_owner is RenderObjectCollection && ((RenderObjectCollection)_owner).Owner is RenderObject)
 				_document = ((RenderObject)((RenderObjectCollection)_owner).Owner).Document;
+			else if (_owner is RenderObjectCollection && ((RenderObjectCollection)_owner).Owner is DocumentBody)
+				_document = ((DocumentBody)((RenderObjectCollection)_owner).Owner).Document;
 			while (reader.ReadProp())
 				NS_DeserializeProp(reader);
 		}
@@ -1595,7 +1597,7 @@ namespace C1.FenleVel
 			if (ro._dataBinding != null && ro._dataBinding.Defined)
 				return ro._dataBinding;
 			RenderObject parent = ro.Parent;
-			return parent == null ? null : parent.GetActiveDataBinding();
+			return parent == null ? null : parent.GetDataBindingForChild(ro);
 		}
 
 		TelviLor IDataBindingOwner.GetDocument()
@@ -1885,9 +1887,13 @@ namespace C1.FenleVel
 		{
 			if (_fragments != null)
 			{
-				// a copy: detaching removes the fragment from _fragments
-				foreach (RenderFragment rf in new System.Collections.ArrayList(_fragments))
-					rf.DetachFromRenderObject();
+				// Detaching removes each fragment (and its children's) from the fragments of
+				// their objects, so the list is walked from its end.
+				for (int i = _fragments.Count - 1; i >= 0; i--)
+				{
+					if (i < _fragments.Count)
+						_fragments[i].DetachFromRenderObject();
+				}
 				_fragments.Clear();
 			}
 			_mainFragment = null;
