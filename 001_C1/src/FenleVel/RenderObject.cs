@@ -179,6 +179,7 @@ namespace C1.FenleVel
 		private const int c_pidBordersSplitVertMode = 27;
 		private const int c_pidBordersSplitHorzMode = 28;
 		private const int c_pidFragments = 29;
+		private const int c_pidCopies = 30;
 
 		internal virtual void NS_Serialize(C1WriterBase writer)
 		{
@@ -214,6 +215,8 @@ namespace C1.FenleVel
 			writer.WriteObjectPropIfNotNull(c_pidCalculatedValues, _calculatedValues, false, false);
 			writer.WriteRefProp(c_pidOriginal, _original);
 			writer.WriteListPropIfNotEmpty(c_pidFragments, _fragments, OwnedCollectionBaseSerializer.Instance, false);
+			// The data binding copies beside this object: the fragments of a generated document refer to them.
+			writer.WriteListPropIfNotEmpty(c_pidCopies, _copies, ListSerializer.Instance);
 		}
 
 		internal virtual void NS_Deserialize(C1ReaderBase reader)
@@ -319,6 +322,16 @@ namespace C1.FenleVel
 					break;
 				case c_pidFragments:
 					_fragments = (RenderFragmentCollection)reader.ReadObject(Fragments, OwnedCollectionBaseSerializer.Instance, typeof(RenderFragmentCollection));
+					break;
+				case c_pidCopies:
+					_copies = (RenderObjectList)reader.ReadObject(_copies, ListSerializer.Instance, typeof(RenderObjectList));
+					// a copy has the owner of its template without being in it (see AddCopy)
+					foreach (RenderObject copy in _copies)
+					{
+						copy._owner = _owner;
+						copy._tableCell = _tableCell;
+						copy._document = _document;
+					}
 					break;
 			}
 		}
