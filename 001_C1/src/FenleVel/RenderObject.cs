@@ -226,8 +226,6 @@ namespace C1.FenleVel
 			_owner = reader.Serializer.ParentObject;
 			if (_owner is RenderObjectCollection && ((RenderObjectCollection)_owner).Owner is RenderObject)
 				_document = ((RenderObject)((RenderObjectCollection)_owner).Owner).Document;
-			else if (_owner is RenderObjectCollection && ((RenderObjectCollection)_owner).Owner is DocumentBody)
-				_document = ((DocumentBody)((RenderObjectCollection)_owner).Owner).Document;
 			while (reader.ReadProp())
 				NS_DeserializeProp(reader);
 		}
@@ -608,7 +606,11 @@ namespace C1.FenleVel
 				if (_document != null)
 					return _document;
 				RenderObject parent = Parent;
-				return parent == null ? null : parent.Document;
+				if (parent != null)
+					return parent.Document;
+				// a top-level object read from a file was added to the body without its events
+				RenderObjectCollection owner = _owner as RenderObjectCollection;
+				return owner != null && owner.Owner is DocumentBody ? ((DocumentBody)owner.Owner).Document : null;
 			}
 		}
 
@@ -1521,6 +1523,7 @@ namespace C1.FenleVel
 					{
 						if (Document.Cancel)
 							break;
+						DataBinding.ResetGroupAggregates();
 						OutlineNode outline = DataBinding.GenerateOutline(parentOutline);
 						AddCopy(CreateDataBindingCopy(outline ?? parentOutline), copiesParent, cell);
 					}

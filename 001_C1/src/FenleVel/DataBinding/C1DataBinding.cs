@@ -403,6 +403,17 @@ namespace C1.FenleVel.DataBinding
 		#endregion
 
 		/// <summary>
+		/// Group-running aggregates of this binding, or of one nested in it, start again for the
+		/// next group (as a table does for each group of its rows or columns).
+		/// </summary>
+		internal void ResetGroupAggregates()
+		{
+			foreach (Aggregate aggregate in Document.DataSchema.Aggregates)
+				if (aggregate.Running == RunningEnum.Group && (aggregate.DataBinding == this || IsParentFor(aggregate.DataBinding)))
+					aggregate.ResetValue();
+		}
+
+		/// <summary>
 		/// Returns whether the given <see cref="C1DataBinding"/> is nested inside this <see cref="C1DataBinding"/>.
 		/// </summary>
 		/// <param name="dataBinding">Data binding to check.</param>
