@@ -1,0 +1,181 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Odbc;
+using System.IO;
+using C1.FenleVel;
+using C1.FenleVel.DataBinding;
+using C1.FenleVel.Scripting;
+using Xunit;
+
+namespace C1.Tests
+{
+    // Data binding and scripting of the document engine: objects bound to a source repeat per
+    // record, text expressions are compiled by the scripting engine (Roslyn on Mono).
+    public class DataBindingTests
+    {
+        public class Item
+        {
+            public string Name { get; set; }
+            public string Cat { get; set; }
+            public int Qty { get; set; }
+        }
+
+        private static List<Item> Items()
+        {
+            return new List<Item>
+            {
+                new Item { Name = "b", Cat = "x", Qty = 2 },
+                new Item { Name = "a", Cat = "y", Qty = 1 },
+                new Item { Name = "c", Cat = "x", Qty = 3 },
+            };
+        }
+
+        private static TelviLor NewDocument()
+        {
+            var doc = new TelviLor();
+            doc.AddWarningsWhenErrorInScript = true;
+            return doc;
+        }
+
+        // The texts of the generated pages, then the warnings.
+        private static string Output(TelviLor doc)
+        {
+            var list = new List<string>();
+            foreach (C1Page p in doc.Pages)
+                Collect(p.Fragments, list);
+            foreach (Warning w in doc.Warnings)
+                list.Add("W:" + w.Description);
+            return string.Join("|", list);
+        }
+
+        private static void Collect(RenderFragmentCollection fragments, List<string> list)
+        {
+            foreach (RenderFragment f in fragments)
+            {
+                var t = f as RenderTextFragmentBase;
+                if (t != null)
+                    using (var c1Text = t.BuildC1Text(false))
+                        list.Add(c1Text.Text);
+                if (f.HasChildren)
+                    Collect(f.Children, list);
+            }
+        }
+
+        [Fact]
+        public void AreaBoundToListRepeatsPerSortedRecordWithDocumentSum()
+        {
+            var doc = NewDocument();
+            var area = new RenderArea();
+            area.DataBinding.DataSource = Items();
+            area.DataBinding.Sorting.Expressions.Add("Fields!Name.Value");
+            area.Children.Add(new RenderText("[Fields!Name.Value]=[Fields!Qty.Value]"));
+            doc.Body.Children.Add(area);
+            doc.DataSchema.Aggregates.Add(new Aggregate("Total", "Fields!Qty.Value", area.DataBinding, RunningEnum.Document, AggregateFuncEnum.Sum));
+            doc.Body.Children.Add(new RenderText("Total [Aggregates!Total.Value]"));
+            doc.Generate();
+            Assert.Equal("a=1|b=2|c=3|Total 6", Output(doc));
+        }
+
+        [Fact]
+        public void GroupsOfABindingSourceHaveTheirOwnGroupAggregates()
+        {
+            var doc = NewDocument();
+            var bs = new System.Windows.Forms.BindingSource();
+            bs.DataSource = Items();
+            var group = new RenderArea();
+            group.DataBinding.DataSource = bs;
+            group.DataBinding.Grouping.Expressions.Add("Fields!Cat.Value");
+            group.DataBinding.Sorting.Expressions.Add("Fields!Cat.Value");
+            group.Children.Add(new RenderText("G:[Fields!Cat.Value]"));
+            var detail = new RenderArea();
+            detail.DataBinding.DataSource = bs;
+            detail.Children.Add(new RenderText("[Fields!Name.Value]"));
+            group.Children.Add(detail);
+            doc.DataSchema.Aggregates.Add(new Aggregate("Sum", "Fields!Qty.Value", group.DataBinding, RunningEnum.Group, AggregateFuncEnum.Sum));
+            doc.DataSchema.Aggregates.Add(new Aggregate("Count", "Fields!Qty.Value", group.DataBinding, RunningEnum.Group, AggregateFuncEnum.Count));
+            doc.DataSchema.Aggregates.Add(new Aggregate("Avg", "Fields!Qty.Value", group.DataBinding, RunningEnum.Document, AggregateFuncEnum.Average));
+            group.Children.Add(new RenderText("S:[Aggregates!Sum.Value] N:[Aggregates!Count.Value] A:[Aggregates!Avg.Value]"));
+            doc.Body.Children.Add(group);
+            doc.Generate();
+            // equal sort keys come out last-read first (the sorted insert places a tie before)
+            Assert.Equal("G:x|c|b|S:5 N:2 A:2|G:y|a|S:1 N:1 A:2", Output(doc));
+        }
+
+        [Fact]
+        public void TableRowsBoundToDataTableAreFiltered()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("Name", typeof(string));
+            dt.Columns.Add("Qty", typeof(int));
+            foreach (var i in Items())
+                dt.Rows.Add(i.Name, i.Qty);
+            var doc = NewDocument();
+            var table = new RenderTable();
+            table.Cells[0, 0].Text = "[Fields!Name.Value]";
+            table.Cells[0, 1].Text = "[Fields!Qty.Value]";
+            var rows = table.RowGroups[0, 1];
+            rows.DataBinding.DataSource = dt;
+            rows.DataBinding.Filters.Add("Fields!Qty.Value > 1");
+            doc.Body.Children.Add(table);
+            doc.Generate();
+            Assert.Equal("b|2|c|3", Output(doc));
+        }
+
+        // Needs unixODBC and the SQLite3 ODBC driver (Debian: unixodbc, libsqliteodbc).
+        [Fact]
+        public void OdbcQueryPassesItsParameter()
+        {
+            string db = Path.Combine(Path.GetTempPath(), "c1tests_odbc.db");
+            File.Delete(db);
+            string connect = "Driver=SQLite3;Database=" + db;
+            using (var c = new OdbcConnection(connect))
+            {
+                c.Open();
+                var cmd = c.CreateCommand();
+                cmd.CommandText = "create table P(Name text, Qty int); insert into P values('a',1); insert into P values('b',2); insert into P values('c',3);";
+                cmd.ExecuteNonQuery();
+            }
+            var doc = NewDocument();
+            var source = new DataSource(DataProviderEnum.ODBC, connect);
+            doc.DataSchema.DataSources.Add(source);
+            var ds = new C1.FenleVel.DataBinding.DataSet(source, "select Name, Qty from P where Qty > ?");
+            ds.Query.Parameters.Add(new QueryParameter("qty", 1));
+            doc.DataSchema.DataSets.Add(ds);
+            var area = new RenderArea();
+            area.DataBinding.DataSource = ds;
+            area.Children.Add(new RenderText("[Fields!Name.Value]"));
+            doc.Body.Children.Add(area);
+            doc.Generate();
+            Assert.Equal("b|c", Output(doc));
+        }
+
+        [Theory]
+        [InlineData(ScriptLanguageEnum.VB, "[1 + 2] [IIf(PageNo = 1, \"one\", \"other\")]")]
+        [InlineData(ScriptLanguageEnum.CSharp, "[1 + 2] [PageNo == 1 ? \"one\" : \"other\"]")]
+        public void TextExpressionsAreCompiledInTheDocumentLanguage(ScriptLanguageEnum language, string text)
+        {
+            var doc = NewDocument();
+            doc.ScriptingOptions.Language = language;
+            doc.Body.Children.Add(new RenderText(text));
+            doc.Generate();
+            Assert.Equal("3 one", Output(doc));
+        }
+
+        [Fact]
+        public void BoundDocumentLoadsFromC1dbWithItsCopies()
+        {
+            var doc = NewDocument();
+            var area = new RenderArea();
+            area.DataBinding.DataSource = Items();
+            area.Children.Add(new RenderText("[Fields!Name.Value]"));
+            doc.Body.Children.Add(area);
+            doc.Generate();
+            var ms = new MemoryStream();
+            doc.Save(ms, C1DocumentFormatEnum.C1db);
+            ms.Position = 0;
+            var loaded = new TelviLor();
+            loaded.Load(ms, C1DocumentFormatEnum.C1db);
+            Assert.Equal("b|a|c", Output(loaded));
+        }
+    }
+}
