@@ -123,8 +123,23 @@ namespace C1.FenleVel
 		[XmlAttribute("FragmentResolvedScript")]
 		private string _fragmentResolvedScript;
 
-		[XmlElement("CalculatedValues")]
+		// Written to XML by the classes that have calculated values (CVText...), with the flags
+		// below, as ParagraphObject does.
 		private CalculatedValuesHashtable _calculatedValues;
+
+		[XmlAttribute("DataBindingDependedFlags")]
+		private decimal DataBindingDependedFlags
+		{
+			get { return HasCalculatedValues ? CalculatedValues.GetDataDependentFlags() : 0; }
+			set { CalculatedValues.SetDataDependentFlags(value); }
+		}
+
+		[Obfuscation(Exclude = true)]
+		[SmartAssembly.Attributes.DoNotObfuscate]
+		private bool ShouldSerializeDataBindingDependedFlags()
+		{
+			return DataBindingDependedFlags != 0;
+		}
 
 		// Copies of this object made by data binding, and the template of a copy.
 		[C1Reference]

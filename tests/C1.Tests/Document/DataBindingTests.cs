@@ -161,8 +161,11 @@ namespace C1.Tests
             Assert.Equal("3 one", Output(doc));
         }
 
-        [Fact]
-        public void BoundDocumentLoadsFromC1dbWithItsCopies()
+        [Theory]
+        [InlineData(C1DocumentFormatEnum.C1d)]
+        [InlineData(C1DocumentFormatEnum.C1dx)]
+        [InlineData(C1DocumentFormatEnum.C1db)]
+        public void BoundDocumentLoadsWithItsCopiesAndTheirTexts(C1DocumentFormatEnum format)
         {
             var doc = NewDocument();
             var area = new RenderArea();
@@ -171,10 +174,10 @@ namespace C1.Tests
             doc.Body.Children.Add(area);
             doc.Generate();
             var ms = new MemoryStream();
-            doc.Save(ms, C1DocumentFormatEnum.C1db);
+            doc.Save(ms, format);
             ms.Position = 0;
             var loaded = new TelviLor();
-            loaded.Load(ms, C1DocumentFormatEnum.C1db);
+            loaded.Load(ms, format);
             Assert.Equal("b|a|c", Output(loaded));
         }
     }
