@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Odbc;
@@ -121,24 +122,24 @@ namespace C1.Tests
             Assert.Equal("b|2|c|3", Output(doc));
         }
 
-        // Needs unixODBC and the SQLite3 ODBC driver (Debian: unixodbc, libsqliteodbc).
+        // Runs against the PostgreSQL server that .ci/run starts (unixODBC and its PostgreSQL
+        // driver); C1_TEST_ODBC may point the test at another ODBC data source.
         [Fact]
         public void OdbcQueryPassesItsParameter()
         {
-            string db = Path.Combine(Path.GetTempPath(), "c1tests_odbc.db");
-            File.Delete(db);
-            string connect = "Driver=SQLite3;Database=" + db;
+            string connect = Environment.GetEnvironmentVariable("C1_TEST_ODBC")
+                ?? "Driver={PostgreSQL Unicode};Server=localhost;Port=5432;Database=c1test;Uid=c1test;Pwd=c1test;";
             using (var c = new OdbcConnection(connect))
             {
                 c.Open();
                 var cmd = c.CreateCommand();
-                cmd.CommandText = "create table P(Name text, Qty int); insert into P values('a',1); insert into P values('b',2); insert into P values('c',3);";
+                cmd.CommandText = "drop table if exists \"P\"; create table \"P\"(\"Name\" text, \"Qty\" int); insert into \"P\" values('a',1), ('b',2), ('c',3);";
                 cmd.ExecuteNonQuery();
             }
             var doc = NewDocument();
             var source = new DataSource(DataProviderEnum.ODBC, connect);
             doc.DataSchema.DataSources.Add(source);
-            var ds = new C1.FenleVel.DataBinding.DataSet(source, "select Name, Qty from P where Qty > ?");
+            var ds = new C1.FenleVel.DataBinding.DataSet(source, "select \"Name\", \"Qty\" from \"P\" where \"Qty\" > ?");
             ds.Query.Parameters.Add(new QueryParameter("qty", 1));
             doc.DataSchema.DataSets.Add(ds);
             var area = new RenderArea();
