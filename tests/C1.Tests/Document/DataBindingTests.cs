@@ -162,6 +162,15 @@ namespace C1.Tests
             Assert.Equal("3 one", Output(doc));
         }
 
+        [Fact]
+        public void ScriptErrorBecomesAWarningNotAnException()
+        {
+            var doc = NewDocument();
+            doc.Body.Children.Add(new RenderText("[NoSuchName + 1]"));
+            doc.Generate();
+            Assert.Contains("|W:", "|" + Output(doc));
+        }
+
         [Theory]
         [InlineData(C1DocumentFormatEnum.C1d)]
         [InlineData(C1DocumentFormatEnum.C1dx)]
