@@ -262,7 +262,7 @@ namespace C1.Win.FenleVel
                 return;
             }
 
-            using (new FenleVelPane.BusySection(_pane))
+            using (_pane.Busy ? null : new FenleVelPane.BusySection(_pane))
             {
                 try
                 {

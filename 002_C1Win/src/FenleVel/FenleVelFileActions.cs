@@ -292,7 +292,7 @@ namespace C1.Win.FenleVel
 			// if needed and no file name specified get provider by the file name extension
 			if (exportProvider == null && !string.IsNullOrEmpty(fileName))
 			{
-				string ext = Path.GetExtension(fileName).ToLower();
+				string ext = Path.GetExtension(fileName).TrimStart('.').ToLower();
 				foreach (ExportProvider prov in list)
 				{
 					if (prov.DefaultExtension.ToLower() == ext)

@@ -119,23 +119,41 @@ namespace C1.Tests
             }
         }
 
-        // the pane's file actions save (without a message box: a failure throws) and open
-        // (a failure goes to the pane's Error event)
-        [Fact(Skip = "001: a .c1d saved here opens as a document without pages (TelviLor.Load/Reflow); a .c1db does not load (Invalid stream format)")]
-        public void SavedDocumentOpensWithTheSamePages()
+        // the pane's file actions save (the provider comes from the file's extension) and open;
+        // a document opened while the pane is busy with the open is shown from the pane's timer,
+        // so the messages are pumped until it is there
+        [Theory]
+        [InlineData(".c1d")]
+        [InlineData(".c1db")]
+        public void SavedDocumentOpensWithTheSamePages(string extension)
         {
-            string path = Path.Combine(Path.GetTempPath(), "preview-" + System.Guid.NewGuid().ToString("N") + ".c1d");
+            string path = Path.Combine(Path.GetTempPath(), "preview-" + System.Guid.NewGuid().ToString("N") + extension);
             try
             {
-                var actions = new FenleVelFileActions(MakeDocument(2), null);
-                Assert.True(actions.FileSave(path, new C1.FenleVel.Export.C1dExportProvider(), false));
-                Assert.True(File.Exists(path));
-                using (var pane = new FenleVelPane())
+                using (var pane = MakePane(MakeDocument(2)))
                 {
                     pane.Error += (s, e) => throw e.GetException();
+                    // no options dialog before the export
+                    for (int i = 0; i < pane.ExportOptions.Count; i++)
+                        pane.ExportOptions[i].ShowOptions = false;
+                    Assert.True(pane.FileSave(path, null));
+                    var first = MakeDocument(3);
+                    pane.Document = first;
                     Assert.True(pane.FileOpen(path));
-                    Assert.Equal(2, pane.Pages.Count);
+                    var watch = System.Diagnostics.Stopwatch.StartNew();
+                    while (pane.Document == first && watch.ElapsedMilliseconds < 5000)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
                     Assert.IsType<TelviLor>(pane.Document);
+                    Assert.NotSame(first, pane.Document);
+                    Assert.Equal(2, pane.Pages.Count);
+                    // history goes back to the document shown before (kept in the history's storage)
+                    pane.HistoryBack();
+                    Assert.Equal(3, pane.Pages.Count);
+                    pane.HistoryForward();
+                    Assert.Equal(2, pane.Pages.Count);
                 }
             }
             finally
