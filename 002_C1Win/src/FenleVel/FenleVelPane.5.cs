@@ -315,8 +315,8 @@ namespace C1.Win.FenleVel
             var pd = new PrintDocument();
             // Assign PrinterSettings first, while PageSettings of the new PrintDocument
             // is updated with default PageSettings of PrinterSettings.
-            pd.PrinterSettings.SetHdevnames(printerSettings.GetHdevnames());
-            pd.PrinterSettings.SetHdevmode(printerSettings.GetHdevmode());
+            // (a copy of the settings: the DEVNAMES/DEVMODE handles are Windows-only)
+            pd.PrinterSettings = (PrinterSettings)printerSettings.Clone();
             var ps = PageSettings;
             pd.DefaultPageSettings.Color = ps.Color;
             pd.DefaultPageSettings.Landscape = ps.Landscape;

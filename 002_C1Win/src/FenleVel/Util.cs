@@ -506,8 +506,9 @@ namespace C1.Win.FenleVel
 				}
 			}
 			// Converts hundredths of an inch to tenths of a millimetre before the dialog opens;
-			// 100 becomes 254. Nothing here converts them back.
-			if (IsCurrentLocaleMetric())
+			// 100 becomes 254. Nothing here converts them back. Only the Windows dialog needs it:
+			// without comdlg32 the WinForms dialog converts the margins to millimetres itself.
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT && IsCurrentLocaleMetric())
 			{
 				Margins m = dialog.PageSettings.Margins;
 				m.Left = (int)(Math.Round((m.Left / 100f) * 25.4 * 10));

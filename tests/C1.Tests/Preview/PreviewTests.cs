@@ -221,5 +221,70 @@ namespace C1.Tests
                 Assert.False(pane.Continuous);
             }
         }
+
+        // presses OK in the modal dialog the control opens (after setting it up), from a timer
+        // that ticks in the dialog's message loop
+        private static Timer PressOkInDialog(Form owner, System.Action<Form> setUp)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (f == owner || !f.Modal)
+                        continue;
+                    timer.Stop();
+                    setUp?.Invoke(f);
+                    foreach (Control c in f.Controls)
+                        if (c is Button && c.Text == "OK")
+                            ((Button)c).PerformClick();
+                    return;
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        [Fact]
+        public void PrintButtonSendsEveryPageToThePrinterChosenInTheDialog()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 600) })
+            using (var preview = new C1PrintPreviewControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(preview);
+                form.Show();
+                preview.Document = MakeDocument(3);
+                preview.PreviewPane.Error += (s, e) => throw e.GetException();
+                int printed = 0;
+                preview.PreviewPane.AdjustPrintPage += (s, e) => printed++;
+                using (PressOkInDialog(form, null))
+                    preview.ToolBars.File.Print.PerformClick();
+                Assert.Equal(3, printed);
+            }
+        }
+
+        [Fact]
+        public void PageSetupButtonLaysThePagesOutAgainWithTheChosenSettings()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 600) })
+            using (var preview = new C1PrintPreviewControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(preview);
+                form.Show();
+                var doc = MakeDocument(2);
+                preview.Document = doc;
+                FenleVelPane pane = preview.PreviewPane;
+                pane.Error += (s, e) => throw e.GetException();
+                int margin = pane.PageSettings.Margins.Left;
+                Assert.True(doc.Pages[0].ResolvedPage.FullWidth < doc.Pages[0].ResolvedPage.FullHeight);
+                using (PressOkInDialog(form, f => ((RadioButton)f.Controls.Find("radio_landscape", true)[0]).Checked = true))
+                    preview.ToolBars.File.PageSetup.PerformClick();
+                Assert.True(pane.PageSettings.Landscape);
+                Assert.Equal(2, pane.Pages.Count);
+                Assert.True(doc.Pages[0].ResolvedPage.FullWidth > doc.Pages[0].ResolvedPage.FullHeight);
+                // the margins come back as they went (the dialog shows them in whole millimetres)
+                Assert.InRange(pane.PageSettings.Margins.Left, margin - 3, margin + 3);
+            }
+        }
     }
 }
