@@ -222,6 +222,37 @@ namespace C1.Tests
             }
         }
 
+        // the preview control on a shown form (disposed with it)
+        private static C1PrintPreviewControl ShowPreview(Form form, TelviLor doc)
+        {
+            var preview = new C1PrintPreviewControl { Dock = DockStyle.Fill };
+            form.Controls.Add(preview);
+            form.Show();
+            preview.Document = doc;
+            return preview;
+        }
+
+        [Fact]
+        public void PageNumberBoxAndThumbnailsGoToTheirPage()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 600) })
+            {
+                var preview = ShowPreview(form, MakeDocument(4));
+                FenleVelPane pane = preview.PreviewPane;
+                // a page number typed in the navigation bar and confirmed with Enter
+                ToolStripTextBox pageNo = preview.ToolBars.Navigation.PageNo;
+                pageNo.Text = "3";
+                typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(pageNo.TextBox, new object[] { new KeyPressEventArgs('\r') });
+                Assert.Equal(2, pane.StartPageIdx);
+                // a thumbnail chosen in the navigation panel
+                FenleVelThumbnailView thumbnails = preview.PreviewThumbnailView;
+                thumbnails.SelectedIndices.Clear();
+                thumbnails.Items[1].Selected = true;
+                Assert.Equal(1, pane.StartPageIdx);
+            }
+        }
+
         // presses OK in the modal dialog the control opens (after setting it up), from a timer
         // that ticks in the dialog's message loop
         private static Timer PressOkInDialog(Form owner, System.Action<Form> setUp)
@@ -249,11 +280,8 @@ namespace C1.Tests
         public void PrintButtonSendsEveryPageToThePrinterChosenInTheDialog()
         {
             using (var form = new Form { ClientSize = new Size(800, 600) })
-            using (var preview = new C1PrintPreviewControl { Dock = DockStyle.Fill })
             {
-                form.Controls.Add(preview);
-                form.Show();
-                preview.Document = MakeDocument(3);
+                var preview = ShowPreview(form, MakeDocument(3));
                 preview.PreviewPane.Error += (s, e) => throw e.GetException();
                 int printed = 0;
                 preview.PreviewPane.AdjustPrintPage += (s, e) => printed++;
@@ -267,12 +295,9 @@ namespace C1.Tests
         public void PageSetupButtonLaysThePagesOutAgainWithTheChosenSettings()
         {
             using (var form = new Form { ClientSize = new Size(800, 600) })
-            using (var preview = new C1PrintPreviewControl { Dock = DockStyle.Fill })
             {
-                form.Controls.Add(preview);
-                form.Show();
                 var doc = MakeDocument(2);
-                preview.Document = doc;
+                var preview = ShowPreview(form, doc);
                 FenleVelPane pane = preview.PreviewPane;
                 pane.Error += (s, e) => throw e.GetException();
                 int margin = pane.PageSettings.Margins.Left;
