@@ -240,6 +240,33 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void BackstageViewOpensFromTheApplicationButtonWithItsTabs()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                var backstage = new C1BackstageView();
+                var info = new BackstageViewTab("Info");
+                var open = new BackstageViewTab("Open");
+                info.Control = new Panel();
+                open.Control = new Panel();
+                backstage.Items.Add(info);
+                backstage.Items.Add(open);
+                p.Ribbon.BackstageViewHolder = backstage;
+                Application.DoEvents();
+                p.Ribbon.Click(backstage.XRibbonElement);
+                Application.DoEvents();
+                Assert.True(backstage.DroppedDown);
+                // the first tab is selected and its control shows
+                Assert.True(info.Selected);
+                Assert.True(info.Control.Visible);
+                backstage.DroppedDown = false;
+                Application.DoEvents();
+                Assert.False(backstage.DroppedDown);
+            }
+        }
+
+        [Fact]
         public void RibbonFormHostsTheRibbonInItsCaption()
         {
             using (var form = new C1RibbonForm { Size = new Size(900, 400), Text = "Document1" })

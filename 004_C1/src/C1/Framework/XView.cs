@@ -311,6 +311,8 @@ namespace C1.Framework
 			// in the others (and without AutoSize) the root element takes the client size
 			bool autoW = AutoSize && (_autoSizeElement == AutoSizeElement.Width || _autoSizeElement == AutoSizeElement.Both);
 			bool autoH = AutoSize && (_autoSizeElement == AutoSizeElement.Height || _autoSizeElement == AutoSizeElement.Both);
+			// the root's parent holds the client area, which a root that sizes to its parent takes
+			_rootHost.SetSize(area.Size);
 			_root.Width = autoW ? -1 : area.Width;
 			_root.Height = autoH ? -1 : area.Height;
 			_root.Layout(g);
