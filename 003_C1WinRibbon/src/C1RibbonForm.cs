@@ -3669,8 +3669,10 @@ namespace C1.Win.Ribbon
                 }
             }
 
-            if (HasBorder && (((Win32.WINDOWPOS)m.GetLParam(typeof(Win32.WINDOWPOS))).flags & Win32.SWP_NOSIZE) != Win32.SWP_NOSIZE
-                && _restoredWindowBoundsSpecifiedField != null)
+            // The Form fields are looked up first: Mono's Form has none of them and its
+            // WM_WINDOWPOSCHANGED carries no WINDOWPOS.
+            if (HasBorder && _restoredWindowBoundsSpecifiedField != null
+                && (((Win32.WINDOWPOS)m.GetLParam(typeof(Win32.WINDOWPOS))).flags & Win32.SWP_NOSIZE) != Win32.SWP_NOSIZE)
             {
                 if ((((BoundsSpecified)_restoredWindowBoundsSpecifiedField.GetValue(this)) & (BoundsSpecified.Width | BoundsSpecified.Height)) != 0)
                 {

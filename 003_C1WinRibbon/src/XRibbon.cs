@@ -479,7 +479,9 @@ namespace C1.Win.Ribbon
 		private void FitQatInHeader(Graphics g)
 		{
 			XRibbonQat qat = Qat;
-			if (!_qatVisible || qat.BelowRibbon || _windowCaption.Width > 0 || qat.Children.Count == 0)
+			// while the ribbon measures a tab (InLayoutTab) it is laid out at its natural width,
+			// where the caption is empty: the QAT is fitted only at the stretched width
+			if (!_qatVisible || qat.BelowRibbon || _windowCaption.Width > 0 || qat.Children.Count == 0 || _ribbon.InLayoutTab)
 				return;
 			XRibbonQatShevronPane pane = _qatShevron.DropDownPane as XRibbonQatShevronPane;
 			if (pane == null)

@@ -267,6 +267,33 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void QatShowsItsCopyOfAButtonInTheCaptionRow()
+        {
+            using (var form = new C1RibbonForm { Size = new Size(900, 400), Text = "Document1" })
+            {
+                var ribbon = new C1Ribbon();
+                var tab = new RibbonTab("Home");
+                var group = new RibbonGroup("Clipboard");
+                var paste = new RibbonButton("Paste", new Bitmap(16, 16));
+                group.Items.Add(paste);
+                tab.Groups.Add(group);
+                ribbon.Tabs.Add(tab);
+                ribbon.Qat.Items.Add(paste);
+                form.Controls.Add(ribbon);
+                form.Show();
+                Application.DoEvents();
+                RibbonItem copy = ribbon.Qat.Items[0];
+                Assert.NotSame(paste, copy);
+                // the copy stands in the QAT, in the caption row beside the window caption
+                Assert.Same(ribbon.Qat.XRibbonElement, copy.XRibbonElement.Parent);
+                Assert.True(Shows(ribbon, copy.XRibbonElement));
+                Rectangle b = ribbon.GetBounds(copy.XRibbonElement);
+                Assert.True(b.Height > 0);
+                Assert.True(b.Right <= ribbon.GetBounds(ribbon.XRibbon.WindowCaption).Left);
+            }
+        }
+
+        [Fact]
         public void RibbonFormHostsTheRibbonInItsCaption()
         {
             using (var form = new C1RibbonForm { Size = new Size(900, 400), Text = "Document1" })
