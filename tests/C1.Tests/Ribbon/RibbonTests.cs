@@ -185,8 +185,11 @@ namespace C1.Tests
                 kts.HandleAltKeyUp();
                 Application.DoEvents();
                 Assert.True(kts.KeyTipsVisible);
+                // a key tip window stands at each tab
+                Assert.Equal(new[] { "H", "V" }, Application.OpenForms.OfType<KeyTipWindow>().Where(w => w.Visible).Select(w => w.KeyTip).OrderBy(t => t));
                 kts.HideKeyTips();
                 Assert.False(kts.KeyTipsVisible);
+                Assert.DoesNotContain(Application.OpenForms.OfType<KeyTipWindow>(), w => w.Visible);
             }
         }
             [Fact(Skip = "hangs in Application.DoEvents on this host: the status bar's layout does not settle (open fault, see issue 11)")]
