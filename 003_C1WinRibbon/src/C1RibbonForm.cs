@@ -634,7 +634,7 @@ namespace C1.Win.Ribbon
 
         internal Color GetGlowColor(bool active)
         {
-            return this.RibbonStyle.ColorSet[active ? StyleColor.FormGlow : StyleColor.FormGlowInactive];
+            return this.RibbonStyle.ColorSet[active ? StyleColor.FormActiveBorder : StyleColor.FormInactiveBorder];
         }
 
         void UpdateGlow()

@@ -145,7 +145,7 @@ namespace C1.Win.Ribbon
 
 			bool active = _form.CaptionActive;
 
-			Color fg = _form.RibbonStyle.ColorSet[active ? StyleColor.FormActiveTitleFore : StyleColor.FormInActiveTitleFore];
+			Color fg = _form.RibbonStyle.ColorSet[active ? StyleColor.FormActiveTitleText : StyleColor.FormInactiveTitleText];
 			Color bg = _form.RibbonStyle.BrushSet.GetBrushProvider(StyleBrush.FormTitle).GetBrushColor();
 
 

@@ -132,12 +132,12 @@ namespace C1.Win.Ribbon
 					// Arrow color follows the hot state of its own button, not of the element
 					// being styled.
 					ds.BackImage = rs.GlyphSet.GetColored(StyleGlyph.SmallArrowLeft,
-						colorSet[_stackPanel.ButtonPrevious.IsHot ? StyleColor.XPArrowHot : StyleColor.XPArrow], false);
+						colorSet[_stackPanel.ButtonPrevious.IsHot ? StyleColor.StackScrollHotArrow : StyleColor.StackScrollArrow], false);
 					break;
 
 				case "StackScrollArrowHNext":
 					ds.BackImage = rs.GlyphSet.GetColored(StyleGlyph.SmallArrowRight,
-						colorSet[_stackPanel.ButtonNext.IsHot ? StyleColor.XPArrowHot : StyleColor.XPArrow], false);
+						colorSet[_stackPanel.ButtonNext.IsHot ? StyleColor.StackScrollHotArrow : StyleColor.StackScrollArrow], false);
 					break;
 
 				default:

@@ -340,7 +340,7 @@ namespace C1.Win.Ribbon
 			Font font = form.CaptionFontInner;
 
 			RibbonStyle rs = ribbon.RibbonStyle;
-			Color color = rs.ColorSet[form.CaptionActive ? StyleColor.FormCaptionFore : StyleColor.FormInactiveCaptionFore];
+			Color color = rs.ColorSet[form.CaptionActive ? StyleColor.FormActiveTitleText : StyleColor.FormInactiveTitleText];
 
 			TextFormatFlags tff = TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis;
 

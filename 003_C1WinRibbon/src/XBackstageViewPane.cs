@@ -1138,7 +1138,7 @@ namespace C1.Win.Ribbon
         // other elements
         Font font = form.CaptionFontInner;
         RibbonStyle rs = ribbon.RibbonStyle;
-        Color c = rs.ColorSet[form.CaptionActive ? StyleColor.FormTextActive : StyleColor.FormTextPassive];
+        Color c = rs.ColorSet[form.CaptionActive ? StyleColor.FormActiveTitleText : StyleColor.FormInactiveTitleText];
         TextFormatFlags dtFlags = TextFormatFlags.SingleLine
           | TextFormatFlags.EndEllipsis;
 

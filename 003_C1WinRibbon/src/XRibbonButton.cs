@@ -956,7 +956,7 @@ namespace C1.Win.Ribbon
                 case nameof(XCommonStyles.ConfigText):
                     if (IsHostedInTopBar)
                     {
-                        e.ForeColor = cs[this.IsEnabled ? StyleColor.SystemButtonFrameNormalText : StyleColor.FormDisabledText];
+                        e.ForeColor = cs[this.IsEnabled ? StyleColor.SystemButtonFrameNormalText : StyleColor.FormItemDisabledText];
                     }
                     else if (!this.IsEnabled)
                     {

@@ -133,7 +133,7 @@ namespace C1.Win.Ribbon
 					if (IsHostedInTopBar)
 						ds.ForeColor = csd[StyleColor.FormActiveTitleText];
 					else
-						ds.ForeColor = csd[IsHostedInShevron ? StyleColor.ShevronText : StyleColor.FormText];
+						ds.ForeColor = csd[IsHostedInShevron ? StyleColor.ShevronText : StyleColor.FormItemText];
 					return true;
 
 				case "CheckBoxImage":
@@ -199,7 +199,7 @@ namespace C1.Win.Ribbon
 					else if (IsHostedInTopBar)
 						e.ForeColor = csd[IsEnabled ? StyleColor.FormActiveTitleText : StyleColor.FormInactiveTitleText];
 					else
-						e.ForeColor = csd[IsEnabled ? StyleColor.FormText : StyleColor.DisabledFormText];
+						e.ForeColor = csd[IsEnabled ? StyleColor.FormItemText : StyleColor.FormItemDisabledText];
 					RibbonItem.RibbonControl.RaiseUpdatingItemStyle(e);
 					ds.ForeColor = e.ForeColor;
 					return true;

@@ -1313,7 +1313,7 @@ namespace C1.Win.Ribbon
                     }
                     else if (IsHostedInTopBar)
                     {
-                        c = ((IsEnabled) ? StyleColor.FormArrow : StyleColor.FormArrowDisabled);
+                        c = ((IsEnabled) ? StyleColor.FormDropDownArrow : StyleColor.FormDropDownArrowDisabled);
                     }
                     else if (IsDroppedDown) c = StyleColor.DropDownArrowPressed;
                     else if (IsHot) c = StyleColor.DropDownArrowHot;

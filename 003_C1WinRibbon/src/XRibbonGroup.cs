@@ -597,7 +597,7 @@ namespace C1.Win.Ribbon
             var colors = ((XStyleSet)ds.Owner).RibbonStyle.ColorSet;
             if (ds.Name == "GroupLabelText")
             {
-                ds.ForeColor = colors[IsEnabled ? StyleColor.RibbonGroupTextEnabled : StyleColor.RibbonGroupTextDisabled];
+                ds.ForeColor = colors[IsEnabled ? StyleColor.GroupCaptionText : StyleColor.GroupCaptionDisabledText];
                 return true;
             }
             return false;

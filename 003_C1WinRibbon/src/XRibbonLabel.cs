@@ -515,7 +515,7 @@ namespace C1.Win.Ribbon
 					}
 					return true;
 				case "HeaderText":
-					e.ForeColor = csTheme[IsHostedInBackstageView ? StyleColor.AppMenuHeader : StyleColor.DropDownHeader];
+					e.ForeColor = csTheme[IsHostedInBackstageView ? StyleColor.AppMenuHeader : StyleColor.MenuHeaderText];
 					RibbonItem.RibbonControl.RaiseUpdatingItemStyle(e);
 					ds.ForeColor = e.ForeColor;
 					return true;

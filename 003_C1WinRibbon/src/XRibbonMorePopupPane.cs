@@ -118,10 +118,10 @@ namespace C1.Win.Ribbon
 				case "StackScrollArrowVPrev":
 					// The glyph colour follows the hot state of the button, not of the arrow
 					// panel, because the arrow is a child that the mouse may not be over.
-					ds.BackImage = rs.GlyphSet.GetColored(StyleGlyph.SmallArrowUp, colorSet[StackPanel.ButtonPrevious.IsHot ? StyleColor.HotGlyph : StyleColor.Glyph], false);
+					ds.BackImage = rs.GlyphSet.GetColored(StyleGlyph.SmallArrowUp, colorSet[StackPanel.ButtonPrevious.IsHot ? StyleColor.GlyphHot : StyleColor.Glyph], false);
 					return true;
 				case "StackScrollArrowVNext":
-					ds.BackImage = rs.GlyphSet.GetColored(StyleGlyph.SmallArrowDown, colorSet[StackPanel.ButtonNext.IsHot ? StyleColor.HotGlyph : StyleColor.Glyph], false);
+					ds.BackImage = rs.GlyphSet.GetColored(StyleGlyph.SmallArrowDown, colorSet[StackPanel.ButtonNext.IsHot ? StyleColor.GlyphHot : StyleColor.Glyph], false);
 					return true;
 			}
 

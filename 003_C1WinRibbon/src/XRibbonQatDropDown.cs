@@ -96,7 +96,7 @@ namespace C1.Win.Ribbon
           else
           {
             // The form glyph colours do not change for hot or pressed states.
-            crIdx = IsEnabled ? StyleColor.FormGlyph : StyleColor.FormGlyphDisabled;
+            crIdx = IsEnabled ? StyleColor.FormActiveGlyph : StyleColor.FormDisabledGlyph;
           }
 
           ds.BackImage = rs.GlyphSet.GetColored(

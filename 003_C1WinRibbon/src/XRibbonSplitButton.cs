@@ -1335,7 +1335,7 @@ namespace C1.Win.Ribbon
                 case "ToolBarArrow":
                     if (this.IsHostedInTopBar)
                     {
-                        ds.BackImage = rs.GlyphSet.GetColored(StyleGlyph.SmallArrowDown, cs[this.IsEnabled ? StyleColor.FormGlyph : StyleColor.FormDisabledGlyph], false);
+                        ds.BackImage = rs.GlyphSet.GetColored(StyleGlyph.SmallArrowDown, cs[this.IsEnabled ? StyleColor.FormActiveGlyph : StyleColor.FormDisabledGlyph], false);
                     }
                     else
                     {

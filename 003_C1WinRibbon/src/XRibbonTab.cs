@@ -567,25 +567,25 @@ namespace C1.Win.Ribbon
                             switch (ctp.TabGroup.TabColor)
                             {
                                 case RibbonTabColor.Blue:
-                                    ds.ForeColor = cs[IsHot ? StyleColor.ContextualHotTabText_Blue : StyleColor.ContextualTabText_Blue];
+                                    ds.ForeColor = cs[IsHot ? StyleColor.HotTabText_Blue : StyleColor.TabText_Blue];
                                     break;
                                 case RibbonTabColor.Cyan:
-                                    ds.ForeColor = cs[IsHot ? StyleColor.ContextualHotTabText_Cyan : StyleColor.ContextualTabText_Cyan];
+                                    ds.ForeColor = cs[IsHot ? StyleColor.HotTabText_Cyan : StyleColor.TabText_Cyan];
                                     break;
                                 case RibbonTabColor.Green:
-                                    ds.ForeColor = cs[IsHot ? StyleColor.ContextualHotTabText_Green : StyleColor.ContextualTabText_Green];
+                                    ds.ForeColor = cs[IsHot ? StyleColor.HotTabText_Green : StyleColor.TabText_Green];
                                     break;
                                 case RibbonTabColor.Orange:
-                                    ds.ForeColor = cs[IsHot ? StyleColor.ContextualHotTabText_Orange : StyleColor.ContextualTabText_Orange];
+                                    ds.ForeColor = cs[IsHot ? StyleColor.HotTabText_Orange : StyleColor.TabText_Orange];
                                     break;
                                 case RibbonTabColor.Red:
-                                    ds.ForeColor = cs[IsHot ? StyleColor.ContextualHotTabText_Red : StyleColor.ContextualTabText_Red];
+                                    ds.ForeColor = cs[IsHot ? StyleColor.HotTabText_Red : StyleColor.TabText_Red];
                                     break;
                                 case RibbonTabColor.Violet:
-                                    ds.ForeColor = cs[IsHot ? StyleColor.ContextualHotTabText_Violet : StyleColor.ContextualTabText_Violet];
+                                    ds.ForeColor = cs[IsHot ? StyleColor.HotTabText_Violet : StyleColor.TabText_Violet];
                                     break;
                                 case RibbonTabColor.Yellow:
-                                    ds.ForeColor = cs[IsHot ? StyleColor.ContextualHotTabText_Yellow : StyleColor.ContextualTabText_Yellow];
+                                    ds.ForeColor = cs[IsHot ? StyleColor.HotTabText_Yellow : StyleColor.TabText_Yellow];
                                     break;
                             }
                         }
@@ -613,7 +613,7 @@ namespace C1.Win.Ribbon
                             }
                             if (isChecked)
                             {
-                                ds.ForeColor = cs[IsHot ? StyleColor.HotCheckedTabText : StyleColor.CheckedTabText];
+                                ds.ForeColor = cs[IsHot ? StyleColor.HotCheckedTabText : StyleColor.SelectedTabText];
                             }
                         }
 

@@ -549,7 +549,7 @@ namespace C1.Win.Ribbon
                     // In the title bar, the text colour depends only on the enabled state;
                     // pressed, hot and toggled states do not change it.
                     if (IsHostedInTopBar)
-                        e.ForeColor = colorSet[IsEnabled ? StyleColor.FormText : StyleColor.FormDisabledGlyph];
+                        e.ForeColor = colorSet[IsEnabled ? StyleColor.FormItemText : StyleColor.FormDisabledGlyph];
                     else if (!IsEnabled)
                     {
                         e.ForeColor = colorSet[StyleColor.StatusBarDisabledText];

@@ -241,11 +241,11 @@ namespace C1.Win.Ribbon
 				XRibbon xri = ((C1Ribbon)RibbonItem.RibbonControl).XRibbon;
 				if ((IsInAppMenuWholeForm || IsInBackstageView))
 				{
-					color = csReg[(!enabled ? StyleColor.FormDisabledAppMenuGlyph : (xri.CaptionActive ? StyleColor.FormAppMenuGlyph : StyleColor.FormInactiveAppMenuGlyph))];
+					color = csReg[(!enabled ? StyleColor.FormAppMenuDisabledGlyph : (xri.CaptionActive ? StyleColor.FormAppMenuActiveGlyph : StyleColor.FormAppMenuInactiveGlyph))];
 				}
 				else
 				{
-					color = csReg[(!enabled ? StyleColor.FormDisabledGlyph : (xri.CaptionActive ? StyleColor.FormGlyph : StyleColor.FormInactiveGlyph))];
+					color = csReg[(!enabled ? StyleColor.FormDisabledGlyph : (xri.CaptionActive ? StyleColor.FormActiveGlyph : StyleColor.FormInactiveGlyph))];
 				}
 			}
 

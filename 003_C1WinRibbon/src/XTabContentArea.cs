@@ -95,10 +95,10 @@ namespace C1.Win.Ribbon
 
 					// The arrow's colour follows its button's hover state rather than the arrow
 					// element's own.
-					ds.BackImage = rst.GlyphSet.GetColored(StyleGlyph.SmallArrowLeft, colorSet[ButtonPrevious.IsHot ? StyleColor.GlyphHot : StyleColor.GlyphNormal], false);
+					ds.BackImage = rst.GlyphSet.GetColored(StyleGlyph.SmallArrowLeft, colorSet[ButtonPrevious.IsHot ? StyleColor.GlyphHot : StyleColor.Glyph], false);
 					break;
 				case nameof(XMenuStyles.StackScrollArrowHNext):
-					ds.BackImage = rst.GlyphSet.GetColored(StyleGlyph.SmallArrowRight, colorSet[ButtonNext.IsHot ? StyleColor.GlyphHot : StyleColor.GlyphNormal], false);
+					ds.BackImage = rst.GlyphSet.GetColored(StyleGlyph.SmallArrowRight, colorSet[ButtonNext.IsHot ? StyleColor.GlyphHot : StyleColor.Glyph], false);
 					break;
 				default:
 					return false;

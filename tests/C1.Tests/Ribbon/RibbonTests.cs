@@ -219,44 +219,26 @@ namespace C1.Tests
         }
 
         [Fact]
-        public void BackstageViewTakesTheApplicationButtonsPlaceWithItsTabs()
-        {
-            using (var form = NewForm())
-            {
-                Parts p = Create(form);
-                var backstage = new C1BackstageView();
-                var info = new BackstageViewTab("Info");
-                var open = new BackstageViewTab("Open");
-                backstage.Items.Add(info);
-                backstage.Items.Add(open);
-                p.Ribbon.BackstageViewHolder = backstage;
-                Application.DoEvents();
-                // its button stands in the tab row, at the left of the tabs
-                Assert.Same(backstage.XRibbonElement, p.Ribbon.XRibbon.BackstageView);
-                Assert.True(Shows(p.Ribbon, backstage.XRibbonElement));
-                Assert.True(p.Ribbon.GetBounds(backstage.XRibbonElement).Right <= p.Ribbon.GetBounds(p.Home.XRibbonTab).Left);
-                // its tabs are the items of its left pane
-                Assert.Same(backstage, ((IRibbonItem)info).Owner);
-                Assert.Equal(2, backstage.Items.Count);
-                Assert.False(backstage.DroppedDown);
-            }
-        }
-
-        [Fact]
         public void BackstageViewOpensFromTheApplicationButtonWithItsTabs()
         {
             using (var form = NewForm())
             {
                 Parts p = Create(form);
                 var backstage = new C1BackstageView();
-                var info = new BackstageViewTab("Info");
-                var open = new BackstageViewTab("Open");
-                info.Control = new Panel();
-                open.Control = new Panel();
+                var info = new BackstageViewTab("Info") { Control = new Panel() };
+                var open = new BackstageViewTab("Open") { Control = new Panel() };
                 backstage.Items.Add(info);
                 backstage.Items.Add(open);
                 p.Ribbon.BackstageViewHolder = backstage;
                 Application.DoEvents();
+                // its button takes the application button's place in the tab row, at the left of the tabs
+                Assert.Same(backstage.XRibbonElement, p.Ribbon.XRibbon.BackstageView);
+                Assert.True(Shows(p.Ribbon, backstage.XRibbonElement));
+                Assert.True(p.Ribbon.GetBounds(backstage.XRibbonElement).Right <= p.Ribbon.GetBounds(p.Home.XRibbonTab).Left);
+                // its tabs are the items of its left pane
+                Assert.Same(backstage, ((IRibbonItem)info).Owner);
+                Assert.False(backstage.DroppedDown);
+
                 p.Ribbon.Click(backstage.XRibbonElement);
                 Application.DoEvents();
                 Assert.True(backstage.DroppedDown);
