@@ -189,7 +189,7 @@ namespace C1.Tests
                 Assert.False(kts.KeyTipsVisible);
             }
         }
-            [Fact(Skip = "hangs in Application.DoEvents on this host: the status bar's layout does not settle (open fault, see issue 11)")]
+        [Fact]
         public void StatusBarShowsLeftAndRightPanes()
         {
             using (var form = NewForm())

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Windows.Forms;
 using C1.FenleVel;
 using C1.Win.FenleVel;
 using C1.Win.Ribbon;
@@ -25,6 +26,24 @@ namespace C1.Tests
         private static void Click(BasePreviewElement element)
         {
             ((RibbonButton)element.RibbonItem).PerformClick();
+        }
+
+        [Fact]
+        public void LaysOutInAFormOfOrdinarySizeAndShowsThePageCount()
+        {
+            using (var form = new Form { Size = new Size(800, 600) })
+            {
+                C1RibbonPreview rp = MakePreview(3);
+                rp.Dock = DockStyle.Fill;
+                form.Controls.Add(rp);
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal(form.ClientSize, rp.Size);
+                Assert.Equal(" of 3", rp._tbPageCountLabel.Text);
+                // the ribbon and the status bar take the preview's width, the pane the room between them
+                Assert.Equal(rp.Width, rp._rpcRibbon.Width);
+                Assert.True(rp.PreviewPane.Height > 0 && rp.PreviewPane.Bottom <= rp.Height);
+            }
         }
 
         [Fact]

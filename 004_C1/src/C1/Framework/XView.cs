@@ -307,10 +307,14 @@ namespace C1.Framework
 			int bw = BorderWidth;
 			Size client = ClientSize;
 			Rectangle area = new Rectangle(bw - _scrollPosition.X, bw - _scrollPosition.Y, Math.Max(0, client.Width - 2 * bw), Math.Max(0, client.Height - 2 * bw));
-			// with AutoSize the control follows the root element in the AutoSizeElement dimensions;
+			// with AutoSize the control follows the root element in the AutoSizeElement dimensions
+			// its Dock leaves free (a docked bar keeps its parent's width or height: following the
+			// element there would resize it against the dock on every layout);
 			// in the others (and without AutoSize) the root element takes the client size
-			bool autoW = AutoSize && (_autoSizeElement == AutoSizeElement.Width || _autoSizeElement == AutoSizeElement.Both);
-			bool autoH = AutoSize && (_autoSizeElement == AutoSizeElement.Height || _autoSizeElement == AutoSizeElement.Both);
+			bool dockW = Dock == DockStyle.Top || Dock == DockStyle.Bottom || Dock == DockStyle.Fill;
+			bool dockH = Dock == DockStyle.Left || Dock == DockStyle.Right || Dock == DockStyle.Fill;
+			bool autoW = AutoSize && !dockW && (_autoSizeElement == AutoSizeElement.Width || _autoSizeElement == AutoSizeElement.Both);
+			bool autoH = AutoSize && !dockH && (_autoSizeElement == AutoSizeElement.Height || _autoSizeElement == AutoSizeElement.Both);
 			_root.Width = autoW ? -1 : area.Width;
 			_root.Height = autoH ? -1 : area.Height;
 			_root.Layout(g);
