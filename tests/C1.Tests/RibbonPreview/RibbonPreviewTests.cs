@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using C1.FenleVel;
 using C1.Win.FenleVel;
@@ -126,6 +128,58 @@ namespace C1.Tests
                 Assert.True(pane.ZoomFactor < zoomedIn);
                 rp._zoomTrackBar.Value = 150;
                 Assert.Equal(1.5, pane.ZoomFactor, 2);
+            }
+        }
+
+        [Fact]
+        public void ZoomLevelButtonOpensTheZoomDialogWhichAppliesItsSettings()
+        {
+            using (var form = new Form { Size = new Size(800, 600) })
+            using (var timer = new Timer { Interval = 50 })
+            {
+                C1RibbonPreview rp = MakePreview(3);
+                rp.Dock = DockStyle.Fill;
+                form.Controls.Add(rp);
+                form.Show();
+                Application.DoEvents();
+                var pane = rp.PreviewPane;
+                pane.ZoomFactor = 1;
+                Exception failure = null;
+                bool seen = false;
+                // the dialog is modal: it is driven and closed from a timer while it is open
+                timer.Tick += (s, e) =>
+                {
+                    ZoomDialog dialog = Application.OpenForms.OfType<ZoomDialog>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    seen = true;
+                    try
+                    {
+                        Assert.Equal(rp.ZoomDialogStrings.DialogCaption, dialog.Text);
+                        Control[] all = dialog.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.Cast<Control>())).ToArray();
+                        var zoom = all.OfType<NumericUpDown>().First();
+                        Assert.Equal(100, zoom.Value);
+                        all.OfType<RadioButton>().Single(r => r.Text == rp.ZoomDialogStrings.FitWidthOption).PerformClick();
+                        Assert.Equal(ZoomModeEnum.PageWidth, pane.ZoomMode);
+                        zoom.Value = 150;
+                        Assert.Equal(1.5, pane.ZoomFactor, 2);
+                        all.OfType<CheckBox>().Single(c => c.Text == rp.ZoomDialogStrings.FacingPagesCheck).Checked = true;
+                        Assert.Equal(PageLayoutEnum.Facing, pane.PageLayout);
+                    }
+                    catch (Exception ex)
+                    {
+                        failure = ex;
+                    }
+                    ((Button)dialog.CancelButton).PerformClick();
+                };
+                timer.Start();
+                Click(rp.StatusBar.ZoomLevel);
+                Assert.True(seen);
+                if (failure != null)
+                    throw failure;
+                Assert.Equal("   150%", rp._sbZoomLevelButton.Text);
+                Assert.True(pane.Continuous ? rp._twoPagesContinuousButton.Pressed : rp._twoPagesButton.Pressed);
             }
         }
 

@@ -99,6 +99,7 @@ namespace C1.Win.RibbonPreview
 		private RibbonGroups _groups;
 		private SideBarStrings _sideBarStrings;
 		private TextSearchPanelStrings _textSearchPanelStrings;
+		private ZoomDialogStrings _zoomDialogStrings;
 
 		#endregion
 
@@ -141,6 +142,7 @@ namespace C1.Win.RibbonPreview
 			_groups = new RibbonGroups(this);
 			_sideBarStrings = new SideBarStrings(this);
 			_textSearchPanelStrings = new TextSearchPanelStrings(this);
+			_zoomDialogStrings = new ZoomDialogStrings();
 
 			_pane.PropertyChanged += (s, e) => UpdateState();
 			_pane.LongOperation += _pane_LongOperation;
@@ -459,6 +461,11 @@ namespace C1.Win.RibbonPreview
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public TextSearchPanelStrings TextSearchPanelStrings { get { return _textSearchPanelStrings; } }
 
+		/// <summary>Gets the strings of the zoom dialog.</summary>
+		[C1Description("C1RibbonPreview.ZoomDialogStrings", "Gets the strings of the zoom dialog.")]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		public ZoomDialogStrings ZoomDialogStrings { get { return _zoomDialogStrings; } }
+
 		/// <summary>
 		/// Occurs before an action of the preview is done; set Cancel to skip the built-in action.
 		/// </summary>
@@ -561,6 +568,10 @@ namespace C1.Win.RibbonPreview
 				case RibbonPreviewAction.PageWidth: pane.ZoomMode = ZoomModeEnum.PageWidth; break;
 				case RibbonPreviewAction.WholePage: pane.ZoomMode = ZoomModeEnum.WholePage; break;
 				case RibbonPreviewAction.Zoom100: pane.ZoomMode = ZoomModeEnum.ActualSize; break;
+				case RibbonPreviewAction.ZoomLevel:
+					using (var dialog = new ZoomDialog(pane, _zoomDialogStrings))
+						dialog.ShowDialog(FindForm());
+					break;
 				case RibbonPreviewAction.ZoomIn: pane.DoZoomIn(); break;
 				case RibbonPreviewAction.ZoomOut: pane.DoZoomOut(); break;
 				case RibbonPreviewAction.ZoomTrack: pane.ZoomFactor = _zoomTrackBar.Value / 100.0; break;
