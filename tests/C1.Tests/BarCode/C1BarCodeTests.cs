@@ -133,6 +133,122 @@ namespace C1.Tests
             }
         }
 
+        [Fact]
+        public void MicroPdf417RowsCarryTheirClusterAndCheckedCodewords()
+        {
+            // Three characters are too short a run for text compaction: byte compaction latch
+            // 901 and one codeword per byte fill the 4 data codewords of the smallest size,
+            // 1 column x 11 rows (7 error correction codewords), 38 modules wide.
+            using (var barCode = Create(CodeType.MicroPDF417, "ABC"))
+            using (var image = (Bitmap)barCode.Image)
+            {
+                bool[][] rows = StackedRows(image, 38, 2);
+                Assert.Equal(11, rows.Length);
+                var codewords = new List<int>();
+                for (int r = 0; r < rows.Length; r++)
+                {
+                    AssertRap(rows[r], 0, true);
+                    AssertRap(rows[r], 27, true);
+                    Assert.True(rows[r][37]);
+                    codewords.Add(Codeword(rows[r], 10, r));
+                }
+                Assert.Equal(new[] { 901, 65, 66, 67 }, codewords.GetRange(0, 4));
+                AssertErrorCorrection(codewords, 7);
+            }
+        }
+
+        [Theory]
+        [InlineData(MicroPDF417SymbolCompactionMode.NumericCompactionMode, 0, BarCodeException.EnumErrorCode.MicroPDF417CompactionMode)]
+        [InlineData(MicroPDF417SymbolCompactionMode.Auto, 3, BarCodeException.EnumErrorCode.MicroPDF417SegmentIndexCount)]
+        public void MicroPdf417RefusesTextOutsideItsModeAndASegmentPastTheCount(MicroPDF417SymbolCompactionMode mode, int segmentIndex, BarCodeException.EnumErrorCode code)
+        {
+            using (var barCode = Create(CodeType.MicroPDF417, "12A"))
+            {
+                barCode.MicroPDF417Options.CompactionMode = mode;
+                barCode.MicroPDF417Options.SegmentCount = segmentIndex > 0 ? 2 : 0;
+                barCode.MicroPDF417Options.SegmentIndex = segmentIndex;
+                EncodingErrorEventArgs error = null;
+                barCode.EncodingError += (s, e) => error = e;
+                barCode.Image.Dispose();
+                Assert.Equal(code, error?.ErrorCode);
+            }
+        }
+
+        /// <summary>
+        /// Module rows of a stacked symbol found by its dark bounds: width modules wide, each row
+        /// rowHeight modules high, sampled at the centre of each module.
+        /// </summary>
+        private static bool[][] StackedRows(Bitmap image, int width, int rowHeight)
+        {
+            int left = image.Width, right = -1, top = image.Height, bottom = -1;
+            for (int y = 0; y < image.Height; y++)
+                for (int x = 0; x < image.Width; x++)
+                    if (image.GetPixel(x, y).R <= 128)
+                    {
+                        left = System.Math.Min(left, x); right = System.Math.Max(right, x);
+                        top = System.Math.Min(top, y); bottom = System.Math.Max(bottom, y);
+                    }
+            int module = (right - left + 1) / width;
+            Assert.Equal(width * module, right - left + 1);
+            int count = (bottom - top + 1) / (module * rowHeight);
+            Assert.Equal(count * module * rowHeight, bottom - top + 1);
+            var rows = new bool[count][];
+            for (int r = 0; r < count; r++)
+            {
+                rows[r] = new bool[width];
+                for (int m = 0; m < width; m++)
+                    rows[r][m] = image.GetPixel(left + m * module + module / 2, top + r * module * rowHeight + module * rowHeight / 2).R <= 128;
+            }
+            return rows;
+        }
+
+        /// <summary>Elements of modules [from, from + length), as run widths.</summary>
+        private static List<int> Elements(bool[] row, int from, int length)
+        {
+            var widths = new List<int>();
+            for (int m = from; m < from + length; m++)
+            {
+                if (m == from || row[m] != row[m - 1])
+                    widths.Add(0);
+                widths[widths.Count - 1]++;
+            }
+            return widths;
+        }
+
+        /// <summary>A row address pattern: 10 modules, 3 bars and 3 spaces, bar first.</summary>
+        private static void AssertRap(bool[] row, int from, bool followedByBar)
+        {
+            Assert.True(row[from]);
+            Assert.Equal(6, Elements(row, from, 10).Count);
+            Assert.Equal(followedByBar, row[from + 10]);
+        }
+
+        /// <summary>
+        /// The codeword at modules [from, from + 17): 4 bars and 4 spaces whose cluster
+        /// (E1 - E3 + E5 - E7 + 9) mod 9 follows the row (0, 3, 6, 0, ...); its value by ZXing.Net's
+        /// PDF417 decoder table.
+        /// </summary>
+        private static int Codeword(bool[] row, int from, int rowIndex, int firstCluster = 0)
+        {
+            List<int> e = Elements(row, from, 17);
+            Assert.Equal(8, e.Count);
+            Assert.True(row[from]);
+            Assert.Equal((firstCluster + 3 * rowIndex) % 9, (e[0] - e[2] + e[4] - e[6] + 9) % 9);
+            long symbol = 0;
+            for (int m = from; m < from + 17; m++)
+                symbol = symbol << 1 | (row[m] ? 1L : 0L);
+            var common = typeof(BarcodeReader).Assembly.GetType("ZXing.PDF417.PDF417Common");
+            return (int)common.GetMethod("getCodeword").Invoke(null, new object[] { symbol });
+        }
+
+        /// <summary>The codewords, error correction last, form a Reed-Solomon code word over GF(929).</summary>
+        private static void AssertErrorCorrection(List<int> codewords, int ecCount)
+        {
+            int errors;
+            Assert.True(new ZXing.PDF417.Internal.EC.ErrorCorrection().decode(codewords.ToArray(), ecCount, new int[0], out errors));
+            Assert.Equal(0, errors);
+        }
+
         /// <summary>Widths of the dark and light runs of a row, in modules, from the first dark pixel.</summary>
         private static string Runs(Bitmap image, int y, int module)
         {

@@ -1,5 +1,3 @@
-using System.Text;
-
 namespace C1.BarCode
 {
 	/// <summary>
@@ -26,59 +24,11 @@ namespace C1.BarCode
 		}
 	}
 
-	internal class InnerMicroPDF417 : InnerNotEncoded
-	{
-		public MicroPDF417SymbolCompactionMode CompactionMode;
-		public int FileID;
-		public int SegmentCount;
-		public int SegmentIndex;
-		public MicroPDF417SymbolVersion SymbolVersion;
-		protected override string SymbologyName { get { return "MicroPDF417"; } }
-	}
-
 	internal class InnerCode49 : InnerNotEncoded
 	{
 		public bool Grouping;
 		public int GroupNo;
 		protected override string SymbologyName { get { return "Code 49"; } }
-	}
-
-	internal class InnerCCB : InnerNotEncoded
-	{
-		private readonly int _column;
-
-		public InnerCCB(int column)
-		{
-			_column = column;
-		}
-
-		protected override string SymbologyName { get { return "GS1 Composite CC-B"; } }
-	}
-
-	/// <summary>
-	/// The CC-A module rows that InnerCCA draws.
-	/// </summary>
-	internal class InnerCCACore
-	{
-		public int Column;
-		public Encoding Encoding;
-		public string CCA_Value;
-		public int Row;
-
-		public void CodeConv()
-		{
-			throw InnerNotEncoded.NotEncoded("GS1 Composite CC-A");
-		}
-
-		public bool[,] DrawBar()
-		{
-			return new bool[Row, GetElementCount()];
-		}
-
-		public int GetElementCount()
-		{
-			return 0;
-		}
 	}
 
 	internal class InnerDataMatrix140 : InnerDataMatrix

@@ -135,7 +135,7 @@ namespace C1.BarCode
 		/// "(AI)data" pairs become the AI digits and data, with FNC1 after data of variable
 		/// length that another AI follows; text without parentheses is taken as it is.
 		/// </summary>
-		private static string ElementString(string value)
+		internal static string ElementString(string value)
 		{
 			if (!value.StartsWith("("))
 				return value;
@@ -187,7 +187,7 @@ namespace C1.BarCode
 		/// General purpose compaction: digit pairs (FNC1 counting as 10) in numeric mode, other
 		/// characters in alphanumeric or ISO 646 mode, with the mode latches between them.
 		/// </summary>
-		private static void EncodeGeneralPurpose(string data, List<bool> bits)
+		internal static void EncodeGeneralPurpose(string data, List<bool> bits)
 		{
 			int mode = 0; // 0 numeric, 1 alphanumeric, 2 ISO 646
 			int i = 0;
@@ -241,7 +241,7 @@ namespace C1.BarCode
 		}
 
 		/// <summary>Fills the last symbol character with the 00100 pad pattern.</summary>
-		private static void Pad(List<bool> bits, int length)
+		internal static void Pad(List<bool> bits, int length)
 		{
 			for (int k = 0; bits.Count < length; k++)
 				bits.Add(k % 5 == 2);
