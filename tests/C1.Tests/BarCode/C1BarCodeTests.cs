@@ -144,14 +144,12 @@ namespace C1.Tests
             {
                 bool[][] rows = StackedRows(image, 38, 2);
                 Assert.Equal(11, rows.Length);
-                var codewords = new List<int>();
-                for (int r = 0; r < rows.Length; r++)
+                foreach (bool[] row in rows)
                 {
-                    AssertRap(rows[r], 0, true);
-                    AssertRap(rows[r], 27, true);
-                    Assert.True(rows[r][37]);
-                    codewords.Add(Codeword(rows[r], 10, r));
+                    AssertRap(row, 0);
+                    AssertRap(row, 27);
                 }
+                List<int> codewords = Codewords(rows, 10);
                 Assert.Equal(new[] { 901, 65, 66, 67 }, codewords.GetRange(0, 4));
                 AssertErrorCorrection(codewords, 7);
             }
@@ -174,24 +172,102 @@ namespace C1.Tests
             }
         }
 
-        /// <summary>
-        /// Module rows of a stacked symbol found by its dark bounds: width modules wide, each row
-        /// rowHeight modules high, sampled at the centre of each module.
-        /// </summary>
-        private static bool[][] StackedRows(Bitmap image, int width, int rowHeight)
+        [Fact]
+        public void CompositeComponentsAboveRss14StackedCarryTheElementString()
         {
-            int left = image.Width, right = -1, top = image.Height, bottom = -1;
+            // (11)990102 in general purpose compaction after the encodation method bit 0: the
+            // digit pairs 11, 99, 01, 02 as 11 * d1 + d2 + 8 in 7 bits, the alphanumeric latch
+            // 0000, then the pad 00100 repeated.
+            string bits = "0" + "0010100" + "1110100" + "0001001" + "0001010" + "0000";
+            using (var barCode = Create(CodeType.RSS14Stacked, "0361234567890"))
+            {
+                barCode.GS1CompositeOptions.Type = GS1CompositeType.CCA;
+                barCode.GS1CompositeOptions.Value = "(11)990102";
+                using (var image = (Bitmap)barCode.Image)
+                {
+                    // CC-A of two columns, 5 rows of 6 data and 4 check codewords (59 bits in
+                    // base 928): left RAP, two codewords, right RAP, stop bar, 55 modules.
+                    bool[][] rows = StackedRows(image, 55, 2, 5);
+                    foreach (bool[] row in rows)
+                    {
+                        AssertRap(row, 0);
+                        AssertRap(row, 44);
+                        Assert.True(row[54]);
+                    }
+                    List<int> codewords = Codewords(rows, 10, 27);
+                    ulong value = System.Convert.ToUInt64(Padded(bits, 59), 2);
+                    var expected = new int[6];
+                    for (int d = 5; d >= 0; d--, value /= 928)
+                        expected[d] = (int)(value % 928);
+                    Assert.Equal(expected, codewords.GetRange(0, 6));
+                    AssertErrorCorrection(codewords, 4);
+                }
+                // CC-B: the smallest two-column MicroPDF417, 2 x 8 with 8 check codewords; 920,
+                // byte compaction 901 and the stream padded to the 7 bytes left (6 in one group
+                // of 5 codewords, then one).
+                barCode.GS1CompositeOptions.Type = GS1CompositeType.CCB;
+                using (var image = (Bitmap)barCode.Image)
+                {
+                    bool[][] rows = StackedRows(image, 55, 2, 8);
+                    List<int> codewords = Codewords(rows, 10, 27);
+                    string padded = Padded(bits, 56);
+                    ulong group = System.Convert.ToUInt64(padded.Substring(0, 48), 2);
+                    var expected = new List<int> { 920, 901 };
+                    for (int k = 4; k >= 0; k--)
+                        expected.Add((int)(group / (ulong)System.Math.Pow(900, k) % 900));
+                    expected.Add(System.Convert.ToInt32(padded.Substring(48), 2));
+                    Assert.Equal(expected, codewords.GetRange(0, 8));
+                    AssertErrorCorrection(codewords, 8);
+                }
+            }
+        }
+
+        [Fact]
+        public void CompositeValueOutsideIso646RaisesEncodingError()
+        {
+            using (var barCode = Create(CodeType.RSS14Stacked, "0361234567890"))
+            {
+                barCode.GS1CompositeOptions.Type = GS1CompositeType.CCA;
+                barCode.GS1CompositeOptions.Value = "(21)A~B";
+                EncodingErrorEventArgs error = null;
+                barCode.EncodingError += (s, e) => error = e;
+                barCode.Image.Dispose();
+                Assert.Equal(BarCodeException.EnumErrorCode.BadValue, error?.ErrorCode);
+            }
+        }
+
+        private static string Padded(string bits, int length)
+        {
+            while (bits.Length < length)
+                bits += "00100";
+            return bits.Substring(0, length);
+        }
+
+        /// <summary>
+        /// Module rows of the stacked symbol at the top of the image, width modules wide (its first
+        /// dark row spans it), each row rowHeight modules high, sampled at the centre of each
+        /// module; count rows, or as many as the dark bounds hold.
+        /// </summary>
+        private static bool[][] StackedRows(Bitmap image, int width, int rowHeight, int count = -1)
+        {
+            int top = -1, bottom = -1;
             for (int y = 0; y < image.Height; y++)
                 for (int x = 0; x < image.Width; x++)
                     if (image.GetPixel(x, y).R <= 128)
                     {
-                        left = System.Math.Min(left, x); right = System.Math.Max(right, x);
-                        top = System.Math.Min(top, y); bottom = System.Math.Max(bottom, y);
+                        if (top < 0) top = y;
+                        bottom = y;
                     }
+            int left = 0, right = image.Width - 1;
+            while (image.GetPixel(left, top).R > 128) left++;
+            while (image.GetPixel(right, top).R > 128) right--;
             int module = (right - left + 1) / width;
             Assert.Equal(width * module, right - left + 1);
-            int count = (bottom - top + 1) / (module * rowHeight);
-            Assert.Equal(count * module * rowHeight, bottom - top + 1);
+            if (count < 0)
+            {
+                count = (bottom - top + 1) / (module * rowHeight);
+                Assert.Equal(count * module * rowHeight, bottom - top + 1);
+            }
             var rows = new bool[count][];
             for (int r = 0; r < count; r++)
             {
@@ -215,30 +291,39 @@ namespace C1.Tests
             return widths;
         }
 
-        /// <summary>A row address pattern: 10 modules, 3 bars and 3 spaces, bar first.</summary>
-        private static void AssertRap(bool[] row, int from, bool followedByBar)
+        /// <summary>A row address pattern: 10 modules, 3 bars and 3 spaces, bar first, then a bar.</summary>
+        private static void AssertRap(bool[] row, int from)
         {
             Assert.True(row[from]);
             Assert.Equal(6, Elements(row, from, 10).Count);
-            Assert.Equal(followedByBar, row[from + 10]);
+            Assert.True(row[from + 10]);
         }
 
         /// <summary>
-        /// The codeword at modules [from, from + 17): 4 bars and 4 spaces whose cluster
-        /// (E1 - E3 + E5 - E7 + 9) mod 9 follows the row (0, 3, 6, 0, ...); its value by ZXing.Net's
-        /// PDF417 decoder table.
+        /// Codewords of the rows, at the given module offsets: each has 4 bars and 4 spaces, and
+        /// its cluster (E1 - E3 + E5 - E7 + 9) mod 9 steps by 3 from row to row (all codewords of
+        /// a row share it); values by ZXing.Net's PDF417 decoder table.
         /// </summary>
-        private static int Codeword(bool[] row, int from, int rowIndex, int firstCluster = 0)
+        private static List<int> Codewords(bool[][] rows, params int[] offsets)
         {
-            List<int> e = Elements(row, from, 17);
-            Assert.Equal(8, e.Count);
-            Assert.True(row[from]);
-            Assert.Equal((firstCluster + 3 * rowIndex) % 9, (e[0] - e[2] + e[4] - e[6] + 9) % 9);
-            long symbol = 0;
-            for (int m = from; m < from + 17; m++)
-                symbol = symbol << 1 | (row[m] ? 1L : 0L);
             var common = typeof(BarcodeReader).Assembly.GetType("ZXing.PDF417.PDF417Common");
-            return (int)common.GetMethod("getCodeword").Invoke(null, new object[] { symbol });
+            var codewords = new List<int>();
+            int first = -1;
+            for (int r = 0; r < rows.Length; r++)
+                foreach (int from in offsets)
+                {
+                    List<int> e = Elements(rows[r], from, 17);
+                    Assert.Equal(8, e.Count);
+                    Assert.True(rows[r][from]);
+                    int cluster = (e[0] - e[2] + e[4] - e[6] + 9) % 9;
+                    if (first < 0) first = cluster;
+                    Assert.Equal((first + 3 * r) % 9, cluster);
+                    long symbol = 0;
+                    for (int m = from; m < from + 17; m++)
+                        symbol = symbol << 1 | (rows[r][m] ? 1L : 0L);
+                    codewords.Add((int)common.GetMethod("getCodeword").Invoke(null, new object[] { symbol }));
+                }
+            return codewords;
         }
 
         /// <summary>The codewords, error correction last, form a Reed-Solomon code word over GF(929).</summary>

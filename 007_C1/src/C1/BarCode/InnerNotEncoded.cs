@@ -3,8 +3,7 @@ namespace C1.BarCode
 	/// <summary>
 	/// Symbologies whose encoders are not written in this build: ZXing.Net has no writer for
 	/// them, and each rests on normative tables of its standard that are not at hand here
-	/// (MicroPDF417 and CC-A/CC-B: the row address patterns and the start row of each symbol
-	/// size; Code 49: the word patterns; DataBar Limited: the 89 check character patterns;
+	/// (Code 49: the word patterns; DataBar Limited: the 89 check character patterns;
 	/// Data Matrix ECC 000-140: the bit placement and convolutional codes). They refuse every
 	/// value with a BarCodeException that names the symbology.
 	/// </summary>
