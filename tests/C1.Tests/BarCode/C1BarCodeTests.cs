@@ -144,10 +144,23 @@ namespace C1.Tests
             {
                 bool[][] rows = StackedRows(image, 38, 2);
                 Assert.Equal(11, rows.Length);
-                foreach (bool[] row in rows)
+                for (int r = 0; r < rows.Length; r++)
                 {
-                    AssertRap(row, 0);
-                    AssertRap(row, 27);
+                    AssertRap(rows[r], 0);
+                    AssertRap(rows[r], 27);
+                    // Row by row the RAPs step through their sequence, in which each pattern
+                    // moves one module between two neighbouring elements of the one before.
+                    if (r > 0)
+                        foreach (int from in new[] { 0, 27 })
+                        {
+                            List<int> a = Elements(rows[r - 1], from, 10), b = Elements(rows[r], from, 10);
+                            var changed = new List<int>();
+                            for (int e = 0; e < 6; e++)
+                                if (a[e] != b[e]) changed.Add(e);
+                            Assert.Equal(2, changed.Count);
+                            Assert.Equal(changed[0] + 1, changed[1]);
+                            Assert.Equal(0, b[changed[0]] - a[changed[0]] + b[changed[1]] - a[changed[1]]);
+                        }
                 }
                 List<int> codewords = Codewords(rows, 10);
                 Assert.Equal(new[] { 901, 65, 66, 67 }, codewords.GetRange(0, 4));
