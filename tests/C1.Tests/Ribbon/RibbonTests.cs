@@ -192,7 +192,7 @@ namespace C1.Tests
                 Assert.DoesNotContain(Application.OpenForms.OfType<KeyTipWindow>(), w => w.Visible);
             }
         }
-            [Fact(Skip = "hangs in Application.DoEvents on this host: the status bar's layout does not settle (open fault, see issue 11)")]
+        [Fact]
         public void StatusBarShowsLeftAndRightPanes()
         {
             using (var form = NewForm())
