@@ -634,7 +634,7 @@ namespace C1.Win.Ribbon
 
         internal Color GetGlowColor(bool active)
         {
-            return this.RibbonStyle.ColorSet[active ? StyleColor.FormGlow : StyleColor.FormGlowInactive];
+            return this.RibbonStyle.ColorSet[active ? StyleColor.FormActiveBorder : StyleColor.FormInactiveBorder];
         }
 
         void UpdateGlow()
@@ -3669,8 +3669,10 @@ namespace C1.Win.Ribbon
                 }
             }
 
-            if (HasBorder && (((Win32.WINDOWPOS)m.GetLParam(typeof(Win32.WINDOWPOS))).flags & Win32.SWP_NOSIZE) != Win32.SWP_NOSIZE
-                && _restoredWindowBoundsSpecifiedField != null)
+            // The Form fields are looked up first: Mono's Form has none of them and its
+            // WM_WINDOWPOSCHANGED carries no WINDOWPOS.
+            if (HasBorder && _restoredWindowBoundsSpecifiedField != null
+                && (((Win32.WINDOWPOS)m.GetLParam(typeof(Win32.WINDOWPOS))).flags & Win32.SWP_NOSIZE) != Win32.SWP_NOSIZE)
             {
                 if ((((BoundsSpecified)_restoredWindowBoundsSpecifiedField.GetValue(this)) & (BoundsSpecified.Width | BoundsSpecified.Height)) != 0)
                 {

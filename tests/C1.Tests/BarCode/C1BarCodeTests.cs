@@ -133,6 +133,220 @@ namespace C1.Tests
             }
         }
 
+        [Fact]
+        public void MicroPdf417RowsCarryTheirClusterAndCheckedCodewords()
+        {
+            // Three characters are too short a run for text compaction: byte compaction latch
+            // 901 and one codeword per byte fill the 4 data codewords of the smallest size,
+            // 1 column x 11 rows (7 error correction codewords), 38 modules wide.
+            using (var barCode = Create(CodeType.MicroPDF417, "ABC"))
+            using (var image = (Bitmap)barCode.Image)
+            {
+                bool[][] rows = StackedRows(image, 38, 2);
+                Assert.Equal(11, rows.Length);
+                for (int r = 0; r < rows.Length; r++)
+                {
+                    AssertRap(rows[r], 0);
+                    AssertRap(rows[r], 27);
+                    // Row by row the RAPs step through their sequence, in which each pattern
+                    // moves one module between two neighbouring elements of the one before.
+                    if (r > 0)
+                        foreach (int from in new[] { 0, 27 })
+                        {
+                            List<int> a = Elements(rows[r - 1], from, 10), b = Elements(rows[r], from, 10);
+                            var changed = new List<int>();
+                            for (int e = 0; e < 6; e++)
+                                if (a[e] != b[e]) changed.Add(e);
+                            Assert.Equal(2, changed.Count);
+                            Assert.Equal(changed[0] + 1, changed[1]);
+                            Assert.Equal(0, b[changed[0]] - a[changed[0]] + b[changed[1]] - a[changed[1]]);
+                        }
+                }
+                List<int> codewords = Codewords(rows, 10);
+                Assert.Equal(new[] { 901, 65, 66, 67 }, codewords.GetRange(0, 4));
+                AssertErrorCorrection(codewords, 7);
+            }
+        }
+
+        [Theory]
+        [InlineData(MicroPDF417SymbolCompactionMode.NumericCompactionMode, 0, BarCodeException.EnumErrorCode.MicroPDF417CompactionMode)]
+        [InlineData(MicroPDF417SymbolCompactionMode.Auto, 3, BarCodeException.EnumErrorCode.MicroPDF417SegmentIndexCount)]
+        public void MicroPdf417RefusesTextOutsideItsModeAndASegmentPastTheCount(MicroPDF417SymbolCompactionMode mode, int segmentIndex, BarCodeException.EnumErrorCode code)
+        {
+            using (var barCode = Create(CodeType.MicroPDF417, "12A"))
+            {
+                barCode.MicroPDF417Options.CompactionMode = mode;
+                barCode.MicroPDF417Options.SegmentCount = segmentIndex > 0 ? 2 : 0;
+                barCode.MicroPDF417Options.SegmentIndex = segmentIndex;
+                EncodingErrorEventArgs error = null;
+                barCode.EncodingError += (s, e) => error = e;
+                barCode.Image.Dispose();
+                Assert.Equal(code, error?.ErrorCode);
+            }
+        }
+
+        [Fact]
+        public void CompositeComponentsAboveRss14StackedCarryTheElementString()
+        {
+            // (11)990102 in general purpose compaction after the encodation method bit 0: the
+            // digit pairs 11, 99, 01, 02 as 11 * d1 + d2 + 8 in 7 bits, the alphanumeric latch
+            // 0000, then the pad 00100 repeated.
+            string bits = "0" + "0010100" + "1110100" + "0001001" + "0001010" + "0000";
+            using (var barCode = Create(CodeType.RSS14Stacked, "0361234567890"))
+            {
+                barCode.GS1CompositeOptions.Type = GS1CompositeType.CCA;
+                barCode.GS1CompositeOptions.Value = "(11)990102";
+                using (var image = (Bitmap)barCode.Image)
+                {
+                    // CC-A of two columns, 5 rows of 6 data and 4 check codewords (59 bits in
+                    // base 928): left RAP, two codewords, right RAP, stop bar, 55 modules.
+                    bool[][] rows = StackedRows(image, 55, 2, 5);
+                    foreach (bool[] row in rows)
+                    {
+                        AssertRap(row, 0);
+                        AssertRap(row, 44);
+                        Assert.True(row[54]);
+                    }
+                    List<int> codewords = Codewords(rows, 10, 27);
+                    ulong value = System.Convert.ToUInt64(Padded(bits, 59), 2);
+                    var expected = new int[6];
+                    for (int d = 5; d >= 0; d--, value /= 928)
+                        expected[d] = (int)(value % 928);
+                    Assert.Equal(expected, codewords.GetRange(0, 6));
+                    AssertErrorCorrection(codewords, 4);
+                }
+                // CC-B: the smallest two-column MicroPDF417, 2 x 8 with 8 check codewords; 920,
+                // byte compaction 901 and the stream padded to the 7 bytes left (6 in one group
+                // of 5 codewords, then one).
+                barCode.GS1CompositeOptions.Type = GS1CompositeType.CCB;
+                using (var image = (Bitmap)barCode.Image)
+                {
+                    bool[][] rows = StackedRows(image, 55, 2, 8);
+                    List<int> codewords = Codewords(rows, 10, 27);
+                    string padded = Padded(bits, 56);
+                    ulong group = System.Convert.ToUInt64(padded.Substring(0, 48), 2);
+                    var expected = new List<int> { 920, 901 };
+                    for (int k = 4; k >= 0; k--)
+                        expected.Add((int)(group / (ulong)System.Math.Pow(900, k) % 900));
+                    expected.Add(System.Convert.ToInt32(padded.Substring(48), 2));
+                    Assert.Equal(expected, codewords.GetRange(0, 8));
+                    AssertErrorCorrection(codewords, 8);
+                }
+            }
+        }
+
+        [Fact]
+        public void CompositeValueOutsideIso646RaisesEncodingError()
+        {
+            using (var barCode = Create(CodeType.RSS14Stacked, "0361234567890"))
+            {
+                barCode.GS1CompositeOptions.Type = GS1CompositeType.CCA;
+                barCode.GS1CompositeOptions.Value = "(21)A~B";
+                EncodingErrorEventArgs error = null;
+                barCode.EncodingError += (s, e) => error = e;
+                barCode.Image.Dispose();
+                Assert.Equal(BarCodeException.EnumErrorCode.BadValue, error?.ErrorCode);
+            }
+        }
+
+        private static string Padded(string bits, int length)
+        {
+            while (bits.Length < length)
+                bits += "00100";
+            return bits.Substring(0, length);
+        }
+
+        /// <summary>
+        /// Module rows of the stacked symbol at the top of the image, width modules wide (its first
+        /// dark row spans it), each row rowHeight modules high, sampled at the centre of each
+        /// module; count rows, or as many as the dark bounds hold.
+        /// </summary>
+        private static bool[][] StackedRows(Bitmap image, int width, int rowHeight, int count = -1)
+        {
+            int top = -1, bottom = -1;
+            for (int y = 0; y < image.Height; y++)
+                for (int x = 0; x < image.Width; x++)
+                    if (image.GetPixel(x, y).R <= 128)
+                    {
+                        if (top < 0) top = y;
+                        bottom = y;
+                    }
+            int left = 0, right = image.Width - 1;
+            while (image.GetPixel(left, top).R > 128) left++;
+            while (image.GetPixel(right, top).R > 128) right--;
+            int module = (right - left + 1) / width;
+            Assert.Equal(width * module, right - left + 1);
+            if (count < 0)
+            {
+                count = (bottom - top + 1) / (module * rowHeight);
+                Assert.Equal(count * module * rowHeight, bottom - top + 1);
+            }
+            var rows = new bool[count][];
+            for (int r = 0; r < count; r++)
+            {
+                rows[r] = new bool[width];
+                for (int m = 0; m < width; m++)
+                    rows[r][m] = image.GetPixel(left + m * module + module / 2, top + r * module * rowHeight + module * rowHeight / 2).R <= 128;
+            }
+            return rows;
+        }
+
+        /// <summary>Elements of modules [from, from + length), as run widths.</summary>
+        private static List<int> Elements(bool[] row, int from, int length)
+        {
+            var widths = new List<int>();
+            for (int m = from; m < from + length; m++)
+            {
+                if (m == from || row[m] != row[m - 1])
+                    widths.Add(0);
+                widths[widths.Count - 1]++;
+            }
+            return widths;
+        }
+
+        /// <summary>A row address pattern: 10 modules, 3 bars and 3 spaces, bar first, then a bar.</summary>
+        private static void AssertRap(bool[] row, int from)
+        {
+            Assert.True(row[from]);
+            Assert.Equal(6, Elements(row, from, 10).Count);
+            Assert.True(row[from + 10]);
+        }
+
+        /// <summary>
+        /// Codewords of the rows, at the given module offsets: each has 4 bars and 4 spaces, and
+        /// its cluster (E1 - E3 + E5 - E7 + 9) mod 9 steps by 3 from row to row (all codewords of
+        /// a row share it); values by ZXing.Net's PDF417 decoder table.
+        /// </summary>
+        private static List<int> Codewords(bool[][] rows, params int[] offsets)
+        {
+            var common = typeof(BarcodeReader).Assembly.GetType("ZXing.PDF417.PDF417Common");
+            var codewords = new List<int>();
+            int first = -1;
+            for (int r = 0; r < rows.Length; r++)
+                foreach (int from in offsets)
+                {
+                    List<int> e = Elements(rows[r], from, 17);
+                    Assert.Equal(8, e.Count);
+                    Assert.True(rows[r][from]);
+                    int cluster = (e[0] - e[2] + e[4] - e[6] + 9) % 9;
+                    if (first < 0) first = cluster;
+                    Assert.Equal((first + 3 * r) % 9, cluster);
+                    long symbol = 0;
+                    for (int m = from; m < from + 17; m++)
+                        symbol = symbol << 1 | (rows[r][m] ? 1L : 0L);
+                    codewords.Add((int)common.GetMethod("getCodeword").Invoke(null, new object[] { symbol }));
+                }
+            return codewords;
+        }
+
+        /// <summary>The codewords, error correction last, form a Reed-Solomon code word over GF(929).</summary>
+        private static void AssertErrorCorrection(List<int> codewords, int ecCount)
+        {
+            int errors;
+            Assert.True(new ZXing.PDF417.Internal.EC.ErrorCorrection().decode(codewords.ToArray(), ecCount, new int[0], out errors));
+            Assert.Equal(0, errors);
+        }
+
         /// <summary>Widths of the dark and light runs of a row, in modules, from the first dark pixel.</summary>
         private static string Runs(Bitmap image, int y, int module)
         {

@@ -185,11 +185,14 @@ namespace C1.Tests
                 kts.HandleAltKeyUp();
                 Application.DoEvents();
                 Assert.True(kts.KeyTipsVisible);
+                // a key tip window stands at each tab
+                Assert.Equal(new[] { "H", "V" }, Application.OpenForms.OfType<KeyTipWindow>().Where(w => w.Visible).Select(w => w.KeyTip).OrderBy(t => t));
                 kts.HideKeyTips();
                 Assert.False(kts.KeyTipsVisible);
+                Assert.DoesNotContain(Application.OpenForms.OfType<KeyTipWindow>(), w => w.Visible);
             }
         }
-            [Fact(Skip = "hangs in Application.DoEvents on this host: the status bar's layout does not settle (open fault, see issue 11)")]
+        [Fact]
         public void StatusBarShowsLeftAndRightPanes()
         {
             using (var form = NewForm())
@@ -216,26 +219,62 @@ namespace C1.Tests
         }
 
         [Fact]
-        public void BackstageViewTakesTheApplicationButtonsPlaceWithItsTabs()
+        public void BackstageViewOpensFromTheApplicationButtonWithItsTabs()
         {
             using (var form = NewForm())
             {
                 Parts p = Create(form);
                 var backstage = new C1BackstageView();
-                var info = new BackstageViewTab("Info");
-                var open = new BackstageViewTab("Open");
+                var info = new BackstageViewTab("Info") { Control = new Panel() };
+                var open = new BackstageViewTab("Open") { Control = new Panel() };
                 backstage.Items.Add(info);
                 backstage.Items.Add(open);
                 p.Ribbon.BackstageViewHolder = backstage;
                 Application.DoEvents();
-                // its button stands in the tab row, at the left of the tabs
+                // its button takes the application button's place in the tab row, at the left of the tabs
                 Assert.Same(backstage.XRibbonElement, p.Ribbon.XRibbon.BackstageView);
                 Assert.True(Shows(p.Ribbon, backstage.XRibbonElement));
                 Assert.True(p.Ribbon.GetBounds(backstage.XRibbonElement).Right <= p.Ribbon.GetBounds(p.Home.XRibbonTab).Left);
                 // its tabs are the items of its left pane
                 Assert.Same(backstage, ((IRibbonItem)info).Owner);
-                Assert.Equal(2, backstage.Items.Count);
                 Assert.False(backstage.DroppedDown);
+
+                p.Ribbon.Click(backstage.XRibbonElement);
+                Application.DoEvents();
+                Assert.True(backstage.DroppedDown);
+                // the first tab is selected and its control shows
+                Assert.True(info.Selected);
+                Assert.True(info.Control.Visible);
+                backstage.DroppedDown = false;
+                Application.DoEvents();
+                Assert.False(backstage.DroppedDown);
+            }
+        }
+
+        [Fact]
+        public void QatShowsItsCopyOfAButtonInTheCaptionRow()
+        {
+            using (var form = new C1RibbonForm { Size = new Size(900, 400), Text = "Document1" })
+            {
+                var ribbon = new C1Ribbon();
+                var tab = new RibbonTab("Home");
+                var group = new RibbonGroup("Clipboard");
+                var paste = new RibbonButton("Paste", new Bitmap(16, 16));
+                group.Items.Add(paste);
+                tab.Groups.Add(group);
+                ribbon.Tabs.Add(tab);
+                ribbon.Qat.Items.Add(paste);
+                form.Controls.Add(ribbon);
+                form.Show();
+                Application.DoEvents();
+                RibbonItem copy = ribbon.Qat.Items[0];
+                Assert.NotSame(paste, copy);
+                // the copy stands in the QAT, in the caption row beside the window caption
+                Assert.Same(ribbon.Qat.XRibbonElement, copy.XRibbonElement.Parent);
+                Assert.True(Shows(ribbon, copy.XRibbonElement));
+                Rectangle b = ribbon.GetBounds(copy.XRibbonElement);
+                Assert.True(b.Height > 0);
+                Assert.True(b.Right <= ribbon.GetBounds(ribbon.XRibbon.WindowCaption).Left);
             }
         }
 

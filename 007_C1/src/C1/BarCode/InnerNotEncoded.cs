@@ -1,12 +1,9 @@
-using System.Text;
-
 namespace C1.BarCode
 {
 	/// <summary>
 	/// Symbologies whose encoders are not written in this build: ZXing.Net has no writer for
 	/// them, and each rests on normative tables of its standard that are not at hand here
-	/// (MicroPDF417 and CC-A/CC-B: the row address patterns and the start row of each symbol
-	/// size; Code 49: the word patterns; DataBar Limited: the 89 check character patterns;
+	/// (Code 49: the word patterns; DataBar Limited: the 89 check character patterns;
 	/// Data Matrix ECC 000-140: the bit placement and convolutional codes). They refuse every
 	/// value with a BarCodeException that names the symbology.
 	/// </summary>
@@ -26,59 +23,11 @@ namespace C1.BarCode
 		}
 	}
 
-	internal class InnerMicroPDF417 : InnerNotEncoded
-	{
-		public MicroPDF417SymbolCompactionMode CompactionMode;
-		public int FileID;
-		public int SegmentCount;
-		public int SegmentIndex;
-		public MicroPDF417SymbolVersion SymbolVersion;
-		protected override string SymbologyName { get { return "MicroPDF417"; } }
-	}
-
 	internal class InnerCode49 : InnerNotEncoded
 	{
 		public bool Grouping;
 		public int GroupNo;
 		protected override string SymbologyName { get { return "Code 49"; } }
-	}
-
-	internal class InnerCCB : InnerNotEncoded
-	{
-		private readonly int _column;
-
-		public InnerCCB(int column)
-		{
-			_column = column;
-		}
-
-		protected override string SymbologyName { get { return "GS1 Composite CC-B"; } }
-	}
-
-	/// <summary>
-	/// The CC-A module rows that InnerCCA draws.
-	/// </summary>
-	internal class InnerCCACore
-	{
-		public int Column;
-		public Encoding Encoding;
-		public string CCA_Value;
-		public int Row;
-
-		public void CodeConv()
-		{
-			throw InnerNotEncoded.NotEncoded("GS1 Composite CC-A");
-		}
-
-		public bool[,] DrawBar()
-		{
-			return new bool[Row, GetElementCount()];
-		}
-
-		public int GetElementCount()
-		{
-			return 0;
-		}
 	}
 
 	internal class InnerDataMatrix140 : InnerDataMatrix
