@@ -199,6 +199,12 @@ namespace C1.Framework
 		{
 			get { return _borderStyle == BorderStyle.None ? 0 : _borderStyle == BorderStyle.FixedSingle ? 1 : 2; }
 		}
+
+		/// <summary>The client area inside the border, where the root element is laid out.</summary>
+		private Size AreaSize
+		{
+			get { Size client = ClientSize; int bw = BorderWidth; return new Size(Math.Max(0, client.Width - 2 * bw), Math.Max(0, client.Height - 2 * bw)); }
+		}
 		#endregion
 
 		#region scrolling
@@ -305,8 +311,7 @@ namespace C1.Framework
 		private void LayoutRoot(Graphics g)
 		{
 			int bw = BorderWidth;
-			Size client = ClientSize;
-			Rectangle area = new Rectangle(bw - _scrollPosition.X, bw - _scrollPosition.Y, Math.Max(0, client.Width - 2 * bw), Math.Max(0, client.Height - 2 * bw));
+			Rectangle area = new Rectangle(new Point(bw - _scrollPosition.X, bw - _scrollPosition.Y), AreaSize);
 			// with AutoSize the control follows the root element in the AutoSizeElement dimensions
 			// its Dock leaves free (a docked bar keeps its parent's width or height: following the
 			// element there would resize it against the dock on every layout);
@@ -354,7 +359,9 @@ namespace C1.Framework
 			g.SmoothingMode = _smoothingMode;
 			if (_root != null && _updating == 0)
 			{
-				if (_root.IsDirty || _root.Bounds.Size.IsEmpty)
+				// the host may have laid the root out at another size (the ribbon measures a tab at
+				// its natural width): it is laid out again in the client area
+				if (_root.IsDirty || _root.Bounds.Size.IsEmpty || _root.Bounds.Size != AreaSize)
 					PerformElementLayout(g);
 				_root.Render(g, _root.Bounds);
 			}

@@ -1055,7 +1055,20 @@ namespace C1.Util.Win
 		private static extern bool GetWindowInfoN(IntPtr hWnd, ref WINDOWINFO wi);
 		internal static bool GetWindowInfo(IntPtr hWnd, ref WINDOWINFO wi)
 		{
-			return s_native && GetWindowInfoN(hWnd, ref wi);
+			if (s_native)
+				return GetWindowInfoN(hWnd, ref wi);
+			// the window and client rectangles, the window state and the active caption from WinForms
+			Control c = ControlOf(hWnd);
+			if (c == null || !GetWindowRect(hWnd, ref wi.rcWindow))
+				return false;
+			wi.rcClient = new RECT(c.RectangleToScreen(c.ClientRectangle));
+			Form f = c as Form;
+			if (f != null)
+			{
+				wi.dwStyle = f.WindowState == FormWindowState.Maximized ? WS_MAXIMIZE : f.WindowState == FormWindowState.Minimized ? WS_ICONIC : 0;
+				wi.dwWindowStatus = Form.ActiveForm == f ? (uint)WS_ACTIVECAPTION : 0;
+			}
+			return true;
 		}
 
 		[DllImport("user32.dll", EntryPoint = "GetWindowRect")]
