@@ -73,13 +73,28 @@ namespace C1.Tests
             p.Zoom = new RibbonGroup("Zoom");
             p.Zoom.Items.Add(new RibbonButton("Zoom in"));
             p.View.Groups.Add(p.Zoom);
-            p.Ribbon.Tabs.Add(p.Home);
-            p.Ribbon.Tabs.Add(p.View);
+            return Show(form, p, p.Home, p.View);
+        }
+
+        /// <summary>Adds the tabs to the ribbon, the paste button to its QAT and the ribbon to the form, and shows the form.</summary>
+        private static Parts Show(Form form, Parts p, params RibbonTab[] tabs)
+        {
+            foreach (RibbonTab tab in tabs)
+                p.Ribbon.Tabs.Add(tab);
             p.Ribbon.Qat.Items.Add(p.Paste);
             form.Controls.Add(p.Ribbon);
             form.Show();
             Application.DoEvents();
             return p;
+        }
+
+        /// <summary>A ribbon form's ribbon with the tab Home, its group Clipboard and the paste button, also in the QAT.</summary>
+        private static Parts CreateOnRibbonForm(C1RibbonForm form)
+        {
+            var p = new Parts { Ribbon = new TestRibbon(), Home = new RibbonTab("Home"), Clipboard = new RibbonGroup("Clipboard"), Paste = new RibbonButton("Paste", new Bitmap(16, 16)) };
+            p.Clipboard.Items.Add(p.Paste);
+            p.Home.Groups.Add(p.Clipboard);
+            return Show(form, p, p.Home);
         }
 
         private static Form NewForm()
@@ -256,17 +271,9 @@ namespace C1.Tests
         {
             using (var form = new C1RibbonForm { Size = new Size(900, 400), Text = "Document1" })
             {
-                var ribbon = new C1Ribbon();
-                var tab = new RibbonTab("Home");
-                var group = new RibbonGroup("Clipboard");
-                var paste = new RibbonButton("Paste", new Bitmap(16, 16));
-                group.Items.Add(paste);
-                tab.Groups.Add(group);
-                ribbon.Tabs.Add(tab);
-                ribbon.Qat.Items.Add(paste);
-                form.Controls.Add(ribbon);
-                form.Show();
-                Application.DoEvents();
+                Parts p = CreateOnRibbonForm(form);
+                C1Ribbon ribbon = p.Ribbon;
+                RibbonButton paste = p.Paste;
                 RibbonItem copy = ribbon.Qat.Items[0];
                 Assert.NotSame(paste, copy);
                 // the copy stands in the QAT, in the caption row beside the window caption
@@ -275,6 +282,37 @@ namespace C1.Tests
                 Rectangle b = ribbon.GetBounds(copy.XRibbonElement);
                 Assert.True(b.Height > 0);
                 Assert.True(b.Right <= ribbon.GetBounds(ribbon.XRibbon.WindowCaption).Left);
+            }
+        }
+
+        [Fact]
+        public void RibbonFormPaintsTheRibbonsWholeWidthAndItsClientAreaOnScreen()
+        {
+            using (var form = new C1RibbonForm { Size = new Size(900, 400), StartPosition = FormStartPosition.Manual, Location = Point.Empty })
+            {
+                Parts p = CreateOnRibbonForm(form);
+                C1Ribbon ribbon = p.Ribbon;
+                RibbonTab tab = p.Home;
+                RibbonGroup group = p.Clipboard;
+                for (int i = 0; i < 10; i++)
+                    Application.DoEvents();
+                Func<Control, Point, Color> onScreen = (c, pt) =>
+                {
+                    using (var bmp = new Bitmap(1, 1))
+                    {
+                        using (Graphics g = Graphics.FromImage(bmp))
+                            g.CopyFromScreen(c.PointToScreen(pt), Point.Empty, bmp.Size);
+                        return bmp.GetPixel(0, 0);
+                    }
+                };
+                // the bottom border of the group area runs on right of the last group
+                Rectangle pages = ribbon.GetBounds(ribbon.XRibbon.TabPagesArea);
+                int right = ribbon.GetBounds(group.XRibbonGroup).Right;
+                Assert.Equal(ribbon.RibbonStyle.ColorSet[StyleColor.TabBorder].ToArgb(), onScreen(ribbon, new Point((right + ribbon.Width) / 2, pages.Bottom - 1)).ToArgb());
+                // the tab row right of the tab has the form background, and so has the client area below the ribbon
+                Rectangle tb = ribbon.GetBounds(tab.XRibbonTab);
+                Assert.Equal(form.BackColor.ToArgb(), onScreen(ribbon, new Point((tb.Right + ribbon.Width) / 2, tb.Top + tb.Height / 2)).ToArgb());
+                Assert.Equal(form.BackColor.ToArgb(), onScreen(form, new Point(form.ClientSize.Width / 2, ribbon.Bottom + 50)).ToArgb());
             }
         }
 

@@ -357,6 +357,10 @@ namespace C1.Framework
 			Graphics g = e.Graphics;
 			g.TextRenderingHint = _textRenderingHint;
 			g.SmoothingMode = _smoothingMode;
+			// an opaque control gets no OnPaintBackground from WinForms: the parts its elements
+			// leave unpainted would show what was on the screen before
+			if (GetStyle(ControlStyles.Opaque))
+				OnPaintBackground(e);
 			if (_root != null && _updating == 0)
 			{
 				// the host may have laid the root out at another size (the ribbon measures a tab at
