@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.IO;
 using System.Text;
 using C1.Util;
 using C1.Util.Win;
@@ -396,49 +395,10 @@ namespace C1.TorveRex
 		#endregion
 
 		#region subset
-		byte[] ReadTable(string tag)
-		{
-			try
-			{
-				using (Stream s = _fss.GetFontTableStream(tag))
-				{
-					if (s == null || s.Length == 0)
-						return null;
-					byte[] data = new byte[s.Length];
-					int read = 0, n;
-					while (read < data.Length && (n = s.Read(data, read, data.Length - read)) > 0)
-						read += n;
-					return read == data.Length ? data : null;
-				}
-			}
-			catch
-			{
-				return null;
-			}
-		}
-
-		static int U16(byte[] b, int pos)
-		{
-			return (b[pos] << 8) | b[pos + 1];
-		}
-
-		static void Put32(byte[] b, int pos, uint v)
-		{
-			b[pos] = (byte)(v >> 24); b[pos + 1] = (byte)(v >> 16); b[pos + 2] = (byte)(v >> 8); b[pos + 3] = (byte)v;
-		}
-
-		static uint CheckSum(byte[] b, int pos, int length)
-		{
-			uint sum = 0;
-			for (int i = 0; i < length; i += 4)
-			{
-				uint v = 0;
-				for (int j = 0; j < 4; j++)
-					v = (v << 8) | (uint)(pos + i + j < b.Length && i + j < length ? b[pos + i + j] : 0);
-				sum += v;
-			}
-			return sum;
-		}
+		/// <summary>
+		/// The tables copied into the subset font file, besides 'head', 'maxp', 'loca' and 'glyf'.
+		/// </summary>
+		static readonly string[] s_subsetTables = { "hhea", "hmtx", "cvt ", "fpgm", "prep", "OS/2", "post", "name", "cmap" };
 
 		/// <summary>
 		/// The TrueType font with only the used glyphs (and the components of composite ones)
@@ -446,96 +406,7 @@ namespace C1.TorveRex
 		/// </summary>
 		byte[] BuildSubset()
 		{
-			byte[] head = ReadTable("head"), maxp = ReadTable("maxp"), loca = ReadTable("loca"), glyf = ReadTable("glyf");
-			if (head == null || maxp == null || loca == null || glyf == null)
-				return null;
-			bool shortLoca = U16(head, 50) == 0;
-			int numGlyphs = U16(maxp, 4);
-			int[] offsets = new int[numGlyphs + 1];
-			for (int i = 0; i <= numGlyphs; i++)
-				offsets[i] = shortLoca ? 2 * U16(loca, 2 * i) : (U16(loca, 4 * i) << 16) | U16(loca, 4 * i + 2);
-
-			// glyphs to keep, with the components of composite glyphs
-			HashSet<int> keep = new HashSet<int> { 0 };
-			Stack<int> todo = new Stack<int>(_glyphs.Keys);
-			while (todo.Count > 0)
-			{
-				int g = todo.Pop();
-				if (g >= numGlyphs || !keep.Add(g) && g != 0)
-					continue;
-				int pos = offsets[g];
-				if (offsets[g + 1] - pos < 10 || (short)U16(glyf, pos) >= 0)
-					continue;
-				pos += 10;
-				int flags;
-				do
-				{
-					flags = U16(glyf, pos);
-					todo.Push(U16(glyf, pos + 2));
-					pos += 4 + ((flags & 1) != 0 ? 4 : 2) + ((flags & 8) != 0 ? 2 : (flags & 0x40) != 0 ? 4 : (flags & 0x80) != 0 ? 8 : 0);
-				}
-				while ((flags & 0x20) != 0);
-			}
-
-			MemoryStream newGlyf = new MemoryStream();
-			byte[] newLoca = new byte[4 * (numGlyphs + 1)];
-			for (int g = 0; g < numGlyphs; g++)
-			{
-				Put32(newLoca, 4 * g, (uint)newGlyf.Length);
-				if (keep.Contains(g))
-				{
-					newGlyf.Write(glyf, offsets[g], offsets[g + 1] - offsets[g]);
-					while (newGlyf.Length % 4 != 0)
-						newGlyf.WriteByte(0);
-				}
-			}
-			Put32(newLoca, 4 * numGlyphs, (uint)newGlyf.Length);
-			head = (byte[])head.Clone();
-			head[50] = 0;
-			head[51] = 1;
-			Put32(head, 8, 0);
-
-			SortedDictionary<string, byte[]> tables = new SortedDictionary<string, byte[]>(StringComparer.Ordinal);
-			tables["head"] = head;
-			tables["maxp"] = maxp;
-			tables["loca"] = newLoca;
-			tables["glyf"] = newGlyf.ToArray();
-			foreach (string tag in new[] { "hhea", "hmtx", "cvt ", "fpgm", "prep", "OS/2", "post", "name", "cmap" })
-			{
-				byte[] t = ReadTable(tag);
-				if (t != null)
-					tables[tag] = t;
-			}
-
-			int count = tables.Count;
-			int entrySelector = (int)Math.Floor(Math.Log(count, 2));
-			int searchRange = 16 << entrySelector;
-			int size = 12 + 16 * count;
-			foreach (byte[] t in tables.Values)
-				size += (t.Length + 3) & ~3;
-			byte[] file = new byte[size];
-			Put32(file, 0, 0x00010000);
-			file[4] = (byte)(count >> 8); file[5] = (byte)count;
-			file[6] = (byte)(searchRange >> 8); file[7] = (byte)searchRange;
-			file[8] = (byte)(entrySelector >> 8); file[9] = (byte)entrySelector;
-			int rangeShift = count * 16 - searchRange;
-			file[10] = (byte)(rangeShift >> 8); file[11] = (byte)rangeShift;
-			int dir = 12, offset = 12 + 16 * count, headOffset = 0;
-			foreach (KeyValuePair<string, byte[]> t in tables)
-			{
-				for (int i = 0; i < 4; i++)
-					file[dir + i] = (byte)t.Key[i];
-				Put32(file, dir + 4, CheckSum(t.Value, 0, t.Value.Length));
-				Put32(file, dir + 8, (uint)offset);
-				Put32(file, dir + 12, (uint)t.Value.Length);
-				Array.Copy(t.Value, 0, file, offset, t.Value.Length);
-				if (t.Key == "head")
-					headOffset = offset;
-				dir += 16;
-				offset += (t.Value.Length + 3) & ~3;
-			}
-			Put32(file, headOffset + 8, 0xB1B0AFBA - CheckSum(file, 0, file.Length));
-			return file;
+			return FontBuilder.GetFontData(_fss, _glyphs.Keys, s_subsetTables);
 		}
 		#endregion
 	}

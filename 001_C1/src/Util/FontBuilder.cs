@@ -40,6 +40,18 @@ namespace C1.Util
 		{
 			if (fss == null)
 				return null;
+			bool full = !subset || codeRanges == null || codeRanges == FullCodeRange || !fss.CanSubset;
+			return GetFontData(fss, full ? null : GlyphsOf(fss, codeRanges), s_copiedTables);
+		}
+
+		/// <summary>
+		/// Returns a TrueType font file built from the font of <paramref name="fss"/>, with the
+		/// tables <paramref name="copiedTables"/> copied. When <paramref name="glyphs"/> is not
+		/// null, only these glyphs (with glyph 0 and the components of composite glyphs) keep their
+		/// outlines. Returns null when the font tables cannot be read.
+		/// </summary>
+		internal static byte[] GetFontData(FontSubSet fss, IEnumerable<int> glyphs, string[] copiedTables)
+		{
 			byte[] head = ReadTable(fss, "head"), maxp = ReadTable(fss, "maxp");
 			byte[] loca = ReadTable(fss, "loca"), glyf = ReadTable(fss, "glyf");
 			if (head == null || head.Length < 54 || maxp == null || maxp.Length < 6 || loca == null || glyf == null)
@@ -57,8 +69,7 @@ namespace C1.Util
 					offsets[i] = glyf.Length;
 			}
 
-			bool full = !subset || codeRanges == null || codeRanges == FullCodeRange || !fss.CanSubset;
-			HashSet<int> keep = full ? null : GetUsedGlyphs(fss, codeRanges, glyf, offsets, numGlyphs);
+			HashSet<int> keep = glyphs == null ? null : GetUsedGlyphs(glyphs, glyf, offsets, numGlyphs);
 
 			// the new 'glyf' and its long 'loca'
 			MemoryStream newGlyf = new MemoryStream();
@@ -86,7 +97,7 @@ namespace C1.Util
 			tables["maxp"] = maxp;
 			tables["loca"] = newLoca;
 			tables["glyf"] = newGlyf.ToArray();
-			foreach (string tag in s_copiedTables)
+			foreach (string tag in copiedTables)
 			{
 				byte[] t = ReadTable(fss, tag);
 				if (t != null)
@@ -105,23 +116,30 @@ namespace C1.Util
 		}
 
 		/// <summary>
-		/// Glyph 0 (.notdef), the glyphs of the characters of <paramref name="codeRanges"/>, and
-		/// the components of the composite ones among them.
+		/// The glyphs of the characters of <paramref name="codeRanges"/>.
 		/// </summary>
-		private static HashSet<int> GetUsedGlyphs(FontSubSet fss, CodeRanges codeRanges, byte[] glyf, int[] offsets, int numGlyphs)
+		private static IEnumerable<int> GlyphsOf(FontSubSet fss, CodeRanges codeRanges)
 		{
-			HashSet<int> keep = new HashSet<int>();
-			Stack<int> todo = new Stack<int>();
-			todo.Push(0);
 			foreach (CodeRange cr in codeRanges)
 			{
 				for (int c = cr._first; c <= cr._last; c++)
 				{
 					GlyphMetrics gm = fss.GetMetrics((char)c, false);
 					if (gm.Index != 0)
-						todo.Push(gm.Index);
+						yield return gm.Index;
 				}
 			}
+		}
+
+		/// <summary>
+		/// Glyph 0 (.notdef), <paramref name="glyphs"/>, and the components of the composite ones
+		/// among them.
+		/// </summary>
+		private static HashSet<int> GetUsedGlyphs(IEnumerable<int> glyphs, byte[] glyf, int[] offsets, int numGlyphs)
+		{
+			HashSet<int> keep = new HashSet<int>();
+			Stack<int> todo = new Stack<int>(glyphs);
+			todo.Push(0);
 			while (todo.Count > 0)
 			{
 				int g = todo.Pop();
