@@ -1826,8 +1826,7 @@ namespace C1.ElbeLio
 
         public Objects.RtfParagraph GetParagraph(string text, StringFormat sf, float expand)
         {
-            // The expand argument is not passed on; zero is always used.
-            return GetParagraph(text, _font, sf, 0f);
+            return GetParagraph(text, _font, sf, expand);
         }
 
         public Objects.RtfParagraph GetParagraph(string text, Font font, StringFormat sf, float expand)
@@ -1844,9 +1843,7 @@ namespace C1.ElbeLio
             if (_font != font)
                 SetFont(font, false);
             bool clipped = (sf.FormatFlags & StringFormatFlags.NoClip) == 0;
-            // WordWrap is set true when NoWrap is present, which is the opposite of the flag
-            // BreakLines reads from the same format.
-            bool wordWrap = (sf.FormatFlags & StringFormatFlags.NoWrap) != 0;
+            bool wordWrap = (sf.FormatFlags & StringFormatFlags.NoWrap) == 0;
             bool directionVertical = (sf.FormatFlags & StringFormatFlags.DirectionVertical) != 0;
             paragraph.ForeColor = _color;
             paragraph.Clipped = clipped;

@@ -1412,6 +1412,14 @@ namespace C1.ElbeLio
                             case "tabs":
                                 paragraph.TabIndents = ReadTabIndents(reader);
                                 break;
+                            case "shd":
+                                while (reader.MoveToNextAttribute())
+                                {
+                                    // make paragraph filling
+                                    if (GetName(reader) == "fill")
+                                        paragraph.BackFilling = ToRgbColor(reader.Value, 0xFF);
+                                }
+                                break;
                             case "ind":
                                 while (reader.MoveToNextAttribute())
                                 {
@@ -1481,8 +1489,6 @@ namespace C1.ElbeLio
             RtfParagraph paragraph = new RtfParagraph(owner);
             if (reader.IsEmptyElement)
                 return paragraph;
-            // Transparent black marks "no background".
-            Color bg = Color.FromArgb(0, 0, 0, 0);
             string fontName = string.Empty;
             // The paragraph starts with the document's current culture and alignment. A lang or jc
             // value inside the paragraph replaces them for this paragraph only.
@@ -1516,26 +1522,6 @@ namespace C1.ElbeLio
                         switch (GetName(reader))
                         {
                             case "sdt":
-                                break;
-                            case "shd":
-                                bg = Color.FromArgb(0, 0, 0, 0);
-                                string pattern = string.Empty;
-                                while (reader.MoveToNextAttribute())
-                                {
-                                    switch (GetName(reader))
-                                    {
-                                        case "color":
-                                            ToRgbColor(reader.Value, 0xFF);
-                                            break;
-                                        case "after":
-                                            // make paragraph filling
-                                            bg = ToRgbColor(reader.Value, 0xFF);
-                                            // The paragraph background is taken from the "after"
-                                            // attribute of shd.
-                                            paragraph.BackFilling = bg;
-                                            break;
-                                    }
-                                }
                                 break;
                             case "pPr":
                                 RtfSection section = ReadParagraphProperties(reader, paragraph, fillStyle, out alignment);

@@ -1,9 +1,12 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using C1.ElbeLio;
+using C1.ElbeLio.Canvas;
 using C1.ElbeLio.Objects;
 using Xunit;
 using static C1.Tests.RtfContent;
@@ -91,6 +94,61 @@ namespace C1.Tests
 			Assert.Equal(2, read[0, 0].MergedColumns);
 			Assert.Equal("right", Text(read[0, 2].Content));
 			Assert.Equal("below", Text(read[1, 2].Content));
+		}
+
+		// The body of a DOCX saved from the document.
+		private static string DocumentXml(ElbeLioDocument doc)
+		{
+			MemoryStream ms = new MemoryStream();
+			doc.Save(ms, FileFormat.OpenXml);
+			ms.Position = 0;
+			using (C1.Zip.C1ZipFile zip = new C1.Zip.C1ZipFile(ms))
+			using (StreamReader r = new StreamReader(zip.Entries["word/document.xml"].OpenReader()))
+				return r.ReadToEnd();
+		}
+
+		// Word 2010 shapes write the first paragraph's wrapping in the text box's bodyPr.
+		[Fact]
+		public void DrawnTextBoxWrapsUnlessTheFormatHasNoWrap()
+		{
+			ElbeLioDocument doc = new ElbeLioDocument();
+			doc.ShapesWord2007Compatible = false;
+			Font font = new Font("Arial", 10);
+			doc.DrawString("text that wraps in its box", font, Color.Black, new RectangleF(72, 72, 60, 60));
+			doc.DrawString("one line", font, Color.Black, new RectangleF(72, 200, 60, 60), new StringFormat(StringFormatFlags.NoWrap));
+
+			MatchCollection wraps = Regex.Matches(DocumentXml(doc), "txbx><\\w+:bodyPr [^>]*wrap=\"(\\w+)\"");
+			Assert.Equal(new[] { "square", "none" }, wraps.Cast<Match>().Select(m => m.Groups[1].Value));
+		}
+
+		// The metafile converter passes the CJK justification of a text as the paragraph's expand.
+		[Fact]
+		public void ParagraphFromAFormatKeepsTheExpand()
+		{
+			ElbeLioDocument doc = new ElbeLioDocument();
+			RtfParagraph p = doc.GetParagraph("text", new StringFormat(), 1.5f);
+			Assert.Equal(1.5f, Walk(p).OfType<RtfString>().Single().Expand);
+		}
+
+		[Fact]
+		public void ParagraphShadingSurvivesADocxRoundTrip()
+		{
+			ElbeLioDocument doc = new ElbeLioDocument();
+			doc.AddParagraph("shaded").BackFilling = Color.Yellow;
+			MemoryStream ms = new MemoryStream();
+			doc.Save(ms, FileFormat.OpenXml);
+			ms.Position = 0;
+			ElbeLioDocument loaded = new ElbeLioDocument();
+			loaded.LoadFromOpenXml(ms);
+
+			RtfParagraph read = Walk(loaded).OfType<RtfParagraph>().Single(x => Text(x) == "shaded");
+			Assert.Equal(Color.Yellow.ToArgb(), read.BackFilling.ToArgb());
+		}
+
+		[Fact]
+		public void ShadowOpacityOutsideZeroToOneThrows()
+		{
+			Assert.Throws<ArgumentOutOfRangeException>(() => new DrawingShadow(null).Opacity = 1.5f);
 		}
 	}
 }

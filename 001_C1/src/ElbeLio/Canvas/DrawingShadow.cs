@@ -36,10 +36,9 @@ namespace C1.ElbeLio.Canvas
 			get { return _shadowOpacity; }
 			set
 			{
-				// Values outside 0 to 1 are still stored, because the exception is never thrown.
 				if ((value < 0) || (value > 1))
 				{
-					new ArgumentOutOfRangeException();
+					throw new ArgumentOutOfRangeException();
 				}
 				_shadowOpacity = value;
 			}
