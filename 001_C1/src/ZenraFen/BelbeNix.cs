@@ -1850,9 +1850,8 @@ namespace C1.ZenraFen
 
             // Write window1
             Int16 firstIndex = (short)Math.Max(0, Sheets.FirstIndex);
-            // Hidden sheets are skipped so the first displayed tab is visible. The search never
-            // passes Sheets.Count - 2.
-            for (; firstIndex < Sheets.Count - 2 && !Sheets[firstIndex].Visible; firstIndex++)
+            // Hidden sheets are skipped so the first displayed tab is visible.
+            for (; firstIndex < Sheets.Count - 1 && !Sheets[firstIndex].Visible; firstIndex++)
             {
             }
             // The selected tab is never before the first displayed one.
