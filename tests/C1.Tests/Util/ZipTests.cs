@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text;
 using C1.Zip;
 using Xunit;
@@ -65,6 +66,20 @@ namespace C1.Tests
         {
             // C1DData.Decode falls back to the raw bytes on this exception
             Assert.Throws<C1.Zip.ZLib.ZStreamException>(() => new C1ZStreamReader(new MemoryStream(Encoding.ASCII.GetBytes("plain"))));
+        }
+
+        [Fact]
+        public void EmptyZStreamIsValidZlib()
+        {
+            var ms = new MemoryStream();
+            new C1ZStreamWriter(ms).Dispose();
+            byte[] z = ms.ToArray();
+            // header, an empty final fixed block, the Adler-32 of no data (1)
+            Assert.Equal(new byte[] { 0x03, 0x00, 0, 0, 0, 1 }, z.Skip(2).ToArray());
+            var back = new MemoryStream();
+            using (var r = new C1ZStreamReader(new MemoryStream(z)))
+                r.CopyTo(back);
+            Assert.Equal(0, back.Length);
         }
     }
 }
