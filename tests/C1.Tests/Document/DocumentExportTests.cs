@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -94,5 +95,25 @@ namespace C1.Tests
 			using (var img = Image.FromFile(Path.Combine(dir, files[0])))
 				Assert.True(img.Height > img.Width);
 		}
-	}
+
+        [Fact]
+        public void ImageExportWritesOnePageToAStream()
+        {
+            var ms = new MemoryStream();
+            MakeDocument().Export(ms, ExportProviders.PngExportProvider, new OutputRange(2, 2), false);
+            ms.Position = 0;
+            using (var img = Image.FromStream(ms))
+            {
+                Assert.Equal(ImageFormat.Png.Guid, img.RawFormat.Guid);
+                Assert.True(img.Height > img.Width);
+            }
+        }
+
+        // the screen's physical resolution comes from its size in millimetres
+        [Fact]
+        public void ScreenResolutionIsTheRealOne()
+        {
+            Assert.True(GraphicsUtils.IsScreenRealResolution(GraphicsUtils.ScreenDpiX, GraphicsUtils.ScreenDpiY));
+        }
+    }
 }

@@ -47,6 +47,17 @@ namespace C1.FenleVel.Export
 		}
 
 		/// <summary>
+		/// Overrides the <see cref="ExportProvider.CanExportToStream"/>: one page is written to a stream.
+		/// </summary>
+		public override bool CanExportToStream
+		{
+			get
+			{
+				return true;
+			}
+		}
+
+		/// <summary>
 		/// Gets a value that indicates if this export provider can show options form.
 		/// </summary>
 		public override bool CanShowOptions

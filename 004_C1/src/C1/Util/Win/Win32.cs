@@ -1479,8 +1479,8 @@ namespace C1.Util.Win
 		[DllImport("gdi32.dll", EntryPoint = "GetDeviceCaps")]
 		private static extern int GetDeviceCapsN(IntPtr hdc, int index);
 		/// <summary>
-		/// Without gdi32 the screen's resolution and size answer LOGPIXELSX/Y and HORZRES/VERTRES
-		/// (and their DESKTOP forms); other capabilities are 0.
+		/// Without gdi32 the screen's resolution and size answer LOGPIXELSX/Y, HORZRES/VERTRES
+		/// (and their DESKTOP forms) and HORZSIZE/VERTSIZE (in millimetres); other capabilities are 0.
 		/// </summary>
 		internal static int GetDeviceCaps(IntPtr hdc, int index)
 		{
@@ -1498,6 +1498,11 @@ namespace C1.Util.Win
 				case DeviceCap.VERTRES:
 				case DeviceCap.DESKTOPVERTRES:
 					return Screen.PrimaryScreen.Bounds.Height;
+				case DeviceCap.HORZSIZE:
+				case DeviceCap.VERTSIZE:
+					using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
+						return (int)Math.Round(index == (int)DeviceCap.HORZSIZE
+							? Screen.PrimaryScreen.Bounds.Width * 25.4 / g.DpiX : Screen.PrimaryScreen.Bounds.Height * 25.4 / g.DpiY);
 				default:
 					return 0;
 			}
