@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using C1.ElbeLio;
 using C1.ElbeLio.Objects;
 using C1.FenleVel.Scripting;
@@ -15,7 +16,8 @@ namespace C1.FenleVel.Export
 	/// </summary>
 	/// <remarks>
 	/// By default the document flows: paragraphs, texts, tables, images and hyperlinks become their
-	/// word-processor counterparts and the page settings become the section's page. With drawing
+	/// word-processor counterparts, the page settings, header and footer become the section's, page
+	/// breaks stay and the objects on the pages of the output range are written. With drawing
 	/// canvases (always when paginated) each generated page is drawn into a canvas instead.
 	/// </remarks>
 	public class RtfExporter : ComplexExporter
@@ -136,6 +138,8 @@ namespace C1.FenleVel.Export
 				else
 				{
 					SetPageSettings(_doc.PageLayout.PageSettings);
+					ExportObject(_doc.PageLayout.PageHeader, _rtf.CurrentSection.Header.Content);
+					ExportObject(_doc.PageLayout.PageFooter, _rtf.CurrentSection.Footer.Content);
 					foreach (RenderObject ro in _doc.Body.Children)
 						ExportObject(ro, null);
 				}
@@ -231,6 +235,12 @@ namespace C1.FenleVel.Export
 		{
 			if (ro == null || ro.Visibility != VisibilityEnum.Visible)
 				return;
+			// A body object (outside cells, header and footer) is written when a part of it lies on
+			// a page of the output range, after its page break.
+			if (content == null && !ro.Fragments.Cast<RenderFragment>().Any(rf => Range.Contains(rf.PageIndex + 1)))
+				return;
+			if (content == null && ro.BreakBefore == BreakEnum.Page)
+				_rtf.PageBreak();
 
 			if (content == null && ro.Anchors != null)
 				foreach (C1Anchor anchor in ro.Anchors)
@@ -264,6 +274,8 @@ namespace C1.FenleVel.Export
 				foreach (RenderObject child in ro.Children)
 					ExportObject(child, content);
 			}
+			if (content == null && ro.BreakAfter == BreakEnum.Page)
+				_rtf.PageBreak();
 		}
 
 		private void ExportText(RenderText rt, IRtfContent content)
@@ -375,6 +387,8 @@ namespace C1.FenleVel.Export
 				return;
 
 			RtfTable table = new RtfTable(rows, cols);
+			LineDef left, top, right, bottom, vert, horz;
+			GetGridLines(rt.Style, rt.FirstFragment, out left, out top, out right, out bottom, out vert, out horz);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int col = 0; col < cols; col++)
@@ -384,6 +398,10 @@ namespace C1.FenleVel.Export
 					double width = GetColumnWidth(rt, col);
 					if (width > 0)
 						rtfCell.Width = (float)width;
+					// The grid lines are the cells' borders: the outer lines on the table's edges.
+					SetBorders(rtfCell, col == 0 ? left : vert, row == 0 ? top : horz,
+						(cell != null ? cell.LastCol : col) == cols - 1 ? right : vert,
+						(cell != null ? cell.LastRow : row) == rows - 1 ? bottom : horz);
 					// A spanned cell is written once, at its top left position.
 					if (cell == null || cell.Row != row || cell.Col != col)
 						continue;
@@ -393,6 +411,29 @@ namespace C1.FenleVel.Export
 				}
 			}
 			Add(table, content);
+		}
+
+		// Single borders of the lines' widths (points) and colours; no line, no border.
+		private void SetBorders(RtfCell cell, LineDef left, LineDef top, LineDef right, LineDef bottom)
+		{
+			cell.SetRectBorder(RtfBorderStyle.Single, Color.Black, 0);
+			cell.LeftBorderWidth = GetBorderWidth(left);
+			cell.TopBorderWidth = GetBorderWidth(top);
+			cell.RightBorderWidth = GetBorderWidth(right);
+			cell.BottomBorderWidth = GetBorderWidth(bottom);
+			if (cell.LeftBorderWidth > 0)
+				cell.LeftBorderColor = left.Color;
+			if (cell.TopBorderWidth > 0)
+				cell.TopBorderColor = top.Color;
+			if (cell.RightBorderWidth > 0)
+				cell.RightBorderColor = right.Color;
+			if (cell.BottomBorderWidth > 0)
+				cell.BottomBorderColor = bottom.Color;
+		}
+
+		private float GetBorderWidth(LineDef line)
+		{
+			return line == null || line.Color.A == 0 ? 0 : (float)GetUnitValue(line.Width, 0);
 		}
 
 		// Column width (points) from the first table fragment that holds the column.
