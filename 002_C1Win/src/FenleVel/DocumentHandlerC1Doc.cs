@@ -353,11 +353,11 @@ namespace C1.Win.FenleVel
             else
             {
                 ResolvedPage page = _doc.Pages[pageIdx].ResolvedPage;
-                PrintingUtil.LayoutPage(page, UnitTypeEnum.Document, _pane.DpiX, _pane.DpiY, out pageSize, out contentRectangle);
+                PrintingUtil.LayoutPage(page, UnitTypeEnum.Pixel, _pane.DpiX, _pane.DpiY, out pageSize, out contentRectangle);
                 // Header and footer heights are converted from resolved units using the vertical
                 // DPI.
-                headerHeight = (float)_doc.FromRU(page.Header.Bounds.Height, UnitTypeEnum.Document, _pane.DpiY);
-                footerHeight = (float)_doc.FromRU(page.Footer.Bounds.Height, UnitTypeEnum.Document, _pane.DpiY);
+                headerHeight = (float)_doc.FromRU(page.Header.Bounds.Height, UnitTypeEnum.Pixel, _pane.DpiY);
+                footerHeight = (float)_doc.FromRU(page.Footer.Bounds.Height, UnitTypeEnum.Pixel, _pane.DpiY);
             }
         }
 
@@ -478,14 +478,14 @@ namespace C1.Win.FenleVel
                 return false;
             }
 
-            // The base yields document units at pane DPI; the document works in resolved units.
-            ptPage = new PointD(_doc.ToRU(ptPage.X, UnitTypeEnum.Document, _pane.DpiX), _doc.ToRU(ptPage.Y, UnitTypeEnum.Document, _pane.DpiY));
+            // The base yields pixels at pane DPI; the document works in resolved units.
+            ptPage = new PointD(_doc.ToRU(ptPage.X, UnitTypeEnum.Pixel, _pane.DpiX), _doc.ToRU(ptPage.Y, UnitTypeEnum.Pixel, _pane.DpiY));
             return true;
         }
 
         public override bool DocumentToClient(int pageIdx, PointD ptPage, out Point pt)
         {
-            return base.DocumentToClient(pageIdx, _doc.FromRU(ptPage, UnitTypeEnum.Document, _pane.DpiX, _pane.DpiY), out pt);
+            return base.DocumentToClient(pageIdx, _doc.FromRU(ptPage, UnitTypeEnum.Pixel, _pane.DpiX, _pane.DpiY), out pt);
         }
 
         public override bool GetDocumentLocationInfo(IDocumentLocation documentLocation, out int pageIndex, out RectangleF pageRect)
@@ -493,7 +493,7 @@ namespace C1.Win.FenleVel
             pageIndex = documentLocation.PageIndex;
             // Screen DPI is used here, not the pane DPI used by the other conversions.
             pageRect = _doc
-                .FromRU(documentLocation.Location, UnitTypeEnum.Document, GraphicsUtils.ScreenDpiX, GraphicsUtils.ScreenDpiY)
+                .FromRU(documentLocation.Location, UnitTypeEnum.Pixel, GraphicsUtils.ScreenDpiX, GraphicsUtils.ScreenDpiY)
                 .ToRectangleF();
             return true;
         }
@@ -506,8 +506,8 @@ namespace C1.Win.FenleVel
                 return null;
             }
             return new C1AnchorInfo(info.Anchor, new DocumentLocation(info.DocumentLocation.PageNo, info.DocumentLocation.PageIndex,
-                _doc.FromRU(info.DocumentLocation.Bounds, UnitTypeEnum.Document, _pane.DpiX, _pane.DpiY),
-                UnitTypeEnum.Document, _pane.DpiX));
+                _doc.FromRU(info.DocumentLocation.Bounds, UnitTypeEnum.Pixel, _pane.DpiX, _pane.DpiY),
+                UnitTypeEnum.Pixel, _pane.DpiX));
         }
 
         public override C1HyperlinkInfoCollection GetPageHyperlinksMap(int pageIdx)
@@ -521,7 +521,7 @@ namespace C1.Win.FenleVel
             {
                 foreach (C1HyperlinkInfo.Area area in info.Areas)
                 {
-                    _doc.FromRU(area.Region, UnitTypeEnum.Document, _pane.DpiX, _pane.DpiY);
+                    _doc.FromRU(area.Region, UnitTypeEnum.Pixel, _pane.DpiX, _pane.DpiY);
                 }
             }
             return map;

@@ -85,7 +85,14 @@ namespace C1.Win.FenleVel
                         // Starts at 0 so the record indexes stored by ScanRecord follow record
                         // order.
                         _currentEmfRecordIdx = 0;
-                        holder.Graphics.EnumerateMetafile(emf, Point.Empty, new Graphics.EnumerateMetafileProc(ScanRecord), IntPtr.Zero);
+                        try
+                        {
+                            holder.Graphics.EnumerateMetafile(emf, Point.Empty, new Graphics.EnumerateMetafileProc(ScanRecord), IntPtr.Zero);
+                        }
+                        catch (Exception e) when (e is NotImplementedException || e is EntryPointNotFoundException || e is DllNotFoundException)
+                        {
+                            // the platform can't play metafiles (no GDI, no EnumerateMetafile): the map stays empty
+                        }
                         _currentEmfRecordIdx = -1;
                     }
                 }

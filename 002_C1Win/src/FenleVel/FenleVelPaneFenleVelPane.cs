@@ -51,7 +51,7 @@ namespace C1.Win.FenleVel
 		private void _updatePageDescs(bool append)
 		{
 			_inPageLayout++;
-			if (PageLayout == PageLayoutEnum.Continuous)
+			if (PageLayout == PageLayoutEnum.Continuous || PageLayout == PageLayoutEnum.Normal)
 				Cols = 1;
 			else if (PageLayout == PageLayoutEnum.Facing)
 				Cols = 2;

@@ -222,6 +222,25 @@ namespace C1.Tests
             }
         }
 
+        // at 100 % a page is as large on screen as on paper at the pane's dpi, and the document's
+        // own coordinates (input controls, links) land on the page the pane shows
+        [Fact]
+        public void ActualSizeShowsThePageAtItsPaperSize()
+        {
+            var doc = MakeDocument(1);
+            using (var pane = MakePane(doc))
+            {
+                pane.ZoomMode = ZoomModeEnum.ActualSize;
+                ResolvedPage page = doc.Pages[0].ResolvedPage;
+                Rectangle shown = pane.DocumentToClient(0, new RectangleF(PointF.Empty, pane.GetPageSize(0)));
+                Assert.InRange(shown.Width, doc.FromRU(page.FullWidth, UnitTypeEnum.Inch) * pane.DpiX - 2, doc.FromRU(page.FullWidth, UnitTypeEnum.Inch) * pane.DpiX + 2);
+                Assert.InRange(shown.Height, doc.FromRU(page.FullHeight, UnitTypeEnum.Inch) * pane.DpiY - 2, doc.FromRU(page.FullHeight, UnitTypeEnum.Inch) * pane.DpiY + 2);
+                Rectangle fromDocument;
+                Assert.True(pane.DocHandler.DocumentToClient(0, new RectangleD(0, 0, page.FullWidth, page.FullHeight), out fromDocument));
+                Assert.Equal(shown, fromDocument);
+            }
+        }
+
         // the preview control on a shown form (disposed with it)
         private static C1PrintPreviewControl ShowPreview(Form form, TelviLor doc)
         {
@@ -250,6 +269,45 @@ namespace C1.Tests
                 thumbnails.SelectedIndices.Clear();
                 thumbnails.Items[1].Selected = true;
                 Assert.Equal(1, pane.StartPageIdx);
+            }
+        }
+
+        [Fact]
+        public void SinglePageButtonAfterFacingShowsOneColumn()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 600) })
+            {
+                var preview = ShowPreview(form, MakeDocument(3));
+                FenleVelPane pane = preview.PreviewPane;
+                preview.ToolBars.Page.Facing.PerformClick();
+                Assert.Equal(2, pane.Cols);
+                preview.ToolBars.Page.Single.PerformClick();
+                Assert.True(preview.ToolBars.Page.Single.Checked);
+                Assert.Equal(1, pane.Cols);
+                // the second page stands below the first
+                Rectangle first = pane.DocumentToClient(0, new RectangleF(PointF.Empty, pane.GetPageSize(0)));
+                Rectangle second = pane.DocumentToClient(1, new RectangleF(PointF.Empty, pane.GetPageSize(1)));
+                Assert.Equal(first.Left, second.Left);
+                Assert.True(second.Top > first.Bottom);
+            }
+        }
+
+        // page pictures are metafiles this host can't read back, so a search finds nothing here
+        // (and says so) instead of failing
+        [Fact]
+        public void TextSearchFindsNothingWhereMetafilesCannotBeRead()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 600) })
+            {
+                var preview = ShowPreview(form, MakeDocument(2));
+                FenleVelPane pane = preview.PreviewPane;
+                Assert.False(pane.TextSearch(new C1TextSearchArgs { Text = "Paragraph" }));
+                Assert.Empty(pane.TextSearchAll(new C1TextSearchArgs { Text = "Paragraph" }));
+                preview.TextSearchPanelVisible = true;
+                FenleVelTextSearchPanel panel = preview.PreviewTextSearchPanel;
+                panel.Controls.Find("m_txtSearchText", true)[0].Text = "Paragraph";
+                ((Button)panel.Controls.Find("m_btnSearch", true)[0]).PerformClick();
+                Assert.Equal(C1.Win.FenleVel.Strings.TextSearch.NoInstancesFound, panel.Controls.Find("m_lblSearchStatus", true)[0].Text);
             }
         }
 
