@@ -209,5 +209,28 @@ namespace C1.Tests
                 }
             }
         }
+
+        [Fact]
+        public void HeaderTextAlignPlacesTheTextInTheHeader()
+        {
+            C1SplitterPanel left, bottom, fill;
+            using (var sc = Create(out left, out bottom, out fill))
+            {
+                left.Text = "Folders";
+                // where the header text is when the container has painted
+                Func<Rectangle> text = () =>
+                {
+                    using (Bitmap bmp = new Bitmap(600, 400))
+                    using (Graphics g = Graphics.FromImage(bmp))
+                        sc.PaintTo(g);
+                    return sc.GetBounds(Find<XTextElement>(sc.Element, t => t.Text == "Folders"));
+                };
+                Assert.True(text().Left < 20, text().ToString());
+                left.HeaderTextAlign = PanelTextAlign.Center;
+                Assert.InRange(text().Left + text().Width / 2, left.Bounds.Width / 2 - 3, left.Bounds.Width / 2 + 3);
+                left.HeaderTextAlign = PanelTextAlign.Right;
+                Assert.InRange(text().Right, left.Bounds.Right - 20, left.Bounds.Right);
+            }
+        }
     }
 }

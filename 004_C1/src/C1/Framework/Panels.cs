@@ -230,19 +230,29 @@ namespace C1.Framework
 			}
 			int free = Math.Max(0, length - used);
 			int pos = 0;
+			Alignment a = Horizontal ? s.HorizontalAlignment : s.VerticalAlignment;
 			if (stretched == 0)
 			{
-				Alignment a = Horizontal ? s.HorizontalAlignment : s.VerticalAlignment;
 				if (a == Alignment.Center)
 					pos = free / 2;
 				else if (a == Alignment.Far)
 					pos = free;
 			}
+			// a panel that does not centre or push its children itself leaves the free length to
+			// their own alignment: a centred child moves by half of it, a far one by what is left
+			bool byChild = stretched == 0 && a != Alignment.Center && a != Alignment.Far;
 			bool reverse = Horizontal && RightToLeft;
 			foreach (Element child in Children)
 			{
 				if (!child.Visible)
 					continue;
+				if (byChild)
+				{
+					Alignment ca = Horizontal ? child.RenderStyle.HorizontalAlignment : child.RenderStyle.VerticalAlignment;
+					int shift = ca == Alignment.Center ? free / 2 : ca == Alignment.Far ? free : 0;
+					pos += shift;
+					free -= shift;
+				}
 				int size = Horizontal ? child.Width : child.Height;
 				if (IsStretched(child))
 				{
