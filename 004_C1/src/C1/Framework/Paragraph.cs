@@ -85,11 +85,12 @@ namespace C1.Framework
 				if (e == null || lineBreak || (width > 0 && line.Count > 0 && x + w > width))
 				{
 					// close the line
-					int lineHeight = 0, ascent = 0;
+					int lineHeight = 0, ascent = 0, descent = 0;
 					foreach (Element le in line)
 					{
 						lineHeight = Math.Max(lineHeight, le.Height);
 						ascent = Math.Max(ascent, le.Height - Descent(le));
+						descent = Math.Max(descent, Descent(le));
 					}
 					if (line.Count == 0 && lineBreak)
 						lineHeight = e.Height;
@@ -115,7 +116,7 @@ namespace C1.Framework
 						if (lineBreak)
 							e.SetBounds(g, new Rectangle(cb.X, cb.Y + y, 0, lineHeight));
 					}
-					y += Math.Max(lineHeight, ascent);
+					y += Math.Max(lineHeight, ascent + descent);
 					line.Clear();
 					x = 0;
 					if (e == null || lineBreak)
@@ -256,6 +257,9 @@ namespace C1.Framework
 			cur.HorizontalAlignment = Alignment.Near;
 			Style paraStyle = cur.Clone();
 			ParagraphElement para = null;
+			// the table being read: its cells are paragraphs in the columns of a grid
+			GridPanel table = null;
+			int row = -1, col = 0;
 			string href = null, target = null;
 			bool html = IsHtml(text);
 			if (!html)
@@ -277,7 +281,7 @@ namespace C1.Framework
 				if (href != null)
 				{
 					Style ls = cur.Clone();
-					if (ls.ForeColor.IsEmpty) ls.ForeColor = Color.Blue;
+					if (ls.ForeColor.IsEmpty || ls.ForeColor == baseStyle.ForeColor) ls.ForeColor = Color.Blue;
 					ls.Font = new Font(ls.Font ?? Control.DefaultFont, (ls.Font ?? Control.DefaultFont).Style | FontStyle.Underline);
 					ls.Cursor = Cursors.Hand;
 					foreach (string word in SplitWords(s))
@@ -332,12 +336,16 @@ namespace C1.Framework
 						case "div":
 						case "table":
 						case "tr":
+						case "td":
+						case "th":
 						case "li":
 							newParagraph();
 							if (closing)
 							{
 								if (styles.Count > 0) cur = styles.Pop();
 								paraStyle.HorizontalAlignment = Alignment.Near;
+								if (name == "table")
+									table = null;
 							}
 							else
 							{
@@ -347,6 +355,24 @@ namespace C1.Framework
 								string a;
 								if (attrs.TryGetValue("align", out a))
 									paraStyle.HorizontalAlignment = a.Equals("center", StringComparison.OrdinalIgnoreCase) ? Alignment.Center : a.Equals("right", StringComparison.OrdinalIgnoreCase) ? Alignment.Far : Alignment.Near;
+								if (name == "table")
+								{
+									table = new GridPanel();
+									root.Children.Add(table);
+									row = -1;
+								}
+								else if (name == "tr")
+								{
+									row++;
+									col = 0;
+								}
+								else if (table != null && name != "li")
+								{
+									// a cell stands apart from its neighbours by its padding
+									para = new ParagraphElement(paraStyle.Clone());
+									para.Style.Padding = new Thickness(2, 1, 2, 1);
+									table[Math.Max(0, row), col++].Element = para;
+								}
 							}
 							break;
 						case "img":
