@@ -230,9 +230,9 @@ namespace C1.Framework
 	/// <summary>
 	/// Turns the rich text of a tooltip or label into elements: a column of paragraphs made of
 	/// words and images. The markup is the inline subset of HTML: b/strong, i/em, u, s/strike,
-	/// font (face, size, color), span/div/p style colors, br, p, div, a href (links), img src
-	/// (a key of the component's images) and character entities. Anything that is not markup
-	/// is plain text.
+	/// font (face, size, color), span/div/p style colors, br, p, div, table/tr/td (cells in
+	/// columns), a href (links), img src (a key of the component's images) and character
+	/// entities. Anything that is not markup is plain text.
 	/// </summary>
 	public static class HtmlText
 	{
