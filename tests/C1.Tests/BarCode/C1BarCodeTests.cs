@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using C1.BarCode;
 using C1.Win.BarCode;
@@ -247,6 +248,149 @@ namespace C1.Tests
                 barCode.Image.Dispose();
                 Assert.Equal(BarCodeException.EnumErrorCode.BadValue, error?.ErrorCode);
             }
+        }
+
+        [Fact]
+        public void Gs1128EndsVariableLengthDataWithFnc1BeforeAnotherAi()
+        {
+            // (10), batch or lot, is of variable length: FNC1 (read as GS) ends it before (21).
+            using (var barCode = Create(CodeType.UCCEAN128, "(10)LOT7(21)S1"))
+            using (var image = (Bitmap)barCode.Image)
+            {
+                var reader = new BarcodeReader();
+                reader.Options.PossibleFormats = new List<BarcodeFormat> { BarcodeFormat.CODE_128 };
+                reader.Options.AssumeGS1 = true;
+                Assert.Equal("]C110LOT7\u001D21S1", reader.Decode(image)?.Text);
+            }
+        }
+
+        [Fact]
+        public void MicroPdf417TextBeginsWithTheTextLatch()
+        {
+            // A MicroPDF417 symbol starts in byte compaction: the text compaction pairs of
+            // "ABCDEF" (0 * 30 + 1, 2 * 30 + 3, 4 * 30 + 5) follow the latch 900, which fills the
+            // 4 data codewords of 1 column x 11 rows.
+            using (var barCode = Create(CodeType.MicroPDF417, "ABCDEF"))
+            using (var image = (Bitmap)barCode.Image)
+            {
+                List<int> codewords = Codewords(StackedRows(image, 38, 2), 10);
+                Assert.Equal(new[] { 900, 1, 63, 125 }, codewords.GetRange(0, 4));
+                AssertErrorCorrection(codewords, 7);
+            }
+        }
+
+        [Fact]
+        public void DataMatrix144Decodes()
+        {
+            // 10 interleaved blocks, 8 of 156 and 2 of 155 data codewords: the check codewords
+            // go on from block 9.
+            using (var barCode = Create(CodeType.DataMatrix, "Data Matrix 144 x 144"))
+            {
+                barCode.DataMatrixOptions.Ecc200SymbolSize = DataMatrixEcc200SymbolSize.Square144;
+                using (var image = (Bitmap)barCode.Image)
+                    Assert.Equal("Data Matrix 144 x 144", Decode(image, BarcodeFormat.DATA_MATRIX)?.Text);
+            }
+        }
+
+        [Fact]
+        public void AsciiTextCarriesNoEci()
+        {
+            // "Ab1" fills the 3 data codewords of 10 x 10 without ECI 26 (two codewords); ZXing.Net
+            // reads it as symbology identifier ]d1, not ]d4 (with ECI).
+            using (var barCode = Create(CodeType.DataMatrix, "Ab1"))
+            {
+                barCode.DataMatrixOptions.Ecc200SymbolSize = DataMatrixEcc200SymbolSize.Square10;
+                using (var image = (Bitmap)barCode.Image)
+                {
+                    Result result = Decode(image, BarcodeFormat.DATA_MATRIX);
+                    Assert.Equal("Ab1", result?.Text);
+                    Assert.Equal("]d1", result.ResultMetadata[ResultMetadataType.SYMBOLOGY_IDENTIFIER]);
+                }
+            }
+            // PDF417 of one column (start pattern, left row indicator, the codeword, right row
+            // indicator, stop pattern: 86 modules): the symbol length descriptor 5, then byte
+            // compaction 901 and the bytes.
+            using (var barCode = Create(CodeType.Pdf417, "Ab1"))
+            {
+                barCode.PDF417Options.Column = 1;
+                using (var image = (Bitmap)barCode.Image)
+                    Assert.Equal(new[] { 5, 901, 65, 98, 49 }, Codewords(StackedRows(image, 86, 3), 34).GetRange(0, 5));
+            }
+        }
+
+        [Theory]
+        [InlineData(CodeType.RSS14Stacked, 3)]
+        [InlineData(CodeType.RSS14StackedOmnidirectional, 5)]
+        public void Rss14StackedSeparatorsFollowTheSymbology(CodeType type, int rowCount)
+        {
+            using (var barCode = Create(type, "0361234567890"))
+            {
+                // The rows between the two halves are separators, light in their first and last
+                // four modules.
+                using (var image = (Bitmap)barCode.Image)
+                {
+                    List<bool[]> rows = DistinctRows(image, 50);
+                    Assert.Equal(rowCount, rows.Count);
+                    for (int r = 1; r < rowCount - 1; r++)
+                        foreach (int m in new[] { 0, 1, 2, 3, 46, 47, 48, 49 })
+                            Assert.False(rows[r][m]);
+                }
+                if (type != CodeType.RSS14Stacked)
+                    return;
+                // Below a composite component, the top row has its own separator: light in the
+                // first and last four modules, the complement of the row between them, but over
+                // the finder (modules 18-32) dark only in every other module of a light run.
+                barCode.GS1CompositeOptions.Type = GS1CompositeType.CCA;
+                barCode.GS1CompositeOptions.Value = "(11)990102";
+                using (var image = (Bitmap)barCode.Image)
+                {
+                    List<bool[]> rows = DistinctRows(image, 50);
+                    bool[] separator = rows[rows.Count - 4], top = rows[rows.Count - 3];
+                    bool dark = true;
+                    for (int m = 0; m < 50; m++)
+                    {
+                        bool finder = m >= 18 && m <= 32;
+                        Assert.Equal(m >= 4 && m < 46 && !top[m] && (!finder || dark), separator[m]);
+                        dark = finder && !top[m] ? !dark : true;
+                    }
+                }
+            }
+        }
+
+        /// <summary>Reads the symbol alone on its quiet zone (pure), as ZXing.Net reads modules of one pixel.</summary>
+        private static Result Decode(Bitmap image, BarcodeFormat format)
+        {
+            var reader = new BarcodeReader();
+            reader.Options.PossibleFormats = new List<BarcodeFormat> { format };
+            reader.Options.PureBarcode = true;
+            return reader.Decode(image);
+        }
+
+        /// <summary>
+        /// The module rows of the image, top down, each the run of equal pixel rows, sampled at the
+        /// centre of width modules from the first dark pixel of the last dark row.
+        /// </summary>
+        private static List<bool[]> DistinctRows(Bitmap image, int width)
+        {
+            int bottom = image.Height - 1;
+            while (Enumerable.Range(0, image.Width).All(x => image.GetPixel(x, bottom).R > 128)) bottom--;
+            int left = 0, right = image.Width - 1;
+            while (image.GetPixel(left, bottom).R > 128) left++;
+            while (image.GetPixel(right, bottom).R > 128) right--;
+            int module = (right - left + 1) / width;
+            var rows = new List<bool[]>();
+            string last = null;
+            for (int y = 0; y <= bottom; y++)
+            {
+                var row = new bool[width];
+                for (int m = 0; m < width; m++)
+                    row[m] = image.GetPixel(left + m * module + module / 2, y).R <= 128;
+                string key = string.Concat(row.Select(d => d ? '1' : '0'));
+                if (key != last && row.Contains(true))
+                    rows.Add(row);
+                last = key;
+            }
+            return rows;
         }
 
         private static string Padded(string bits, int length)

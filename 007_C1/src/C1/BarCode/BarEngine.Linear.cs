@@ -498,8 +498,9 @@ namespace C1.BarCode
 			bool fnc1 = CodeType == BarStyle.cbsUccEan128;
 			if (fnc1)
 			{
-				// Application identifiers are printed in parentheses but not encoded.
-				data = data.Replace("(", string.Empty).Replace(")", string.Empty);
+				// Application identifiers are printed in parentheses but not encoded; FNC1 ends
+				// data of variable length that another AI follows.
+				data = InnerRSSExpanded.ElementString(data);
 			}
 			byte[] bytes = InnerBarCodeBase.StringToByteArray(data, Encoding.GetEncoding(1252));
 			int start;

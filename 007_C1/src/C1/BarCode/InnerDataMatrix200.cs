@@ -1,46 +1,46 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using ZXing;
-using ZXing.Datamatrix;
 using ZXing.Datamatrix.Encoder;
 
 namespace C1.BarCode
 {
 	/// <summary>
-	/// Data Matrix ECC 200, encoded by ZXing.Net; the symbol size and the first encodation come
-	/// from the options. Structured append symbols are built here from ZXing.Net's symbol
-	/// table, error correction and placement.
+	/// Data Matrix ECC 200, encoded by ZXing.Net's high-level encoder, symbol table, error
+	/// correction and placement; the symbol size and the first encodation come from the
+	/// options. Structured append symbols are built here.
 	/// </summary>
 	internal class InnerDataMatrix200 : InnerDataMatrix
 	{
+		/// <summary>ZXing.Net keeps its high-level encoder internal; it is called through reflection.</summary>
+		private static readonly MethodInfo HighLevelEncoder = typeof(ErrorCorrection).Assembly
+			.GetType("ZXing.Datamatrix.Encoder.HighLevelEncoder", true)
+			.GetMethod("encodeHighLevel", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string), typeof(SymbolShapeHint),
+				typeof(Dimension), typeof(Dimension), typeof(int), typeof(bool), typeof(Encoding), typeof(bool) }, null);
+
 		protected override void Encode()
 		{
 			base.Encode();
-			Dictionary<EncodeHintType, object> hints = new Dictionary<EncodeHintType, object>();
-			hints[EncodeHintType.CHARACTER_SET] = Encoding.WebName;
 			SymbolShapeHint shape;
 			Dimension size = FixedSize(out shape);
-			hints[EncodeHintType.DATA_MATRIX_SHAPE] = shape;
-			if (size != null)
-			{
-				hints[EncodeHintType.MIN_SIZE] = size;
-				hints[EncodeHintType.MAX_SIZE] = size;
-			}
 			if (StructuredAppend)
 			{
 				EncodeStructuredAppend(shape, size);
 				return;
 			}
-			if (Ecc200EncodingMode != DataMatrixEcc200EncodingMode.Auto)
-			{
-				hints[EncodeHintType.DATA_MATRIX_DEFAULT_ENCODATION] = (int)Ecc200EncodingMode;
-			}
 			try
 			{
-				SetModules(new DataMatrixWriter().encode(Value, BarcodeFormat.DATA_MATRIX, 0, 0, hints));
+				// ZXing.Net's writer steps, but for the error correction (see Place); ASCII text is
+				// the same in every encoding and needs no ECI codeword.
+				string data = (string)HighLevelEncoder.Invoke(null, new object[] { Value, shape, size, size,
+					Ecc200EncodingMode == DataMatrixEcc200EncodingMode.Auto ? Encodation.ASCII : (int)Ecc200EncodingMode,
+					false, Encoding, Value.All(ch => ch < 128) });
+				Place(data, SymbolInfo.lookup(data.Length, shape, size, size, true));
 			}
-			catch (ArgumentException)
+			catch (Exception e) when (e is ArgumentException || e.InnerException is ArgumentException)
 			{
 				// ZXing reports data that does not fit the chosen size this way.
 				throw new BarCodeException(BarCodeException.EnumErrorCode.TooBigValue);
@@ -140,7 +140,27 @@ namespace C1.BarCode
 			StringBuilder sb = new StringBuilder();
 			foreach (int codeword in codewords)
 				sb.Append((char)codeword);
-			DefaultPlacement placement = new DefaultPlacement(ErrorCorrection.encodeECC200(sb.ToString(), symbol), symbol.getSymbolDataWidth(), symbol.getSymbolDataHeight());
+			Place(sb.ToString(), symbol);
+		}
+
+		/// <summary>
+		/// Adds the error correction to the data codewords and places them in the symbol. The
+		/// 144 x 144 symbol's 10 blocks hold 156 data codewords in the first 8 and 155 in the last
+		/// 2; interleaved, its check codewords go on in the round of blocks where the data ends,
+		/// with those of blocks 9 and 10 first. ZXing.Net sets them from block 1 on: each round
+		/// of ten is turned by two.
+		/// </summary>
+		private void Place(string data, SymbolInfo symbol)
+		{
+			char[] codewords = ErrorCorrection.encodeECC200(data, symbol).ToCharArray();
+			if (symbol.getSymbolWidth() == 144)
+			{
+				char[] check = new char[codewords.Length - data.Length];
+				for (int i = 0; i < check.Length; i++)
+					check[i - i % 10 + (i + 2) % 10] = codewords[data.Length + i];
+				check.CopyTo(codewords, data.Length);
+			}
+			DefaultPlacement placement = new DefaultPlacement(new string(codewords), symbol.getSymbolDataWidth(), symbol.getSymbolDataHeight());
 			placement.place();
 			SetModules(placement, symbol);
 		}

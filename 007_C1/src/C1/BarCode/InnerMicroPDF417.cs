@@ -115,8 +115,9 @@ namespace C1.BarCode
 		}
 
 		/// <summary>
-		/// Data codewords by PDF417 compaction; MicroPDF417 starts in text compaction and has no
-		/// symbol length descriptor. A value outside the chosen compaction mode is refused.
+		/// Data codewords by PDF417 compaction; MicroPDF417 has no symbol length descriptor and
+		/// starts in byte compaction (ISO/IEC 24728), where ZXing.Net's compaction takes text
+		/// compaction to come first. A value outside the chosen compaction mode is refused.
 		/// </summary>
 		private List<int> Compact(string value)
 		{
@@ -155,6 +156,10 @@ namespace C1.BarCode
 			List<int> data = new List<int>();
 			foreach (char ch in codewords)
 				data.Add(ch);
+			// Text (or a byte shift from text) at the start, after any ECI, takes the text latch.
+			int start = data[0] == 925 || data[0] == 927 ? 2 : data[0] == 926 ? 3 : 0;
+			if (data[start] < 900 || data[start] == 913)
+				data.Insert(start, 900);
 			return data;
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ZXing;
 using ZXing.PDF417;
 using ZXing.PDF417.Internal;
@@ -33,6 +34,8 @@ namespace C1.BarCode
 			Dictionary<EncodeHintType, object> hints = new Dictionary<EncodeHintType, object>();
 			hints[EncodeHintType.MARGIN] = 0;
 			hints[EncodeHintType.CHARACTER_SET] = Encoding.WebName;
+			// ASCII text is the same in every encoding and needs no ECI codeword.
+			hints[EncodeHintType.DISABLE_ECI] = Value.All(ch => ch < 128);
 			hints[EncodeHintType.PDF417_COMPACT] = Type == PDF417Type.Simple;
 			if (ErrorLevel >= 0)
 			{

@@ -261,7 +261,8 @@ namespace C1.BarCode
 	/// <summary>
 	/// RSS-14 Stacked: elements 0-22 over elements 23-45 (each half closed by a one-module guard
 	/// pair). The separator row is dark where both rows are light and alternates where they
-	/// differ; its first four modules are light.
+	/// differ; its first and last four modules are light. Below a composite component the top
+	/// row has a separator row of its own, as Stacked Omnidirectional's.
 	/// </summary>
 	internal class InnerRSS14Stacked : InnerRSS14
 	{
@@ -273,9 +274,30 @@ namespace C1.BarCode
 			for (int i = 1; i < top.Count; i++)
 				separator.Add(top[i] == bottom[i] ? !top[i] : !separator[i - 1]);
 			for (int i = 0; i < 4; i++)
-				separator[i] = false;
-			m_Modules = Rows(top, 5, separator, 1, bottom, 7);
+				separator[i] = separator[separator.Count - 1 - i] = false;
+			m_Modules = Linkage
+				? Rows(Separator(top, 17), 1, top, 5, separator, 1, bottom, 7)
+				: Rows(top, 5, separator, 1, bottom, 7);
 			m_RowHeight = 1;
+		}
+
+		/// <summary>
+		/// The separator row next to a row with a finder at the given module: the complement of
+		/// the row, but light in the first and last four modules and alternating over the
+		/// finder's light modules.
+		/// </summary>
+		protected static List<bool> Separator(List<bool> row, int finder)
+		{
+			List<bool> separator = new List<bool>();
+			for (int i = 0; i < row.Count; i++)
+				separator.Add(i >= 4 && i < row.Count - 4 && !row[i]);
+			bool latch = true;
+			for (int i = finder; i < finder + 16; i++)
+			{
+				separator[i] = !row[i] && latch;
+				latch = row[i] || !latch;
+			}
+			return separator;
 		}
 
 		protected void Halves(out List<bool> top, out List<bool> bottom)
@@ -300,23 +322,9 @@ namespace C1.BarCode
 			Halves(out top, out bottom);
 			List<bool> middle = new List<bool>();
 			for (int i = 0; i < top.Count; i++)
-				middle.Add(i >= 5 && i % 2 == 1);
+				middle.Add(i >= 5 && i < top.Count - 4 && i % 2 == 1);
 			m_Modules = Rows(top, 33, Separator(top, 17), 1, middle, 1, Separator(bottom, 16), 1, bottom, 33);
 			m_RowHeight = 1;
-		}
-
-		private static List<bool> Separator(List<bool> row, int finder)
-		{
-			List<bool> separator = new List<bool>();
-			for (int i = 0; i < row.Count; i++)
-				separator.Add(i >= 4 && !row[i]);
-			bool latch = true;
-			for (int i = finder; i < finder + 16; i++)
-			{
-				separator[i] = !row[i] && latch;
-				latch = row[i] || !latch;
-			}
-			return separator;
 		}
 	}
 }
