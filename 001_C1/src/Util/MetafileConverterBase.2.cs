@@ -19,7 +19,9 @@ namespace C1.Util
 		/// record parameters (after the EMF type and size, or after the EMF+ header). A derived
 		/// converter sees the record first through CustomCallback; otherwise the record goes to its
 		/// handler. In an EMF+ dual metafile the GDI records repeat the EMF+ drawing and are skipped,
-		/// except those that follow an EMF+ GetDC record.
+		/// except those that follow an EMF+ GetDC record. No handler takes MaskBlt and AlphaBlend
+		/// (the image handler applies neither a mask nor blending), FrameRgn, the creation of
+		/// pattern brushes or SetBkMode: they are passed over.
 		/// </summary>
 		protected bool MetafileCallback(EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, PlayRecordCallback callbackData)
 		{
@@ -127,7 +129,23 @@ namespace C1.Util
 					break;
 				case EmfPlusRecordType.EmfExtSelectClipRgn:
 					if (br.ReadInt32() == 0) // no region data: the clip is removed
+					{
 						m_clipRegion.Reset();
+						break;
+					}
+					int mode = br.ReadInt32();
+					Region region = new Region();
+					region.MakeEmpty();
+					foreach (RectangleF r in ReadRegionRects(br))
+						region.Union(r);
+					switch (mode) // RGN_AND, RGN_OR, RGN_XOR, RGN_DIFF, RGN_COPY
+					{
+						case 1: m_clipRegion.Intersect(region); break;
+						case 2: m_clipRegion.Union(region); break;
+						case 3: m_clipRegion.Xor(region); break;
+						case 4: m_clipRegion.Exclude(region); break;
+						default: m_clipRegion.Replace(region); break;
+					}
 					break;
 
 				// GDI drawing
@@ -200,6 +218,11 @@ namespace C1.Util
 				case EmfPlusRecordType.EmfFillRgn:
 					EmfFillRgn(br);
 					break;
+				case EmfPlusRecordType.EmfPaintRgn: // the region filled with the current brush
+					br.ReadBytes(20); // bounds, size of the region data
+					foreach (RectangleF r in ReadRegionRects(br))
+						EmfFillRectangle(r);
+					break;
 				case EmfPlusRecordType.EmfExtTextOutW:
 				case EmfPlusRecordType.EmfExtTextOutA:
 					EmfExtTextOut(br, recordType == EmfPlusRecordType.EmfExtTextOutW);
@@ -224,6 +247,65 @@ namespace C1.Util
 					// the image rectangle and the current clip, both in converted units
 					EmfStretchDIBBits(br, data, RectangleF.FromLTRB(p1.X, p1.Y, p2.X, p2.Y),
 						m_clipRect, dwRop, offBmiSrc, cbBmiSrc, offBitsSrc, cbBitsSrc);
+					break;
+				case EmfPlusRecordType.EmfBitBlt:
+				case EmfPlusRecordType.EmfStretchBlt:
+					ReadRectangle(br); // bounds
+					xDest = br.ReadInt32();
+					yDest = br.ReadInt32();
+					cxDest = br.ReadInt32();
+					cyDest = br.ReadInt32();
+					dwRop = br.ReadInt32();
+					br.ReadBytes(40); // source x, y, transform, background colour, usage
+					offBmiSrc = br.ReadInt32();
+					cbBmiSrc = br.ReadInt32();
+					offBitsSrc = br.ReadInt32();
+					cbBitsSrc = br.ReadInt32();
+					p1 = ConvertPoint(new PointF(xDest, yDest));
+					p2 = ConvertPoint(new PointF(xDest + cxDest, yDest + cyDest));
+					if (cbBmiSrc > 0) // a source bitmap, drawn as that of StretchDIBits
+						EmfStretchDIBBits(br, data, RectangleF.FromLTRB(p1.X, p1.Y, p2.X, p2.Y),
+							m_clipRect, dwRop, offBmiSrc, cbBmiSrc, offBitsSrc, cbBitsSrc);
+					else if (dwRop == PATCOPY) // no source: the current brush fills the rectangle
+						EmfFillRectangle(RectangleF.FromLTRB(p1.X, p1.Y, p2.X, p2.Y));
+					break;
+
+				// Arcs joined by a line to the current point, which moves to their end.
+				case EmfPlusRecordType.EmfArcTo:
+					rc = ReadRectangle(br);
+					p1 = ReadPoint(br);
+					p2 = ReadPoint(br);
+					EmfDrawLine(m_currPoint, ArcPoint(rc, p1));
+					EmfPieArc(rc, p1, p2, false, false);
+					m_currPoint = ArcPoint(rc, p2);
+					break;
+				case EmfPlusRecordType.EmfAngleArc: // centre, radius, angles counterclockwise
+					int xCentre = br.ReadInt32(), yCentre = br.ReadInt32(), radius = br.ReadInt32();
+					p1 = ConvertPoint(new PointF(xCentre - radius, yCentre - radius));
+					p2 = ConvertPoint(new PointF(xCentre + radius, yCentre + radius));
+					rc = RectangleF.FromLTRB(p1.X, p1.Y, p2.X, p2.Y);
+					float startAngle = -br.ReadSingle(), sweepAngle = -br.ReadSingle();
+					EmfDrawLine(m_currPoint, ArcPoint(rc, startAngle));
+					EmfPieArc(rc, startAngle, sweepAngle, false, false);
+					m_currPoint = ArcPoint(rc, startAngle + sweepAngle);
+					break;
+
+				case EmfPlusRecordType.EmfPolyDraw:
+				case EmfPlusRecordType.EmfPolyDraw16: // lines and Beziers from the current point
+					ReadRectangle(br); // bounds
+					PointF[] points = new PointF[br.ReadInt32() + 1];
+					byte[] types = new byte[points.Length];
+					points[0] = m_currPoint;
+					for (int i = 1; i < points.Length; i++)
+						points[i] = recordType == EmfPlusRecordType.EmfPolyDraw16 ? ReadPointShort(br) : ReadPoint(br);
+					for (int i = 1; i < types.Length; i++)
+					{
+						// PT_MOVETO 6, PT_LINETO 2, PT_BEZIERTO 4, each with PT_CLOSEFIGURE 1
+						int type = br.ReadByte();
+						types[i] = (byte)(((type & 6) == 6 ? 0 : (type & 6) == 4 ? 3 : 1) | ((type & 1) != 0 ? 0x80 : 0));
+					}
+					EmfPath(new GraphicsPath(points, types), false);
+					m_currPoint = points[points.Length - 1];
 					break;
 
 				// EMF+ records
@@ -281,6 +363,40 @@ namespace C1.Util
 				case EmfPlusSetTSClipRecord: EmfPlusSetTSClip(flags, br); break;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// The rectangles of a region (RGNDATA: a header of 32 bytes, whose third field counts the
+		/// rectangles, then the rectangles in device units), in points.
+		/// </summary>
+		private RectangleF[] ReadRegionRects(BinaryReader br)
+		{
+			br.ReadBytes(8); // header size, type
+			RectangleF[] rects = new RectangleF[br.ReadInt32()];
+			br.ReadBytes(20); // size of the rectangles, bounds
+			float kx = 72f / _dpi.X * XFactor, ky = 72f / _dpi.Y * YFactor;
+			for (int i = 0; i < rects.Length; i++)
+				rects[i] = RectangleF.FromLTRB(br.ReadInt32() * kx, br.ReadInt32() * ky, br.ReadInt32() * kx, br.ReadInt32() * ky);
+			return rects;
+		}
+
+		/// <summary>
+		/// The point of the ellipse bounded by rc at the angle (degrees clockwise from the x axis,
+		/// as GDI+ measures arcs).
+		/// </summary>
+		private static PointF ArcPoint(RectangleF rc, double angle)
+		{
+			angle *= Math.PI / 180;
+			return new PointF(rc.X + rc.Width / 2 * (1 + (float)Math.Cos(angle)), rc.Y + rc.Height / 2 * (1 + (float)Math.Sin(angle)));
+		}
+
+		/// <summary>
+		/// Where the line from the centre of the ellipse bounded by rc towards pt meets the ellipse.
+		/// </summary>
+		private static PointF ArcPoint(RectangleF rc, PointF pt)
+		{
+			float cx = rc.X + rc.Width / 2, cy = rc.Y + rc.Height / 2;
+			return ArcPoint(rc, Math.Atan2(rc.Width * (pt.Y - cy), rc.Height * (pt.X - cx)) * 180 / Math.PI);
 		}
 	}
 }
