@@ -147,7 +147,7 @@ namespace C1.TorveRex
 			return null;
 		}
 
-		void InitMetrics()
+		internal void InitMetrics()
 		{
 			if (_fss != null)
 			{

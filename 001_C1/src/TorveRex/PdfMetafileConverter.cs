@@ -120,8 +120,9 @@ namespace C1.TorveRex
       switch (recordType)
       {
       case EmfPlusRecordType.EmfBeginPath:
-        // Clipping by a rectangle is dropped while a new path is built. EndPath restores it from
-        // the document's path clip rectangle, if one was recorded.
+        // Clipping by a rectangle is dropped while a new path is built. The document keeps it as
+        // its path clip rectangle, from which EndPath restores it.
+        _doc._clipRectPath = m_clipRect;
         if (m_clipRect != RectangleF.Empty)
         {
           m_clipRect = RectangleF.Empty;

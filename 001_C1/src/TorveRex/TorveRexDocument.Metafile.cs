@@ -23,7 +23,9 @@ namespace C1.TorveRex
 
 		/// <summary>
 		/// Draws the metafile scaled into rc, clipped to clip. unit is the unit the metafile's
-		/// records count in (Pixel: device pixels at the metafile's resolution).
+		/// records count in (Pixel: device pixels at the metafile's resolution). The EMF+ records
+		/// are read when parseEmfPlus and ParseEmfPlus both say so; else the metafile is drawn
+		/// from an EMF-only copy.
 		/// </summary>
 		internal void DrawMetafile(Metafile meta, RectangleF rc, RectangleF clip, bool parseEmfPlus, GraphicsUnit unit)
 		{
@@ -51,7 +53,7 @@ namespace C1.TorveRex
 			}
 			try
 			{
-				converter.Render(meta, false, xform, parseEmfPlus);
+				converter.Render(meta, false, xform, parseEmfPlus && ParseEmfPlus);
 			}
 			catch (Exception e) when (e is NotImplementedException || e is EntryPointNotFoundException || e is DllNotFoundException)
 			{

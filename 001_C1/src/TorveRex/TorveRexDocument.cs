@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
+using Microsoft.Win32;
 
 namespace C1.TorveRex
 {
@@ -25,6 +28,10 @@ namespace C1.TorveRex
 		MemoryStream _pathData;
 		string _pendingPath;
 		FillMode _fillMode;
+		// where the path being built ends, as written; null when the next figure starts anew
+		string _pathPoint;
+		// the points of the figure that FillPicture fills
+		List<PointF> _figurePoints;
 
 		public TorveRexDocument()
 		{
@@ -199,7 +206,8 @@ namespace C1.TorveRex
 		}
 
 		/// <summary>
-		/// The colour a brush paints with; gradients and hatches by their first colour.
+		/// The colour a brush paints with; gradients and hatches by their first colour, textures
+		/// gray. (Paint fills figures with a picture of such brushes.)
 		/// </summary>
 		static Color? GetColor(Brush brush)
 		{
@@ -224,6 +232,7 @@ namespace C1.TorveRex
 			_pathData = new MemoryStream();
 			_pathSW = _sw;
 			_sw = new StreamWriter(_pathData, Encoding.GetEncoding(28591));
+			_pathPoint = null;
 			PathState = PdfDocumentPathState.Construct;
 		}
 
@@ -240,13 +249,15 @@ namespace C1.TorveRex
 		internal void CloseFigure()
 		{
 			Write("h\r\n");
+			_pathPoint = null;
 		}
 
 		/// <summary>
-		/// A move starts a new subpath; the drawing calls begin each figure with "m" themselves.
+		/// A move starts a new subpath: the next figure begins with "m" even where the path ends.
 		/// </summary>
 		internal void RestartPathInternal()
 		{
+			_pathPoint = null;
 		}
 
 		internal void SetFillMode(FillMode mode)
@@ -310,10 +321,17 @@ namespace C1.TorveRex
 				draw();
 				return;
 			}
+			bool picture = pen == null && brush != null && !(brush is SolidBrush);
 			Color? color = pen != null ? GetColor(pen.Brush) : GetColor(brush);
-			if (color == null || color.Value.A == 0)
+			if (!picture && (color == null || color.Value.A == 0))
 				return;
 			Write("q\r\n");
+			if (picture)
+			{
+				FillPicture(brush, mode, draw);
+				Write("Q\r\n");
+				return;
+			}
 			if (pen != null)
 				SetResources(pen);
 			else
@@ -323,24 +341,63 @@ namespace C1.TorveRex
 			Write("Q\r\n");
 		}
 
+		/// <summary>
+		/// Fills the figure that draw writes with a brush that is not one colour (texture,
+		/// gradient, hatch): the figure clips a picture of the brush over its bounds, painted in
+		/// page coordinates (a pixel a point) so that the brush lies where it does on the page.
+		/// </summary>
+		void FillPicture(Brush brush, FillMode mode, Action draw)
+		{
+			_figurePoints = new List<PointF>();
+			draw();
+			PointF[] points = _figurePoints.ToArray();
+			_figurePoints = null;
+			if (points.Length == 0)
+				return;
+			Write(mode == FillMode.Alternate ? "W* n\r\n" : "W n\r\n");
+			RectangleF bounds = RectangleF.FromLTRB(points.Min(p => p.X), points.Min(p => p.Y), points.Max(p => p.X), points.Max(p => p.Y));
+			Bitmap bmp = new Bitmap(Math.Max(1, (int)Math.Ceiling(bounds.Width)), Math.Max(1, (int)Math.Ceiling(bounds.Height)));
+			using (Graphics g = Graphics.FromImage(bmp))
+			{
+				g.PageUnit = GraphicsUnit.Pixel;
+				g.TranslateTransform(-bounds.X, -bounds.Y);
+				g.FillRectangle(brush, bounds);
+			}
+			DrawImage(bmp, new RectangleF(bounds.Location, bmp.Size), RectangleF.Empty);
+		}
+
+		/// <summary>
+		/// While a path is built, a figure that starts where the path ends goes on with it (lines
+		/// drawn one after the other make one figure).
+		/// </summary>
 		void MoveTo(PointF pt)
 		{
-			pt = ConvertCoordinates(pt);
-			Write("{0} {1} m\r\n", FmtDouble(pt.X), FmtDouble(pt.Y));
+			string xy = FmtPoint(pt);
+			if (Building && xy == _pathPoint)
+				return;
+			_pathPoint = xy;
+			Write("{0} m\r\n", xy);
 		}
 
 		void LineTo(PointF pt)
 		{
+			_pathPoint = FmtPoint(pt);
+			Write("{0} l\r\n", _pathPoint);
+		}
+
+		string FmtPoint(PointF pt)
+		{
+			if (_figurePoints != null)
+				_figurePoints.Add(pt);
 			pt = ConvertCoordinates(pt);
-			Write("{0} {1} l\r\n", FmtDouble(pt.X), FmtDouble(pt.Y));
+			return FmtDouble(pt.X) + " " + FmtDouble(pt.Y);
 		}
 
 		void CurveTo(PointF p1, PointF p2, PointF p3)
 		{
-			p1 = ConvertCoordinates(p1);
-			p2 = ConvertCoordinates(p2);
-			p3 = ConvertCoordinates(p3);
-			Write("{0} {1} {2} {3} {4} {5} c\r\n", FmtDouble(p1.X), FmtDouble(p1.Y), FmtDouble(p2.X), FmtDouble(p2.Y), FmtDouble(p3.X), FmtDouble(p3.Y));
+			string c1 = FmtPoint(p1), c2 = FmtPoint(p2);
+			_pathPoint = FmtPoint(p3);
+			Write("{0} {1} {2} c\r\n", c1, c2, _pathPoint);
 		}
 
 		void Polyline(PointF[] points, bool close)
@@ -351,7 +408,7 @@ namespace C1.TorveRex
 			for (int i = 1; i < points.Length; i++)
 				LineTo(points[i]);
 			if (close)
-				Write("h\r\n");
+				CloseFigure();
 		}
 
 		void RectanglePath(RectangleF rc, SizeF corner)
@@ -398,7 +455,7 @@ namespace C1.TorveRex
 		{
 			MoveTo(new PointF(rc.X + rc.Width / 2, rc.Y + rc.Height / 2));
 			ArcPath(rc, startAngle, sweepAngle, false);
-			Write("h\r\n");
+			CloseFigure();
 		}
 
 		void GraphicsPathPath(GraphicsPath path)
@@ -420,7 +477,7 @@ namespace C1.TorveRex
 				else
 					LineTo(pts[i]);
 				if ((types[i] & 0x80) != 0)
-					Write("h\r\n");
+					CloseFigure();
 			}
 		}
 		#endregion
@@ -486,7 +543,7 @@ namespace C1.TorveRex
 		/// </summary>
 		internal void FillArc(Brush brush, RectangleF rc, float startAngle, float sweepAngle)
 		{
-			Paint(null, brush, FillMode.Winding, () => { ArcPath(rc, startAngle, sweepAngle, true); Write("h\r\n"); });
+			Paint(null, brush, FillMode.Winding, () => { ArcPath(rc, startAngle, sweepAngle, true); CloseFigure(); });
 		}
 
 		internal void DrawPie(Pen pen, RectangleF rc, float startAngle, float sweepAngle)
@@ -516,7 +573,7 @@ namespace C1.TorveRex
 
 		internal void DrawPath(Pen pen, GraphicsPath path, bool close)
 		{
-			Paint(pen, null, _fillMode, () => { GraphicsPathPath(path); if (close) Write("h\r\n"); });
+			Paint(pen, null, _fillMode, () => { GraphicsPathPath(path); if (close) CloseFigure(); });
 		}
 
 		internal void FillPath(Brush brush, GraphicsPath path)
@@ -607,11 +664,59 @@ namespace C1.TorveRex
 		}
 
 		/// <summary>
-		/// The text as one block in the current font, at the size SetFont was given.
+		/// The text in blocks of one font each, at the size SetFont was given: characters of the
+		/// end-user-defined range (U+E000..U+F8FF) that the current font lacks go to the EUDC font
+		/// linked to its face, if there is one; in vertical text the characters that stand upright
+		/// (CJK, and spaces) and the others make blocks of their own.
 		/// </summary>
 		internal List<PdfTextBlock> GetFontBlocks(string text, bool vertical)
 		{
-			return new List<PdfTextBlock> { new PdfTextBlock(text, _textFont, _currentFont) };
+			List<PdfTextBlock> blocks = new List<PdfTextBlock>();
+			PdfFont font = PdfFont;
+			int start = 0, blockFont = _currentFont;
+			bool blockUpright = false;
+			for (int i = 0; i < text.Length; i++)
+			{
+				char ch = text[i];
+				int f = ch >= '\uE000' && ch <= '\uF8FF' && (font._fss == null || font._fss.GetMetrics(ch, false).IsEmpty) ? GetEudcFont() : _currentFont;
+				bool upright = vertical && (IsCJK(ch) || char.IsWhiteSpace(ch));
+				if (i > start && (f != blockFont || upright != blockUpright))
+				{
+					blocks.Add(new PdfTextBlock(text.Substring(start, i - start), _textFont, blockFont));
+					start = i;
+				}
+				blockFont = f;
+				blockUpright = upright;
+			}
+			blocks.Add(new PdfTextBlock(text.Substring(start), _textFont, blockFont));
+			return blocks;
+		}
+
+		/// <summary>
+		/// The EUDC font linked to the face of the current font (in the registry's EUDC key of the
+		/// ANSI code page: the value named by the face, else SystemDefaultEUDCFont), added once;
+		/// the current font where there is none that can be embedded.
+		/// </summary>
+		int GetEudcFont()
+		{
+			Font font = _textFont;
+			for (int i = 0; i < _fonts.Count; i++)
+				if (_fonts[i] is PdfFontEUDC && _fonts[i].Font.Name == font.Name && _fonts[i].Font.Bold == font.Bold && _fonts[i].Font.Italic == font.Italic)
+					return i;
+			string file = null;
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"EUDC\" + CultureInfo.CurrentCulture.TextInfo.ANSICodePage))
+				if (key != null)
+					file = (key.GetValue(font.Name) ?? key.GetValue("SystemDefaultEUDCFont")) as string;
+			if (string.IsNullOrEmpty(file))
+				return _currentFont;
+			PdfFontEUDC eudc = new PdfFontEUDC(font, Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Fonts), file));
+			if (eudc._fss == null)
+				return _currentFont;
+			// its codes are the glyph indices of the font file, its metrics those of the file
+			eudc._dbcs = true;
+			eudc.InitMetrics();
+			_fonts.Add(eudc);
+			return _fonts.Count - 1;
 		}
 
 		/// <summary>

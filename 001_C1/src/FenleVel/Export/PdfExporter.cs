@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Drawing;
@@ -359,8 +359,10 @@ namespace C1.FenleVel.Export
         }
 
         /// <summary>
-        /// Called for GDI comment records while a metafile is drawn. The current page and
-        /// resolution come from the fields set in ProcessPage. It always returns true.
+        /// Called for each record while a metafile is drawn: it collects links, form fields and
+        /// fonts from the document's comments and the records they cover. The current page and
+        /// resolution come from the fields set in ProcessPage. It returns false, so every record
+        /// still goes on to its handler and is drawn.
         /// </summary>
         private bool PdfCallback(C1.TorveRex.TorveRexDocument doc, C1.TorveRex.PdfMetafileConverter meta, EmfPlusRecordType recordType, int flags, BinaryReader br)
         {
@@ -383,7 +385,7 @@ namespace C1.FenleVel.Export
                 ref this._fonts
             );
 
-            return true;
+            return false;
         }
 
         /// <summary>
