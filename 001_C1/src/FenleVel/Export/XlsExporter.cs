@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
+using System.Text;
 using C1.FenleVel.Export.Xls;
 
 namespace C1.FenleVel.Export
@@ -78,6 +79,30 @@ namespace C1.FenleVel.Export
         }
 
         /// <summary>
+        /// Called for each record while a page is laid out: the document's link comments (the
+        /// start of a link, 0x88880002, with its tag, and its end, 0x88880003) give the cells drawn
+        /// between them the link as hyperlink. Other records go on to the converter.
+        /// </summary>
+        private static bool XlsCallback(XlsMetaBook book, XlsMetafileConverter meta, EmfPlusRecordType recordType, int flags, BinaryReader br)
+        {
+            if (recordType != EmfPlusRecordType.EmfGdiComment)
+                return false;
+            br.ReadInt32(); // size of the comment
+            switch (br.ReadUInt32())
+            {
+                case 0x88880002:
+                    br.ReadBytes(16); // the link's area
+                    C1Hyperlink link = HyperlinksHelper.CreateHyperlinkFromBeginTag(Encoding.Unicode.GetString(br.ReadBytes(br.ReadInt32() * 2)));
+                    book.Hyperlink = link != null ? link.PdfURL : null;
+                    return true;
+                case 0x88880003:
+                    book.Hyperlink = null;
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Exports the document pages and saves the workbook.
         /// </summary>
         protected override void InternalExport()
@@ -85,6 +110,7 @@ namespace C1.FenleVel.Export
             _metaBook = new XlsMetaBook();
             try
             {
+                _metaBook._customCallback = XlsCallback;
                 _metaBook.BookContent = _bookContent;
                 _metaBook.FontScale = _fontScaling;
                 _metaBook.Tolerance = _tolerance;
