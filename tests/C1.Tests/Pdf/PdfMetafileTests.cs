@@ -129,30 +129,36 @@ namespace C1.Tests
 				return;
 			string keyName = @"EUDC\" + System.Globalization.CultureInfo.CurrentCulture.TextInfo.ANSICodePage;
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(keyName))
+			{
+				object old = key.GetValue("SystemDefaultEUDCFont");
 				key.SetValue("SystemDefaultEUDCFont", eudcFile);
-			try
-			{
-				var doc = new TorveRexDocument { Compression = CompressionEnum.None };
-				using (var font = new Font("DejaVu Sans", 12))
+				try
 				{
-					doc.SetFont(font, "AB\uE000");
-					var blocks = doc.GetFontBlocks("AB\uE000", false);
-					Assert.Equal(new[] { "AB", "\uE000" }, blocks.ConvertAll(b => b.Text));
-					Assert.IsType<PdfFontEUDC>(doc._fonts[blocks[1].FontIndex]);
+					var doc = new TorveRexDocument { Compression = CompressionEnum.None };
+					using (var font = new Font("DejaVu Sans", 12))
+					{
+						doc.SetFont(font, "AB\uE000");
+						var blocks = doc.GetFontBlocks("AB\uE000", false);
+						Assert.Equal(new[] { "AB", "\uE000" }, blocks.ConvertAll(b => b.Text));
+						Assert.IsType<PdfFontEUDC>(doc._fonts[blocks[1].FontIndex]);
 
-					doc.SetFont(font, "\u6F22 \u5B57a");
-					Assert.Single(doc.GetFontBlocks("\u6F22 \u5B57", true));
-					Assert.Equal(new[] { "\u6F22 \u5B57", "a" }, doc.GetFontBlocks("\u6F22 \u5B57a", true).ConvertAll(b => b.Text));
-					Assert.Single(doc.GetFontBlocks("\u6F22 \u5B57a", false));
+						doc.SetFont(font, "\u6F22 \u5B57a");
+						Assert.Single(doc.GetFontBlocks("\u6F22 \u5B57", true));
+						Assert.Equal(new[] { "\u6F22 \u5B57", "a" }, doc.GetFontBlocks("\u6F22 \u5B57a", true).ConvertAll(b => b.Text));
+						Assert.Single(doc.GetFontBlocks("\u6F22 \u5B57a", false));
 
-					doc.DrawString("AB\uE000", font, Brushes.Black, new PointF(10, 10));
+						doc.DrawString("AB\uE000", font, Brushes.Black, new PointF(10, 10));
+					}
+					string pdf = Encoding.GetEncoding(28591).GetString(Save(doc));
+					Assert.Contains("/BaseFont /DejaVuSans-EUDC", pdf);
 				}
-				string pdf = Encoding.GetEncoding(28591).GetString(Save(doc));
-				Assert.Contains("/BaseFont /DejaVuSans-EUDC", pdf);
-			}
-			finally
-			{
-				Registry.CurrentUser.DeleteSubKeyTree("EUDC");
+				finally
+				{
+					if (old != null)
+						key.SetValue("SystemDefaultEUDCFont", old);
+					else
+						key.DeleteValue("SystemDefaultEUDCFont");
+				}
 			}
 		}
 
