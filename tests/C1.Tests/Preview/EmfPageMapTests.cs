@@ -51,5 +51,34 @@ namespace C1.Tests
             Assert.Equal(new Rectangle(100, 200, 39, 19), elem.Rect);
             Assert.Equal(29, elem.CharRect(0).Width);
         }
+
+        [Fact]
+        public void TextWithoutBoundsIsPlacedByItsReferencePointAlignmentAndFont()
+        {
+            var map = new EmfPageMap(null, 96, 96);
+            // the metafile's reference dpi (logical units) and the dpi of the enumerating graphics (map units)
+            foreach (var f in new[] { "_metafileDpiX", "_metafileDpiY", "_enumGraphicsDpiX", "_enumGraphicsDpiY" })
+                typeof(EmfPageMap).GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(map, f.StartsWith("_metafile") ? 192f : 96f);
+            Play(map, EmfPlusRecordType.EmfSetTextAlign, MetafileDispatcherTests.Ints(8 | 6)); // TA_BOTTOM | TA_CENTER
+
+            // ExtCreateFontIndirectW: handle 1, LOGFONT of cell height 40
+            var font = new MemoryStream();
+            font.Write(MetafileDispatcherTests.Ints(1, 40, 0, 0, 0, 400, 0, 0), 0, 32);
+            font.Write(Encoding.Unicode.GetBytes("DejaVu Sans".PadRight(32, '\0')), 0, 64);
+            font.Write(new byte[300], 0, 300);
+            Play(map, EmfPlusRecordType.EmfExtCreateFontIndirect, font.ToArray());
+            Play(map, EmfPlusRecordType.EmfSelectObject, MetafileDispatcherTests.Ints(1));
+
+            // ExtTextOutW: bounds {0,0,-1,-1} (as GDI+ writes them), reference point (300, 500),
+            // 2 characters at offset 76, no options, advances 30 and 10 at offset 80
+            byte[] record = MetafileDispatcherTests.Ints(0, 0, -1, -1, 2, 0, 0, 300, 500, 2, 76, 0, 0, 0, 0, 0, 80, 0, 30, 10);
+            Encoding.Unicode.GetBytes("Hi", 0, 2, record, 68);
+            Play(map, EmfPlusRecordType.EmfExtTextOutW, record);
+
+            EmfPageMapElem elem = map.ElemAt(1);
+            Assert.Equal("Hi", elem.Text);
+            Assert.Equal(new Rectangle(140, 230, 20, 20), elem.Rect);
+            Assert.Equal(15, elem.CharRect(0).Width);
+        }
     }
 }
