@@ -404,7 +404,8 @@ namespace C1.FenleVel
 
 		internal override DocumentLocation GetDocumentLocationInternal(int currentPageIndex, IC1Document document)
 		{
-			if (_documentLocation == null)
+			// A target with no page (e.g. an object never added to the document) has no location.
+			if (_documentLocation == null || _documentLocation.PageIndex < 0)
 				return null;
 
 			// A new DocumentLocation is built on each call, so the stored IDocumentLocation is

@@ -101,5 +101,22 @@ namespace C1.Tests
 			var link = doc.Pages.Cast<C1Page>().SelectMany(p => p.GetHyperlinks()?.Cast<C1HyperlinkInfo>() ?? Enumerable.Empty<C1HyperlinkInfo>()).Single(h => h.Hyperlink.LinkTarget is C1LinkTargetAnchor);
 			Assert.Equal(0, link.Hyperlink.LinkTarget.GetDocumentLocation(-1, doc).PageIndex);
 		}
+
+		[Fact]
+		public void TocItemAndIndexEntryWhoseTargetIsOutsideTheDocumentHaveNoPage()
+		{
+			var doc = new TelviLor();
+			var outside = new RenderText("never added");
+			var toc = new RenderToc();
+			toc.AddItem("Lost", outside);
+			doc.Body.Children.Add(toc);
+			var index = new RenderIndex();
+			index.Entries.Add(new IndexEntry("Lost", new C1LinkTargetDocumentLocation(outside)));
+			doc.Body.Children.Add(index);
+			Assert.True(doc.Generate());
+			string text = PageText(doc.Pages[0]);
+			// the TOC shows "???" for the page, the index lists the entry without one
+			Assert.Equal("Lost|???|L|Lost", text);
+		}
 	}
 }
