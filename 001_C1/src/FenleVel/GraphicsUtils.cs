@@ -1918,7 +1918,8 @@ namespace C1.FenleVel
 		/// <param name="metafilePainter">Metafile painter object that will be used to draw the image.</param>
 		public static void DrawImage(Graphics graphics, Image image, RectangleF drawRect, RectangleF clipRect, IImageAlign align, IMetafilePainter metafilePainter, bool useClassicDrawMethod)
 		{
-			if (image == null)
+			// A graphics with no resolution (Mono's metafile graphics) gives the image no size to draw at.
+			if (image == null || graphics.DpiX == 0)
 			{
 				return;
 			}

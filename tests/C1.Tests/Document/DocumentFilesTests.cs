@@ -2,6 +2,7 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using C1.FenleVel;
+using C1.FenleVel.Export;
 using Xunit;
 
 namespace C1.Tests
@@ -53,6 +54,24 @@ namespace C1.Tests
 			pm.AdjustPrintPage += (s, e) => pages++;
 			pm.Print(new PrinterSettings());
 			Assert.Equal(doc.Pages.Count, pages);
+		}
+
+		// an input control is drawn by the control itself (WM_PRINT); the text field comes out as a
+		// picture in HTML, and the page drawing for PDF (into Mono's metafile graphics, 0 dpi) ends
+		[Fact]
+		public void DocumentWithInputsExportsToHtmlAndPdf()
+		{
+			var doc = new TelviLor();
+			doc.Body.Children.Add(new RenderInputText { Text = "typed" });
+			doc.Body.Children.Add(new RenderInputButton("Press"));
+			doc.Generate();
+			string path = Path.Combine(DocumentExportTests.TempDir(), "inputs.htm");
+			doc.Export(path, false);
+			Assert.Contains("<img src=\"Images/0.png\"", File.ReadAllText(path));
+
+			var ms = new MemoryStream();
+			doc.Export(ms, ExportProviders.PdfExportProvider);
+			Assert.True(ms.Length > 0);
 		}
 	}
 }

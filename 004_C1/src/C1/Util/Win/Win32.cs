@@ -943,7 +943,18 @@ namespace C1.Util.Win
 		private static extern IntPtr SendMessageN(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 		internal static IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
 		{
-			return s_native ? SendMessageN(hWnd, msg, wParam, lParam) : IntPtr.Zero;
+			if (s_native)
+				return SendMessageN(hWnd, msg, wParam, lParam);
+			// WM_PRINT: the control paints itself into the device context given in wParam
+			Control c = msg == WM_PRINT ? ControlOf(hWnd) : null;
+			if (c != null && c.Width > 0 && c.Height > 0)
+				using (Bitmap bitmap = new Bitmap(c.Width, c.Height))
+				using (Graphics g = Graphics.FromHdc(wParam))
+				{
+					c.DrawToBitmap(bitmap, new Rectangle(Point.Empty, c.Size));
+					g.DrawImageUnscaled(bitmap, 0, 0);
+				}
+			return IntPtr.Zero;
 		}
 
 		[DllImport("user32.dll", EntryPoint = "SendMessage", CharSet = CharSet.Unicode)]
