@@ -171,6 +171,17 @@ namespace C1.Tests
             Assert.Contains("|W:", "|" + Output(doc));
         }
 
+        [Fact]
+        public void DocumentErrorScriptRunsWhenAScriptFails()
+        {
+            var doc = NewDocument();
+            doc.Tags.Add(new Tag("Errors", ""));
+            doc.ErrorScript = "Document.Tags(\"Errors\").Value &= \"e\"";
+            doc.DocumentStartingScript = "not a statement (";
+            doc.Generate();
+            Assert.Equal("e", doc.Tags["Errors"].Value);
+        }
+
         [Theory]
         [InlineData(C1DocumentFormatEnum.C1d)]
         [InlineData(C1DocumentFormatEnum.C1dx)]

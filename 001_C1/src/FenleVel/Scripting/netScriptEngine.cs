@@ -86,6 +86,9 @@ namespace C1.FenleVel.Scripting
             {
                 d.Add(script, null);
                 AddWarning(context.Document, context as IDocumentLocation, script, errorMessage);
+                // the document's error script runs on the error (not again on an error of its own:
+                // it is recorded as wrong before it runs)
+                Execute(context.Document.ErrorScript, context.Document);
             }
         }
 
