@@ -349,7 +349,7 @@ namespace C1.FenleVel
             get { return _supplementSpacing; }
             set
             {
-                if (_supplementSpacing <= 0.0f)
+                if (value <= 0.0f)
                 {
                     throw new ArgumentOutOfRangeException("value", BarCodeStrings.SupplementSpacingOutOfRange);
                 }

@@ -1950,6 +1950,8 @@ namespace C1.FenleVel
 			{
 				_copies = null;
 				_dataBindingResolved = false;
+				if (_dataBinding != null)
+					_dataBinding.ClearTemporaryInfo();
 			}
 			if (clearCalculatedValues)
 				InternalClearCalculatedValues(clearDataBinding);

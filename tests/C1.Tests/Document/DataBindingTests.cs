@@ -122,10 +122,10 @@ namespace C1.Tests
             Assert.Equal("b|2|c|3", Output(doc));
         }
 
-        // Runs against the PostgreSQL server that .ci/run starts (unixODBC and its PostgreSQL
-        // driver); C1_TEST_ODBC may point the test at another ODBC data source.
-        [Fact]
-        public void OdbcQueryPassesItsParameter()
+        // The ODBC tests run against the PostgreSQL server that .ci/run starts (unixODBC and its
+        // PostgreSQL driver); C1_TEST_ODBC may point them at another ODBC data source. Makes the
+        // table "P" (a 1, b 2, c 3) and returns the connect string.
+        private static string OdbcTableP()
         {
             string connect = Environment.GetEnvironmentVariable("C1_TEST_ODBC")
                 ?? "Driver={PostgreSQL Unicode};Server=localhost;Port=5432;Database=c1test;Uid=c1test;Pwd=c1test;";
@@ -136,16 +136,64 @@ namespace C1.Tests
                 cmd.CommandText = "drop table if exists \"P\"; create table \"P\"(\"Name\" text, \"Qty\" int); insert into \"P\" values('a',1), ('b',2), ('c',3);";
                 cmd.ExecuteNonQuery();
             }
+            return connect;
+        }
+
+        // An area bound to an ODBC query with one parameter: the document and its data set.
+        private static TelviLor OdbcDocument(string connect, string query, int parameter, out C1.FenleVel.DataBinding.DataSet ds)
+        {
             var doc = NewDocument();
             var source = new DataSource(DataProviderEnum.ODBC, connect);
             doc.DataSchema.DataSources.Add(source);
-            var ds = new C1.FenleVel.DataBinding.DataSet(source, "select \"Name\", \"Qty\" from \"P\" where \"Qty\" > ?");
-            ds.Query.Parameters.Add(new QueryParameter("qty", 1));
+            ds = new C1.FenleVel.DataBinding.DataSet(source, query);
+            ds.Query.Parameters.Add(new QueryParameter("qty", parameter));
             doc.DataSchema.DataSets.Add(ds);
             var area = new RenderArea();
             area.DataBinding.DataSource = ds;
             area.Children.Add(new RenderText("[Fields!Name.Value]"));
             doc.Body.Children.Add(area);
+            return doc;
+        }
+
+        [Fact]
+        public void OdbcQueryPassesItsParameter()
+        {
+            C1.FenleVel.DataBinding.DataSet ds;
+            var doc = OdbcDocument(OdbcTableP(), "select \"Name\", \"Qty\" from \"P\" where \"Qty\" > ?", 1, out ds);
+            doc.Generate();
+            Assert.Equal("b|c", Output(doc));
+        }
+
+        // the query runs again when the data binding is refreshed (a changed command text is read)
+        [Fact]
+        public void OdbcQueryRunsAgainOnRefreshDataBinding()
+        {
+            C1.FenleVel.DataBinding.DataSet ds;
+            var doc = OdbcDocument(OdbcTableP(), "select \"Name\" from \"P\" where \"Qty\" > ?", 1, out ds);
+            doc.Generate();
+            Assert.Equal("b|c", Output(doc));
+            ds.Query.CommandText = "select \"Name\" from \"P\" where \"Qty\" <= ?";
+            doc.Generate(RefreshModeEnum.RefreshDataBinding);
+            Assert.Equal("a", Output(doc));
+        }
+
+        // a query takes a timeout of 0 or more, and calls a stored function with its parameter
+        [Fact]
+        public void OdbcQueryTakesATimeoutAndCallsAStoredFunction()
+        {
+            string connect = OdbcTableP();
+            using (var c = new OdbcConnection(connect))
+            {
+                c.Open();
+                var cmd = c.CreateCommand();
+                cmd.CommandText = "create or replace function \"PFrom\"(q int) returns table(\"Name\" text) language sql as 'select \"Name\" from \"P\" where \"Qty\" >= q order by \"Name\"'";
+                cmd.ExecuteNonQuery();
+            }
+            C1.FenleVel.DataBinding.DataSet ds;
+            var doc = OdbcDocument(connect, "{call \"PFrom\"(?)}", 2, out ds);
+            Assert.Throws<ArgumentException>(() => ds.Query.Timeout = -5);
+            ds.Query.Timeout = 30;
+            ds.Query.CommandType = CommandTypeEnum.StoredProcedure;
             doc.Generate();
             Assert.Equal("b|c", Output(doc));
         }

@@ -140,6 +140,15 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void BarcodeSupplementSpacingRefusesANonPositiveValue()
+        {
+            BarcodeSizeOptions sizes = new RenderBarCodeEx().Options.SizeOptions;
+            Assert.Throws<System.ArgumentOutOfRangeException>(() => sizes.SupplementSpacing = -5);
+            sizes.SupplementSpacing = 300;
+            Assert.Equal(300, sizes.SupplementSpacing);
+        }
+
+        [Fact]
         public void DirectApiMakesPages()
         {
             var doc = new TelviLor();

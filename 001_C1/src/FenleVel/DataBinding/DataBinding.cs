@@ -149,12 +149,14 @@ public class Query : ICollectionOwner, IC1NativeSerializable
             return null;
 
         DbCommand cmd = _dataSource.Connection.CreateCommand();
-        // Only Text and TableDirect are mapped; any other CommandTypeEnum value leaves the
-        // command's type and text at the provider defaults.
         switch (_commandType)
         {
             case CommandTypeEnum.Text:
                 cmd.CommandType = System.Data.CommandType.Text;
+                cmd.CommandText = CommandText;
+                break;
+            case CommandTypeEnum.StoredProcedure:
+                cmd.CommandType = System.Data.CommandType.StoredProcedure;
                 cmd.CommandText = CommandText;
                 break;
             case CommandTypeEnum.TableDirect:
@@ -340,8 +342,7 @@ public class Query : ICollectionOwner, IC1NativeSerializable
 		get { return _timeout; }
 		set 
 		{
-			// The check looks at the current value, not at the new one.
-			if (_timeout < 0)
+			if (value < 0)
 				throw new ArgumentException();
 			_timeout = value; 
 		}
