@@ -230,7 +230,7 @@ namespace C1.FenleVel
 			writer.WriteObjectPropIfNotNull(c_pidHyperlink, _hyperlink, false, false);
 			writer.WriteListPropIfNotEmpty(c_pidAnchors, _anchors, ListSerializer.Instance, false);
 			if (_dataBinding != null && _dataBinding.Defined)
-				writer.WriteObjectProp(c_pidDataBinding, _dataBinding, false, false);
+				writer.WriteObjectProp(c_pidDataBinding, _dataBinding, true, false);
 			if (ShouldSerializeChildren())
 				writer.WriteListPropIfNotEmpty(c_pidChildren, _children, OwnedCollectionBaseSerializer.Instance, false);
 			writer.WriteObjectPropIfNotNull(c_pidUserData, _userData, false, false);

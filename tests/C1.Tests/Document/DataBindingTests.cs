@@ -39,7 +39,7 @@ namespace C1.Tests
         }
 
         // The texts of the generated pages, then the warnings.
-        private static string Output(TelviLor doc)
+        internal static string Output(TelviLor doc)
         {
             var list = new List<string>();
             foreach (C1Page p in doc.Pages)
@@ -125,7 +125,7 @@ namespace C1.Tests
         // The ODBC tests run against the PostgreSQL server that .ci/run starts (unixODBC and its
         // PostgreSQL driver); C1_TEST_ODBC may point them at another ODBC data source. Makes the
         // table "P" (a 1, b 2, c 3) and returns the connect string.
-        private static string OdbcTableP()
+        internal static string OdbcTableP()
         {
             string connect = Environment.GetEnvironmentVariable("C1_TEST_ODBC")
                 ?? "Driver={PostgreSQL Unicode};Server=localhost;Port=5432;Database=c1test;Uid=c1test;Pwd=c1test;";
@@ -140,7 +140,7 @@ namespace C1.Tests
         }
 
         // An area bound to an ODBC query with one parameter: the document and its data set.
-        private static TelviLor OdbcDocument(string connect, string query, int parameter, out C1.FenleVel.DataBinding.DataSet ds)
+        internal static TelviLor OdbcDocument(string connect, string query, int parameter, out C1.FenleVel.DataBinding.DataSet ds)
         {
             var doc = NewDocument();
             var source = new DataSource(DataProviderEnum.ODBC, connect);

@@ -1,5 +1,6 @@
 using System.IO;
 using C1.FenleVel;
+using C1.FenleVel.DataBinding;
 using Xunit;
 
 namespace C1.Tests
@@ -67,6 +68,28 @@ namespace C1.Tests
             TelviLor loaded = SaveAndLoad(doc, format);
             loaded.Generate();
             Assert.Equal(doc.Pages.Count, loaded.Pages.Count);
+        }
+
+        // a grouped query with aggregates, saved as .c1db (as C1MultiDocument stores its items),
+        // generates after loading with its aggregates and their binding
+        [Fact]
+        public void AggregatesOfAGroupedQueryGenerateAfterC1dbLoad()
+        {
+            C1.FenleVel.DataBinding.DataSet ds;
+            TelviLor doc = DataBindingTests.OdbcDocument(DataBindingTests.OdbcTableP(), "select \"Name\", \"Qty\" from \"P\" where \"Qty\" > ?", 0, out ds);
+            var area = (RenderArea)doc.Body.Children[0];
+            area.DataBinding.Grouping.Expressions.Add("Fields!Qty.Value \\ 2");
+            area.Children.Add(new RenderText("[Aggregates!Sub.Value] [Aggregates!All.Value]"));
+            doc.DataSchema.Aggregates.Add(new Aggregate("Sub", "Fields!Qty.Value", area.DataBinding, RunningEnum.Group, AggregateFuncEnum.Sum));
+            var all = new Aggregate("All", "Fields!Qty.Value", area.DataBinding, RunningEnum.Document, AggregateFuncEnum.Count);
+            all.IgnoreNullValues = false;
+            doc.DataSchema.Aggregates.Add(all);
+
+            TelviLor loaded = SaveAndLoad(doc, C1DocumentFormatEnum.C1db);
+            loaded.AddWarningsWhenErrorInScript = true;
+            loaded.Generate();
+            Assert.Equal("a|1 3|b|5 3", DataBindingTests.Output(loaded));
+            Assert.False(loaded.DataSchema.Aggregates["All"].IgnoreNullValues);
         }
     }
 }

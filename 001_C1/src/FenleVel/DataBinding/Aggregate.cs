@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using System.Reflection;
 using C1.FenleVel;
 using C1.FenleVel.Localization;
+using C1.FenleVel.NativeSerialization;
 using C1.FenleVel.Serialization;
 using C1.FenleVel.Scripting;
 
@@ -100,6 +101,56 @@ namespace C1.FenleVel.DataBinding
 			// The expression is written only when it has text, so aggregates with empty
 			// expressions produce no Expression element.
 			return _expression.Text.Length > 0;
+		}
+
+		// native ids follow those of NamedCollectionItem (the name)
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		internal const int c_pidFirst = 1001;
+		private const int c_pidFunc = c_pidFirst + 0;
+		private const int c_pidIgnoreNullValues = c_pidFirst + 1;
+		private const int c_pidExpression = c_pidFirst + 2;
+		private const int c_pidDataBinding = c_pidFirst + 3;
+		private const int c_pidRunning = c_pidFirst + 4;
+
+		/// <summary>
+		/// Writes the name, then the function, the null handling, the expression, a reference to
+		/// the data binding (written with its object) and the running mode.
+		/// </summary>
+		internal override void NS_Serialize(C1WriterBase writer)
+		{
+			base.NS_Serialize(writer);
+			writer.WriteEnumProp(c_pidFunc, (long)_func, (long)c_DefFunc);
+			writer.WriteBoolProp(c_pidIgnoreNullValues, _ignoreNullValues, c_DefIgnoreNullValues);
+			if (_expression.ShouldSerialize())
+				writer.WriteObjectProp(c_pidExpression, _expression, false, false);
+			writer.WriteRefProp(c_pidDataBinding, _dataBinding);
+			writer.WriteEnumProp(c_pidRunning, (long)_running, (long)c_DefRunning);
+		}
+
+		internal override void NS_DeserializeProp(C1ReaderBase reader)
+		{
+			switch (reader.PropId)
+			{
+				case c_pidFunc:
+					_func = (AggregateFuncEnum)reader.ReadEnum();
+					break;
+				case c_pidIgnoreNullValues:
+					_ignoreNullValues = reader.ReadBool();
+					break;
+				case c_pidExpression:
+					reader.ReadObject(_expression, null, null);
+					break;
+				case c_pidDataBinding:
+					// the binding may be read after the aggregate
+					reader.ReadRef(delegate (object v) { _dataBinding = (C1DataBinding)v; });
+					break;
+				case c_pidRunning:
+					_running = (RunningEnum)reader.ReadEnum();
+					break;
+				default:
+					base.NS_DeserializeProp(reader);
+					break;
+			}
 		}
 
 		#endregion
