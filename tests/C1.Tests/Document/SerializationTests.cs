@@ -70,6 +70,16 @@ namespace C1.Tests
             Assert.Equal(doc.Pages.Count, loaded.Pages.Count);
         }
 
+        [Fact]
+        public void LoadingAnotherFormatAsC1dbFails()
+        {
+            var ms = new MemoryStream();
+            MakeDocument(false).Save(ms, C1DocumentFormatEnum.C1dx);
+            ms.Position = 0;
+            var e = Assert.ThrowsAny<System.Exception>(() => new TelviLor().Load(ms, C1DocumentFormatEnum.C1db));
+            Assert.Equal("Invalid C1DB file format.", e.Message);
+        }
+
         // a grouped query with aggregates, saved as .c1db (as C1MultiDocument stores its items),
         // generates after loading with its aggregates and their binding
         [Fact]

@@ -250,6 +250,9 @@ namespace C1.FenleVel.NativeSerialization
 				{
 					reader.Serializer = this;
 					FormatVersion = (C1FormatVersion)reader.ReadObject(null, null, typeof(C1FormatVersion));
+					// a stream that does not start with its format version is not of this format
+					if (FormatVersion == null)
+						throw new C1.FenleVel.Serialization.ZipStructureException(Strings.NativeSerializer.InvalidStreamFormat, null);
 					reader.ReadString(); // magic string of the application that saved the stream
 					o = reader.ReadObject(o, null, type);
 				}
