@@ -155,21 +155,13 @@ namespace C1.Tests
             return doc;
         }
 
+        // the parameter is passed, and the query runs again when the data binding is refreshed
+        // (a changed command text is read)
         [Fact]
-        public void OdbcQueryPassesItsParameter()
+        public void OdbcQueryPassesItsParameterAndRunsAgainOnRefreshDataBinding()
         {
             C1.FenleVel.DataBinding.DataSet ds;
             var doc = OdbcDocument(OdbcTableP(), "select \"Name\", \"Qty\" from \"P\" where \"Qty\" > ?", 1, out ds);
-            doc.Generate();
-            Assert.Equal("b|c", Output(doc));
-        }
-
-        // the query runs again when the data binding is refreshed (a changed command text is read)
-        [Fact]
-        public void OdbcQueryRunsAgainOnRefreshDataBinding()
-        {
-            C1.FenleVel.DataBinding.DataSet ds;
-            var doc = OdbcDocument(OdbcTableP(), "select \"Name\" from \"P\" where \"Qty\" > ?", 1, out ds);
             doc.Generate();
             Assert.Equal("b|c", Output(doc));
             ds.Query.CommandText = "select \"Name\" from \"P\" where \"Qty\" <= ?";
