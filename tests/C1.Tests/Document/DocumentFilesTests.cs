@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
@@ -56,18 +57,30 @@ namespace C1.Tests
 			Assert.Equal(doc.Pages.Count, pages);
 		}
 
-		// an input control is drawn by the control itself (WM_PRINT); the text field comes out as a
-		// picture in HTML, and the page drawing for PDF (into Mono's metafile graphics, 0 dpi) ends
+		// an input control is drawn by the control itself (WM_PRINT) and the library's painter (frame,
+		// text and check mark through Win32's GDI members); each comes out as a picture in HTML with
+		// its frame (left column, black in the default Acrobat forms style) and its text, and the page
+		// drawing for PDF (into Mono's metafile graphics, 0 dpi) ends
 		[Fact]
 		public void DocumentWithInputsExportsToHtmlAndPdf()
 		{
 			var doc = new TelviLor();
 			doc.Body.Children.Add(new RenderInputText { Text = "typed" });
 			doc.Body.Children.Add(new RenderInputButton("Press"));
+			doc.Body.Children.Add(new RenderInputCheckBox("Tick") { Checked = true });
 			doc.Generate();
 			string path = Path.Combine(DocumentExportTests.TempDir(), "inputs.htm");
 			doc.Export(path, false);
-			Assert.Contains("<img src=\"Images/0.png\"", File.ReadAllText(path));
+			for (int i = 0; i < 3; i++)
+				using (var image = new Bitmap(Path.Combine(Path.GetDirectoryName(path), "Images", i + ".png")))
+				{
+					int frame = 0, text = 0;
+					for (int x = 0; x < image.Width - 2; x++)
+						for (int y = 1; y < image.Height - 2; y++)
+							if (image.GetPixel(x, y).GetBrightness() < 0.3f)
+								if (x == 0) frame++; else text++;
+					Assert.True(frame > 10 && text > 30, i + ": " + frame + ", " + text);
+				}
 
 			var ms = new MemoryStream();
 			doc.Export(ms, ExportProviders.PdfExportProvider);

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Security;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace C1.Util.Win
@@ -14,7 +16,8 @@ namespace C1.Util.Win
 	/// constants that the document engine, the preview, the ribbon and the split container call.
 	/// Where the platform has no such library (Mono), each function either does its work through
 	/// WinForms/System.Drawing (system metrics and colours, screen DPI, window rectangles, locale,
-	/// default printer, shell open) or returns the value that means "failed / not available".
+	/// default printer, shell open, the GDI drawing of a control that prints itself) or returns the
+	/// value that means "failed / not available".
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
 	internal static class Win32
@@ -61,6 +64,7 @@ namespace C1.Util.Win
 
 		internal const uint DFC_SCROLL = 3;
 		internal const uint DFCS_SCROLLDOWN = 0x0001;
+		internal const uint DFCS_BUTTONRADIO = 0x0004;
 
 		internal const int GWL_WNDPROC = -4;
 		internal const int GWL_STYLE = -16;
@@ -930,6 +934,86 @@ namespace C1.Util.Win
 			return hWnd == IntPtr.Zero ? null : Control.FromHandle(hWnd);
 		}
 
+		/// <summary>
+		/// Off Windows: the brushes, pens (System.Drawing's) and fonts (their LOGFONT) that
+		/// CreateSolidBrush, CreatePen and CreateFontIndirect give out, by handle, until DeleteObject.
+		/// </summary>
+		private static readonly ConcurrentDictionary<IntPtr, object> s_objects = new ConcurrentDictionary<IntPtr, object>();
+		private static long s_lastObject;
+
+		/// <summary>
+		/// Off Windows, true while a control prints itself (WM_PRINT) into a bitmap: the device
+		/// contexts that the GDI members get meanwhile are of that bitmap's Graphics, which
+		/// Graphics.FromHdc draws on; they draw nothing at other times (Graphics.FromHdc on a
+		/// metafile's device context crashes libgdiplus).
+		/// </summary>
+		[ThreadStatic]
+		private static bool t_printing;
+
+		/// <summary>Off Windows: the objects and text colour selected into each device context.</summary>
+		private static readonly ConcurrentDictionary<IntPtr, DcState> s_dcs = new ConcurrentDictionary<IntPtr, DcState>();
+
+		private sealed class DcState
+		{
+			internal IntPtr Brush, Pen, Font;
+			internal int TextColor;
+		}
+
+		private static DcState DcOf(IntPtr hdc)
+		{
+			return s_dcs.GetOrAdd(hdc, h => new DcState());
+		}
+
+		private static IntPtr NewObject(object value)
+		{
+			IntPtr handle = new IntPtr(Interlocked.Increment(ref s_lastObject));
+			s_objects[handle] = value;
+			return handle;
+		}
+
+		/// <summary>Off Windows, while a control prints itself: draws with a brush from CreateSolidBrush on the Graphics behind hdc.</summary>
+		private static int DrawWithBrush(IntPtr hdc, IntPtr brush, Action<Graphics, Brush> draw)
+		{
+			Brush b = ObjectOf<Brush>(brush);
+			if (b == null || !t_printing)
+				return 0;
+			using (Graphics g = Graphics.FromHdc(hdc))
+				draw(g, b);
+			return 1;
+		}
+
+		/// <summary>Off Windows: the object of a handle from NewObject, if it is a T and not deleted.</summary>
+		private static T ObjectOf<T>(IntPtr handle) where T : class
+		{
+			object value;
+			return s_objects.TryGetValue(handle, out value) ? value as T : null;
+		}
+
+		/// <summary>
+		/// Off Windows, while a control prints itself: fills and outlines a rectangle or ellipse
+		/// (right and bottom excluded) with the brush and pen selected into hdc, on the Graphics behind it.
+		/// </summary>
+		private static bool DrawShape(IntPtr hdc, bool ellipse, int left, int top, int right, int bottom)
+		{
+			if (!t_printing)
+				return false;
+			DcState dc = DcOf(hdc);
+			Brush brush = ObjectOf<Brush>(dc.Brush);
+			Pen pen = ObjectOf<Pen>(dc.Pen);
+			using (Graphics g = Graphics.FromHdc(hdc))
+			{
+				if (brush != null && ellipse)
+					g.FillEllipse(brush, left, top, right - left - 1, bottom - top - 1);
+				else if (brush != null)
+					g.FillRectangle(brush, left, top, right - left, bottom - top);
+				if (pen != null && ellipse)
+					g.DrawEllipse(pen, left, top, right - left - 1, bottom - top - 1);
+				else if (pen != null)
+					g.DrawRectangle(pen, left, top, right - left - 1, bottom - top - 1);
+			}
+			return true;
+		}
+
 		#endregion
 
 		#region Functions
@@ -951,7 +1035,16 @@ namespace C1.Util.Win
 				using (Bitmap bitmap = new Bitmap(c.Width, c.Height))
 				using (Graphics g = Graphics.FromHdc(wParam))
 				{
-					c.DrawToBitmap(bitmap, new Rectangle(Point.Empty, c.Size));
+					bool printing = t_printing;
+					t_printing = true;
+					try
+					{
+						c.DrawToBitmap(bitmap, new Rectangle(Point.Empty, c.Size));
+					}
+					finally
+					{
+						t_printing = printing;
+					}
 					g.DrawImageUnscaled(bitmap, 0, 0);
 				}
 			return IntPtr.Zero;
@@ -1409,23 +1502,77 @@ namespace C1.Util.Win
 
 		[DllImport("user32.dll", EntryPoint = "DrawText", CharSet = CharSet.Auto)]
 		private static extern int DrawTextN(IntPtr hdc, string text, int count, ref RECT rect, uint format);
+		/// <summary>
+		/// Without user32, while a control prints itself, the text is drawn (or measured, DT_CALCRECT)
+		/// by TextRenderer, whose flags are the DT_ flags, on the Graphics behind hdc, in the font and
+		/// colour selected into hdc.
+		/// </summary>
 		internal static int DrawText(IntPtr hdc, string text, int count, ref RECT rect, uint format)
 		{
-			return s_native ? DrawTextN(hdc, text, count, ref rect, format) : 0;
+			if (s_native)
+				return DrawTextN(hdc, text, count, ref rect, format);
+			DcState dc = DcOf(hdc);
+			LOGFONT lf = ObjectOf<LOGFONT>(dc.Font);
+			if (lf == null || !t_printing)
+				return 0;
+			FontStyle style = (lf.lfWeight >= 700 ? FontStyle.Bold : 0) | (lf.lfItalic != 0 ? FontStyle.Italic : 0)
+				| (lf.lfUnderline != 0 ? FontStyle.Underline : 0) | (lf.lfStrikeOut != 0 ? FontStyle.Strikeout : 0);
+			TextFormatFlags flags = (TextFormatFlags)(format & ~(uint)DT_CALCRECT) | TextFormatFlags.NoPadding;
+			text = count < 0 ? text : text.Substring(0, count);
+			using (Graphics g = Graphics.FromHdc(hdc))
+			using (Font font = new Font(lf.lfFaceName, Math.Abs(lf.lfHeight), style, GraphicsUnit.Pixel))
+			{
+				Size size = TextRenderer.MeasureText(g, text, font, new Size(rect.Width, int.MaxValue), flags);
+				if ((format & DT_CALCRECT) == 0)
+					TextRenderer.DrawText(g, text, font, rect.ToRectangle(), ColorTranslator.FromWin32(dc.TextColor), flags);
+				else
+				{
+					rect.right = rect.left + size.Width;
+					rect.bottom = rect.top + size.Height;
+				}
+				return size.Height;
+			}
 		}
 
 		[DllImport("user32.dll", EntryPoint = "DrawEdge")]
 		private static extern bool DrawEdgeN(IntPtr hdc, ref RECT rect, DrawEdgeType edge, DrawEdgeFlags flags);
+		/// <summary>
+		/// Without user32, while a control prints itself, ControlPaint draws the edge (its
+		/// Border3DStyle and Border3DSide are the EDGE_ and BF_ values) on the Graphics behind hdc.
+		/// </summary>
 		internal static bool DrawEdge(IntPtr hdc, ref RECT rect, DrawEdgeType edge, DrawEdgeFlags flags)
 		{
-			return s_native && DrawEdgeN(hdc, ref rect, edge, flags);
+			if (s_native)
+				return DrawEdgeN(hdc, ref rect, edge, flags);
+			if (!t_printing)
+				return false;
+			using (Graphics g = Graphics.FromHdc(hdc))
+				ControlPaint.DrawBorder3D(g, rect.ToRectangle(), (Border3DStyle)edge, (Border3DSide)flags);
+			return true;
 		}
 
 		[DllImport("user32.dll", EntryPoint = "DrawFrameControl")]
 		private static extern bool DrawFrameControlN(IntPtr hdc, ref RECT rect, uint type, uint state);
+		/// <summary>
+		/// Without user32, while a control prints itself, ControlPaint draws the check box, radio
+		/// button (DFC_BUTTON) or scroll arrow (DFC_SCROLL) on the Graphics behind hdc; DFCS_CHECKED,
+		/// INACTIVE, PUSHED and FLAT are the ButtonState values.
+		/// </summary>
 		internal static bool DrawFrameControl(IntPtr hdc, ref RECT rect, uint type, uint state)
 		{
-			return s_native && DrawFrameControlN(hdc, ref rect, type, state);
+			if (s_native)
+				return DrawFrameControlN(hdc, ref rect, type, state);
+			if (type != (uint)ControlType.Button && type != DFC_SCROLL || !t_printing)
+				return false;
+			ButtonState buttonState = (ButtonState)(state & (uint)ButtonState.All);
+			using (Graphics g = Graphics.FromHdc(hdc))
+				if (type == DFC_SCROLL)
+					ControlPaint.DrawScrollButton(g, rect.ToRectangle(), (ScrollButton)(state & 3), buttonState);
+				else if ((state & DFCS_BUTTONRADIO) != 0)
+					ControlPaint.DrawRadioButton(g, rect.ToRectangle(), buttonState);
+				else
+					ControlPaint.DrawCheckBox(g, rect.ToRectangle(), buttonState);
+			return true;
 		}
 
 		internal static bool DrawFrameControl(IntPtr hdc, ref RECT rect, ControlType type, MenuArrowState state)
@@ -1447,16 +1594,20 @@ namespace C1.Util.Win
 
 		[DllImport("user32.dll", EntryPoint = "FillRect")]
 		private static extern int FillRectN(IntPtr hdc, ref RECT rect, IntPtr brush);
+		/// <summary>Without user32, while a control prints itself, a brush from CreateSolidBrush fills on the Graphics behind hdc.</summary>
 		internal static int FillRect(IntPtr hdc, ref RECT rect, IntPtr brush)
 		{
-			return s_native ? FillRectN(hdc, ref rect, brush) : 0;
+			Rectangle r = rect.ToRectangle();
+			return s_native ? FillRectN(hdc, ref rect, brush) : DrawWithBrush(hdc, brush, (g, b) => g.FillRectangle(b, r));
 		}
 
 		[DllImport("user32.dll", EntryPoint = "FrameRect")]
 		private static extern int FrameRectN(IntPtr hdc, ref RECT rect, IntPtr brush);
+		/// <summary>Without user32, while a control prints itself, a brush from CreateSolidBrush draws the one-pixel frame on the Graphics behind hdc.</summary>
 		internal static int FrameRect(IntPtr hdc, ref RECT rect, IntPtr brush)
 		{
-			return s_native ? FrameRectN(hdc, ref rect, brush) : 0;
+			Rectangle r = new Rectangle(rect.left, rect.top, rect.Width - 1, rect.Height - 1);
+			return s_native ? FrameRectN(hdc, ref rect, brush) : DrawWithBrush(hdc, brush, (g, b) => { using (Pen pen = new Pen(b)) g.DrawRectangle(pen, r); });
 		}
 
 		// gdi32: device contexts
@@ -1521,16 +1672,37 @@ namespace C1.Util.Win
 
 		[DllImport("gdi32.dll", EntryPoint = "SelectObject")]
 		private static extern IntPtr SelectObjectN(IntPtr hdc, IntPtr obj);
+		/// <summary>Without gdi32 a brush, pen or font of NewObject is kept as that of hdc, and the one it replaces is returned.</summary>
 		internal static IntPtr SelectObject(IntPtr hdc, IntPtr obj)
 		{
-			return s_native ? SelectObjectN(hdc, obj) : IntPtr.Zero;
+			if (s_native)
+				return SelectObjectN(hdc, obj);
+			object value;
+			if (!s_objects.TryGetValue(obj, out value))
+				return IntPtr.Zero;
+			DcState dc = DcOf(hdc);
+			IntPtr old = value is Brush ? dc.Brush : value is Pen ? dc.Pen : dc.Font;
+			if (value is Brush)
+				dc.Brush = obj;
+			else if (value is Pen)
+				dc.Pen = obj;
+			else
+				dc.Font = obj;
+			return old;
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
 		private static extern bool DeleteObjectN(IntPtr obj);
 		internal static bool DeleteObject(IntPtr obj)
 		{
-			return s_native && DeleteObjectN(obj);
+			if (s_native)
+				return DeleteObjectN(obj);
+			object value;
+			if (!s_objects.TryRemove(obj, out value))
+				return false;
+			if (value is IDisposable)
+				((IDisposable)value).Dispose();
+			return true;
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "GetStockObject")]
@@ -1544,14 +1716,14 @@ namespace C1.Util.Win
 		private static extern IntPtr CreateFontIndirectN([In] LOGFONT lf);
 		internal static IntPtr CreateFontIndirect(LOGFONT lf)
 		{
-			return s_native ? CreateFontIndirectN(lf) : IntPtr.Zero;
+			return s_native ? CreateFontIndirectN(lf) : NewObject(lf);
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "CreatePen")]
 		private static extern IntPtr CreatePenN(int style, int width, int color);
 		internal static IntPtr CreatePen(int style, int width, int color)
 		{
-			return s_native ? CreatePenN(style, width, color) : IntPtr.Zero;
+			return s_native ? CreatePenN(style, width, color) : NewObject(new Pen(ColorTranslator.FromWin32(color), width));
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "ExtCreatePen")]
@@ -1572,7 +1744,7 @@ namespace C1.Util.Win
 		private static extern IntPtr CreateSolidBrushN(int color);
 		internal static IntPtr CreateSolidBrush(int color)
 		{
-			return s_native ? CreateSolidBrushN(color) : IntPtr.Zero;
+			return s_native ? CreateSolidBrushN(color) : NewObject(new SolidBrush(ColorTranslator.FromWin32(color)));
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "CreateRectRgn")]
@@ -1633,9 +1805,15 @@ namespace C1.Util.Win
 
 		[DllImport("gdi32.dll", EntryPoint = "SetTextColor")]
 		private static extern int SetTextColorN(IntPtr hdc, int color);
+		/// <summary>Without gdi32 the colour is kept as the text colour of hdc, for DrawText.</summary>
 		internal static int SetTextColor(IntPtr hdc, int color)
 		{
-			return s_native ? SetTextColorN(hdc, color) : 0;
+			if (s_native)
+				return SetTextColorN(hdc, color);
+			DcState dc = DcOf(hdc);
+			int old = dc.TextColor;
+			dc.TextColor = color;
+			return old;
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "GetTextColor")]
@@ -1708,14 +1886,14 @@ namespace C1.Util.Win
 		private static extern bool RectangleN(IntPtr hdc, int left, int top, int right, int bottom);
 		internal static bool Rectangle(IntPtr hdc, int left, int top, int right, int bottom)
 		{
-			return s_native && RectangleN(hdc, left, top, right, bottom);
+			return s_native ? RectangleN(hdc, left, top, right, bottom) : DrawShape(hdc, false, left, top, right, bottom);
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "Ellipse")]
 		private static extern bool EllipseN(IntPtr hdc, int left, int top, int right, int bottom);
 		internal static bool Ellipse(IntPtr hdc, int left, int top, int right, int bottom)
 		{
-			return s_native && EllipseN(hdc, left, top, right, bottom);
+			return s_native ? EllipseN(hdc, left, top, right, bottom) : DrawShape(hdc, true, left, top, right, bottom);
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "Polygon")]
