@@ -1048,9 +1048,9 @@ namespace C1.Win.Ribbon
                     OnItemDeserialized(new ItemDeserializedEventArgs(_appMenu)); // raise event
                 }
 
-                // The backstage view is read from the same node as the application menu.
-                node = root.SelectSingleNode(_appMenu.GetNodeName());
-                if (node != null && BackstageViewHolder != null)
+                // The backstage view is read from its own node.
+                node = BackstageViewHolder != null ? root.SelectSingleNode(BackstageViewHolder.GetNodeName()) : null;
+                if (node != null)
                 {
                     BackstageViewHolder.Load(node, this);
                     if (DesignMode)

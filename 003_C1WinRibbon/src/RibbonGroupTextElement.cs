@@ -18,11 +18,20 @@ namespace C1.Win.Ribbon
 			_group = group;
 		}
 
-		/// <summary>A trimmed caption (TrimLongCaption) takes no width of its own.</summary>
+		/// <summary>
+		/// The group's caption, also where the label holds none (a reduced group, or
+		/// TrimLongCaption): there it is shown trimmed to the group's width.
+		/// </summary>
+		public override object GetValue()
+		{
+			return _group.Text;
+		}
+
+		/// <summary>A trimmed caption (a reduced group, or TrimLongCaption) takes no width of its own.</summary>
 		protected override Size MeasureContent(Graphics g, Style s, int maxWidth)
 		{
 			Size size = base.MeasureContent(g, s, maxWidth);
-			if (_group.TrimLongCaption)
+			if (!_group.HasLongCaption)
 				size.Width = 0;
 			return size;
 		}

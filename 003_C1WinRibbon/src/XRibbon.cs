@@ -641,6 +641,13 @@ namespace C1.Win.Ribbon
 			foreach (XRibbonTab tab in Tabs)
 				if (_watchedTabs.Add(tab))
 					tab.CheckedChanged += Tab_CheckedChanged;
+			// a selected tab taken out of the collection hands the selection on to the first visible tab
+			if (_selectedTab != null && !Tabs.Contains(_selectedTab))
+			{
+				_selectedTab = null;
+				if (!_isHidden)
+					_ribbon.SelectFirstVisibleTab(null);
+			}
 
 			Element content = _selectedTab != null ? _selectedTab.ContentPanel : null;
 			if (_tabPagesArea.Children.Count == 1 && _tabPagesArea.Children[0] == content)

@@ -72,7 +72,7 @@ namespace C1.Win.Ribbon
 		internal override void ApplyStyleSet(XStyleSet xss)
 		{
 			this.Style = xss[XRibbonStyles.BottomToolBar];
-			this.Height = xss.RibbonStyle.ConstSet[StyleConst.QatItemHeight];
+			this.Height = ShouldReserveSpace ? xss.RibbonStyle.ConstSet[StyleConst.QatItemHeight] : 0;
 			base.ApplyStyleSet(xss);
 		}
 

@@ -15,6 +15,8 @@ namespace C1.Win.Ribbon
 		internal XRibbonDropDownPane(XRibbonDropDownBase ownerDropDown)
 		{
 			_ownerDropDown = ownerDropDown;
+			// the parts of a drop-down (header, items, grip) stack from top to bottom
+			Orientation = System.Windows.Forms.Orientation.Vertical;
 		}
 
 		internal virtual ArrayList GetAccChildren()

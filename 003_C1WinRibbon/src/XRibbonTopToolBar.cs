@@ -67,7 +67,7 @@ namespace C1.Win.Ribbon
         internal override void ApplyStyleSet(XStyleSet xss)
         {
             Style = xss[XRibbonStyles.TopToolBar];
-            Height = xss.RibbonStyle.ConstSet[StyleConst.QatItemHeight];
+            Height = ShouldReserveSpace ? xss.RibbonStyle.ConstSet[StyleConst.QatItemHeight] : 0;
             base.ApplyStyleSet(xss);
         }
 

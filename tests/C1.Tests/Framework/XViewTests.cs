@@ -138,6 +138,26 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void EditBoxTakesTheBackBrushOfItsPanelWhenPainted()
+        {
+            RowPanel panel = new RowPanel(new Style());
+            panel.Style.BackBrush = new SolidBrush(Color.White);
+            TextBoxElement box = new TextBoxElement(new Style());
+            box.Text = "Find";
+            panel.Children.Add(box);
+            using (TestView view = new TestView())
+            using (Bitmap bmp = new Bitmap(200, 30))
+            {
+                view.BackColor = Color.Red;
+                view.Size = bmp.Size;
+                view.Element = panel;
+                using (Graphics g = Graphics.FromImage(bmp))
+                    view.PaintTo(g);
+                Assert.Equal(Color.White.ToArgb(), box.TextBox.BackColor.ToArgb());
+            }
+        }
+
+        [Fact]
         public void SuperLabelShowsHtmlAndRaisesLinkClickedOnlyForItsLink()
         {
             using (TestLabel label = new TestLabel())

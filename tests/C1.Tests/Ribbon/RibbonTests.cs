@@ -1,7 +1,10 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
 using C1.Framework;
 using C1.Win.Ribbon;
 using Xunit;
@@ -27,6 +30,27 @@ namespace C1.Tests
                 Rectangle r = GetBounds(e);
                 Click(new Point(r.X + r.Width / 2, r.Y + r.Height / 2));
             }
+        }
+
+        /// <summary>
+        /// A press and release with the left button at the element's centre (moved by dx), in the
+        /// view that hosts it: the ribbon or a popup's view.
+        /// </summary>
+        private static void ClickIn(Element e, int dx = 0)
+        {
+            XView view = e.HostControl;
+            Rectangle r = view.GetBounds(e);
+            Point p = new Point(r.X + r.Width / 2 + dx, r.Y + r.Height / 2);
+            Cursor.Position = view.PointToScreen(p);
+            foreach (var call in new[] { Tuple.Create("OnMouseMove", 0), Tuple.Create("OnMouseDown", 1), Tuple.Create("OnMouseUp", 1) })
+                typeof(Control).GetMethod(call.Item1, BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(view, new object[] { new MouseEventArgs(call.Item2 == 0 ? MouseButtons.None : MouseButtons.Left, call.Item2, p.X, p.Y, 0) });
+        }
+
+        private static void Pump()
+        {
+            for (int i = 0; i < 5; i++)
+                Application.DoEvents();
         }
 
         private class Parts
@@ -260,9 +284,147 @@ namespace C1.Tests
                 // the first tab is selected and its control shows
                 Assert.True(info.Selected);
                 Assert.True(info.Control.Visible);
+                // the selected tab's page fills the popup right of the tabs, and only it shows
+                Rectangle tabs = info.XRibbonElement.HostControl.GetBounds(info.XRibbonElement);
+                Form popup = info.Control.FindForm();
+                ClickIn(open.XRibbonElement);
+                Pump();
+                Assert.True(open.Selected);
+                Assert.False(info.Control.Visible);
+                Assert.True(open.Control.Visible);
+                Assert.True(open.Control.Width >= popup.ClientSize.Width - tabs.Right - 4);
+                Assert.True(open.Control.Height >= popup.ClientSize.Height / 2);
                 backstage.DroppedDown = false;
                 Application.DoEvents();
                 Assert.False(backstage.DroppedDown);
+            }
+        }
+
+        [Fact]
+        public void PicksInDropDownsCloseThemAndActWithoutThrowing()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                RibbonGroup font = p.Home.Groups[1];
+                var menu = (RibbonMenu)font.Items[0];
+                int clicks = 0;
+                ((RibbonButton)menu.Items[0]).Click += (s, e) => clicks++;
+                p.Ribbon.Click(menu.XRibbonElement);
+                Pump();
+                Assert.True(menu.DroppedDown);
+                // the pick disposes the popup while its view still handles the release
+                ClickIn(menu.Items[0].XRibbonElement);
+                Pump();
+                Assert.Equal(1, clicks);
+                Assert.False(menu.DroppedDown);
+
+                // the editable combo's list stays open (its text box keeps the focus) and takes a pick
+                var combo = (RibbonComboBox)font.Items[1];
+                combo.DroppedDown = true;
+                Pump();
+                Assert.True(combo.DroppedDown);
+                ClickIn(combo.Items[1].XRibbonElement.Children[0]);
+                Pump();
+                Assert.Equal(1, combo.SelectedIndex);
+                Assert.False(combo.DroppedDown);
+            }
+        }
+
+        [Fact]
+        public void GalleryItemTakesClicksAcrossItsWidth()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                var gallery = (RibbonGallery)p.Home.Groups[1].Items[2];
+                Element item = gallery.Items[1].XRibbonElement;
+                // a click near the right edge of the item, right of its text
+                ClickIn(item, p.Ribbon.GetBounds(item).Width / 2 - 3);
+                Pump();
+                Assert.Equal(1, gallery.SelectedIndex);
+            }
+        }
+
+        [Fact]
+        public void HostedEditBoxesLeaveWithTheirTabAndTakeTheBoxColour()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                var find = new RibbonTextBox { Label = "Find" };
+                p.Clipboard.Items.Add(find);
+                Pump();
+                TextBox box = ((XRibbonTextBox)find.XRibbonElement).TextBox;
+                Assert.True(box.Visible);
+                Assert.Equal(p.Ribbon.RibbonStyle.ColorSet[StyleColor.BoxBackground].ToArgb(), box.BackColor.ToArgb());
+                p.Ribbon.Click(p.View.XRibbonTab);
+                Pump();
+                Assert.False(box.Visible);
+                p.Ribbon.Click(p.Home.XRibbonTab);
+                Pump();
+                Assert.True(box.Visible);
+            }
+        }
+
+        [Fact]
+        public void RemovingTheSelectedTabSelectsAnotherAndClearingLeavesNone()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                p.Ribbon.Tabs.Remove(p.Home);
+                Assert.Same(p.View, p.Ribbon.SelectedTab);
+                p.Ribbon.Tabs.Clear();
+                Assert.Null(p.Ribbon.SelectedTab);
+            }
+        }
+
+        [Fact]
+        public void ToolbarsTakeRoomOnlyWithItemsAndLabelsTheirTextsWidth()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                XRibbon x = p.Ribbon.XRibbon;
+                int height = p.Ribbon.Height;
+                Assert.Equal(0, p.Ribbon.GetBounds(x.TopToolBar).Height);
+                Assert.Equal(0, p.Ribbon.GetBounds(x.BottomToolBar).Height);
+
+                var top = new RibbonLabel("Top label");
+                var inGroup = new RibbonLabel("Group label");
+                p.Ribbon.TopToolBar.Items.Add(top);
+                p.Clipboard.Items.Add(inGroup);
+                Pump();
+                Assert.True(p.Ribbon.GetBounds(x.TopToolBar).Height > 0);
+                Assert.True(p.Ribbon.Height > height);
+                int textWidth = TextRenderer.MeasureText("Group label", p.Ribbon.Font).Width;
+                Assert.True(p.Ribbon.GetBounds(top.XRibbonElement).Width > textWidth / 2);
+                Assert.True(p.Ribbon.GetBounds(inGroup.XRibbonElement).Width > textWidth / 2);
+            }
+        }
+
+        [Fact]
+        public void ApplicationMenuOpensWithItsPanes()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                RibbonApplicationMenu menu = p.Ribbon.ApplicationMenu;
+                var open = new RibbonButton("Open");
+                menu.LeftPaneItems.Add(new RibbonButton("New"));
+                menu.LeftPaneItems.Add(open);
+                menu.BottomPaneItems.Add(new RibbonButton("Exit"));
+                Pump();
+                p.Ribbon.Click(menu.XRibbonElement);
+                Pump();
+                Assert.True(menu.DroppedDown);
+                XView view = open.XRibbonElement.HostControl;
+                Assert.NotSame(p.Ribbon, view);
+                Rectangle r = view.GetBounds(open.XRibbonElement);
+                Assert.True(r.Width > 0 && r.Height > 0 && r.Bottom <= view.Height);
+                Assert.True(view.Height > 2 * r.Height);
+                menu.DroppedDown = false;
             }
         }
 
@@ -329,6 +491,35 @@ namespace C1.Tests
                 Assert.Same(ribbon, form.Ribbon);
                 Assert.Same(form, ribbon.RibbonForm);
                 Assert.True(ribbon.XRibbon.WindowCaption.IsVisible);
+            }
+        }
+            [Fact]
+        public void LoadReadsTheBackstageViewFromItsOwnNode()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                p.Ribbon.ApplicationMenu.LeftPaneItems.Add(new RibbonButton("New"));
+                var saved = new C1BackstageView();
+                saved.Items.Add(new BackstageViewTab("Info"));
+                saved.Items.Add(new BackstageViewTab("Open"));
+                var doc = new XmlDocument();
+                var sw = new StringWriter();
+                using (var w = new XmlTextWriter(sw))
+                    p.Ribbon.Save(w);
+                doc.LoadXml(sw.ToString());
+                var bw = new StringWriter();
+                using (var w = XmlWriter.Create(bw, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment }))
+                    saved.Save(w);
+                XmlDocumentFragment node = doc.CreateDocumentFragment();
+                node.InnerXml = bw.ToString();
+                doc.DocumentElement.AppendChild(node);
+
+                var backstage = new C1BackstageView();
+                p.Ribbon.BackstageViewHolder = backstage;
+                Assert.True(p.Ribbon.Load(doc));
+                Assert.Equal(new[] { "Info", "Open" }, backstage.Items.Cast<BackstageViewTab>().Select(t => t.Text));
+                Assert.Equal("New", ((RibbonButton)p.Ribbon.ApplicationMenu.LeftPaneItems[0]).Text);
             }
         }
     }

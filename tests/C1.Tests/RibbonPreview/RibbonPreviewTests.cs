@@ -25,6 +25,17 @@ namespace C1.Tests
             return new C1RibbonPreview { Size = new Size(900, 700), Document = doc };
         }
 
+        // a ribbon preview of a generated document, filling the form, which is shown
+        private static C1RibbonPreview ShowInForm(Form form, int pageCount)
+        {
+            C1RibbonPreview rp = MakePreview(pageCount);
+            rp.Dock = DockStyle.Fill;
+            form.Controls.Add(rp);
+            form.Show();
+            Application.DoEvents();
+            return rp;
+        }
+
         private static void Click(BasePreviewElement element)
         {
             ((RibbonButton)element.RibbonItem).PerformClick();
@@ -35,16 +46,29 @@ namespace C1.Tests
         {
             using (var form = new Form { Size = new Size(800, 600) })
             {
-                C1RibbonPreview rp = MakePreview(3);
-                rp.Dock = DockStyle.Fill;
-                form.Controls.Add(rp);
-                form.Show();
-                Application.DoEvents();
+                C1RibbonPreview rp = ShowInForm(form, 3);
                 Assert.Equal(form.ClientSize, rp.Size);
                 Assert.Equal(" of 3", rp._tbPageCountLabel.Text);
                 // the ribbon and the status bar take the preview's width, the pane the room between them
                 Assert.Equal(rp.Width, rp._rpcRibbon.Width);
                 Assert.True(rp.PreviewPane.Height > 0 && rp.PreviewPane.Bottom <= rp.Height);
+            }
+        }
+
+        [Fact]
+        public void ReducedGroupsOnANarrowFormKeepTheirCaptions()
+        {
+            using (var form = new Form { Size = new Size(1000, 600) })
+            {
+                C1RibbonPreview rp = ShowInForm(form, 5);
+                var reduced = rp._rpcRibbon.Tabs[0].Groups.Cast<RibbonGroup>().Select(g => g.XRibbonGroup)
+                    .Where(g => g.Sizing != GroupSizing.Full && g.Sizing != GroupSizing.Collapsed).ToArray();
+                Assert.NotEmpty(reduced);
+                foreach (XRibbonGroup g in reduced)
+                {
+                    Assert.Equal(g.Text, g.LabelElement.GetValue());
+                    Assert.True(rp._rpcRibbon.GetBounds(g.LabelElement).Height > 0, g.Text);
+                }
             }
         }
 
@@ -137,11 +161,7 @@ namespace C1.Tests
             using (var form = new Form { Size = new Size(800, 600) })
             using (var timer = new Timer { Interval = 50 })
             {
-                C1RibbonPreview rp = MakePreview(3);
-                rp.Dock = DockStyle.Fill;
-                form.Controls.Add(rp);
-                form.Show();
-                Application.DoEvents();
+                C1RibbonPreview rp = ShowInForm(form, 3);
                 var pane = rp.PreviewPane;
                 pane.ZoomFactor = 1;
                 Exception failure = null;

@@ -97,7 +97,8 @@ namespace C1.Framework
 
 		public override void RenderContent(Graphics g, Rectangle r)
 		{
-			// the control paints itself
+			// the control paints itself, in the element's state and colours of the moment
+			ApplyStyle();
 		}
 
 		public override bool Visible
@@ -109,6 +110,28 @@ namespace C1.Framework
 				if (_control != null)
 					UpdateControlBounds();
 			}
+		}
+
+		/// <summary>
+		/// The element (or a parent of it) left the tree: the view hides the control after its
+		/// next layout unless the element is back in its tree by then. The element is marked for
+		/// layout, which places the control again where the element is put back.
+		/// </summary>
+		protected override void OnRemoved()
+		{
+			base.OnRemoved();
+			XView view = _control != null ? (HostPanel ?? _control).Parent as XView : null;
+			if (view != null)
+				view.RemovedControlHosts.Add(this);
+			SetDirty();
+		}
+
+		/// <summary>Hides the control when it is still on the view but the element is no longer in its tree.</summary>
+		internal void HideIfRemoved(XView view)
+		{
+			Control outer = _control != null && !_control.IsDisposed ? HostPanel ?? _control : null;
+			if (outer != null && outer.Parent == view && HostControl != view)
+				outer.Visible = false;
 		}
 
 		internal override void Dispose()

@@ -76,6 +76,7 @@ namespace C1.Framework
 		private ElementList _children;
 		private Rectangle _bounds;
 		private int _fixedWidth = -1, _fixedHeight = -1;
+		private Size? _ownFixed;
 		private ElementFlags _flags = ElementFlags.Visible | ElementFlags.HotHitTest | ElementFlags.Dirty;
 		private string _text = string.Empty;
 		private XView _host;
@@ -121,6 +122,8 @@ namespace C1.Framework
 			{
 				_parent = parent;
 				SetDirty();
+				if (parent == null)
+					OnRemoved();
 			}
 		}
 
@@ -230,6 +233,8 @@ namespace C1.Framework
 				DynamicStyle ds = e.GetDynamicStyle(s);
 				if (ds != null && ds.BackBrushProvider != null)
 					return ds.BackBrushProvider.GetBrushColor();
+				if (s.BackBrush is SolidBrush)
+					return ((SolidBrush)s.BackBrush).Color;
 				if (!s.BackColor.IsEmpty && s.BackColor.A > 0)
 					return s.BackColor;
 				if (e._parent == null && e._host != null)
@@ -540,21 +545,22 @@ namespace C1.Framework
 			set { if (value) Height = -1; else Height = _bounds.Height; }
 		}
 
+		/// <summary>Whether the element sizes itself in a dimension (setting it sets both).</summary>
 		public bool AutoSize
 		{
-			get { return AutoWidth && AutoHeight; }
+			get { return AutoWidth || AutoHeight; }
 			set { AutoWidth = value; AutoHeight = value; }
 		}
 
-		/// <summary>Sets the laid-out size without fixing it.</summary>
+		/// <summary>Sets the laid-out size without fixing it; a fixed width or height stays.</summary>
 		public void SetSize(Size size)
 		{
-			_bounds.Size = size;
+			SetSize(size.Width, size.Height);
 		}
 
 		public void SetSize(int width, int height)
 		{
-			_bounds.Size = new Size(width, height);
+			_bounds.Size = new Size(_fixedWidth >= 0 ? _fixedWidth : width, _fixedHeight >= 0 ? _fixedHeight : height);
 		}
 
 		public void SetWidth(int width)
@@ -579,6 +585,7 @@ namespace C1.Framework
 			{
 				_flags |= ElementFlags.Dirty;
 				int fw = _fixedWidth, fh = _fixedHeight;
+				_ownFixed = new Size(fw, fh);
 				_fixedWidth = rc.Width;
 				_fixedHeight = rc.Height;
 				try
@@ -589,9 +596,20 @@ namespace C1.Framework
 				{
 					_fixedWidth = fw;
 					_fixedHeight = fh;
+					_ownFixed = null;
 				}
 				_bounds = rc;
 			}
+		}
+
+		/// <summary>
+		/// Whether the width (horizontal) or height is fixed by the element's own setting, not only
+		/// while its parent places it.
+		/// </summary>
+		internal bool IsSizeFixed(bool horizontal)
+		{
+			Size own = _ownFixed ?? new Size(_fixedWidth, _fixedHeight);
+			return (horizontal ? own.Width : own.Height) >= 0;
 		}
 
 		/// <summary>Lays the element out with a screen graphics.</summary>
@@ -883,6 +901,14 @@ namespace C1.Framework
 			if (_children != null)
 				foreach (Element child in _children)
 					child.FinalizeUI();
+		}
+
+		/// <summary>Called on an element taken out of its parent, and on each of its children.</summary>
+		protected virtual void OnRemoved()
+		{
+			if (_children != null)
+				foreach (Element child in _children)
+					child.OnRemoved();
 		}
 
 		internal void FinalizeUIInternal()

@@ -229,6 +229,7 @@ namespace C1.Framework
 					used += Horizontal ? child.Width : child.Height;
 			}
 			int free = Math.Max(0, length - used);
+			if (stretched > 0 && free > 0) System.IO.File.AppendAllText("/tmp/stretch.log", GetType().Name + " " + (Style != null ? Style.Name : "") + " free=" + free + " len=" + length + " :" + string.Join(",", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<Element>(Children), c => c.GetType().Name + "/" + c.RenderStyle.Name + (IsStretched(c) ? "*" : ""))) + "\n");
 			int pos = 0;
 			if (stretched == 0)
 			{
@@ -272,7 +273,8 @@ namespace C1.Framework
 		{
 			Style cs = child.RenderStyle;
 			Alignment a = Horizontal ? cs.HorizontalAlignment : cs.VerticalAlignment;
-			return a == Alignment.Stretch;
+			// StretchNear and StretchFar fill the space too where the panel's size is fixed
+			return a == Alignment.Stretch || ((a == Alignment.StretchNear || a == Alignment.StretchFar) && IsSizeFixed(Horizontal));
 		}
 	}
 

@@ -40,6 +40,7 @@ namespace C1.Framework
 		private C1SuperTooltipBase _innerTooltip;
 		private C1SuperTooltipBase _superTooltip;
 		private string _toolTipText;
+		private readonly List<ControlHostElement> _removedControlHosts = new List<ControlHostElement>();
 
 		public XView()
 		{
@@ -150,6 +151,12 @@ namespace C1.Framework
 			if (e == null)
 				return Rectangle.Empty;
 			return e.GetBounds(null);
+		}
+
+		/// <summary>Elements that left the tree while their controls are on the view (see ControlHostElement).</summary>
+		internal List<ControlHostElement> RemovedControlHosts
+		{
+			get { return _removedControlHosts; }
 		}
 
 		/// <summary>The element at a client point, or null.</summary>
@@ -320,12 +327,17 @@ namespace C1.Framework
 			bool dockH = Dock == DockStyle.Left || Dock == DockStyle.Right || Dock == DockStyle.Fill;
 			bool autoW = AutoSize && !dockW && (_autoSizeElement == AutoSizeElement.Width || _autoSizeElement == AutoSizeElement.Both);
 			bool autoH = AutoSize && !dockH && (_autoSizeElement == AutoSizeElement.Height || _autoSizeElement == AutoSizeElement.Both);
-			// the root's parent holds the client area, which a root that sizes to its parent takes
+			// the root's parent holds the client area, which a root that sizes to its parent takes;
+			// the root of a view that does not follow it is laid out in it without being fixed to it
+			// (a popup measures the root's own size before the view has one)
 			_rootHost.SetSize(area.Size);
-			_root.Width = autoW ? -1 : area.Width;
-			_root.Height = autoH ? -1 : area.Height;
-			_root.Layout(g);
-			Size size = _root.Size;
+			if (autoW || autoH)
+			{
+				_root.Width = autoW ? -1 : area.Width;
+				_root.Height = autoH ? -1 : area.Height;
+				_root.Layout(g);
+			}
+			Size size = new Size(autoW ? _root.Width : area.Width, autoH ? _root.Height : area.Height);
 			_root.SetBounds(g, new Rectangle(area.Location, size));
 			if (autoW || autoH)
 			{
@@ -368,6 +380,14 @@ namespace C1.Framework
 				if (_root.IsDirty || _root.Bounds.Size.IsEmpty || _root.Bounds.Size != AreaSize)
 					PerformElementLayout(g);
 				_root.Render(g, _root.Bounds);
+			}
+			// the controls of elements that left the tree and were not put back leave the screen
+			if (_removedControlHosts.Count > 0 && _updating == 0)
+			{
+				ControlHostElement[] removed = _removedControlHosts.ToArray();
+				_removedControlHosts.Clear();
+				foreach (ControlHostElement h in removed)
+					h.HideIfRemoved(this);
 			}
 			if (_borderStyle != BorderStyle.None)
 				ControlPaint.DrawBorder(g, ClientRectangle, SystemColors.ControlDark, _borderStyle == BorderStyle.FixedSingle ? ButtonBorderStyle.Solid : ButtonBorderStyle.Inset);
@@ -518,7 +538,9 @@ namespace C1.Framework
 				// click (a button that captured the mouse itself clicks in its own OnMouseUp)
 				if (_viewCaptured && c == down && c == el)
 					c.OnClick(e);
-				CheckHover();
+				// a pick in a drop-down closes (disposes) the popup that this view is in
+				if (!IsDisposed)
+					CheckHover();
 				return;
 			}
 			if (el != null)

@@ -1164,7 +1164,22 @@ namespace C1.Util.Win
 		private static extern IntPtr GetFocusN();
 		internal static IntPtr GetFocus()
 		{
-			return s_native ? GetFocusN() : IntPtr.Zero;
+			if (s_native)
+				return GetFocusN();
+			// the control that has the keyboard focus, found down the forms' controls that contain it
+			Control focus = null;
+			foreach (Form f in Application.OpenForms)
+				if (f.ContainsFocus)
+					focus = f;
+			for (Control c = focus; c != null; )
+			{
+				focus = c;
+				c = null;
+				foreach (Control child in focus.Controls)
+					if (child.ContainsFocus)
+						c = child;
+			}
+			return focus != null ? focus.Handle : IntPtr.Zero;
 		}
 
 		[DllImport("user32.dll", EntryPoint = "SetParent")]
