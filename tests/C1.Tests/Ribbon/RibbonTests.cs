@@ -347,6 +347,23 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void ComboEntryTakesClicksAcrossItsWidth()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                var combo = (RibbonComboBox)p.Home.Groups[1].Items[1];
+                combo.DroppedDown = true;
+                Pump();
+                Element entry = combo.Items[1].XRibbonElement;
+                // a click near the right edge of the entry, right of its text
+                ClickIn(entry, entry.HostControl.GetBounds(entry).Width / 2 - 3);
+                Pump();
+                Assert.Equal(1, combo.SelectedIndex);
+            }
+        }
+
+        [Fact]
         public void HostedEditBoxesLeaveWithTheirTabAndTakeTheBoxColour()
         {
             using (var form = NewForm())

@@ -67,7 +67,8 @@ namespace C1.Tests
                 foreach (XRibbonGroup g in reduced)
                 {
                     Assert.Equal(g.Text, g.LabelElement.GetValue());
-                    Assert.True(rp._rpcRibbon.GetBounds(g.LabelElement).Height > 0, g.Text);
+                    Rectangle caption = rp._rpcRibbon.GetBounds(g.LabelElement);
+                    Assert.True(caption.Height > 0 && caption.Width > 0, g.Text);
                 }
             }
         }

@@ -229,9 +229,16 @@ namespace C1.Framework
 					used += Horizontal ? child.Width : child.Height;
 			}
 			int free = Math.Max(0, length - used);
-			if (stretched > 0 && free > 0) System.IO.File.AppendAllText("/tmp/stretch.log", GetType().Name + " " + (Style != null ? Style.Name : "") + " free=" + free + " len=" + length + " :" + string.Join(",", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<Element>(Children), c => c.GetType().Name + "/" + c.RenderStyle.Name + (IsStretched(c) ? "*" : ""))) + "\n");
 			int pos = 0;
 			Alignment a = Horizontal ? s.HorizontalAlignment : s.VerticalAlignment;
+			// a panel that stretches along the stack itself spreads its contents: its only child
+			// takes the whole length (a combo box entry's button, a trimmed group caption)
+			bool spread = count == 1 && stretched == 0 && (a == Alignment.Stretch || a == Alignment.StretchNear || a == Alignment.StretchFar);
+			if (spread)
+			{
+				free = length;
+				stretched = 1;
+			}
 			if (stretched == 0)
 			{
 				if (a == Alignment.Center)
@@ -255,7 +262,7 @@ namespace C1.Framework
 					free -= shift;
 				}
 				int size = Horizontal ? child.Width : child.Height;
-				if (IsStretched(child))
+				if (spread || IsStretched(child))
 				{
 					size = free / stretched;
 					free -= size;
