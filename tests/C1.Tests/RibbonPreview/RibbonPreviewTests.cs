@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using C1.FenleVel;
 using C1.Win.FenleVel;
@@ -70,6 +71,49 @@ namespace C1.Tests
                     Rectangle caption = rp._rpcRibbon.GetBounds(g.LabelElement);
                     Assert.True(caption.Height > 0 && caption.Width > 0, g.Text);
                 }
+            }
+        }
+
+        [DllImport("libX11.so.6")]
+        private static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11.so.6")]
+        private static extern int XCloseDisplay(IntPtr display);
+        [DllImport("libXtst.so.6")]
+        private static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, ulong delay);
+
+        // a click of the left mouse button at a screen point, through the X server (the pointer
+        // is warped there, the button pressed and released with XTest)
+        private static void ClickOnScreen(Point screen)
+        {
+            Cursor.Position = screen;
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            XTestFakeButtonEvent(display, 1, true, 100);
+            XTestFakeButtonEvent(display, 1, false, 100);
+            XCloseDisplay(display);
+            for (var sw = System.Diagnostics.Stopwatch.StartNew(); sw.ElapsedMilliseconds < 500; System.Threading.Thread.Sleep(5))
+                Application.DoEvents();
+        }
+
+        [Fact]
+        public void TopToolBarShowsItsItemsWithTheMinimizedRibbonAndTakesClicks()
+        {
+            using (var form = new Form { Size = new Size(1090, 450) })
+            {
+                C1RibbonPreview rp = ShowInForm(form, 5);
+                C1Ribbon ribbon = rp._rpcRibbon;
+                // with the ribbon expanded the toolbar holds only its minimize button: the page
+                // box is hidden, and its edit control with it
+                Assert.False(rp._tbPageNumberBox.Visible);
+                Assert.False(rp._tbPageNumberBox.TextBox.Visible);
+                ribbon.Minimized = true;
+                Application.DoEvents();
+                Assert.True(rp._tbPageNumberBox.TextBox.Visible);
+                Rectangle next = ribbon.GetBounds(rp._tbNextPageButton.XRibbonElement);
+                ClickOnScreen(ribbon.PointToScreen(new Point(next.X + next.Width / 2, next.Y + next.Height / 2)));
+                Assert.Equal(1, rp.PreviewPane.StartPageIdx);
+                ribbon.Minimized = false;
+                Application.DoEvents();
+                Assert.False(rp._tbPageNumberBox.TextBox.Visible);
             }
         }
 

@@ -113,9 +113,9 @@ namespace C1.Framework
 		}
 
 		/// <summary>
-		/// The element (or a parent of it) left the tree: the view hides the control after its
-		/// next layout unless the element is back in its tree by then. The element is marked for
-		/// layout, which places the control again where the element is put back.
+		/// The element (or a parent of it) left the tree or was hidden: the view hides the control
+		/// after its next layout unless the element is back in its tree and visible by then. The
+		/// element is marked for layout, which places the control again where the element is put back.
 		/// </summary>
 		protected override void OnRemoved()
 		{
@@ -126,11 +126,11 @@ namespace C1.Framework
 			SetDirty();
 		}
 
-		/// <summary>Hides the control when it is still on the view but the element is no longer in its tree.</summary>
+		/// <summary>Hides the control when it is still on the view but the element is no longer in its tree or not visible.</summary>
 		internal void HideIfRemoved(XView view)
 		{
 			Control outer = _control != null && !_control.IsDisposed ? HostPanel ?? _control : null;
-			if (outer != null && outer.Parent == view && HostControl != view)
+			if (outer != null && outer.Parent == view && (HostControl != view || !IsVisible))
 				outer.Visible = false;
 		}
 

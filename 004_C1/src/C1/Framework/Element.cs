@@ -306,7 +306,12 @@ namespace C1.Framework
 			set
 			{
 				if (SetFlags(ElementFlags.Visible, value))
+				{
 					SetDirty(false, true);
+					// the controls hosted under a hidden element leave the screen as a removed one's do
+					if (!value)
+						OnRemoved();
+				}
 			}
 		}
 
@@ -903,7 +908,7 @@ namespace C1.Framework
 					child.FinalizeUI();
 		}
 
-		/// <summary>Called on an element taken out of its parent, and on each of its children.</summary>
+		/// <summary>Called on an element taken out of its parent or hidden, and on each of its children.</summary>
 		protected virtual void OnRemoved()
 		{
 			if (_children != null)
