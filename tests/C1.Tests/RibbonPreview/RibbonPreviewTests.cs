@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using C1.FenleVel;
 using C1.Win.FenleVel;
@@ -74,26 +73,6 @@ namespace C1.Tests
             }
         }
 
-        [DllImport("libX11.so.6")]
-        private static extern IntPtr XOpenDisplay(IntPtr name);
-        [DllImport("libX11.so.6")]
-        private static extern int XCloseDisplay(IntPtr display);
-        [DllImport("libXtst.so.6")]
-        private static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, ulong delay);
-
-        // a click of the left mouse button at a screen point, through the X server (the pointer
-        // is warped there, the button pressed and released with XTest)
-        private static void ClickOnScreen(Point screen)
-        {
-            Cursor.Position = screen;
-            IntPtr display = XOpenDisplay(IntPtr.Zero);
-            XTestFakeButtonEvent(display, 1, true, 100);
-            XTestFakeButtonEvent(display, 1, false, 100);
-            XCloseDisplay(display);
-            for (var sw = System.Diagnostics.Stopwatch.StartNew(); sw.ElapsedMilliseconds < 500; System.Threading.Thread.Sleep(5))
-                Application.DoEvents();
-        }
-
         [Fact]
         public void TopToolBarShowsItsItemsWithTheMinimizedRibbonAndTakesClicks()
         {
@@ -109,7 +88,7 @@ namespace C1.Tests
                 Application.DoEvents();
                 Assert.True(rp._tbPageNumberBox.TextBox.Visible);
                 Rectangle next = ribbon.GetBounds(rp._tbNextPageButton.XRibbonElement);
-                ClickOnScreen(ribbon.PointToScreen(new Point(next.X + next.Width / 2, next.Y + next.Height / 2)));
+                XInput.Click(ribbon.PointToScreen(new Point(next.X + next.Width / 2, next.Y + next.Height / 2)));
                 Assert.Equal(1, rp.PreviewPane.StartPageIdx);
                 ribbon.Minimized = false;
                 Application.DoEvents();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using C1.Framework;
 using C1.Win.SuperTooltip;
@@ -68,39 +67,12 @@ namespace C1.Tests
                 int popups = 0;
                 tip.Popup += (s, e) => popups++;
                 form.Show();
-                PumpFor(300);
-                MovePointer(new Point(10, 10));
-                MovePointer(target.PointToScreen(new Point(100, 50)));
-                PumpFor(2000);
+                XInput.PumpFor(300);
+                XInput.MovePointer(new Point(10, 10));
+                XInput.MovePointer(target.PointToScreen(new Point(100, 50)));
+                XInput.PumpFor(2000);
                 Assert.Equal(1, popups);
                 tip.Hide();
-            }
-        }
-
-        [DllImport("libX11.so.6")]
-        private static extern IntPtr XOpenDisplay(IntPtr name);
-        [DllImport("libX11.so.6")]
-        private static extern int XCloseDisplay(IntPtr display);
-        [DllImport("libXtst.so.6")]
-        private static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, ulong delay);
-
-        // moves the X server's pointer as a mouse does (XTest), so the windows under it get
-        // their crossing and motion events
-        private static void MovePointer(Point screen)
-        {
-            IntPtr display = XOpenDisplay(IntPtr.Zero);
-            XTestFakeMotionEvent(display, -1, screen.X, screen.Y, 0);
-            XCloseDisplay(display);
-            PumpFor(200);
-        }
-
-        private static void PumpFor(int milliseconds)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < milliseconds)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(5);
             }
         }
 
