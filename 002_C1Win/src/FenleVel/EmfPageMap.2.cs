@@ -73,7 +73,7 @@ namespace C1.Win.FenleVel
         {
             Win32.LOGFONT_UNMANAGED lf = (Win32.LOGFONT_UNMANAGED)_selectedFont;
             FontStyle style = (lf.lfWeight >= 700 ? FontStyle.Bold : FontStyle.Regular) | (lf.lfItalic != 0 ? FontStyle.Italic : FontStyle.Regular);
-            using (Font font = new Font(new string(lf.lfFaceName, 0, 32).Split('\0')[0], Math.Abs(lf.lfHeight), style, GraphicsUnit.Pixel))
+            using (Font font = new Font(FaceName(lf), Math.Abs(lf.lfHeight), style, GraphicsUnit.Pixel))
             {
                 float em = font.FontFamily.GetEmHeight(style), ascent = font.FontFamily.GetCellAscent(style);
                 float cell = ascent + font.FontFamily.GetCellDescent(style);
@@ -89,6 +89,12 @@ namespace C1.Win.FenleVel
             }
         }
 
+        /// <summary>The face name of a LOGFONT, up to its terminating null.</summary>
+        private static unsafe string FaceName(Win32.LOGFONT_UNMANAGED lf)
+        {
+            return new string(lf.lfFaceName, 0, 32).Split('\0')[0];
+        }
+
         /// <summary>
         /// The characters of glyph indices, read through the character map of the selected font;
         /// null when no font is selected or its tables can't be read.
@@ -98,7 +104,7 @@ namespace C1.Win.FenleVel
             if (_selectedFont == null)
                 return null;
             Win32.LOGFONT_UNMANAGED lf = (Win32.LOGFONT_UNMANAGED)_selectedFont;
-            FontSubSet fss = FontSubSet.GetFontSubSet(new string(lf.lfFaceName, 0, 32).Split('\0')[0], lf.lfWeight >= 700, lf.lfItalic != 0);
+            FontSubSet fss = FontSubSet.GetFontSubSet(FaceName(lf), lf.lfWeight >= 700, lf.lfItalic != 0);
             if (fss.IsInvalid)
                 return null;
             char[] chars = glyphs.ToCharArray();

@@ -1676,10 +1676,9 @@ namespace C1.Util.Win
 				case DeviceCap.DESKTOPVERTRES:
 					return Screen.PrimaryScreen.Bounds.Height;
 				case DeviceCap.HORZSIZE:
+					return (int)Math.Round(Screen.PrimaryScreen.Bounds.Width * 25.4 / GetDeviceCaps(hdc, LOGPIXELSX));
 				case DeviceCap.VERTSIZE:
-					using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
-						return (int)Math.Round(index == (int)DeviceCap.HORZSIZE
-							? Screen.PrimaryScreen.Bounds.Width * 25.4 / g.DpiX : Screen.PrimaryScreen.Bounds.Height * 25.4 / g.DpiY);
+					return (int)Math.Round(Screen.PrimaryScreen.Bounds.Height * 25.4 / GetDeviceCaps(hdc, LOGPIXELSY));
 				default:
 					return 0;
 			}
