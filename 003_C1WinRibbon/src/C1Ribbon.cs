@@ -1287,6 +1287,8 @@ namespace C1.Win.Ribbon
 
             ApplicationMenu.Save(writer);
 
+            BackstageViewHolder?.Save(writer);
+
             Qat.Save(writer);
 
             TopToolBar.Save(writer);

@@ -539,5 +539,31 @@ namespace C1.Tests
                 Assert.Equal("New", ((RibbonButton)p.Ribbon.ApplicationMenu.LeftPaneItems[0]).Text);
             }
         }
+
+        [Fact]
+        public void SaveWritesTheBackstageViewThatLoadReads()
+        {
+            using (var form = NewForm())
+            using (var other = NewForm())
+            {
+                var ribbon = new C1Ribbon();
+                foreach (string name in new[] { "Home", "Insert", "View" })
+                    ribbon.Tabs.Add(new RibbonTab(name));
+                var saved = new C1BackstageView { Owner = ribbon };
+                saved.Items.Add(new BackstageViewTab("Info"));
+                saved.Items.Add(new BackstageViewTab("Open"));
+                form.Controls.Add(ribbon);
+                var stream = new MemoryStream();
+                ribbon.Save(stream);
+
+                var loaded = new C1Ribbon();
+                other.Controls.Add(loaded);
+                var backstage = new C1BackstageView { Owner = loaded };
+                backstage.Items.Clear();
+                Assert.True(loaded.Load(new MemoryStream(stream.ToArray())));
+                Assert.Equal(new[] { "Info", "Open" }, backstage.Items.Cast<BackstageViewTab>().Select(t => t.Text));
+                Assert.Equal(new[] { "Home", "Insert", "View" }, loaded.Tabs.Cast<RibbonTab>().Select(t => t.Text));
+            }
+        }
     }
 }
