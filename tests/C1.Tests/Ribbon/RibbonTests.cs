@@ -511,36 +511,6 @@ namespace C1.Tests
             }
         }
             [Fact]
-        public void LoadReadsTheBackstageViewFromItsOwnNode()
-        {
-            using (var form = NewForm())
-            {
-                Parts p = Create(form);
-                p.Ribbon.ApplicationMenu.LeftPaneItems.Add(new RibbonButton("New"));
-                var saved = new C1BackstageView();
-                saved.Items.Add(new BackstageViewTab("Info"));
-                saved.Items.Add(new BackstageViewTab("Open"));
-                var doc = new XmlDocument();
-                var sw = new StringWriter();
-                using (var w = new XmlTextWriter(sw))
-                    p.Ribbon.Save(w);
-                doc.LoadXml(sw.ToString());
-                var bw = new StringWriter();
-                using (var w = XmlWriter.Create(bw, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment }))
-                    saved.Save(w);
-                XmlDocumentFragment node = doc.CreateDocumentFragment();
-                node.InnerXml = bw.ToString();
-                doc.DocumentElement.AppendChild(node);
-
-                var backstage = new C1BackstageView();
-                p.Ribbon.BackstageViewHolder = backstage;
-                Assert.True(p.Ribbon.Load(doc));
-                Assert.Equal(new[] { "Info", "Open" }, backstage.Items.Cast<BackstageViewTab>().Select(t => t.Text));
-                Assert.Equal("New", ((RibbonButton)p.Ribbon.ApplicationMenu.LeftPaneItems[0]).Text);
-            }
-        }
-
-        [Fact]
         public void SaveWritesTheBackstageViewThatLoadReads()
         {
             using (var form = NewForm())
@@ -549,6 +519,7 @@ namespace C1.Tests
                 var ribbon = new C1Ribbon();
                 foreach (string name in new[] { "Home", "Insert", "View" })
                     ribbon.Tabs.Add(new RibbonTab(name));
+                ribbon.ApplicationMenu.LeftPaneItems.Add(new RibbonButton("New"));
                 var saved = new C1BackstageView { Owner = ribbon };
                 saved.Items.Add(new BackstageViewTab("Info"));
                 saved.Items.Add(new BackstageViewTab("Open"));
@@ -563,6 +534,7 @@ namespace C1.Tests
                 Assert.True(loaded.Load(new MemoryStream(stream.ToArray())));
                 Assert.Equal(new[] { "Info", "Open" }, backstage.Items.Cast<BackstageViewTab>().Select(t => t.Text));
                 Assert.Equal(new[] { "Home", "Insert", "View" }, loaded.Tabs.Cast<RibbonTab>().Select(t => t.Text));
+                Assert.Equal("New", ((RibbonButton)loaded.ApplicationMenu.LeftPaneItems[0]).Text);
             }
         }
     }
