@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace C1.Util
@@ -291,7 +292,7 @@ namespace C1.Util
 					break;
 
 				case EmfPlusRecordType.EmfPolyDraw:
-				case EmfPlusRecordType.EmfPolyDraw16: // lines and Beziers from the current point
+				case EmfPlusRecordType.EmfPolyDraw16: // lines and Beziers from the current point or the record's first move
 					ReadRectangle(br); // bounds
 					PointF[] points = new PointF[br.ReadInt32() + 1];
 					byte[] types = new byte[points.Length];
@@ -304,7 +305,7 @@ namespace C1.Util
 						int type = br.ReadByte();
 						types[i] = (byte)(((type & 6) == 6 ? 0 : (type & 6) == 4 ? 3 : 1) | ((type & 1) != 0 ? 0x80 : 0));
 					}
-					EmfPath(new GraphicsPath(points, types), false);
+					EmfPath(PolyDrawPath(points, types), false);
 					m_currPoint = points[points.Length - 1];
 					break;
 
@@ -378,6 +379,17 @@ namespace C1.Util
 			for (int i = 0; i < rects.Length; i++)
 				rects[i] = RectangleF.FromLTRB(br.ReadInt32() * kx, br.ReadInt32() * ky, br.ReadInt32() * kx, br.ReadInt32() * ky);
 			return rects;
+		}
+
+		/// <summary>
+		/// The path of a PolyDraw record: points and GraphicsPath types, the current point first. A
+		/// record that begins with its own move (PT_MOVETO) leaves the current point out (libgdiplus
+		/// makes an empty path of two figure starts in a row).
+		/// </summary>
+		internal static GraphicsPath PolyDrawPath(PointF[] points, byte[] types)
+		{
+			int skip = types.Length > 1 && types[1] == 0 ? 1 : 0;
+			return new GraphicsPath(points.Skip(skip).ToArray(), types.Skip(skip).ToArray());
 		}
 
 		/// <summary>

@@ -96,6 +96,20 @@ namespace C1.Tests
             Assert.Equal(new[] { "FillMode Alternate", "FillMode Winding" }, r.Calls);
         }
 
+        // the PolyDraw record's path: from the current point, or from the record's own first move
+        [Fact]
+        public void PolyDrawPathStartsAtTheRecordsMove()
+        {
+            var points = new[] { new PointF(5, 5), new PointF(10, 10), new PointF(50, 10), new PointF(50, 50) };
+            using (var path = MetafileConverterBase.PolyDrawPath(points, new byte[] { 0, 0, 1, 1 })) // PT_MOVETO, PT_LINETO, PT_LINETO
+            {
+                Assert.Equal(new[] { points[1], points[2], points[3] }, path.PathPoints);
+                Assert.Equal(new byte[] { 0, 1, 1 }, path.PathTypes);
+            }
+            using (var path = MetafileConverterBase.PolyDrawPath(points, new byte[] { 0, 1, 1, 1 })) // PT_LINETO first
+                Assert.Equal(points, path.PathPoints);
+        }
+
         [Fact]
         public void RegionRecordsReadTheirRegionData()
         {
