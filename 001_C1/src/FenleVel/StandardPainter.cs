@@ -143,8 +143,8 @@
    {
     var rc = new Win32.RECT(bounds);
     // An indeterminate check box is drawn as an inactive checked box; any other state passes
-    // Checked, with the real check state coming from the bits ControlStateToDFCS adds.
-    Win32.DrawFrameControl(dc.Dc, ref rc, Win32.ControlType.Button, (uint)((state & ControlStateEnum.Indeterminate) == 0 ? Win32.MenuArrowState.Checked : Win32.MenuArrowState.Inactive) | ControlStateToDFCS(state));
+    // ButtonCheck, with the check state coming from the bits ControlStateToDFCS adds.
+    Win32.DrawFrameControl(dc.Dc, ref rc, Win32.ControlType.Button, (uint)((state & ControlStateEnum.Indeterminate) == 0 ? Win32.MenuArrowState.ButtonCheck : Win32.MenuArrowState.Checked | Win32.MenuArrowState.Inactive) | ControlStateToDFCS(state));
    }
 
    protected override void DrawRadioButtonText(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state, Color foreColor,
@@ -163,7 +163,7 @@
    protected override void DrawRadioButtonCheck(IntPtr controlHandle, GraphicsUtils.GdiDc dc, Rectangle bounds, ControlStateEnum state)
    {
     var rc = new Win32.RECT(bounds);
-    Win32.DrawFrameControl(dc.Dc, ref rc, Win32.ControlType.Button, (uint)Win32.MenuArrowState.Menu | ControlStateToDFCS(state));
+    Win32.DrawFrameControl(dc.Dc, ref rc, Win32.ControlType.Button, Win32.DFCS_BUTTONRADIO | ControlStateToDFCS(state));
    }
   }
  }

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
@@ -85,6 +86,45 @@ namespace C1.Tests
 			var ms = new MemoryStream();
 			doc.Export(ms, ExportProviders.PdfExportProvider);
 			Assert.True(ms.Length > 0);
+		}
+
+		// in the Standard forms style the check glyphs go through DrawFrameControl (ControlPaint
+		// here): a check mark only in the checked box and button (more dark pixels than in the
+		// unchecked one, whose text is the same), and round radio buttons (the top left corner of
+		// the drawn pixels' bounds is background, where a check box has its frame)
+		[Fact]
+		public void StandardFormsStyleDrawsCheckMarksByStateAndRoundRadioButtons()
+		{
+			var doc = new TelviLor { FormsStyle = FormsStyleEnum.Standard };
+			doc.Body.Children.Add(new RenderInputCheckBox("Tick") { Checked = true });
+			doc.Body.Children.Add(new RenderInputCheckBox("Tick"));
+			doc.Body.Children.Add(new RenderInputRadioButton("a", "Tick", 1) { Checked = true });
+			doc.Body.Children.Add(new RenderInputRadioButton("b", "Tick", 2));
+			doc.Generate();
+			string path = Path.Combine(DocumentExportTests.TempDir(), "inputs.htm");
+			doc.Export(path, false);
+			var dark = new int[4];
+			var corner = new bool[4];
+			for (int i = 0; i < 4; i++)
+				using (var image = new Bitmap(Path.Combine(Path.GetDirectoryName(path), "Images", i + ".png")))
+				{
+					int left = image.Width, top = image.Height;
+					for (int x = 0; x < image.Width; x++)
+						for (int y = 0; y < image.Height; y++)
+						{
+							float brightness = image.GetPixel(x, y).GetBrightness();
+							if (brightness < 0.3f)
+								dark[i]++;
+							if (brightness < 0.9f)
+							{
+								left = Math.Min(left, x);
+								top = Math.Min(top, y);
+							}
+						}
+					corner[i] = image.GetPixel(left, top).GetBrightness() < 0.9f;
+				}
+			Assert.True(dark[0] > dark[1] && dark[2] > dark[3], string.Join(", ", dark));
+			Assert.Equal(new[] { true, true, false, false }, corner);
 		}
 	}
 }
