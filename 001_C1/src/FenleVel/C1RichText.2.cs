@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using C1.Util.Win;
 
 namespace C1.FenleVel
@@ -11,6 +12,39 @@ namespace C1.FenleVel
 		// The stream callback handed to the control as a raw pointer; kept here so it is not
 		// collected while the control streams.
 		Win32.EditStreamCallbackProc _streamCallback;
+
+		/// <summary>
+		/// Loads the newest RichEdit library whose window class can be made; s_RtfVersion is its
+		/// index in s_RtfVersions, or -1 (the system RICHEDIT class) when none loads. The default
+		/// character format is the WinForms default font.
+		/// </summary>
+		static C1RichText()
+		{
+			s_RtfVersions = new RtfVersionInfo[]
+			{
+				new RtfVersionInfo( RtfVersionEnum.Rtf3_09x, "riched20.dll", "RichEdit20A" ),
+				new RtfVersionInfo( RtfVersionEnum.Rtf3_0, "riched20.dll", "RichEdit20W" ),
+				new RtfVersionInfo( RtfVersionEnum.Rtf4_1, "msftedit.dll", "RICHEDIT50W" ),
+				new RtfVersionInfo( RtfVersionEnum.Rtf6_0, "riched20.dll", "RichEdit60W" ),
+			};
+			s_RtfVersion = -1;
+			for ( int i = s_RtfVersions.Length - 1; i >= 0 && s_RtfVersion == -1; i-- )
+			{
+				IntPtr dll = Win32.LoadLibrary( s_RtfVersions[i].DllName );
+				IntPtr hwnd = dll == IntPtr.Zero ? IntPtr.Zero : CreateWindow( s_RtfVersions[i].WindowClassName );
+				if ( hwnd != IntPtr.Zero )
+				{
+					DeleteWindow( hwnd );
+					s_RtfDllHandle = dll;
+					s_RtfVersion = i;
+				}
+			}
+			s_OleCallback = new RichEditOleCallback();
+			s_DefaultCharFormat.cbSize = (uint) Marshal.SizeOf( typeof( Win32.CHARFORMAT ) );
+			s_DefaultCharFormat.dwMask = Win32.CFM_FACE | Win32.CFM_SIZE;
+			s_DefaultCharFormat.szFaceName = Control.DefaultFont.Name;
+			s_DefaultCharFormat.yHeight = (int) Math.Round( Control.DefaultFont.SizeInPoints * 20 );
+		}
 
 		/// <summary>
 		/// Lays an EDITSTREAM out as the 64-bit control reads it: the cookie at 0 (8 bytes), the

@@ -16,8 +16,8 @@ namespace C1.Util.Win
 	/// constants that the document engine, the preview, the ribbon and the split container call.
 	/// Where the platform has no such library (Mono), each function either does its work through
 	/// WinForms/System.Drawing (system metrics and colours, screen DPI, window rectangles, locale,
-	/// default printer, shell open, the GDI drawing of a control that prints itself) or returns the
-	/// value that means "failed / not available".
+	/// default printer, shell open, the GDI drawing of a control that prints itself, a RichEdit
+	/// window through RichEditStandIn) or returns the value that means "failed / not available".
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
 	internal static class Win32
@@ -936,7 +936,8 @@ namespace C1.Util.Win
 
 		/// <summary>
 		/// Off Windows: the brushes, pens (System.Drawing's) and fonts (their LOGFONT) that
-		/// CreateSolidBrush, CreatePen and CreateFontIndirect give out, by handle, until DeleteObject.
+		/// CreateSolidBrush, CreatePen and CreateFontIndirect give out, by handle, until DeleteObject,
+		/// and the RichEdit stand-ins of CreateWindowEx until WM_CLOSE.
 		/// </summary>
 		private static readonly ConcurrentDictionary<IntPtr, object> s_objects = new ConcurrentDictionary<IntPtr, object>();
 		private static long s_lastObject;
@@ -1029,6 +1030,11 @@ namespace C1.Util.Win
 		{
 			if (s_native)
 				return SendMessageN(hWnd, msg, wParam, lParam);
+			RichEditStandIn richEdit = ObjectOf<RichEditStandIn>(hWnd);
+			if (richEdit != null && msg == EM_SETSEL)
+				richEdit.Select(wParam.ToInt32(), lParam.ToInt32());
+			else if (richEdit != null && msg == WM_CLOSE)
+				DeleteObject(hWnd);
 			// WM_PRINT: the control paints itself into the device context given in wParam
 			Control c = msg == WM_PRINT ? ControlOf(hWnd) : null;
 			if (c != null && c.Width > 0 && c.Height > 0)
@@ -1061,28 +1067,52 @@ namespace C1.Util.Win
 		private static extern IntPtr SendMessageN(IntPtr hWnd, int msg, IntPtr wParam, [In, Out] EDITSTREAM lParam);
 		internal static IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, EDITSTREAM lParam)
 		{
-			return s_native ? SendMessageN(hWnd, msg, wParam, lParam) : IntPtr.Zero;
+			if (s_native)
+				return SendMessageN(hWnd, msg, wParam, lParam);
+			RichEditStandIn richEdit = ObjectOf<RichEditStandIn>(hWnd);
+			if (richEdit != null)
+				richEdit.Stream(msg == EM_STREAMIN, wParam.ToInt32(), lParam.dwCookie, lParam.callback);
+			return IntPtr.Zero;
 		}
 
 		[DllImport("user32.dll", EntryPoint = "SendMessage")]
 		private static extern IntPtr SendMessageN(IntPtr hWnd, int msg, IntPtr wParam, [In, Out] EDITSTREAM64 lParam);
+		/// <summary>Off Windows a RichEditStandIn streams, through the callback at offset 12.</summary>
 		internal static IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, EDITSTREAM64 lParam)
 		{
-			return s_native ? SendMessageN(hWnd, msg, wParam, lParam) : IntPtr.Zero;
+			if (s_native)
+				return SendMessageN(hWnd, msg, wParam, lParam);
+			RichEditStandIn richEdit = ObjectOf<RichEditStandIn>(hWnd);
+			if (richEdit != null)
+				richEdit.Stream(msg == EM_STREAMIN, wParam.ToInt32(), new IntPtr(BitConverter.ToInt64(lParam.contents, 0)),
+					Marshal.GetDelegateForFunctionPointer<EditStreamCallbackProc>(new IntPtr(BitConverter.ToInt64(lParam.contents, 12))));
+			return IntPtr.Zero;
 		}
 
 		[DllImport("user32.dll", EntryPoint = "SendMessage")]
 		private static extern IntPtr SendMessageFormatRangeN(IntPtr hWnd, int msg, IntPtr wParam, ref FORMATRANGE lParam);
+		/// <summary>
+		/// Off Windows a RichEditStandIn lays the text out; it draws on hdc only where the GDI
+		/// drawing members draw (while a control prints itself), not on a metafile's device context.
+		/// </summary>
 		internal static IntPtr SendMessageFormatRange(IntPtr hWnd, int msg, IntPtr wParam, ref FORMATRANGE lParam)
 		{
-			return s_native ? SendMessageFormatRangeN(hWnd, msg, wParam, ref lParam) : IntPtr.Zero;
+			if (s_native)
+				return SendMessageFormatRangeN(hWnd, msg, wParam, ref lParam);
+			RichEditStandIn richEdit = ObjectOf<RichEditStandIn>(hWnd);
+			return richEdit != null ? new IntPtr(richEdit.FormatRange(ref lParam, wParam != IntPtr.Zero && t_printing)) : IntPtr.Zero;
 		}
 
 		[DllImport("user32.dll", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
 		private static extern IntPtr SendMessageSetCharFormatN(IntPtr hWnd, int msg, IntPtr wParam, ref CHARFORMAT lParam);
 		internal static IntPtr SendMessageSetCharFormat(IntPtr hWnd, int msg, IntPtr wParam, ref CHARFORMAT lParam)
 		{
-			return s_native ? SendMessageSetCharFormatN(hWnd, msg, wParam, ref lParam) : IntPtr.Zero;
+			if (s_native)
+				return SendMessageSetCharFormatN(hWnd, msg, wParam, ref lParam);
+			RichEditStandIn richEdit = ObjectOf<RichEditStandIn>(hWnd);
+			if (richEdit != null)
+				richEdit.SetCharFormat(wParam != IntPtr.Zero, ref lParam);
+			return IntPtr.Zero;
 		}
 
 		internal static IntPtr SendMessageSetCharFormat(IntPtr hWnd, int msg, int wParam, ref CHARFORMAT lParam)
@@ -1094,7 +1124,12 @@ namespace C1.Util.Win
 		private static extern IntPtr SendMessageSetParaFormatN(IntPtr hWnd, int msg, IntPtr wParam, ref PARAFORMAT lParam);
 		internal static IntPtr SendMessageSetParaFormat(IntPtr hWnd, int msg, IntPtr wParam, ref PARAFORMAT lParam)
 		{
-			return s_native ? SendMessageSetParaFormatN(hWnd, msg, wParam, ref lParam) : IntPtr.Zero;
+			if (s_native)
+				return SendMessageSetParaFormatN(hWnd, msg, wParam, ref lParam);
+			RichEditStandIn richEdit = ObjectOf<RichEditStandIn>(hWnd);
+			if (richEdit != null)
+				richEdit.SetParaFormat(ref lParam);
+			return IntPtr.Zero;
 		}
 
 		[DllImport("user32.dll", EntryPoint = "PostMessage", CharSet = CharSet.Auto)]
@@ -1117,7 +1152,10 @@ namespace C1.Util.Win
 		internal static IntPtr CreateWindowEx(int exStyle, string className, string windowName, int style,
 			int x, int y, int width, int height, IntPtr parent, IntPtr menu, IntPtr instance, IntPtr param)
 		{
-			return s_native ? CreateWindowExN(exStyle, className, windowName, style, x, y, width, height, parent, menu, instance, param) : IntPtr.Zero;
+			if (s_native)
+				return CreateWindowExN(exStyle, className, windowName, style, x, y, width, height, parent, menu, instance, param);
+			// the RichEdit classes: a stand-in for the control, closed by WM_CLOSE
+			return className.StartsWith("RichEdit", StringComparison.OrdinalIgnoreCase) ? NewObject(new RichEditStandIn()) : IntPtr.Zero;
 		}
 
 		internal static int GetLastError()
@@ -2146,6 +2184,13 @@ namespace C1.Util.Win
 			string data = new string('\0', GetLocaleInfoN(locale, (int)lcType, null, 0));
 			GetLocaleInfoN(locale, (int)lcType, data, data.Length);
 			return data.TrimEnd('\0');
+		}
+
+		[DllImport("kernel32.dll", EntryPoint = "LoadLibrary", CharSet = CharSet.Auto, SetLastError = true)]
+		private static extern IntPtr LoadLibraryN(string fileName);
+		internal static IntPtr LoadLibrary(string fileName)
+		{
+			return s_native ? LoadLibraryN(fileName) : IntPtr.Zero;
 		}
 
 		[DllImport("ntdll.dll", EntryPoint = "RtlGetVersion")]
