@@ -96,6 +96,26 @@ namespace C1.Tests
 			Assert.Equal("below", Text(read[1, 2].Content));
 		}
 
+		// WordPad writes cell definitions with no \cl keyword, each just \cellx.
+		[Theory]
+		[InlineData("")]
+		[InlineData("\\clvertalt")]
+		public void RtfTableWhoseCellDefinitionsMayStartWithCellxLoads(string cl)
+		{
+			string def = "\\trowd\\trgaph108" + cl + "\\cellx2000" + cl + "\\cellx4000 ";
+			string rtf = "{\\rtf1\\ansi\\deff0{\\fonttbl{\\f0 Arial;}}\\pard Before\\par "
+				+ def + "\\pard\\intbl A1\\cell B1\\cell\\row "
+				+ def + "\\pard\\intbl A2\\cell B2\\cell\\row \\pard After\\par}";
+			ElbeLioDocument loaded = new ElbeLioDocument();
+			loaded.LoadFromRtf(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(rtf)));
+
+			Assert.Equal("BeforeA1B1A2B2After", Text(loaded));
+			RtfTable table = Walk(loaded).OfType<RtfTable>().Single();
+			Assert.Equal(2, table.Rows.Count);
+			Assert.Equal(2, table.ColumnCount);
+			Assert.Equal("B2", Text(table[1, 1].Content));
+		}
+
 		// The body of a DOCX saved from the document.
 		private static string DocumentXml(ElbeLioDocument doc)
 		{

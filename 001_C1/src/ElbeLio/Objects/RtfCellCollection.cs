@@ -43,9 +43,9 @@ namespace C1.ElbeLio.Objects
 			if (Table.NestedLevel < 2)
 				Clear();
 
-			// Cell definition control words all begin with cl; the first other word ends the
-			// definitions.
-			while (reader.Name.Length > 2 && reader.Name.Substring(0, 2) == "cl")
+			// A cell definition begins with a control word starting with cl, or with cellx when it
+			// has none; the first other word ends the definitions.
+			while (reader.Name == "cellx" || (reader.Name.Length > 2 && reader.Name.Substring(0, 2) == "cl"))
 			{
 				bool exist = index < Count;
 

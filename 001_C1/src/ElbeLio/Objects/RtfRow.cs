@@ -431,6 +431,10 @@ namespace C1.ElbeLio.Objects
                             }
                             case "irowband":
                                 break;
+                            case "cellx":
+                                _cells.Read(reader);
+                                reader.Repeat();
+                                break;
                             default:
                             {
                                 if(((p != null) && p.ReadAttribure(reader)) || row.ReadAttribure(reader))
