@@ -43,7 +43,7 @@ namespace C1.FenleVel
 			s_DefaultCharFormat.cbSize = (uint) Marshal.SizeOf( typeof( Win32.CHARFORMAT ) );
 			s_DefaultCharFormat.dwMask = Win32.CFM_FACE | Win32.CFM_SIZE;
 			s_DefaultCharFormat.szFaceName = Control.DefaultFont.Name;
-			s_DefaultCharFormat.yHeight = (int) Math.Round( Control.DefaultFont.SizeInPoints * 20 );
+			s_DefaultCharFormat.yHeight = Utils.Round( Control.DefaultFont.SizeInPoints * 20 );
 		}
 
 		/// <summary>
