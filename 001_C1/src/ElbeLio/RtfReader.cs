@@ -725,6 +725,12 @@ namespace C1.ElbeLio
 					if (type == RtfElementType.Unknown)
 					{
 						type = RtfElementType.TextAttribute;
+						// After a group's closing brace there is no control word to delimit, so
+						// the space is text when text follows it.
+						if (this.IsClosedGroup && !this.IsEnd && ("{}\\\r\n".IndexOf(this.PeekChar()) < 0))
+						{
+							text.Append(ch);
+						}
 						continue;
 					}
 					break;

@@ -27,7 +27,7 @@ namespace C1.Tests
 			rtf.Position = 0;
 			var loaded = new ElbeLioDocument();
 			loaded.LoadFromRtf(rtf);
-			Assert.Contains("Before bold", RtfContent.Text(loaded));
+			Assert.Contains("Before bold text", RtfContent.Text(loaded));
 			Assert.EndsWith("After", RtfContent.Text(loaded));
 			string html = Path.Combine(DocumentExportTests.TempDir(), "doc.htm");
 			doc.Export(html, false);

@@ -116,6 +116,18 @@ namespace C1.Tests
 			Assert.Equal("B2", Text(table[1, 1].Content));
 		}
 
+		// A space after a group's closing brace is text when text follows it; between groups it
+		// stays whitespace, and after a control word it delimits the word.
+		[Fact]
+		public void SpaceAfterAGroupIsTextOnlyWhenTextFollows()
+		{
+			string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}} {\colortbl;\red0\green0\blue0;}{\info{\title T} {\author A}}"
+				+ @"\pard one {\b two} three\b four\b0  five\par}";
+			ElbeLioDocument loaded = new ElbeLioDocument();
+			loaded.LoadFromRtf(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(rtf)));
+			Assert.Equal("one two threefour five", Text(loaded));
+		}
+
 		// The body of a DOCX saved from the document.
 		private static string DocumentXml(ElbeLioDocument doc)
 		{
