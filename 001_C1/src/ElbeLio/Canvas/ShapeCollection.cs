@@ -75,12 +75,21 @@ namespace C1.ElbeLio.Canvas
 		}
 		protected override void SetItem(int index, DrawingShape item)
 		{
-			// Replacing a shape with itself throws, because its id is still cached at check time.
-			TestItem(item);
-			int id = Items[index].Id;
-			if (_cache.ContainsKey(id))
+			// The replaced shape's id is released before the check and restored if the check fails.
+			DrawingShape old = Items[index];
+			int id = old.Id;
+			bool removed = _cache.Remove(id);
+			try
 			{
-				_cache.Remove(id);
+				TestItem(item);
+			}
+			catch
+			{
+				if (removed)
+				{
+					_cache.Add(id, old);
+				}
+				throw;
 			}
 			base.SetItem(index, item);
 			_cache.Add(item.Id, item);
