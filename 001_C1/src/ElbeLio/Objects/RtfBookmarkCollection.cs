@@ -117,14 +117,25 @@ namespace C1.ElbeLio.Objects
 
 		public void Remove(RtfBookmark obj)
 		{
+			int index = _list.IndexOf(obj);
 			_hash.Remove(obj.Name);
 			_list.Remove(obj);
+			if (index >= 0)
+				ShiftIndices(index);
 		}
 
 		public void RemoveAt(int index)
 		{
 			_hash.Remove(_list[index].Name);
 			_list.RemoveAt(index);
+			ShiftIndices(index);
+		}
+
+		private void ShiftIndices(int removed)
+		{
+			foreach (string key in new List<string>(_hash.Keys))
+				if (_hash[key] > removed)
+					_hash[key]--;
 		}
 
 		private bool Validate(RtfBookmark value)
