@@ -169,7 +169,7 @@ namespace C1.ElbeLio.Objects
 					case RtfElementType.Semicolon:		// ;
 						_clr = System.Drawing.Color.FromArgb(alpha, red, green, blue);
 						if (tint != 0)
-							_clr = GetTintColor(_clr, tint/255d);
+							_clr = GetTintColor(_clr, (255 - tint)/255d);
 						return;
 					case RtfElementType.OrdinaryGroup:	// }
 						RtfGroupElement element = (RtfGroupElement)reader.Element;
@@ -509,11 +509,12 @@ namespace C1.ElbeLio.Objects
 			}
 			else if (reader.IsSpace)
 			{
-				// A space is skipped and the next element is put back for handling below; end of
+				// A space is skipped and the next element is put back for the next read; end of
 				// input yields null.
 				if (!reader.Read(false))
 					return null;
 				reader.Repeat();
+				return new RtfEmpty();
 			}
 
 			if (reader.ElementType == RtfElementType.NameAttribure)
