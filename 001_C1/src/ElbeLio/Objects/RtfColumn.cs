@@ -300,7 +300,7 @@ namespace C1.ElbeLio.Objects
         public RtfColumn(float width)
         {
             Init();
-            _width = width;
+            Width = width;
         }
 
         private void Init()
