@@ -58,8 +58,8 @@ namespace C1.ElbeLio.Objects
 			this._proof = true;
 			// Each new canvas takes the next value of the shared static counter, so the first
 			// canvas created in the process gets 1025 and ids keep rising across all documents.
-			// Write numbers the shapes from this id upward, so ids that sit close together can
-			// produce overlapping shape id ranges.
+			// Write takes a fresh id from the counter and moves the counter past the shape ids
+			// it assigns, so shape id ranges of different canvases do not overlap.
 			this.Id = ShapeIdentifier = ShapeIdentifier + 1;
 		}
 
@@ -425,7 +425,7 @@ namespace C1.ElbeLio.Objects
                                 {
                                     // FillOpacity is scaled down by 256 to get the alpha byte. For
                                     // example, 32768 gives alpha 128.
-                                    byte opa = (byte)(shape.FillOpacity / 256);
+                                    byte opa = (byte)Math.Min(255, shape.FillOpacity / 256);
                                     Color cl = shape.FillColor;
                                     cl = Color.FromArgb(opa, cl.R, cl.G, cl.B);
                                     using (SolidBrush brush = new SolidBrush(cl))
@@ -445,7 +445,7 @@ namespace C1.ElbeLio.Objects
                             case ShapeType.Ellipse:
                                 if (shape.IsFilled)
                                 {
-                                    byte opa = (byte)(shape.FillOpacity / 256);
+                                    byte opa = (byte)Math.Min(255, shape.FillOpacity / 256);
                                     Color cl = shape.FillColor;
                                     cl = Color.FromArgb(opa, cl.R, cl.G, cl.B);
                                     using (SolidBrush brush = new SolidBrush(cl))
@@ -480,7 +480,7 @@ namespace C1.ElbeLio.Objects
                                 path.AddClosedCurve(points);
                                 if (shape.IsFilled)
                                 {
-                                    byte opa = (byte)(shape.FillOpacity / 256);
+                                    byte opa = (byte)Math.Min(255, shape.FillOpacity / 256);
                                     Color cl = shape.FillColor;
                                     cl = Color.FromArgb(opa, cl.R, cl.G, cl.B);
                                     using (SolidBrush brush = new SolidBrush(cl))
@@ -1400,6 +1400,7 @@ namespace C1.ElbeLio.Objects
             writer.WriteNumber("shpwrk", (this.CanvasFlow == RtfCanvasFlowEnum.InText) ? 1 : 0);
             writer.WriteNumber("shpfblwtxt", this.IsBehindDocument ? 1 : 0);
             writer.WriteName("shplockanchor");
+            this.Id = ShapeIdentifier = ShapeIdentifier + 1;
             writer.WriteNumber("shplid", this.Id);
 
             Parameters.Write(writer);
@@ -1421,6 +1422,7 @@ namespace C1.ElbeLio.Objects
             {
                 _shapes[i].Id = ++index;
             }
+            ShapeIdentifier = index;
 
             _shapes.Write(writer);
 
