@@ -524,9 +524,8 @@ namespace C1.ElbeLio.Objects
 
         public override object Value
         {
-            // Value returns only the date part of the stored moment, so for this time field it is
-            // midnight of that day.
-            get { return _dt.Date; }
+            // Value returns the whole stored moment, keeping its time of day.
+            get { return _dt; }
         }
 
         internal override string Format
