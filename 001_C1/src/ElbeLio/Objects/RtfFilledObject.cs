@@ -74,14 +74,13 @@ namespace C1.ElbeLio.Objects
 		}
 
 		/// <summary>
-		/// Returns true when either fill is transparent or a pattern is set, as the code here is
-		/// written.
+		/// Returns true when either fill is not transparent or a pattern is set.
 		/// </summary>
 		internal bool HasFilling
 		{
 			get
 			{
-				if (RtfColor.IsTransparent ( this._backFilling) || RtfColor.IsTransparent (this._foreFilling))
+				if (!RtfColor.IsTransparent ( this._backFilling) || !RtfColor.IsTransparent (this._foreFilling))
 				{
 					return true;
 				}
