@@ -109,8 +109,9 @@ namespace C1.ElbeLio.Objects
 			if(!Matches(font))
 				throw new ArgumentException();
 
-			SetFontMetrics(font.Style, true);
 			Font = font;
+			_fss = null;
+			SetFontMetrics(font.Style, true);
 		}
 
 		internal bool Matches(Font font)
@@ -299,8 +300,9 @@ namespace C1.ElbeLio.Objects
 			if(!fontName.Equals(Name))
 			{
 				//	<w:altName w:val="Arial"/> 
-				writer.WriteStartElement("w", "altNames", urn);
+				writer.WriteStartElement("w", "altName", urn);
 				writer.WriteAttributeString("w", "val", urn, fontName);
+				writer.WriteEndElement();
 			}
 
 
