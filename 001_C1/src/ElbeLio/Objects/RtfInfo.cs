@@ -310,10 +310,10 @@ namespace C1.ElbeLio.Objects
 					switch (reader.Name)
 					{
 						case "Title":
-							_title = reader.ReadContentAsString();
+							_title = reader.ReadString();
 							break;
 						case "Author":
-							_author = reader.ReadContentAsString();
+							_author = reader.ReadString();
 							break;
 						case "Created":
 							RtfDateTime creatim = new RtfDateTime();
@@ -326,7 +326,7 @@ namespace C1.ElbeLio.Objects
 							_revision = revtim.DateTime;
 							break;
 						case "Company":
-							_company = reader.ReadContentAsString();
+							_company = reader.ReadString();
 							break;
 					}
 				}
