@@ -397,8 +397,8 @@ namespace C1.ElbeLio.Objects
 
             _info.Write(writer);
 
-            // Paper width and height are capped at 1580 before writing. For example, a width of
-            // 12240 is written as paperw1580.
+            // Paper width and height are in points and capped at 1580 points before writing;
+            // WriteNumber turns points into twips, so a width of 612 is written as paperw12240.
             writer.WriteNumber("paperw", Math.Min(PageSize.Width, 1580));
             writer.WriteNumber("paperh", Math.Min(PageSize.Height, 1580));
             writer.WriteNumber("margl", LeftMargin);
