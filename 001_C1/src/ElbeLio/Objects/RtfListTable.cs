@@ -42,7 +42,7 @@ namespace C1.ElbeLio.Objects
                                 template.Read(reader);
                                 // A template without a numbering id takes its position in the
                                 // table. For example, the third template added receives NumId 2.
-                                if (template.NumId < 0) template.NumId = template.Count;
+                                if (template.NumId < 0) template.NumId = Count;
                                 Add(template);
                                 break;
                             case "listoverride":
