@@ -1044,7 +1044,7 @@ namespace C1.ElbeLio.Objects
 							foreach (var pobj in ((RtfParagraph)obj).Content)
 							{
 								RtfListText text = pobj as RtfListText;
-								if (text != null && text.ListLevel <= level)
+								if (text != null && text.ListLevel > 0 && text.ListLevel <= level)
 								{
 									// Level 0 would index slot -1; only list texts with a level of
 									// 1 or more can be counted safely here.
@@ -1347,15 +1347,12 @@ namespace C1.ElbeLio.Objects
 			writer.WriteName("listtext");
 
 			RtfListTable table = Document.Inner.ListTable;
-			// Labels are always built from the first template in the list table, whatever ListId
-			// holds.
-			RtfListTemplate template = table != null && table.Count > 0 ? table[0] as RtfListTemplate : null;
+			// Labels are built from the template in the list table whose ListId matches this one.
+			RtfListLevel tm = table != null ? GetListLevel() : null;
 
-			// ListLevel is 1-based here, so template[ListLevel - 1] is the matching level
-			// definition.
-			if (template != null && ListLevel > 0 && ListLevel <= template.Count)
+			// ListLevel is 1-based here, so GetListLevel returns the matching level definition.
+			if (tm != null)
 			{
-				RtfListLevel tm = template[ListLevel - 1];
 				RtfString rs = tm.Text.Clone() as RtfString;
 				rs.Text = GetIndexText(tm, GetIndexes());
 				rs.Write(writer);
