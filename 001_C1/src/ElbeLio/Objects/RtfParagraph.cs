@@ -244,8 +244,7 @@ namespace C1.ElbeLio.Objects
                     _tabIndents = new List<float>();
 
                 // Existing entries are overwritten in place and extra ones are appended. When the
-                // new array is shorter, the leftover old entries past its length are kept and take
-                // part in the sort.
+                // new array is shorter, the leftover old entries past its length are removed.
                 int i = 0;
                 while (i < value.Length)
                 {
@@ -256,6 +255,9 @@ namespace C1.ElbeLio.Objects
 
                     i++;
                 }
+
+                if (_tabIndents.Count > value.Length)
+                    _tabIndents.RemoveRange(value.Length, _tabIndents.Count - value.Length);
 
                 _tabIndents.Sort();
             }
@@ -946,8 +948,8 @@ namespace C1.ElbeLio.Objects
                 {
                     RtfListTable table = Document.Inner.ListTable;
                     var list = (table != null && table.Count > 0) ? table[0] as RtfListTemplate : null;
-                    // When the list table is missing or empty, list is null and this line throws.
-                    if (level > 0 && level <= list.Count)
+                    // When the list table is missing or empty, list is null and no format is written.
+                    if (list != null && level > 0 && level <= list.Count)
                         list[level - 1].Paragraph.WriteFormat(writer);
                 }
                 else WriteFormat(writer);
