@@ -434,7 +434,8 @@ namespace C1.ElbeLio.Objects
 									for (int i = 0; i < binary.Length; i++)
 										binary[i] = Convert.ToByte(builder.ToString(i * 2, 2), 16);
 
-									using (System.IO.MemoryStream stream = new System.IO.MemoryStream(binary))
+									// The stream stays open for the life of the image, as GDI+ requires.
+									System.IO.MemoryStream stream = new System.IO.MemoryStream(binary);
 									{
 										if (imgf == ImageFormat.Emf)
 											_image = new System.Drawing.Imaging.Metafile(stream);
@@ -595,7 +596,7 @@ namespace C1.ElbeLio.Objects
 			if (System.Drawing.Imaging.ImageFormat.Jpeg == imgf)
 				writer.WriteName("jpegblip");
 			else if (System.Drawing.Imaging.ImageFormat.Emf == imgf)
-				writer.WriteNumber("wmetafile", 8);
+				writer.WriteName("emfblip");
 			else if (System.Drawing.Imaging.ImageFormat.Bmp == imgf)
 				writer.WriteName("bmpblip");
 			else
