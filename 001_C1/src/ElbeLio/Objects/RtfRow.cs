@@ -475,7 +475,7 @@ namespace C1.ElbeLio.Objects
             }
             if(_height != 0)
             {
-                writer.WriteNumber("trrh", _height > 0 ? _height : -1);
+                writer.WriteNumber("trrh", _height);
             }
             if(_widthPercent != 100)
             {
@@ -699,7 +699,7 @@ namespace C1.ElbeLio.Objects
         internal void Calculate(ElbeLioDocument document)
         {
             float avail = (_right > 0) ? (_right - _left) : 0;
-            Calculate((avail > 0) ? avail : GetWidth(document));
+            Calculate((avail > 0) ? _right : GetWidth(document));
         }
 
         internal void Calculate(float width)
