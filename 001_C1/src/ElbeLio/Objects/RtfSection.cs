@@ -577,7 +577,7 @@ namespace C1.ElbeLio.Objects
             }
 
             // Header / Footer
-            if (isMainSection && hasHeaderFooter)
+            if (hasHeaderFooter)
             {
                 if (_header.Content.Count > 0)
                     _header.Write(writer);
