@@ -975,7 +975,7 @@ namespace C1.ElbeLio.Objects
             switch (underline)
             {
                 case RtfUnderlineStyle.Single:
-                    writer.WriteStartElement("w", "sibgle", word);
+                    writer.WriteStartElement("w", "single", word);
                     writer.WriteEndElement();
                     break;
                 case RtfUnderlineStyle.ByWord:
