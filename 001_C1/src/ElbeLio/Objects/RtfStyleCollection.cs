@@ -6,8 +6,8 @@ namespace C1.ElbeLio.Objects
 {
 	/// <summary>
 	/// Holds every style of one document and gives each style without an id one when it is added.
-	/// Paragraph styles get ids from 0 upward, and all other kinds get ids from 10 upward, so the
-	/// two ranges stay apart.
+	/// The first ten paragraph styles get ids from 0 upward. All other kinds, and any further
+	/// paragraph styles, get ids from 10 upward, so the two ranges stay apart.
 	/// </summary>
 	internal class RtfStyleCollection : RtfCollection
 	{
@@ -236,7 +236,7 @@ namespace C1.ElbeLio.Objects
 			{
 				if (value is RtfParagraphStyle)
 				{
-					((RtfStyle)value).Id = _ordinary;
+					((RtfStyle)value).Id = _ordinary < 10 ? _ordinary : _specific++;
 					_ordinary++;
 				}
 				else
