@@ -72,7 +72,7 @@ namespace C1.ElbeLio
 
             writer.WriteStartElement("pPrDefault", _nsMain);
 
-            writer.WriteStartElement("rPr", _nsMain);
+            writer.WriteStartElement("pPr", _nsMain);
             writer.WriteStartElement("spacing", _nsMain);
             writer.WriteAttributeString("w", "lineRule", _nsMain, "auto");
             // With lineRule auto the line value is in 240ths of a line, so 240 means single
@@ -185,7 +185,7 @@ namespace C1.ElbeLio
                 // defUIPriority 99.
                 if ((int)latentStyles[i, 2] >= 0)
                 {
-                    writer.WriteAttributeString("w", "defUIPriority", _nsMain, ((int)latentStyles[i, 2]).ToString());
+                    writer.WriteAttributeString("w", "uiPriority", _nsMain, ((int)latentStyles[i, 2]).ToString());
                 }
                 // The default for unhideWhenUsed is on, so only a false value needs an explicit
                 // "off".
