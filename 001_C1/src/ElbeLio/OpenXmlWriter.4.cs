@@ -223,14 +223,9 @@ namespace C1.ElbeLio
 				writer.WriteAttributeString("w", "abstractNumId", OpenXmlWriter._nsMain, template.NumId.ToString());
 
 				writer.WriteStartElement("multiLevelType", OpenXmlWriter._nsMain);
-				// A level count from 1 to 8 is written as a levelCount attribute; any other count,
-				// including 0 and 9 or more, falls back to a val of hybridMultilevel or multilevel
-				// depending on the table.
-				if (0 < template.LevelCount && template.LevelCount < 9)
-					writer.WriteAttributeString("w", "levelCount", OpenXmlWriter._nsMain, template.LevelCount.ToString());
-				else
-					writer.WriteAttributeString("w", "val", OpenXmlWriter._nsMain,
-						(listTable.IsHybrid ? "hybridMultilevel" : "multilevel"));
+				// The val is hybridMultilevel or multilevel depending on the table.
+				writer.WriteAttributeString("w", "val", OpenXmlWriter._nsMain,
+					(listTable.IsHybrid ? "hybridMultilevel" : "multilevel"));
 				writer.WriteEndElement();
 
 				writer.WriteStartElement("tmpl", OpenXmlWriter._nsMain);
@@ -638,8 +633,6 @@ namespace C1.ElbeLio
 		void WriteParagraphProperties(XmlWriter writer, RtfParagraph paragraph, RtfParagraph stylePr = null, bool withText = true)
 		{
 			writer.WriteStartElement("pPr", OpenXmlWriter._nsMain);
-			// Borders are written first, before pStyle.
-			WriteBorders(writer, "bBdr", paragraph);
 
 			// write pStyle
 			RtfParagraphStyle style = paragraph.Style;
@@ -679,6 +672,9 @@ namespace C1.ElbeLio
 
 				}
 
+				// Borders are written after numPr and before shd.
+				WriteBorders(writer, "pBdr", paragraph);
+
 				// write shd
 				if (!RtfColor.IsTransparent(paragraph.BackFilling))
 				{
@@ -692,6 +688,8 @@ namespace C1.ElbeLio
 					writer.WriteEndElement();
 				}
 			}
+			else
+				WriteBorders(writer, "pBdr", paragraph);
 
 			// write tabs
 			float[] tabs = paragraph.TabIndents;
