@@ -478,14 +478,14 @@ namespace C1.ElbeLio
                 writer.WriteStartElement("r", _nsMain);
                 writer.WriteStartElement("rPr", _nsMain);
                 WriteFont(writer, par.Font);
-                writer.WriteEndElement();
                 if (!RtfColor.IsBlack(par.ForeColor))
                 {
-                    writer.WriteStartElement("rPr", _nsMain);
-                    writer.WriteAttributeString("w", "color", _nsMain,
+                    writer.WriteStartElement("color", _nsMain);
+                    writer.WriteAttributeString("w", "val", _nsMain,
                     GetColorText(par.ForeColor, Color.FromArgb(255, 0, 0, 0)));
                     writer.WriteEndElement();
                 }
+                writer.WriteEndElement();
             }
             writer.WriteStartElement("br", _nsMain);
             string brtext = null;
@@ -511,7 +511,6 @@ namespace C1.ElbeLio
             writer.WriteStartElement("sdtPr", _nsMain);
             // compare mode writes only properties that differ from the document default.
             WriteTextProperties(writer, sdt.SdtText, null, false, false, true);
-            writer.WriteEndElement();
             if (sdt.Id != 0)
             {
                 writer.WriteStartElement("id", _nsMain);
@@ -529,6 +528,7 @@ namespace C1.ElbeLio
             writer.WriteStartElement("docPartUnique", _nsMain);
             if (!string.IsNullOrEmpty(sdt.PartUnique))
                 writer.WriteAttributeString("w", "val", _nsMain, sdt.PartUnique);
+            writer.WriteEndElement();
             writer.WriteEndElement();
             writer.WriteEndElement();
             writer.WriteStartElement("sdtEndPr", _nsMain);
