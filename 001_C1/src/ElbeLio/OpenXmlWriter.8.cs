@@ -47,7 +47,9 @@ namespace C1.ElbeLio
         {
             Objects.RtfCell cell = cbo as Objects.RtfCell;
             // Skip objects without any border
-            if (!nil && cbo.TopBorderWidth <= 0 && cbo.BottomBorderWidth <= 0 && cbo.LeftBorderWidth <= 0 && cbo.RightBorderWidth <= 0)
+            if (!nil && cbo.TopBorderWidth <= 0 && cbo.BottomBorderWidth <= 0 && cbo.LeftBorderWidth <= 0 && cbo.RightBorderWidth <= 0
+                && cbo.HorizontalGridWidth <= 0 && cbo.VerticalGridWidth <= 0
+                && !(cbo is Objects.RtfDiagonalObject && (((Objects.RtfDiagonalObject)cbo).ForwardDiagonalWidth > 0 || ((Objects.RtfDiagonalObject)cbo).BackwardDiagonalWidth > 0)))
             {
                 // A non-cell object with no border of its own has nothing to write.
                 if (cell == null)
