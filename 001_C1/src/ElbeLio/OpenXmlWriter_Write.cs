@@ -40,12 +40,13 @@ namespace C1.ElbeLio
                 int segment = segments[j];
                 switch (segment)
                 {
-                    // This code starts a subpath. It reuses the one-element "current" array, so
+                    // This code starts a subpath. It gets its own one-element "current" array, so
                     // the moveTo point stays visible through "current" for the close checks
                     // further down.
                     case 16384:
                         {
                             currentCmd = "moveTo";
+                            current = new Point[1];
                             last = current;
                             break;
                         }
@@ -228,6 +229,10 @@ namespace C1.ElbeLio
                     pts = i + 1 < cmds.Count ? (cmds[i + 1] as Point[]) : new Point[0];
                     if (pts != null && pts.Length > 0)
                     {
+                        if (cmds[i].Equals("moveTo"))
+                        {
+                            current = pts;
+                        }
                         writer.WriteStartElement(cmds[i].ToString(), _nsMainDrawing);
                         // A close whose points equal the start point is written as an empty
                         // element, because closing needs no coordinates.
