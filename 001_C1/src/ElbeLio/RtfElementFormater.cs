@@ -135,16 +135,22 @@ namespace C1.ElbeLio
         {
             switch (charSet)
             {
+                case 0: //ANSI
+                    return Encoding.GetEncoding(1252);
                 case 128: //shift_JIS =128
+                    return Encoding.GetEncoding(932);
                 case 129: //Hangul;
+                    return Encoding.GetEncoding(949);
                 case 130: //Johab
+                    return Encoding.GetEncoding(1361);
                 case 134: //GB;
+                    return Encoding.GetEncoding(936);
                 case 136: //Big5;
                     {
-                        return Encoding.GetEncoding("utf-16");
+                        return Encoding.GetEncoding(950);
                     }
                 default:
-                    return Encoding.GetEncoding("utf-8");
+                    return Encoding.GetEncoding((culture ?? CultureInfo.CurrentCulture).TextInfo.ANSICodePage);
             }
         }
     }
