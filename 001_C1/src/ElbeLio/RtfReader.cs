@@ -321,10 +321,12 @@ namespace C1.ElbeLio
 
 				if (c == '\\')
 				{
+					long escapePosition = _br.BaseStream.Position;
 					if (ReadEscape(builder))
 					{
 						continue;
 					}
+					_br.BaseStream.Position = escapePosition;
 				}
 				if ((c == '\\') || (c == '{') || (c == '}'))
 				{
@@ -338,6 +340,8 @@ namespace C1.ElbeLio
 					{
 						break;
 					}
+					--_br.BaseStream.Position;
+					c = ';';
 				}
 				builder.Append(c);
 			}
@@ -446,6 +450,20 @@ namespace C1.ElbeLio
 		}
 
 		/// <summary>
+		/// Consumes a symbol control word and the one space that ends it, as ReadElement does for
+		/// the same word; otherwise the position is left unchanged.
+		/// </summary>
+		private bool ReadSymbol(string word)
+		{
+			if (ReadTest(word) == false)
+			{
+				return false;
+			}
+			ReadTest(" ");
+			return true;
+		}
+
+		/// <summary>
 		/// Called just after a backslash. Appends the decoded character and returns true; returns
 		/// false when the sequence is not a text escape.
 		/// </summary>
@@ -469,53 +487,55 @@ namespace C1.ElbeLio
 
 			// These control words become single-byte code-page values, e.g. \bullet gives 0x95,
 			// which are cast directly to char.
-			if (ReadTest("tab"))
+			--_br.BaseStream.Position;
+			if (ReadSymbol("tab"))
 			{
 				text.Append('\t');
 				return true;
 			}
 
-			if (ReadTest("emdash"))
+			if (ReadSymbol("emdash"))
 			{
 				text.Append((char)0x97);      // --
 				return true;
 			}
 
-			if (ReadTest("endash"))
+			if (ReadSymbol("endash"))
 			{
 				text.Append((char)0x96);      // -
 				return true;
 			}
 
-			if (ReadTest("bullet"))
+			if (ReadSymbol("bullet"))
 			{
 				text.Append((char)0x95);      // <bullet>
 				return true;
 			}
 
-			if (ReadTest("lquote"))
+			if (ReadSymbol("lquote"))
 			{
 				text.Append((char)0x91);      // <special-quote>
 				return true;
 			}
 
-			if (ReadTest("rquote"))
+			if (ReadSymbol("rquote"))
 			{
 				text.Append((char)0x92);
 				return true;
 			}
 
-			if (ReadTest("ldblquote"))
+			if (ReadSymbol("ldblquote"))
 			{
 				text.Append((char)0x93);      // <special-double-quote>
 				return true;
 			}
 
-			if (ReadTest("rdblquote"))
+			if (ReadSymbol("rdblquote"))
 			{
 				text.Append((char)0x94);
 				return true;
 			}
+			++_br.BaseStream.Position;
 
 			if (c == '\'')
 			{
@@ -571,7 +591,8 @@ namespace C1.ElbeLio
 				text.Append(uC);
 				if (c == ' ')
 				{
-					if (ReadChar() != '?')
+					c = ReadChar();
+					if (c != '?')
 					{
 						--_br.BaseStream.Position;
 					}
@@ -579,6 +600,15 @@ namespace C1.ElbeLio
 				else if (c != '?')
 				{
 					--_br.BaseStream.Position;
+				}
+				if ((c != '?') && (char.IsSurrogate(uC) == false))
+				{
+					long fallbackPosition = _br.BaseStream.Position;
+					int fallback;
+					if ((ReadTest("\\'") == false) || (ReadInt(2, out fallback) == false))
+					{
+						_br.BaseStream.Position = fallbackPosition;
+					}
 				}
 				return true;
 			}
