@@ -319,7 +319,7 @@ namespace C1.ElbeLio
 				{
 					_bw.Write('\\');
 					_bw.Write('\'');
-					_bw.Write(((int)ch).ToString("D2").ToCharArray());
+					_bw.Write(((int)ch).ToString("x2").ToCharArray());
 				}
 				else if (ch == 151)
 				{
