@@ -329,12 +329,12 @@ namespace C1.ElbeLio
         #endregion
 
         /// <summary>
-        /// Packs X into the low 16 bits and Y into the high 16 bits. A negative X sets the high
-        /// bits, e.g. (-1, 2) gives -1 instead of 0x2FFFF.
+        /// Packs X into the low 16 bits and Y into the high 16 bits. A negative X is masked to
+        /// 16 bits, e.g. (-1, 2) gives 0x2FFFF.
         /// </summary>
         internal static IntPtr IntPtrFromPoint(Point pt)
         {
-            return (IntPtr)(pt.X | (pt.Y << 16));
+            return (IntPtr)((pt.X & 0xFFFF) | (pt.Y << 16));
         }
 
         internal static Point PointFromIntPtr(IntPtr intPtr)
