@@ -418,7 +418,7 @@ namespace C1.FenleVel.BarCode
                         case BarcodeSizeMode.Fit:
                             // Plain bar codes cannot scale their module width. They only need the
                             // width to fit, and their bars are stretched to the full rect height.
-                            // That height is not transposed for vertical directions.
+                            // That height is transposed for vertical directions.
                             if (BarEngine.IsBarBarcode(this.CodeStyle))
                             {
                                 if ((int)metrics.Size.Width > (int)availableSize.Width)
@@ -426,7 +426,7 @@ namespace C1.FenleVel.BarCode
                                     DrawErrorMessage(_graphics, rect, String.Format(Localization.Strings.BarCodeStrings.AreaTooSmall, text));
                                     return;
                                 }
-                                metrics.Size.Height = rect.Height;
+                                metrics.Size.Height = availableSize.Height;
                             }
                             else
                             {
@@ -621,7 +621,7 @@ namespace C1.FenleVel.BarCode
             public override void DrawEllipse(Point center, double rx, double ry, double width)
             {
                 var g = m_Owner._graphics;
-                using (var pn = new Pen(_foreBrush))
+                using (var pn = new Pen(_foreBrush, (float)width))
                     g.DrawEllipse(pn, (float)center.X - (float)rx, (float)center.Y - (float)ry, (float)rx * 2, (float)ry * 2);
             }
             public override void FillRectangle(Rect bounds)
