@@ -17,8 +17,8 @@ namespace C1.FenleVel.BarCode
         private static readonly Dictionary<char, string> Patterns = new Dictionary<char, string>();
         private static readonly Dictionary<char, string> ExtendedSubstituteTable = new Dictionary<char, string>();
         /// <summary>
-        /// Code 93's own shift and control characters. A plain input character from this set does
-        /// not by itself switch on extended mode; '*' always does.
+        /// Code 93's own shift and control characters. Any input character from this set switches
+        /// on extended mode.
         /// </summary>
         private static readonly string SpecialChars = "*|:?!~";
         /// <summary>
@@ -227,12 +227,12 @@ namespace C1.FenleVel.BarCode
 
             result.Append(TranslatePattern(Patterns['*']));
 
-            // As in Code 39, substitution is all or nothing once any character outside
-            // SpecialChars needs it. The '&&' binds tighter than the '||'.
+            // As in Code 39, substitution is all or nothing once any character needs it,
+            // including any character in SpecialChars.
             bool needExtended = false;
             foreach (char c in Text)
             {
-                if (c == '*' || ExtendedSubstituteTable.ContainsKey(c) && SpecialChars.IndexOf(c) == -1)
+                if (SpecialChars.IndexOf(c) != -1 || ExtendedSubstituteTable.ContainsKey(c))
                 {
                     needExtended = true;
                     break;
