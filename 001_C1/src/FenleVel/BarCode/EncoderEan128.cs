@@ -209,9 +209,9 @@ namespace C1.FenleVel.BarCode
 					stringBuilder.Append(text);
 					continue;
 				}
-				// A part that holds only the full fixed length and no more is rejected with null,
+				// A part shorter than the fixed length of its id is rejected with null,
 				// making the whole conversion fail.
-				if (aIElement.Length == text.Length)
+				if (aIElement.FixedLength && aIElement.Length > text.Length)
 				{
 					return null;
 				}
