@@ -21,7 +21,7 @@ namespace C1.FenleVel.BarCode
 			case '1':
 				return "NNNnn";
 			case '2':
-				return "NNnNN";
+				return "NNnNn";
 			case '3':
 				return "NNnnN";
 			case '4':
