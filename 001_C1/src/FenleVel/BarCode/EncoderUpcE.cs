@@ -30,7 +30,7 @@ namespace C1.FenleVel.BarCode
 			// (UPC-E1) for the generation when text version can not be used
 			string fullUpcA = StripOptionalControlDigit(Text);
 			// string shouldn't be empty and must contain only digits, number system should be 0 or 1
-			if (!EncoderBase.IsAllDigits(fullUpcA, 0, 11) || (fullUpcA[0] != '0' && fullUpcA[0] != '1'))
+			if (fullUpcA.Length != 11 || !EncoderBase.IsAllDigits(fullUpcA, 0, 11) || (fullUpcA[0] != '0' && fullUpcA[0] != '1'))
 			{
 				SetError(ErrorCode.CanNotEncode, 0);
 				return null;
