@@ -495,8 +495,8 @@ namespace C1.FenleVel
                     // These three entries are added for every culture in this group, in this
                     // order.
                     list.Add(s_Table[12]);
-                    list.Add(s_Table[116]);
-                    list.Add(s_Table[120]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.ArabicPresentationFormsA]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.ArabicPresentationFormsB]);
 
                     // TwoLetterISOLanguageName can be three letters when the language has no
                     // two-letter code. This case depends on the value being "syr".
@@ -513,12 +513,12 @@ namespace C1.FenleVel
                 case "mn": // Mongolian 
                 case "mn-MN":
                     list.Add(s_Table[8]);
-                    list.Add(s_Table[40]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.Mongolian]);
                     goto case "eu";
 
                 case "ka": // Georgian 
                 case "ka-GE":
-                    list.Add(s_Table[31]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.Georgian]);
                     goto case "eu";
 
                 case "zh": // Chinese 
@@ -528,70 +528,69 @@ namespace C1.FenleVel
                 case "zh-HK":
                 case "zh-SG":
                 case "zh-MO":
-                    // The Chinese and Korean lists share these positions. Korean differs by also
-                    // adding s_Table[100] before s_Table[102].
-                    list.Add(s_Table[85]);
-                    list.Add(s_Table[88]);
-                    list.Add(s_Table[89]);
-                    list.Add(s_Table[94]);
-                    list.Add(s_Table[96]);
-                    list.Add(s_Table[98]);
-                    list.Add(s_Table[99]);
-                    list.Add(s_Table[102]);
+                    // The Chinese and Korean lists share most of these positions. Korean uses
+                    // Hangul entries in place of the Bopomofo entries and adds Hangul Syllables.
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKRadicalsSupplement]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.KangxiRadicals]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKSymbolsandPunctuation]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.Bopomofo]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.BopomofoExtended]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKCompatibility]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKUnifiedIdeographsExtensionA]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKUnifiedIdeographs]);
                     goto case "eu";
 
                 case "ja": // Japanese
                 case "ja-JP":
                     // Japanese adds its own entries first, then a subset of the positions shared
                     // with Chinese and Korean. The resulting order differs from theirs.
-                    list.Add(s_Table[90]);
-                    list.Add(s_Table[91]);
-                    list.Add(s_Table[92]);
-                    list.Add(s_Table[97]);
-                    list.Add(s_Table[89]);
-                    list.Add(s_Table[94]);
-                    list.Add(s_Table[96]);
-                    list.Add(s_Table[98]);
-                    list.Add(s_Table[99]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.Hiragana]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.Katakana]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.KatakanaPhoneticExtensions]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.HalfwidthandFullwidthForms]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKRadicalsSupplement]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.KangxiRadicals]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKSymbolsandPunctuation]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKUnifiedIdeographsExtensionA]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKUnifiedIdeographs]);
                     goto case "eu";
 
                 case "ko": // Korean
                 case "ko-KR":
-                    list.Add(s_Table[85]);
-                    list.Add(s_Table[88]);
-                    list.Add(s_Table[89]);
-                    list.Add(s_Table[94]);
-                    list.Add(s_Table[96]);
-                    list.Add(s_Table[98]);
-                    list.Add(s_Table[99]);
-                    list.Add(s_Table[100]);
-                    list.Add(s_Table[102]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKRadicalsSupplement]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.KangxiRadicals]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKSymbolsandPunctuation]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.HangulJamo]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.HangulCompatibilityJamo]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKCompatibility]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKUnifiedIdeographsExtensionA]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.CJKUnifiedIdeographs]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.HangulSyllables]);
                     goto case "eu";
 
                 case "ta": // Tamil
                 case "ta-IN":
-                    list.Add(s_Table[22]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.Tamil]);
                     goto case "eu";
 
                 case "te": // Telugu
                 case "te-IN":
-                    list.Add(s_Table[23]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.Telugu]);
                     goto case "eu";
 
                 case "kn": // Kannada
                 case "kn-IN":
-                    list.Add(s_Table[24]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.Kannada]);
                     goto case "eu";
 
                 case "ms": // Malay
                 case "ms-MY":
                 case "ms-BN":
-                    list.Add(s_Table[25]);
                     goto case "eu";
 
                 case "th": // Thai
                 case "th-TH":
-                    list.Add(s_Table[27]);
+                    list.Add(s_Table[(int)UnicodeRangeEnum.Thai]);
                     goto case "eu";
 
                 // This is the shared exit for every group above. Cultures listed directly here get
