@@ -244,7 +244,7 @@ namespace C1.FenleVel
 				{
 					LongOperationEventArgs e = new LongOperationEventArgs(complete, canCancel);
 					_longOperation(this, e);
-					if (e.Cancel)
+					if (e.Cancel && _busyState == BusyStateEnum.Generating)
 						Cancel = true;
 					return !e.Cancel;
 				}
@@ -627,6 +627,7 @@ namespace C1.FenleVel
 			if (!this.IsDirty)
 				return;
 
+			_cancel = false;
             OnDocumentStarting();
         	SetBusyState(BusyStateEnum.Generating);
 			try
