@@ -135,7 +135,7 @@ namespace C1.FenleVel
 				}
 
 				pageNo += item.PageCount;
-				next = this == item;
+				next = next || this == item;
 			}
 
 			// Undoes the 1-based start, so the result is the last page number of the run. Example:
