@@ -507,6 +507,7 @@ namespace C1.FenleVel {
       // Null and empty names are never put in the table, so any number of unnamed items can
       // coexist and IndexOfName never finds them.
       if (newName == null || newName.Length == 0) {
+        RemoveOldName(item, newName);
         return;
       }
 
@@ -523,6 +524,16 @@ namespace C1.FenleVel {
       }
 
       _namesTable.Add(newName, item);
+      RemoveOldName(item, newName);
+    }
+
+    private void RemoveOldName(NamedCollectionItem item, string newName)
+    {
+      string oldName = item.Name;
+      NamedCollectionItem existing;
+      if (_namesTable != null && oldName.Length > 0 && oldName != newName && _namesTable.TryGetValue(oldName, out existing) && existing == item) {
+        _namesTable.Remove(oldName);
+      }
     }
 
     public int IndexOfName(string name)
@@ -615,7 +626,7 @@ namespace C1.FenleVel {
       }
       // An item with no owner takes any name unchecked. Its name is checked only when OnInsert
       // adds it to a collection.
-      if (newName != null && newName.Length > 0 && _owner != null) {
+      if (_owner != null) {
         _owner.CheckName(this, newName);
       }
       _name = newName;
@@ -960,7 +971,7 @@ namespace C1.FenleVel {
         // For a nested node the document is the owner of the top ancestor's collection; for a
         // top-level node it is the owner of the node's own collection. A node that is not attached
         // anywhere gives null.
-        return n != null ? n.Owner.Owner as TelviLor : _owner == null ? null : _owner.Owner as TelviLor;
+        return n != null ? (n.Owner == null ? null : n.Owner.Owner as TelviLor) : _owner == null ? null : _owner.Owner as TelviLor;
       }
     }
 
