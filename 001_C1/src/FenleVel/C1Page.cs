@@ -668,6 +668,8 @@ namespace C1.FenleVel
 			StringComparison cmp = matchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
 
 			List<FoundTextEntry> result = new List<FoundTextEntry>();
+			if (string.IsNullOrEmpty(text))
+				return result;
 			// Stops at the last character, so a one-character match at the very end is not tried.
 			for (int i = 0; i < fullText.Length - 1; )
 			{
