@@ -131,12 +131,16 @@ namespace C1.FenleVel.DataBinding
                                         }
                                         if (skip)
                                         {
-                                            // Skip consumes the whole subtree. The end-element
-                                            // call then closes the element opened before it,
-                                            // because the skipped element itself was never
+                                            // The reader is left on the last node of the skipped
+                                            // subtree, so the loop's next read reaches the node
+                                            // after it. The skipped element itself is never
                                             // written.
-                                            xr.Skip();
-                                            writer.WriteEndElement();
+                                            xr.MoveToElement();
+                                            if (!iee)
+                                            {
+                                                int depth = xr.Depth;
+                                                while (xr.Read() && xr.Depth > depth) { }
+                                            }
                                         }
                                         else
                                         {
