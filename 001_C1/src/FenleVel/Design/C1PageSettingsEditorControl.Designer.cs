@@ -45,6 +45,7 @@ namespace C1.FenleVel.Design
 		private System.Windows.Forms.PictureBox pbLandscape;
 		private System.Windows.Forms.Button btnUseDefault;
         private CheckBox chkUsePrinterPaperSize;
+        private bool _landscape;
 		
 		public C1PageSettingsEditorControl()
 		{
@@ -82,6 +83,7 @@ namespace C1.FenleVel.Design
 			cbPaperSize.SelectedItem = ps.PaperKind;
 			tbWidth.Value = ps.Width;
 			tbHeight.Value = ps.Height;
+			_landscape = ps.Landscape;
 			if(ps.Landscape)
 			{
 				rbtnLandscape.Checked = true;
@@ -208,19 +210,21 @@ namespace C1.FenleVel.Design
 			PaperKind paperKind;	
 		
 			// calc real width/height for document
-			C1PageSettings.SelectPaperSize(_pageSettings.Document, tbWidth.Value, tbHeight.Value, out paperKind, out lndscape);
+			C1PageSettings.SelectPaperSize(_pageSettings != null ? _pageSettings.Document : null, tbWidth.Value, tbHeight.Value, out paperKind, out lndscape);
 
 			cbPaperSize.SelectedItem = paperKind;
 			rbtnLandscape.Checked = lndscape;
+			_landscape = lndscape;
 
 			EndUpdate(); 
 		}
 
 		private void rbPortrait_Click(object sender, EventArgs e)
 		{
-			if(UpdateLocked)
+			if(UpdateLocked || rbtnLandscape.Checked == _landscape)
 				return;
 			BeginUpdate();
+			_landscape = rbtnLandscape.Checked;
 			if(rbtnLandscape.Checked)
 			{
                 pbLandscape.Visible = true;
