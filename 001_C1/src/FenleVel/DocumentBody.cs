@@ -897,6 +897,7 @@ namespace C1.FenleVel
                         _curDocPoint.X = _curDocPoint.Column.Bounds.Left;
                         _curDocPoint.Y = _curMaxBottomPoint.Y;
                     }
+                    _priorStackingRules = Stacking;
                 }
                 bool activateAfter = true;
                 // With empty-last-page suppression, page actions after an object run only if more
@@ -1422,11 +1423,14 @@ namespace C1.FenleVel
             RenderBlockGraphicsEnd();
             RenderDirectGraphicsEnd();
 
-            // Relies on _curMaxBottomPoint being set, i.e. on something having been placed since
-            // the last line start; it is cleared for the new line.
-            _curDocPoint.Column = _curMaxBottomPoint.Column;
-            _curDocPoint.X = _curDocPoint.Column.Bounds.Left;
-            _curDocPoint.Y = _curMaxBottomPoint.Y;
+            // Moves below _curMaxBottomPoint when something has been placed since the last line
+            // start; otherwise the current point is kept. It is cleared for the new line.
+            if (_curMaxBottomPoint != null)
+            {
+                _curDocPoint.Column = _curMaxBottomPoint.Column;
+                _curDocPoint.X = _curDocPoint.Column.Bounds.Left;
+                _curDocPoint.Y = _curMaxBottomPoint.Y;
+            }
             _curInlineStartPoint.AssignFrom(_curDocPoint);
             _curMaxBottomPoint = null;
         }
