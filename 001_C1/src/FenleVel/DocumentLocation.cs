@@ -143,7 +143,7 @@ namespace C1.FenleVel
             writer.WriteIntProp(c_pidPageIndex, _pageIndex, -1);
             writer.WriteRectangleDPropIfNotEmpty(c_pidBounds, _bounds);
             writer.WriteEnumProp(c_pidUnits, (int)_units, 0L);
-            writer.WriteFloatProp(c_pidDpi, 0f, 0f);
+            writer.WriteFloatProp(c_pidDpi, _dpi, 0f);
         }
 
         internal virtual void NS_Deserialize(NativeSerialization.C1ReaderBase reader)
