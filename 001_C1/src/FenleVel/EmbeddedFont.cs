@@ -44,6 +44,7 @@ namespace C1.FenleVel
     private CodeRanges _codeRanges = new CodeRanges();
     private byte[] _fontData;
     static private Dictionary<string, FontFamily> _fontFamilies = new Dictionary<string, FontFamily>();
+    static private List<PrivateFontCollection> _fontCollections = new List<PrivateFontCollection>();
     #endregion // ** fields
 
     #region ternary serialization
@@ -432,13 +433,13 @@ namespace C1.FenleVel
       // same name and byte count share one family.
       string key = string.Format("{0}_{1}", _fontName, _fontData.Length);
       // Lookup and insert take separate locks; two threads may both load the font, and the second
-      // Add then throws on the duplicate key.
+      // then returns the family cached first.
       lock (typeof(EmbeddedFont))
       {
         if (_fontFamilies.ContainsKey(key))
           return _fontFamilies[key];
       }
-      using (PrivateFontCollection pfc = new PrivateFontCollection())
+      PrivateFontCollection pfc = new PrivateFontCollection();
       {
         unsafe
         {
@@ -452,7 +453,13 @@ namespace C1.FenleVel
         FontFamily ff = pfc.Families[0];
         lock (typeof(EmbeddedFont))
         {
+          if (_fontFamilies.ContainsKey(key))
+          {
+            pfc.Dispose();
+            return _fontFamilies[key];
+          }
           _fontFamilies.Add(key, ff);
+          _fontCollections.Add(pfc);
         }
         return ff;
       }
