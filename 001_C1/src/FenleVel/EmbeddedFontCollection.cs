@@ -180,18 +180,22 @@ namespace C1.FenleVel
             string[] a = s.Split(culture.TextInfo.ListSeparator[0]);
             name = a[0].Trim();
 
-            // A string with no separator has no a[1], so this throws IndexOutOfRangeException.
-            a[1] = a[1].Trim();
+            // A string with no separator has no a[1], so the default size and unit are kept.
             int n;
-            // The size runs up to the first letter; the rest must be a unit from Names.
-            for (n = 0; n < a[1].Length && !Char.IsLetter(a[1][n]); n++)
+            if (a.Length > 1)
             {
-            }
-            string number = a[1].Substring(0, n);
-            string unitName = a[1].Substring(n);
+                a[1] = a[1].Trim();
+                // The size runs up to the first letter; the rest must be a unit from Names.
+                for (n = 0; n < a[1].Length && !Char.IsLetter(a[1][n]); n++)
+                {
+                }
+                string number = a[1].Substring(0, n);
+                string unitName = a[1].Substring(n);
 
-            size = (float)TypeDescriptor.GetConverter(typeof(float)).ConvertFromString(context, culture, number);
-            unit = UnitName.GraphicsUnitByName(unitName);
+                size = (float)TypeDescriptor.GetConverter(typeof(float)).ConvertFromString(context, culture, number);
+                if (unitName.Length > 0)
+                    unit = UnitName.GraphicsUnitByName(unitName);
+            }
 
             // The search is for a literal "style=" with no regard for case; 6 is its length, and
             // each listed style is ORed into the result.
