@@ -89,16 +89,18 @@ namespace C1.FenleVel.Export
                     return FontHandling.None;
 
                 // The source mode picks the embed flavour, actual fonts or plain fonts. When
-                // embedding is off the result is always None.
+                // embedding is off a build mode is kept and any other mode gives None.
                 switch (c1doc.FontHandling)
                 {
                     case FontHandling.None:
                     case FontHandling.BuildDocumentFonts:
                     case FontHandling.EmbedFonts:
-                        return this.EmbedTrueTypeFonts ? FontHandling.EmbedFonts : FontHandling.None;
+                        return this.EmbedTrueTypeFonts ? FontHandling.EmbedFonts
+                            : (c1doc.FontHandling == FontHandling.BuildDocumentFonts ? FontHandling.BuildDocumentFonts : FontHandling.None);
                     case FontHandling.BuildActualDocumentFonts:
                     case FontHandling.EmbedActualFonts:
-                        return this.EmbedTrueTypeFonts ? FontHandling.EmbedActualFonts : FontHandling.None;
+                        return this.EmbedTrueTypeFonts ? FontHandling.EmbedActualFonts
+                            : (c1doc.FontHandling == FontHandling.BuildActualDocumentFonts ? FontHandling.BuildActualDocumentFonts : FontHandling.None);
                     default:
                         return FontHandling.None;
                 }
