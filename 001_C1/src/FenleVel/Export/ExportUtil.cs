@@ -165,7 +165,16 @@ namespace C1.FenleVel.Export
 		public static int GetMaxPageNumber(object document, int pageCount)
 		{
 			if (Utils.IsC1Document(document))
-				return Utils.AsC1Document(document).PageCount;
+			{
+				IC1Document doc = Utils.AsC1Document(document);
+				int count = doc.PageCount;
+				if (count <= 0)
+					return 0;
+				int maxPageNo = Int32.MinValue;
+				for (int i = 0; i < count; i++)
+					maxPageNo = Math.Max(maxPageNo, doc.GetPageNo(i));
+				return maxPageNo;
+			}
 
 			// Int32.MaxValue means the count is unknown; a PrintDocument then reports a fixed
 			// 32000.
