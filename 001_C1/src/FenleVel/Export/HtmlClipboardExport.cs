@@ -267,7 +267,7 @@ namespace C1.FenleVel.Export
             HtmlExporter.HtmlField hf =
                 new HtmlExporter.HtmlField(m_metaFont, ctr, _pageIndex);
 
-            hf.Text = str;
+            hf.Text = ReplaceSpecial(str);
             hf.Tag = FixedPositioning ? "div" : "p";
             HtmlExporter.TextAttributes ta = new HtmlExporter.TextAttributes();
             ta.TextFont = m_metaFont.Font;
@@ -693,12 +693,11 @@ namespace C1.FenleVel.Export
 
         internal string GetHtmlText(Style style, object obj, string text)
         {
-            // Empty or null text is shown as a non-breaking space. text.Length below still needs a
-            // non-null text.
+            // Empty or null text is shown as a non-breaking space.
             StringBuilder sb = new StringBuilder(string.IsNullOrEmpty(text) ? "&nbsp;" : text);
             IScriptContext context = HtmlExporter.HtmlStyle.GetContext(obj);
 
-            if (text.Length > 0)
+            if (!string.IsNullOrEmpty(text))
             {
                 ReplaceSpecial(sb);
             }
