@@ -663,7 +663,7 @@ Category("Images")]
 					path += ".png";
 					imf = ImageFormat.Png;
 				}
-			} while (File.Exists(path));
+			} while (File.Exists(dir + path));
 			
 			SaveImage(img, dir + path, imf);
 			OutputFiles.Add(_exportFolder + path);
@@ -1451,6 +1451,7 @@ Category("Images")]
 							if (width == 0)
 							{
 								sc.Add(null);
+								sc.Add(null);
 								continue;
 							}
 						}
@@ -2021,6 +2022,11 @@ Category("Images")]
 
 		private void AddOutline(OutlineNodeCollection nodes, bool anchor, int level)
 		{
+			AddOutline(nodes, anchor, level, "");
+		}
+
+		private void AddOutline(OutlineNodeCollection nodes, bool anchor, int level, string path)
+		{
 			int i = 1;
 			foreach (OutlineNode node in nodes)
 			{
@@ -2029,12 +2035,12 @@ Category("Images")]
 					DocumentLocation dl = node.LinkTarget.GetDocumentLocation(-1, _doc);
 					if (dl != null && PageIndex == dl.PageIndex)
 					{
-						string id = string.Format("prv{0}_{1}_{2}", i, level, PageIndex);
+						string id = string.Format("prv{0}{1}_{2}_{3}", path, i, level, PageIndex);
 						if (anchor) AddOutlineAnchor(node, id);
 						else AddOutlineHref(node, id);
 					}
 				}
-				if (node.HasChildren) AddOutline(node.Children, anchor, level + 1);
+				if (node.HasChildren) AddOutline(node.Children, anchor, level + 1, path + i.ToString() + "-");
 				++i;
 			}
 		}
@@ -2042,7 +2048,7 @@ Category("Images")]
 		private void AddOutlineAnchor(OutlineNode oi, string id)
 		{
 			_sb.StartTag("a", false, false);
-			_sb.WriteStr(" name=" + Quoted("#oi" + id));
+			_sb.WriteStr(" name=" + Quoted("oi" + id));
 			_sb.EndStartTag(false);
 			_sb.EndTag("a", true);
 		}
@@ -2053,7 +2059,7 @@ Category("Images")]
 			if (node.Level >= 2) _so.WriteStr("&bull;&nbsp;");
 			_so.StartTag("a", false, false);
 			string href = "#oi" + id;
-			if ( _pagePerFile ) href = _mainframename + PageIndex.ToString("000") + _ext + href; 
+			if ( _pagePerFile ) href = _mainframename + _doc.Pages[PageIndex].PageNo.ToString("000") + _ext + href; 
 			else if (_linksLocation > LinksLocationsEnum.TopPage) href = _mainframename + _ext + href;
 			_so.WriteStr(" href=" + Quoted(href));
 			if (_linksLocation > LinksLocationsEnum.TopPage) _so.WriteStr(" target=\"main_frame\"");
@@ -2510,7 +2516,7 @@ Category("Images")]
 
 			for (int pageCount = 0; pageCount < PageCount; pageCount++)
 			{
-				int i = Paginated && rnge.Inverted ? toprange - pageCount - 1 : pageCount;
+				int i = Paginated && rnge.Inverted ? PageCount - pageCount - 1 : pageCount;
 				if (!Paginated || rnge.Contains(i + 1))
 				{
 					if (m_LongOperation != null) m_LongOperation(this, new C1.Win.LongOperationEventArgs(0.5 + (double)(++counter) / (2 * toprange), false));
@@ -4213,7 +4219,7 @@ Category("Images")]
 			private string GetParentAttr(string prop)
 			{
 				if (_parent == null) return "";
-				if (_parent._attrs.Get(prop).Length == 0) return "";
+				if (string.IsNullOrEmpty(_parent._attrs.Get(prop))) return "";
 				return _parent._attrs[prop];
 			}
 
