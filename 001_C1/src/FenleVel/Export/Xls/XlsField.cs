@@ -356,7 +356,7 @@ namespace C1.FenleVel.Export.Xls
 					return false;
 			}
 
-			if (_format == null && other.Format != null)
+			if (_format == null && other.Format.Length > 0)
 				return false;
 			if (_format != null)
 			{
