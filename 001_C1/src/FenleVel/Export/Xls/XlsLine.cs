@@ -203,6 +203,11 @@ namespace C1.FenleVel.Export.Xls
 		public XlsLine Add(XlsLine sourceLine)
 		{
 			XlsLine newLine = new XlsLine();
+			newLine.BeginPoint = sourceLine.BeginPoint;
+			newLine.EndPoint = sourceLine.EndPoint;
+			newLine.Width = sourceLine.Width;
+			newLine.Color = sourceLine.Color;
+			newLine._ownerBook = _ownerBook;
 			_lines.Add(newLine);
 			return newLine;
 		}
