@@ -2069,7 +2069,7 @@ namespace C1.FenleVel.Export.Xls
 
 			StringFormatFlags flags = sf.FormatFlags;
 
-			bool word = (sf.FormatFlags & StringFormatFlags.NoWrap) != 0;
+			bool word = (sf.FormatFlags & StringFormatFlags.NoWrap) == 0;
 			bool rotated = (sf.FormatFlags & StringFormatFlags.DirectionVertical) != 0;
 
 			XlsField field = _fields.Add(text, rc);
@@ -2078,7 +2078,7 @@ namespace C1.FenleVel.Export.Xls
 			// otherwise.
 			field.Angle = (rotated) ? 180 : 0;
 			field.WordWrap = word;
-			field.ForeColor = ((SolidBrush)_brush).Color;
+			if (_brush is SolidBrush) field.ForeColor = ((SolidBrush)_brush).Color;
 			field.Font = _font;
 	
 			return field;
