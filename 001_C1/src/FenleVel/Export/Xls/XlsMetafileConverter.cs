@@ -269,7 +269,7 @@ namespace C1.FenleVel.Export.Xls
             br.BaseStream.Position = offBmiSrc - 4;
 
             int width = br.ReadInt32();
-            int height = br.ReadInt32();
+            int height = Math.Abs(br.ReadInt32());
 
             bool flipVert = false, flipHorz = false;
             // A negative destination extent means the image is mirrored. The rectangle is
@@ -437,12 +437,10 @@ namespace C1.FenleVel.Export.Xls
                     return false;
 
                 if (pts[i].X < l || l == -1) l = pts[i].X;
-                else
-                    if (pts[i].X > ri) ri = pts[i].X;
+                if (pts[i].X > ri || ri == -1) ri = pts[i].X;
 
                 if (pts[i].Y < t || t == -1) t = pts[i].Y;
-                else
-                    if (pts[i].Y > b) b = pts[i].Y;
+                if (pts[i].Y > b || b == -1) b = pts[i].Y;
             }
 
             r = new RectangleF(l, t, ri - l, b - t);
