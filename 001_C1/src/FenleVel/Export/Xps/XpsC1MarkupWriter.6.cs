@@ -141,8 +141,11 @@ namespace C1.FenleVel.Export.Xps
             ms.Seek(0, SeekOrigin.Begin);
 
             XpsImageInfo xii = new XpsImageInfo(
-                XpsC1DocPage.XpsC1Doc.XpsDoc.AddPageImage(XpsImageType.JpegImageType, ms.GetBuffer()),
-                XpsImageType.JpegImageType, rcMetafile.Size, mf.HorizontalResolution, mf.VerticalResolution);
+                XpsC1DocPage.XpsC1Doc.XpsDoc.AddPageImage(XpsImageType.PngImageType, ms.GetBuffer()),
+                XpsImageType.PngImageType, rcMetafile.Size, mf.HorizontalResolution, mf.VerticalResolution);
+            ms.Dispose();
+            bmp.Dispose();
+            mf.Dispose();
 
             // Shifts the image back by the left and top margins, so the draw area inside the
             // raster lines up with draw on the page.
