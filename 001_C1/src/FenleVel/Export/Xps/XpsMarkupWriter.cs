@@ -854,9 +854,8 @@ namespace C1.FenleVel.Export.Xps
             double cos = Math.Round(Math.Cos(angle), 4);
             // This finds where the top-left corner lands when it is rotated about the page origin.
             // The translation then moves it back, so the net rotation is about the rectangle's
-            // top-left. A zero Left makes Atan see an infinity, which still gives plus or minus
-            // pi/2, unless Top is also 0.
-            double startAngle = Math.Atan(rc.Top / rc.Left);
+            // top-left. Atan2 keeps the quadrant of the corner and handles a zero Left or Top.
+            double startAngle = Math.Atan2(rc.Top, rc.Left);
             double diag = Math.Sqrt(rc.Top * rc.Top + rc.Left * rc.Left);
             double dx = diag * Math.Cos(startAngle - angle);
             double dy = diag * Math.Sin(startAngle - angle);
