@@ -285,9 +285,9 @@ namespace C1.FenleVel.Export.Xps
                     Brush fillBrush = _rf.RenderObject.Style.GetShapeFillBrush(_rf);
                     if (fillBrush is LinearGradientBrush)
                     {
-                        // The outline color here comes from the style's ShapeLine, not from the
-                        // resolved line used in the solid-fill branch.
-                        _xc1mw.DrawFilledPolygon(points, _rf.RenderObject.Style.ShapeLine.Color, ShapeLineWidthToXpsPixel(), XpsMarkupWriter.LineCap.Flat,
+                        // The outline color here comes from the resolved line, as in the
+                        // solid-fill branch.
+                        _xc1mw.DrawFilledPolygon(points, line.Color, ShapeLineWidthToXpsPixel(), XpsMarkupWriter.LineCap.Flat,
                             XpsUtil.GetDashArray(line), (LinearGradientBrush)fillBrush, draw);
                         startMarked = true;
                     }
