@@ -33,6 +33,7 @@ namespace C1.FenleVel.Export.Xps
         /// that is not a letter, mark, digit or underscore.
         /// </summary>
         private static Regex s_rxName = new Regex(
+                @"([\uD800-\uDBFF][\uDC00-\uDFFF])|" +
                 @"(^[^_\p{Lu}\p{Ll}\p{Lo}\p{Lt}\p{Nl}])|" +
                 @"([^_\p{Lu}\p{Ll}\p{Lo}\p{Lt}\p{Nl}\p{Mn}\p{Mc}\p{Nd}])",
                 RegexOptions.Singleline | RegexOptions.Compiled
