@@ -50,6 +50,8 @@ namespace C1.FenleVel
 			s_GetStyleMethodInfo = typeof(Control).GetMethod("GetStyle", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new Type[] { typeof(ControlStyles) }, null);
 			s_SetStyleMethodInfo = typeof(Control).GetMethod("SetStyle", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new Type[] { typeof(ControlStyles), typeof(bool) }, null);
 			s_FindEncoderMethodInfo = typeof(ImageFormat).GetMethod("FindEncoder", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new Type[0], null);
+			s_InterpolationColorsWasSetInfo = typeof(LinearGradientBrush).GetField("interpolationColorsWasSet", BindingFlags.Instance | BindingFlags.NonPublic)
+				?? typeof(LinearGradientBrush).GetField("_interpolationColorsWasSet", BindingFlags.Instance | BindingFlags.NonPublic);
 			SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
 		}
 
