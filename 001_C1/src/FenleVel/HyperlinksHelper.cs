@@ -461,6 +461,7 @@ namespace C1.FenleVel
                                     {
                                         // The anchor stays pending until the next text record
                                         // gives its top-left corner.
+                                        _anchorInfo = new C1AnchorInfo(anchor, _pageIndex, (PointD)Point.Empty);
                                         _state = EnumMetafileStateEnum.VSAnchorStarted;
                                     }
                                 }
@@ -484,6 +485,7 @@ namespace C1.FenleVel
                                     }
                                     else
                                     {
+                                        _hyperlinkInfo = new C1HyperlinkInfo(link, link.LinkTarget);
                                         _state = EnumMetafileStateEnum.VSLinkStarted;
                                     }
                                 }
@@ -591,7 +593,7 @@ namespace C1.FenleVel
                     if (!_areaSpecified)
                     {
                         Rectangle rect = Rectangle.Empty;
-                        if (HyperlinksHelper.GetEmfRecordRect(recordType, data, ref rect))
+                        if (_hyperlinkInfo != null && HyperlinksHelper.GetEmfRecordRect(recordType, data, ref rect))
                         {
                             _hyperlinkInfo.Areas.Add(new C1HyperlinkInfo.Area(_pageIndex, ScaleRect(rect)));
                             // Only links that began with a link comment close on their first area;
