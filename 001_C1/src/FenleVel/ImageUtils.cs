@@ -83,9 +83,9 @@ namespace C1.FenleVel
 
             try
             {
-                // A clip is set only when a clip rectangle is given and the draw rectangle reaches
-                // outside it.
-                using (GraphicsUtils.ClipRec cr = new GraphicsUtils.ClipRec(graphics, clipRect, !clipRect.IsEmpty && !clipRect.Contains(drawRect)))
+                // A clip is set only when clipping is requested, a clip rectangle is given and the
+                // draw rectangle reaches outside it.
+                using (GraphicsUtils.ClipRec cr = new GraphicsUtils.ClipRec(graphics, clipRect, clip && !clipRect.IsEmpty && !clipRect.Contains(drawRect)))
                     GraphicsUtils.DrawImage(graphics, img, drawRect, clipRect, align, null, useClassicDrawMethod);
             }
             finally
@@ -98,8 +98,8 @@ namespace C1.FenleVel
         public static void Draw(RenderFragment rf, Image image, Graphics graphics, Rectangle clipRect, Rectangle drawRect, bool convertToEmf, bool useClassicDrawMethod)
         {
             ImageAlign align = rf.RenderObject.Style.GetImageAlign(rf);
-            // The clip flag from the render object is passed on, but the called overload decides
-            // clipping from the rectangles alone.
+            // The clip flag from the render object is passed on, and the called overload clips
+            // only when it is set.
             Draw(image, align, graphics, clipRect, drawRect, convertToEmf, rf.RenderObject.Clip, useClassicDrawMethod);
         }
     }
