@@ -215,8 +215,9 @@ namespace C1.FenleVel
 		}
 
 		/// <summary>
-		/// Makes a deep copy. Children, see-also entries and occurrences are cloned, not shared
-		/// with the source. A null part in the source resets the matching field to null, so the
+		/// Makes a deep copy. Children and occurrences are cloned, not shared with the source;
+		/// see-also items refer to the same entries as the source's list. A null part in the
+		/// source resets the matching field to null, so the
 		/// Has* results of both entries agree.
 		/// </summary>
 		public void AssignFrom(IndexEntry source)
@@ -244,7 +245,7 @@ namespace C1.FenleVel
 			{
 				this.SeeAlso.Clear();
 				foreach (IndexEntry entry in source.SeeAlso)
-					this.SeeAlso.Add(entry.Clone());
+					this.SeeAlso.Add(entry);
 			}
 			else
 				this._seeAlso = null;
