@@ -178,7 +178,14 @@ namespace C1.FenleVel
 
 			// Invariant culture, so '.' is always the decimal separator whatever the machine
 			// locale.
-			value = double.Parse(s.Substring(0, i), NumberFormatInfo.InvariantInfo);
+			if (!double.TryParse(s.Substring(0, i), NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out value))
+			{
+				if (throwException)
+					throw new ArgumentException(string.Format(Strings.LengthBase.Errors.ParseLengthAbsInvalidString
+						, s));
+				else
+					return false;
+			}
 			string u = s.Substring(i);
 			// Whatever follows the number must be a whole unit name; "10mm+2mm" fails here because
 			// "mm+2mm" is not a unit.
