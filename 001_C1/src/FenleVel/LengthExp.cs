@@ -258,6 +258,8 @@ namespace C1.FenleVel
             c = context.NumberToCoord(Utils.AsNumber(args[i]), callbackData);
           else
             c = args[i] as Coord;
+          if (c == null)
+            continue;
           if (maxCoord == null)
             maxCoord = c;
           else if (horzCoord)
@@ -346,6 +348,8 @@ namespace C1.FenleVel
             c = context.NumberToCoord(Utils.AsNumber(args[i]), callbackData);
           else
             c = args[i] as Coord;
+          if (c == null)
+            continue;
           if (minCoord == null)
             minCoord = c;
           else if (horzCoord)
@@ -1054,12 +1058,19 @@ namespace C1.FenleVel
           if (!stack.LastFunction.OperandExists)
             expr.Add(OpEmptyArg.Instance);
           // Moves every operator of the finished argument to the output, down to the function's
-          // "(" which stays on the stack; this loop has no guard against an empty stack.
+          // "(" which stays on the stack; a comma with no open "(" below it is rejected.
           op = stack.Last;
-          while (op != StartBracket.Instance)
+          while (op != null && op != StartBracket.Instance)
           {
             expr.Add(op);
             op = stack.Pop();
+          }
+          if (op == null)
+          {
+            errorMessage = string.Format(
+              C1.FenleVel.Localization.Strings.LengthExpCompiler.Errors.ParameterWithoutFunction,
+              i);
+            return false;
           }
           stack.LastFunction.OperandExists = false;
           stack.LastFunction.OperandCount ++;
@@ -1113,13 +1124,13 @@ namespace C1.FenleVel
           op = GetOperation(Operations, id);
           if (op != null)
           {
-            // A percent with nothing after it, or followed directly by "(", gets the identifier
+            // A percent with nothing after it, or followed directly by ")" or ",", gets the identifier
             // "parent" pushed as its right operand; so "50%" compiles as "50 % parent".
             if (op is OpPercent)
             {
               while (i < s.Length && s[i] <= c_SpaceChar)
                 i ++;
-              if (i >= s.Length || s[i] == c_StartBracketChar)
+              if (i >= s.Length || s[i] == c_EndBracketChar || s[i] == c_FunctionParamsDelimChar)
                 expr.Add("parent");
             }
             if (!ProcessOperation(expr, stack, op, ref errorMessage))
