@@ -651,7 +651,19 @@ namespace C1.FenleVel
 			}
 			DashStyle style = DashStyle.Solid;
 			if (tokens.Length > 3)
-				style = (DashStyle)Enum.Parse(typeof(DashStyle), tokens[3]);
+			{
+				try
+				{
+					style = (DashStyle)Enum.Parse(typeof(DashStyle), tokens[3]);
+				}
+				catch
+				{
+					if (throwOnError)
+						throw new Exception(string.Format(Strings.InvalidString, s, typeof(LineDef).Name));
+					else
+						return null;
+				}
+			}
 			float[] dashPattern = null;
 			if (tokens.Length > 4)
 				dashPattern = Utils.FloatArrayFromString(tokens[4], ',');
