@@ -343,9 +343,9 @@ namespace C1.FenleVel
         {
             get
             {
-                // With an unbounded All range, counting would take int.MaxValue steps, so the
-                // limit itself is reported as the count.
-                if (MaxPageNumber == int.MaxValue)
+                // With an unbounded range (All, or a list with an open end), counting would take
+                // int.MaxValue steps, so the limit itself is reported as the count.
+                if (MaxPageNumber == int.MaxValue && Contains(int.MaxValue))
                 {
                     return MaxPageNumber;
                 }
