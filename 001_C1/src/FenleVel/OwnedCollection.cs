@@ -156,7 +156,7 @@ namespace C1.FenleVel
             // This adds through InnerList, which skips CollectionBase's own hook calls, so the
             // hooks are raised here by hand. Without them the item would get no owner and no
             // notification.
-            OnInsert(this.Count - 1, item);
+            OnInsert(this.Count, item);
             // OnInsertComplete receives the index where the item actually landed.
             int i = InnerList.Add(item);
             OnInsertComplete(i, item);
