@@ -600,9 +600,9 @@ namespace C1.FenleVel
         if (index == -1)
           return null;
 
-        // This gives the position one past the piece's last character. A piece that ends a
-        // paragraph's final fragment may therefore find no fragment and return null.
-        index += TextLength;
+        // This gives the position of the piece's last character, or its start when it has
+        // no characters.
+        index += Math.Max(TextLength - 1, 0);
 
         foreach (RenderParagraphFragment fr in RenderParagraph.Fragments)
         {
