@@ -81,6 +81,7 @@ namespace C1.FenleVel
 
             pageSize = DrawingUtil.ZoomSize(pageSize, pageZoom);
             pageContent = DrawingUtil.ZoomRect(pageContent, pageZoom);
+            pageContent.Offset((paperSize.Width - pageSize.Width) / 2, (paperSize.Height - pageSize.Height) / 2);
 
             var zoomReduction = 1.0d;
             // resolve maximum possible zoom reduction 
