@@ -779,7 +779,7 @@ namespace C1.FenleVel
 					DocumentPart.GetChildAutoPos(this, ref pa, ref ax, ref ay, out autoPosPbChanged, out positionChanged);
 					// A page break or moved position makes earlier sizes invalid, such as column
 					// width, so the layout is resolved again at the new place.
-					if (pbChanged || positionChanged)
+					if (pbChanged || autoPosPbChanged || positionChanged)
 					{
 						RenderObject.ResetLayoutDimensions();
 						ResolveLayout();
@@ -2475,6 +2475,7 @@ namespace C1.FenleVel
 			switch (RenderObject.Stacking)
 			{
 				case StackingRulesEnum.None:
+				case StackingRulesEnum.BlockTopToBottom:
 					CalcLength(RefDim.Width);
 					rfc.DoFlowAlignment(ref x, rfc.RenderObject.ResolvedInfo.Width, info.ChildWidth);
 					break;
@@ -3635,10 +3636,10 @@ namespace C1.FenleVel
 				C1HyperlinkInfo hyperlinkInfo = new C1HyperlinkInfo(RenderObject.Hyperlink, lt);
 				foreach (RenderFragment fg in RenderObject.Fragments)
 				{
-					C1HyperlinkInfo.Area ha = new C1HyperlinkInfo.Area(fg.PageArea.Page.Index, Bounds);
-					if (Parent != null)
+					C1HyperlinkInfo.Area ha = new C1HyperlinkInfo.Area(fg.PageArea.Page.Index, fg.Bounds);
+					if (fg.Parent != null)
 					{
-						RenderFragment pf = Parent;
+						RenderFragment pf = fg.Parent;
 						do
 						{
 							ha.Region.Translate((float)(pf.Bounds.Left + pf.InnerLeft), (float)(pf.Bounds.Top + pf.InnerTop));
