@@ -149,6 +149,7 @@ namespace C1.FenleVel
     {
       get
       {
+        DestroyGraphics();
         return _metafile;
       }
       set
@@ -320,6 +321,7 @@ namespace C1.FenleVel
           _metafile.Dispose();
         }
         // Cloned so the two objects never share or dispose the same metafile.
+        t.DestroyGraphics();
         _metafile = (Metafile)t._metafile.Clone();
       }
     }
