@@ -36,21 +36,28 @@ namespace C1.FenleVel
     protected override void OnRemoveComplete(int index, object value)
     {
       base.OnRemoveComplete(index, value);
-      // Removal frees the name for reuse. An unnamed object removes a null or empty key, which
+      // Removal frees the name for reuse. An unnamed object is skipped, as its null or empty name
       // never reached the table, since CheckRenderObjectName skips such names.
-      if (_namesTable != null)
-        _namesTable.Remove(((RenderObject)value).Name);
+      string name = ((RenderObject)value).Name;
+      if (_namesTable != null && !string.IsNullOrEmpty(name))
+        _namesTable.Remove(name);
     }
 
     // called after item value in collection was changed
     protected override void OnSetComplete(int index, object oldValue, object newValue)
     {
-      // OnSet has already registered the new name, so only the old name is dropped here. If the
-      // old and new items share a name, this removes the entry just added.
+      // OnSet has already registered a differing new name, so only the old name is dropped here.
+      // If the old and new items share a name, the entry is pointed at the new item instead.
       base.OnSetComplete(index, oldValue, newValue);
       // update names counter
-      if (_namesTable != null)
-        _namesTable.Remove(((RenderObject)oldValue).Name);
+      string oldName = ((RenderObject)oldValue).Name;
+      if (_namesTable != null && !string.IsNullOrEmpty(oldName))
+      {
+        if (oldName == ((RenderObject)newValue).Name)
+          _namesTable[oldName] = newValue;
+        else
+          _namesTable.Remove(oldName);
+      }
     }
 
     // called when item value in collection is about to be changed
@@ -60,7 +67,8 @@ namespace C1.FenleVel
       // unchanged.
       base.OnSet(index, oldValue, newValue);
       // ckeck name
-      CheckRenderObjectName((RenderObject)newValue, ((RenderObject)newValue).Name);
+      if (((RenderObject)newValue).Name != ((RenderObject)oldValue).Name)
+        CheckRenderObjectName((RenderObject)newValue, ((RenderObject)newValue).Name);
     }
 
     // called when item is inserted to collection
