@@ -579,9 +579,11 @@ namespace C1.FenleVel
         public ParagraphText AddText(string text, Style style)
 		{
 			ParagraphText po = new ParagraphText(text);
-			// This overload copies the style without the null check used by the other style
-			// overloads.
-			po.Style.AssignNonInheritedFrom(style);
+			// A null style keeps the run's default style, as in the other style overloads.
+			if (style != null)
+			{
+				po.Style.AssignNonInheritedFrom(style);
+			}
 			Add(po);
 			return po;
 		}
