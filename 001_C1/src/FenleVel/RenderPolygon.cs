@@ -213,12 +213,12 @@ namespace C1.FenleVel
     [EditorBrowsable(EditorBrowsableState.Never)]
     protected override void DrawShape(Graphics g, Point[] points, ShapeParams shapeParams, PageDrawParams pdp)
     {
-      // Every point is marked as a straight-segment point, so the path is one polyline through the
-      // vertices in the order they are given.
+      // The first point starts the figure and every later point is a straight-segment point, so the
+      // path is one polyline through the vertices in the order they are given.
       var polyTypes = new byte[points.Length];
       for (int i = 0; i < polyTypes.Length; i++)
       {
-        polyTypes[i] = (byte)PathPointType.Line;
+        polyTypes[i] = (byte)(i == 0 ? PathPointType.Start : PathPointType.Line);
       }
 
       using (GraphicsPath path = new GraphicsPath(points, polyTypes))
