@@ -373,8 +373,8 @@ namespace C1.FenleVel
 					{
 						C1HyperlinkInfo.Area area = new C1HyperlinkInfo.Area(rtf.PageArea.Page.Index, rgn);
 						// The region is moved out to page coordinates by adding the bounds and
-						// inner offset of this fragment and every ancestor in turn.
-						RenderFragment parent = this;
+						// inner offset of that fragment and every ancestor in turn.
+						RenderFragment parent = rtf;
 						do
 						{
 							area.Region.Translate(
