@@ -83,7 +83,7 @@ namespace C1.FenleVel
                     c1Text.AddText(Document, GetPageNumberText(), RenderObject.Style,
                         null, Int32.MinValue,
                         RenderObject.Hyperlink,
-                        RenderObject.Hyperlink.LinkTarget,
+                        RenderObject.Hyperlink != null ? RenderObject.Hyperlink.LinkTarget : null,
                         drawing);
                 }
                 else
@@ -91,7 +91,7 @@ namespace C1.FenleVel
                     c1Text.AddText(Document, GetPageNumberDelimiter() + GetPageNumberText(), RenderObject.Style,
                         null, Int32.MinValue,
                         RenderObject.Hyperlink,
-                        RenderObject.Hyperlink.LinkTarget,
+                        RenderObject.Hyperlink != null ? RenderObject.Hyperlink.LinkTarget : null,
                         drawing);
                 }
             }
