@@ -71,6 +71,10 @@ namespace C1.FenleVel
 				private IC1Report GetC1Report()
 				{
 						Stream s = m_ReportStorage.GetReadStream();
+						if (s == null)
+						{
+								return null;
+						}
 						try
 						{
 								IC1Report report = ReportFromStream(s);
@@ -158,6 +162,7 @@ namespace C1.FenleVel
 						}
 						if (m_Doc != null)
 						{
+								m_Doc.Dispose();
 								m_Doc = m_Report.C1DocumentInternal;
 						}
 						_reportLongOperationRange = GenerateData.ProgressRange;
