@@ -423,14 +423,14 @@ namespace C1.FenleVel
 						_flags |= c_flgHeight;
 					}
 					break;
-				// This stores into _width but marks only the AutoWidth bit, so the Width bit is
+				// This stores into _autoWidth and marks only the AutoWidth bit, so the Width bit is
 				// not changed; AutoHeight works the same way.
 				case RefDim.AutoWidth:
-					_width = value;
+					_autoWidth = value;
 					_flags |= c_flgAutoWidth;
 					break;
 				case RefDim.AutoHeight:
-					_height = value;
+					_autoHeight = value;
 					_flags |= c_flgAutoHeight;
 					break;
 				case RefDim.SpacingLeft:
