@@ -25,6 +25,7 @@ namespace C1.FenleVel
 		private int _dropDownWidth = int.MinValue;
 		private int _maxDropDownItem = 8;
 		private ComboBoxStyle _dropDownStyle = ComboBoxStyle.DropDown;
+		private int _dropDownStartIndex = -1;
 
 		#endregion
 
@@ -293,6 +294,7 @@ namespace C1.FenleVel
 			{
 				ListBox.EndUpdateSelectedIndex();
 			}
+			_dropDownStartIndex = ListBox.SelectedIndex;
 
 			// Bounds are set both before and after Show because showing the form can reposition or
 			// resize it.
@@ -316,6 +318,19 @@ namespace C1.FenleVel
 			if (_dropDownForm == null)
 				return;
 
+			if (_dropDownForm.Visible && ListBox.SelectedIndex != _dropDownStartIndex)
+			{
+				ListBox.BeginUpdateSelectedIndex();
+				try
+				{
+					ListBox.SelectedIndex = _dropDownStartIndex;
+				}
+				finally
+				{
+					ListBox.EndUpdateSelectedIndex();
+				}
+			}
+
 			_dropDownForm.Hide();
 			TextBox.Focus();
 			Refresh();
@@ -330,6 +345,7 @@ namespace C1.FenleVel
 			if (ListBox.SelectedIndex >= 0
 				&& ListBox.SelectedIndex < Items.Count)
 			{
+				_dropDownStartIndex = ListBox.SelectedIndex;
 				TextBox.Text = Items[ListBox.SelectedIndex].ToString();
 				if (_dropDownStyle == ComboBoxStyle.DropDownList)
 					this.OnValueChanged();
@@ -804,6 +820,8 @@ namespace C1.FenleVel
 
 				protected override void OnMouseUp(MouseEventArgs e)
 				{
+					if (SelectedIndex != ComboBox._dropDownStartIndex)
+						ComboBox.UpdateValue();
 					ComboBox.CloseDropDownForm();
 
 					base.OnMouseUp(e);
@@ -811,7 +829,7 @@ namespace C1.FenleVel
 
 				/// <summary>
 				/// Hover highlights the row under the mouse without committing; the commit happens
-				/// on mouse-up through CloseDropDownForm.
+				/// on mouse-up.
 				/// </summary>
 				protected override void OnMouseMove(MouseEventArgs e)
 				{
