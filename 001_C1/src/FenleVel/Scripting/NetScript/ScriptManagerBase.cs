@@ -263,13 +263,14 @@ namespace C1.FenleVel.Scripting.NetScript
 			if (string.IsNullOrEmpty(GetScriptCode(unit, provider)))
 				return null;
 
-			if (cr.Errors.Count > 0)
+			if (cr.Errors.HasErrors)
 			{
-				// All compiler messages, warnings included, are joined into one exception. Any
-				// entry in cr.Errors therefore fails the compilation.
+				// Only compiler errors are joined into one exception. Warnings do not fail the
+				// compilation.
 				string[] errors = (from s in (cr.Errors).Cast<CompilerError>()
 								   select s
 									   into x
+                                       where !x.IsWarning
                                        select x.ErrorText).ToArray();
 				throw new Exception(string.Join(Environment.NewLine, errors));
 			}
@@ -1023,9 +1024,9 @@ namespace C1.FenleVel.Scripting.NetScript
 
 			protected object First(string expression, string scope)
 			{
-				// First and Last also pass their result through Utils.AsNumber, even though they
-				// are declared to return object.
-				return Utils.AsNumber(CalculateAggregate(expression, scope, AggregateCalculateModeEnum.Simple, new AggFirst(), true));
+				// First and Last return the calculated value as is, without converting it to a
+				// number.
+				return CalculateAggregate(expression, scope, AggregateCalculateModeEnum.Simple, new AggFirst(), true);
 			}
 
 			protected object Last(string expression)
@@ -1035,7 +1036,7 @@ namespace C1.FenleVel.Scripting.NetScript
 
 			protected object Last(string expression, string scope)
 			{
-				return Utils.AsNumber(CalculateAggregate(expression, scope, AggregateCalculateModeEnum.Simple, new AggLast(), true));
+				return CalculateAggregate(expression, scope, AggregateCalculateModeEnum.Simple, new AggLast(), true);
 			}
 			//NOTE: the previous iteration of an aggregated group
 			protected object Previous(string expression)
