@@ -559,9 +559,11 @@ namespace C1.FenleVel.Serialization
 			// PathGradientBrush
 			if (_brushType == typeof(PathGradientBrush))
 			{
-				// The brush is built from an empty point array and the saved properties are set on
-				// it afterwards.
-				PathGradientBrush brush = new PathGradientBrush(new PointF[0]);
+				// The brush is built from the corners of the saved rectangle and the saved properties
+				// are set on it afterwards.
+				PathGradientBrush brush = new PathGradientBrush(new PointF[] {
+					new PointF(_rectangle.Left, _rectangle.Top), new PointF(_rectangle.Right, _rectangle.Top),
+					new PointF(_rectangle.Right, _rectangle.Bottom), new PointF(_rectangle.Left, _rectangle.Bottom) });
 				brush.Blend = BuildBlend();
 				brush.CenterColor = _centerColor;
 				brush.CenterPoint = _centerPoint;
