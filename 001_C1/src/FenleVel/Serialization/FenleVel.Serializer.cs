@@ -941,7 +941,9 @@ namespace C1.FenleVel.Serialization
                     using (Stream stream = childPart.ZipEntry.OpenReader())
                     {
                         byte[] data = new byte[childPart.ZipEntry.SizeUncompressed];
-                        stream.Read(data, 0, data.Length);
+                        int total = 0, count;
+                        while (total < data.Length && (count = stream.Read(data, total, data.Length - total)) > 0)
+                            total += count;
                         childTypeInfoItem.SetValue(parentObject, CreateObj(data));
                     }
                 }
@@ -992,7 +994,7 @@ namespace C1.FenleVel.Serialization
                 }
                 else
                 {
-                    using (FileStream fileStream = new FileStream(documentData.FileName, FileMode.Open))
+                    using (FileStream fileStream = new FileStream(documentData.FileName, FileMode.Open, FileAccess.Read))
                         Utils.CopyStream(fileStream, part.Stream);
                 }
                 part.CloseStream();
@@ -1010,10 +1012,11 @@ namespace C1.FenleVel.Serialization
                     {
                         // if document part has C1DX type then convert to C1DB report
                         TelviLor document = null;
+                        FileStream fs = null;
                         try
                         {
                             tmpFile = System.IO.Path.GetTempFileName();
-                            FileStream fs = new FileStream(tmpFile, FileMode.Create, FileAccess.ReadWrite);
+                            fs = new FileStream(tmpFile, FileMode.Create, FileAccess.ReadWrite);
                             Utils.CopyStream(stream, fs);
                             fs.Seek(0, SeekOrigin.Begin);
                             document = TelviLor.FromStream(
@@ -1031,6 +1034,10 @@ namespace C1.FenleVel.Serialization
                         {
                             // just in case = if we were unable to transform the stream into the C1DB format
                             // then let us save it "as is" at least
+                            if (fs != null)
+                                fs.Close();
+                            stream.Close();
+                            stream = childPart.ZipEntry.OpenReader();
                         }
                         finally
                         {
