@@ -2324,7 +2324,7 @@ namespace C1.FenleVel
 			}
 
 			// type converter
-			return ParseWithTypeConverter(context, obj, typeof(bool));
+			return ParseWithTypeConverter(context, obj, type);
 		}
 
 		/// <summary>
@@ -3055,8 +3055,8 @@ namespace C1.FenleVel
 				SetPropExpr(c_propBorderRight, value.RightExpr);
 				SetPropExpr(c_propBorderBottom, value.BottomExpr);
 
-				SetPropExpr(c_propBorderRadiusX, (string)value.RadiusX);
-				SetPropExpr(c_propBorderRadiusY, (string)value.RadiusY);
+				SetPropExpr(c_propBorderRadiusX, value.RadiusXExpr);
+				SetPropExpr(c_propBorderRadiusY, value.RadiusYExpr);
 			}
 		}
 
@@ -3549,12 +3549,12 @@ namespace C1.FenleVel
 			set
 			{
 				SetPropValue(c_propFont, value);
-				_values.DeletePropValue(c_propFontName);
-				_values.DeletePropValue(c_propFontSize);
-				_values.DeletePropValue(c_propFontBold);
-				_values.DeletePropValue(c_propFontItalic);
-				_values.DeletePropValue(c_propFontUnderline);
-				_values.DeletePropValue(c_propFontStrikeout);
+				DeletePropValue(c_propFontName);
+				DeletePropValue(c_propFontSize);
+				DeletePropValue(c_propFontBold);
+				DeletePropValue(c_propFontItalic);
+				DeletePropValue(c_propFontUnderline);
+				DeletePropValue(c_propFontStrikeout);
 			}
 		}
 
