@@ -244,6 +244,8 @@ namespace C1.FenleVel
 
 			_vertSplitBehavior = source._vertSplitBehavior;
 			_horzSplitBehavior = source._horzSplitBehavior;
+			_repeatGridLinesVert = source._repeatGridLinesVert;
+			_repeatGridLinesHorz = source._repeatGridLinesHorz;
 
 			if (source._style != null)
 				this.Style.AssignNonInheritedFrom(source.Style);
