@@ -1093,7 +1093,7 @@ namespace C1.FenleVel
         /// <summary>
         /// Clears the collection and copies each group's range and settings. SpanVectors,
         /// PageBreakBehavior and DataBinding are not copied by the group's AssignFrom, and the
-        /// cache is not rebuilt here.
+        /// cache is rebuilt afterwards.
         /// </summary>
         public void AssignFrom(TableVectorGroupCollection source)
         {
@@ -1104,6 +1104,7 @@ namespace C1.FenleVel
                 newGroup.AssignFrom(sourceGroup);
                 InnerList.Add(newGroup);
             }
+            BuildCache();
         }
 
         /// <summary>
