@@ -190,8 +190,8 @@ namespace C1.FenleVel
         }
 
         /// <summary>
-        /// A tag value that is not a DateTime falls back to the current time. A stored date outside
-        /// the picker's range could throw here.
+        /// A tag value that is not a DateTime falls back to the current time, kept within the
+        /// picker's range. A stored date outside the picker's range could throw here.
         /// </summary>
         public override void TagValueToControl(Control control, Tag tag)
         {
@@ -201,7 +201,9 @@ namespace C1.FenleVel
             }
             else
             {
-                ((DateTimePicker)control).Value = DateTime.Now;
+                DateTimePicker dp = (DateTimePicker)control;
+                DateTime now = DateTime.Now;
+                dp.Value = now < dp.MinDate ? dp.MinDate : (now > dp.MaxDate ? dp.MaxDate : now);
             }
         }
     }
