@@ -172,8 +172,7 @@ namespace C1.FenleVel
         /// For an untyped tag the target type is inferred: null gives decimal, integral values give
         /// long, and floating values give decimal, so the tag's own type is never kept. Any other
         /// value type falls through to the decimal branch. A typed tag is converted to its declared
-        /// type, but type is only set in the untyped branch, so a typed tag also ends up in the
-        /// decimal branch.
+        /// type.
         /// </summary>
         public override void ControlValueToTag(Control control, Tag tag)
         {
@@ -200,6 +199,10 @@ namespace C1.FenleVel
                         type = typeof(decimal);
                     }
                 }
+            }
+            else
+            {
+                type = tag.Type;
             }
             decimal val = ((NumericUpDown)control).Value;
             // Decimal-to-integer casts truncate toward zero and throw OverflowException when out
@@ -251,14 +254,14 @@ namespace C1.FenleVel
         }
 
         /// <summary>
-        /// Anything that is not a number shows Minimum. The value must be within the control's
-        /// range, or setting it throws.
+        /// Anything that is not a number shows Minimum. A value outside the control's range is
+        /// clamped to it.
         /// </summary>
         public override void TagValueToControl(Control control, Tag tag)
         {
             if (Utils.IsNumber(tag.Value))
             {
-                ((NumericUpDown)control).Value = (decimal)Utils.AsNumber(tag.Value);
+                ((NumericUpDown)control).Value = Math.Min(Math.Max((decimal)Utils.AsNumber(tag.Value), ((NumericUpDown)control).Minimum), ((NumericUpDown)control).Maximum);
             }
             else
             {
