@@ -94,9 +94,9 @@ namespace C1.FenleVel
 			// Flags
 			writer.WriteIntProp(c_pidFlags, _flags);
 			// Forms Actions, beware - could be not good for performance
-			writer.WriteEnumProp(c_pidFormsKeyActionTab, (long)_formsKeyActionTab, (long)FormsKeyActionTabEnum.MoveAccrossDocFlat);
+			writer.WriteEnumProp(c_pidFormsKeyActionTab, (long)_formsKeyActionTab);
 			writer.WriteEnumProp(c_pidFormsKeyActionEnter, (long)_formsKeyActionEnter, (long)FormsKeyActionEnterEnum.None);
-			writer.WriteEnumProp(c_pidFormsStyle, (long)_formsStyle, (long)FormsStyleEnum.Standard);
+			writer.WriteEnumProp(c_pidFormsStyle, (long)_formsStyle);
 			// MaxPages
 			writer.WriteIntProp(c_pidMaxPages, _maxPages, -1);
 
@@ -580,7 +580,7 @@ namespace C1.FenleVel
 			// The device is rejected unless its raster capabilities include bit block transfer,
 			// because a measurement device has to support it. A rejected context is deleted here,
 			// so the caller must not use or delete it after a false return.
-			if ((Win32.GetDeviceCaps(dc, c_pidFormsKeyActionEnter) & Win32.RC_BITBLT) == 0)
+			if ((Win32.GetDeviceCaps(dc, 38 /* RASTERCAPS */) & Win32.RC_BITBLT) == 0)
 			{
 				Win32.DeleteDC(dc);
 				if (throwException)
