@@ -173,8 +173,11 @@ namespace C1.FenleVel
 						}
 						finally
 						{
-								_doc.Dispose();
-								_doc = null;
+								if (_doc != null)
+								{
+										_doc.Dispose();
+										_doc = null;
+								}
 						}
 				}
 
