@@ -1209,7 +1209,7 @@ namespace C1.FenleVel.Util
 						{
 							// Justify spreads the spare space evenly over the gaps between lines;
 							// with a single line nothing is spread.
-							double sharedSpacing = (m_LinesAlignSize - m_SummaryHeight - m_RotateOffset * 2) / (m_Lines.Count - 1);
+							double sharedSpacing = (m_LinesAlignSize - m_SummaryHeight) / (m_Lines.Count - 1);
 							for (int i = 0; i < m_Lines.Count - 1; i++)
 							{
 								lineRotatedSpacingSizes[i] += sharedSpacing;
