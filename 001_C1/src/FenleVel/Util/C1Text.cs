@@ -1918,7 +1918,7 @@ namespace C1.FenleVel.Util
 					int pos = 0;
 					for (int c = 0; c < Length; c++)
 					{
-						if (textBuilder[c] != '\t')
+						if (lineText[From + c] != '\t')
 						{
 							charWidthList.Insert(pos++, c1Text.ConvertToEm100(charMap[charMapPos + c], fontSize));
 						}
@@ -1954,7 +1954,7 @@ namespace C1.FenleVel.Util
 								int r = width - n * size.Width;
 
 								charWidthList.Insert(pos++, c1Text.ConvertToEm100(r, fontSize));
-								double ccWidth = c1Text.ConvertToDocument(size.Width);
+								double ccWidth = c1Text.ConvertToEm100(size.Width, fontSize);
 								for (int i = 0; i < n; i++)
 								{
 									textBuilder.Insert(pos, fillChar);
@@ -2204,7 +2204,7 @@ namespace C1.FenleVel.Util
 
 			public int GetAverageCharWidth(C1Text c1Text, float dpiX)
 			{
-				return Utils.Round(_aveCharWidth * c1Text.DocumentCreationDpi / dpiX);
+				return Utils.Round(_aveCharWidth * dpiX / c1Text.DocumentCreationDpi);
 			}
 			#region Properties
 
