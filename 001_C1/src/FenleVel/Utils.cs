@@ -1834,7 +1834,7 @@ namespace C1.FenleVel
 						break;
 					}
 				}
-				if (picData[offset] != 'B' || picData[offset + 1] != 'M')
+				if (offset >= picData.Length - 1 || picData[offset] != 'B' || picData[offset + 1] != 'M')
 				{
 					offset = 135;
 				}
