@@ -60,7 +60,10 @@ namespace C1.TorveRex {
       // written consecutively right after this object.
       _doc.AddDictEntry("Count", _valid.Count);
       _doc.Write("/First {0}", _doc.FmtReference(_objID + 1));
-      _doc.Write("/Last {0}", _doc.FmtReference(_objID + _valid.Count));
+      int last = _valid.Count - 1;
+      while (last > 0 && _valid[last].Level > 0)
+        last--;
+      _doc.Write("/Last {0}", _doc.FmtReference(_objID + 1 + last));
       _doc.EndDict();
       _doc.EndObj();
       foreach (var bmk in _valid) {
