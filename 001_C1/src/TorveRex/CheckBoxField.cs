@@ -62,7 +62,7 @@ namespace C1.TorveRex
 		{
 			get
 			{
-				if (_value is bool && ((bool)_value))
+				if (_defaultValue is bool && ((bool)_defaultValue))
 					return "Yes";
 
 				return "Off";
