@@ -68,8 +68,8 @@ namespace C1.TorveRex
                         // Widths are only read for single-byte codes, so the last char is capped
                         // at 0xFF and the array holds at most 256 entries.
                         text.tmLastChar = (char)Math.Min(0xFF, (int)text.tmLastChar);
-                        int[] widths = new int[text.tmLastChar - text.tmFirstChar + 1];
-                        if (Environment.OSVersion.Platform >= PlatformID.Win32NT)
+                        int[] widths = new int[Math.Max(0, text.tmLastChar - text.tmFirstChar + 1)];
+                        if (widths.Length > 0 && Environment.OSVersion.Platform >= PlatformID.Win32NT)
                         {
                             Win32.GetCharWidth32(hdc, text.tmFirstChar, text.tmLastChar, widths);
                         }
