@@ -104,7 +104,10 @@ namespace C1.TorveRex
                 doc.BeginDict();
                 doc.AddDictEntry("Type", "/XObject");
                 doc.AddDictEntry("Subtype", "/Image");
-                doc.AddDictEntry("Filter", "/FlateDecode");
+                if (doc.IsCompressed)
+                {
+                    doc.AddDictEntry("Filter", "/FlateDecode");
+                }
                 doc.AddDictEntry("Length", doc.Security.GetStreamLength(data));
                 doc.AddDictEntry("Width", _image.Width);
                 doc.AddDictEntry("Height", _image.Height);
@@ -386,10 +389,10 @@ namespace C1.TorveRex
             Size scaledSize = image.Size;
             if (scaledSize.Width > 0 && scaledSize.Height > 0 && maxResolutionRate > 0)
             {
-                // The scale is a pixel-count ratio applied to each side. For example, a 4000x2000
-                // image at Medium (1,000,000) gets scale 0.125 and becomes 500x250, which is
-                // 125,000 pixels and well under the limit.
-                scale = (double)maxResolutionRate / scaledSize.Width / scaledSize.Height;
+                // The scale is the square root of the pixel-count ratio, applied to each side. For
+                // example, a 4000x2000 image at Medium (1,000,000) gets scale about 0.354 and
+                // becomes 1414x707, which is just under the limit.
+                scale = Math.Sqrt((double)maxResolutionRate / scaledSize.Width / scaledSize.Height);
                 if (scale < 1)
                 {
                     scaledSize.Width = (int)(scaledSize.Width * scale);
