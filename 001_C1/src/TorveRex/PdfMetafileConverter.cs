@@ -253,7 +253,8 @@ namespace C1.TorveRex
         }
         // Clipping and rotation both change the graphics state, so they are bracketed by q ... Q
         // and reset at the end of this method.
-        if (clip || angle != 0f)
+        bool saved = clip || angle != 0f;
+        if (saved)
         {
             _doc.Write("q\r\n");
         }
@@ -408,7 +409,7 @@ namespace C1.TorveRex
         }
 
         _doc._oldTextMeasure = false;
-        if (clip || angle != 0f)
+        if (saved)
         {
             _doc.Write("Q\r\n");
         }
@@ -581,7 +582,7 @@ namespace C1.TorveRex
                         // Polygons with identical bounds are skipped once clipping has started, so
                         // a duplicate outline is not added to the clip twice.
                         if (usingClipping && rect1.Equals(rect2)) { continue; } // handled before, do not repeat
-                        if (!rect2.Contains(rect1)) { continue; }
+                        if (rect1 == RectangleF.Empty || rect2 == RectangleF.Empty || !rect2.Contains(rect1)) { continue; }
 
                         if (!usingClipping)
                         {
@@ -721,15 +722,16 @@ namespace C1.TorveRex
               TorveRexDocument doc = owner._doc;
 
               doc.Write("q\r\n");
+              _doc = doc;
               if (rect == RectangleF.Empty)
               {
                   var pts = owner.m_clipRegion.Points;
                   for (int i = 0; i < pts.Length; i++)
                   {
                       var pt =  doc.ConvertCoordinates(pts[i]);
-	                  // Coordinates beyond 14400 in either axis abandon the clip, and _doc stays
-	                  // null, so Dispose writes no "Q" even though "q" was already written.
-	                  if (Math.Abs(pt.X) > 14400 || Math.Abs(pt.Y) > 14400) { return; }
+	                  // Coordinates beyond 14400 in either axis abandon the clip. Any partial path
+	                  // is ended unpainted, and Dispose still writes the "Q" matching the "q".
+	                  if (Math.Abs(pt.X) > 14400 || Math.Abs(pt.Y) > 14400) { if (i > 0) { doc.Write("n\r\n"); } return; }
                       doc.Write("{0} {1} {2}\r\n", doc.FmtDouble(pt.X), doc.FmtDouble(pt.Y), (i == 0) ? 'm' : 'l');
                   }
                   doc.Write("W\r\nn\r\n");
