@@ -1808,7 +1808,7 @@ namespace C1.Util
                         int anglefraction = br.ReadUInt16();
                         // The integer part of italicAngle carries the sign. The unsigned fraction
                         // word is added on top of it.
-                        _italicAngle = angleint + anglefraction / 16384.0f;
+                        _italicAngle = angleint + anglefraction / 65536.0f;
                         br.BaseStream.Position += 4;
                         // The fixed-pitch flag is the 32-bit field at offset 12, after
                         // underlinePosition and underlineThickness. Any nonzero value counts as
@@ -2990,6 +2990,8 @@ namespace C1.Util
             void ReadFormat0(BinaryReader br)
             {
                 int nPairs = br.ReadUInt16();
+                br.BaseStream.Position += 6;  // skip searchRange, entrySelector, rangeShift
+                PairCount = nPairs;
                 KerningPairs = new uint[nPairs];
                 KerningValues = new short[nPairs];
 
@@ -3249,9 +3251,8 @@ namespace C1.Util
                     }
                     int langSysCount = br.ReadUInt16();
                     LangSysTable[] langSys = new LangSysTable[langSysCount];
-                    // Language system offsets in this loop are taken relative to the position
-                    // right after the count.
-                    offset = br.BaseStream.Position;
+                    // Language system offsets in this loop are taken relative to the start of
+                    // the script table.
                     for (int i = 0; i < langSysCount; i++)
                     {
                         LangSysTag ls = LangSysTable.FromValue(br.ReadUInt32());
@@ -4272,7 +4273,7 @@ namespace C1.Util
                     int cnt = _list[i].Last - _list[i].First + 1;
                     if (index >= curIndex && index < curIndex + cnt)
                     {
-                        return (ushort)(_list[i].First + (index - curIndex) + _list[i].Index);
+                        return (ushort)(_list[i].First + (index - curIndex));
                     }
                     curIndex += cnt;
                 }
