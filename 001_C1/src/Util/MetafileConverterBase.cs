@@ -730,7 +730,8 @@ namespace C1.Util
 				else
 					pts.Add(ReadPointF(br));
 			}
-			pts.Add(this.m_currPoint);
+			if (pts.Count > 0)
+				pts.Add(pts[0]);
 			PointF[] points = pts.ToArray();
 
 			if (tension == 0f || pts.Count < 4 || pts.Count % 3 != 1)
@@ -830,12 +831,13 @@ namespace C1.Util
 			List<PointF> pos = new List<PointF>();
 			for (int i = 0; i < charsCount; ++i)
 			{
-				pos.Add(ReadPointF(br));
+				pos.Add(new PointF(br.ReadSingle(), br.ReadSingle()));
 			}
 
+			Matrix glyphMatrix = null;
 			if (useMatrix)
 			{
-				new Matrix(
+				glyphMatrix = new Matrix(
 					br.ReadSingle(),
 					br.ReadSingle(),
 					br.ReadSingle(),
@@ -844,8 +846,14 @@ namespace C1.Util
 					br.ReadSingle());
 			}
 
+			PointF[] rawPos = pos.ToArray();
+			if (glyphMatrix != null)
+				glyphMatrix.TransformPoints(rawPos);
+			for (int i = 0; i < rawPos.Length; ++i)
+				pos[i] = ConvertPoint(rawPos[i]);
+
 			PointF basePoint = PointF.Empty;
-			PointF lu = this._renderingOrigin;
+			PointF lu = pos.Count > 0 ? pos[0] : this._renderingOrigin;
 			RectangleF clip = RectangleF.Empty;
 
 			StringBuilder builder = new StringBuilder();
@@ -1820,9 +1828,10 @@ namespace C1.Util
 				var pointsList = new List<PointF>();
 				for (int i = 0; i < points.Length; ++i)
 				{
-					if (previousType == types[i])
+					if (previousType == types[i] || types[i] == (previousType | (byte)PathPointType.CloseSubpath))
 					{
 						pointsList.Add(points[i]);
+						previousType = types[i];
 						continue;
 					}
 					switch (previousType)
@@ -1843,7 +1852,7 @@ namespace C1.Util
 							pointsList.Clear();
 							break;
 						case (byte)PathPointType.Bezier | (byte)PathPointType.CloseSubpath:
-							path.AddLines(pointsList.ToArray());
+							path.AddBeziers(pointsList.ToArray());
 							path.CloseFigure();
 							pointsList.Clear();
 							break;
@@ -1856,6 +1865,15 @@ namespace C1.Util
 					}
 					previousType = types[i];
 					pointsList.Add(points[i]);
+				}
+				if (pointsList.Count > 0)
+				{
+					if ((previousType & (byte)PathPointType.PathTypeMask) == (byte)PathPointType.Bezier)
+						path.AddBeziers(pointsList.ToArray());
+					else
+						path.AddLines(pointsList.ToArray());
+					if ((previousType & (byte)PathPointType.CloseSubpath) != 0)
+						path.CloseFigure();
 				}
 			}
 			else
@@ -2056,8 +2074,7 @@ namespace C1.Util
 				byte[] scan = br.ReadBytes(imagelen - 24);
 				if (usedType)
 				{
-					using (MemoryStream ms = new MemoryStream(scan))
-						obj = Image.FromStream(ms);
+					obj = Image.FromStream(new MemoryStream(scan));
 				}
 				else if (FitsPixelBuffer(width, height, stride, (PixelFormat)pixelFormat, scan.Length))
 				{
@@ -2065,7 +2082,8 @@ namespace C1.Util
 					GCHandle pinnedArray = GCHandle.Alloc(scan, GCHandleType.Pinned);
 					try
 					{
-						obj = new Bitmap(width, height, stride, pf, pinnedArray.AddrOfPinnedObject());
+						using (Bitmap tmp = new Bitmap(width, height, stride, pf, pinnedArray.AddrOfPinnedObject()))
+							obj = new Bitmap(tmp);
 					}
 					finally
 					{
@@ -2078,7 +2096,7 @@ namespace C1.Util
 				int imgtl = br.ReadInt32();
 				int length = br.ReadInt32();
 
-				using (MemoryStream ms = new MemoryStream(br.ReadBytes(length)))
+				MemoryStream ms = new MemoryStream(br.ReadBytes(length));
 				{
 					try
 					{
@@ -2270,7 +2288,7 @@ namespace C1.Util
 		private void EmfPlusSave(int flags, BinaryReader br)
 		{
 			var stackindex = br.ReadInt32();
-			this._transformStack.Push(this._transform);
+			this._transformStack.Push(this._transform != null ? this._transform.Clone() : null);
 		}
 
 		private void EmfPlusBeginContainer(BinaryReader br)
@@ -2341,13 +2359,17 @@ namespace C1.Util
 
 		private void EmfPlusMultiplyWorldTransform(int flags, BinaryReader br)
 		{
-			this._transform = new Matrix(
+			var m = new Matrix(
 				br.ReadSingle(),
 				br.ReadSingle(),
 				br.ReadSingle(),
 				br.ReadSingle(),
 				br.ReadSingle(),
 				br.ReadSingle());
+			if (this._transform == null)
+				this._transform = m;
+			else
+				this._transform.Multiply(m, (flags & 0x2000) != 0 ? MatrixOrder.Append : MatrixOrder.Prepend);
 		}
 
 		private void EmfPlusResetWorldTransform()
