@@ -506,7 +506,7 @@ namespace C1.ZenraFen
 				var newCols = new List<Color>();
 				for (var i = 0; i < colorSchema.Length; i++)
 				{
-					if (i < colors.Length || XLStyle.IsEmpty(colors[i]))
+					if (i < colors.Length && !XLStyle.IsEmpty(colors[i]))
 						newCols.Add(colors[i]);
 					else
 						newCols.Add(colorSchema[i]);
@@ -917,7 +917,7 @@ namespace C1.ZenraFen
         {
             BelbeNix r = (BelbeNix)this.MemberwiseClone();
 
-            r._styles.Clear();
+            r._styles = new XLStyleList();
 
             // Create styles
             foreach (XLStyle st in _styles)
@@ -926,7 +926,7 @@ namespace C1.ZenraFen
             }
 
             // Create fonts
-            _fonts.Clear();
+            r._fonts = new XLFontList();
 
             // Create the sheets
             r._sheets = this.Sheets.Clone(r);
@@ -1154,7 +1154,7 @@ namespace C1.ZenraFen
             {
                 for (int i = 0; i < defaultcolors.Count; i++)
                 {
-                    if (defaultcolors[i] != palette[i])
+                    if (i >= palette.Length || defaultcolors[i] != palette[i])
                     {
                         exist = false;
                         break;
