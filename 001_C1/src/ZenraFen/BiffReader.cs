@@ -317,12 +317,12 @@ namespace C1.ZenraFen
                 }
             }
 
-            // Option bits: 0x1 two bytes per character, 0x4 rich-text run count follows, 0x8 a
-            // 16-bit extra count follows.
+            // Option bits: 0x1 two bytes per character, 0x4 a 32-bit extended data size follows,
+            // 0x8 a 16-bit rich-text run count follows.
             byte bits = ReadByte();
             bool unicode = (bits & 0x1) != 0;
             bool extended = (bits & 0x4) != 0;
-            byte phoetic = (byte)((bits & 0x8) == 0 ? 0 : ReadInt16());
+            int phoetic = (bits & 0x8) == 0 ? 0 : ReadUInt16();
             int rtf = extended ? ReadInt32() : 0;
             // ReadText stops at the record end, so a string split across records is read here one
             // piece at a time.
@@ -333,6 +333,10 @@ namespace C1.ZenraFen
                 // rereads it for the remaining len - s.Length characters.
                 Read();
                 s += ReadString(book, bytesNeeded, len - s.Length);
+            }
+            if (phoetic > 0)
+            {
+                ReadBytes(phoetic * 4);
             }
             if (rtf > 0)
             {
