@@ -134,7 +134,7 @@ namespace C1.ZenraFen
                 else
                 {
                     // want records to be 8224 bytes minus free size, compensate for record header
-                    thisPiece += 8 - (int)_bw.BaseStream.Position;
+                    thisPiece = Math.Min(value.Length - i, wholeSize + 8 - (int)_bw.BaseStream.Position);
                 }
                 _bw.Write(value, i, thisPiece);
                 i += thisPiece;
