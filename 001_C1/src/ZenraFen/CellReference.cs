@@ -175,12 +175,15 @@ namespace C1.ZenraFen
             int i1 = cellRef.IndexOf('C', 1);
             StringBuilder sb = new StringBuilder();
             // column 
-            if (CellReference.BracketValue(cellRef.Substring(i1), out n))
+            if (CellReference.BracketValue(cellRef.Substring(i1 + 1), out n))
             {
                 n += col;
             }
             else
+            {
+                n--;
                 sb.Append('$');
+            }
             sb.Append(CellReference.ColumnToString(n));
             // row
             if (BracketValue(cellRef.Substring(1, i1 - 1), out r))
@@ -188,7 +191,10 @@ namespace C1.ZenraFen
                 r += row;
             }
             else
+            {
+                r--;
                 sb.Append('$');
+            }
             sb.Append(r + 1);
             return sb.ToString();
         }
@@ -206,9 +212,9 @@ namespace C1.ZenraFen
             if (_rowRef == XLReferenceType.Relative)
             {
                 sb.Append('[');
-                // The offset is the caller's row minus the target row. For example, row 5 with
-                // _row 3 gives "R[2]", and an equal row gives "R[]".
-                int n = row - _row;
+                // The offset is the target row minus the caller's row. For example, row 5 with
+                // _row 3 gives "R[-2]", and an equal row gives "R[]".
+                int n = _row - row;
                 if (n != 0)
                     sb.Append(n);
                 sb.Append(']');
@@ -219,7 +225,7 @@ namespace C1.ZenraFen
             if (_colRef == XLReferenceType.Relative)
             {
                 sb.Append('[');
-                int n = col - _col;
+                int n = _col - col;
                 if (n != 0)
                     sb.Append(n);
                 sb.Append(']');
@@ -349,13 +355,13 @@ namespace C1.ZenraFen
         {
             bool rel = false;
             // Brackets mark a relative value and make the result true. The string must be
-            // non-empty and numeric inside.
+            // non-empty; empty brackets give zero, otherwise the inside must be numeric.
             if (s[0] == '[')
             {
                 rel = true;
                 s = s.Substring(1, s.Length - 2);
             }
-            n = System.Convert.ToInt32(s);
+            n = s.Length > 0 ? System.Convert.ToInt32(s) : 0;
             return rel;
         }
 
@@ -387,9 +393,9 @@ namespace C1.ZenraFen
             
             for (int i = len - 1; i > -1; i--)
             {
-                // The character code minus 64 maps 'A' to 'Z' onto 1 to 26, so uppercase letters
-                // are expected. For example, "AB" gives 2 + 1*26 = 28, which returns index 27.
-                int n = System.Convert.ToInt32(colRef[i]);
+                // The character code minus 64 maps 'A' to 'Z' onto 1 to 26, so letters are
+                // upper-cased first. For example, "AB" gives 2 + 1*26 = 28, which returns index 27.
+                int n = System.Convert.ToInt32(char.ToUpperInvariant(colRef[i]));
                 col += (n - 64) * mult;
                 mult *= 26;
             }
