@@ -808,9 +808,8 @@ namespace C1.ZenraFen
                     shapePropBits.Add((ushort)0x380, propname);
                     propertiesLength += propname;
                 }
-                // The description property is skipped for header/footer pictures, but its string
-                // bytes are still written below if non-empty, so a description on such a picture
-                // would make the OPT length and count differ.
+                // The description property is skipped for header/footer pictures, and its string
+                // bytes are skipped below as well, so the OPT length and count stay consistent.
                 if (!extended && _shape.Description != string.Empty)
                 {
                     int propdesc = 2 * (1 + _shape.Description.Length);
@@ -977,7 +976,7 @@ namespace C1.ZenraFen
                         optionsbw.Write(Encoding.Unicode.GetBytes(_shape.Name));
                         optionsbw.Write((ushort)0x0000);
                     }
-                    if (_shape.Description != string.Empty)
+                    if (!extended && _shape.Description != string.Empty)
                     {
                         optionsbw.Write(Encoding.Unicode.GetBytes(_shape.Description));
                         optionsbw.Write((ushort)0x0000);
