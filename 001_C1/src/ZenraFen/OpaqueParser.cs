@@ -161,7 +161,7 @@ namespace C1.ZenraFen
 							int cbData = br.ReadInt32();
 							cbData = (int)Math.Max(0, Math.Min(cbData, br.Size - br.Position));
 							Image Img = null;
-							using (System.IO.MemoryStream mStreamBuff = new System.IO.MemoryStream(br.ReadBytes(cbData)))
+							System.IO.MemoryStream mStreamBuff = new System.IO.MemoryStream(br.ReadBytes(cbData));
 							{
 								Img = Image.FromStream(mStreamBuff);
 							}
