@@ -34,7 +34,8 @@ namespace C1.ZenraFen
 			{
 				int pos = Math.Max(0, this.Count - 2);
 				this.RemoveAt(pos);
-				this.RemoveAt(pos);
+				if (pos < this.Count)
+					this.RemoveAt(pos);
 
 				while (br.Code != BiffCode.EOF)
 				{
