@@ -2612,15 +2612,15 @@ namespace C1.ZenraFen
                                         // Walks to the tail of the chain, because only the most
                                         // recent block can be extended.
                                         for (; hl.Next != null; hl = hl.Next) ;
-                                        // A block grows by one column when this cell directly
-                                        // follows its last column, and by one row when this row
-                                        // directly follows its last row. A cell that touches
-                                        // neither starts a new block.
-                                        if (i == hl.Column + hl.Columns)
+                                        // A single-row block grows by one column when this cell
+                                        // directly follows its last column in the same row, and a
+                                        // single-column block grows by one row when this cell lies
+                                        // directly below it. Any other cell starts a new block.
+                                        if (hl.Rows == 1 && row == hl.Row && i == hl.Column + hl.Columns)
                                         {
                                             hl.Columns++;
                                         }
-                                        else if (row == hl.Row + hl.Rows)
+                                        else if (hl.Columns == 1 && i == hl.Column && row == hl.Row + hl.Rows)
                                         {
                                             hl.Rows++;
                                         }
@@ -3106,9 +3106,9 @@ namespace C1.ZenraFen
                         if (pct.Transparent != Color.Empty)
                         {
                             StringBuilder sb = new StringBuilder();
-                            sb.Append(pct.Transparent.B.ToString("X2"));
-                            sb.Append(pct.Transparent.G.ToString("X2"));
                             sb.Append(pct.Transparent.R.ToString("X2"));
+                            sb.Append(pct.Transparent.G.ToString("X2"));
+                            sb.Append(pct.Transparent.B.ToString("X2"));
                             writer.WriteStartElement("clrChange", _nsMainDrawing);
                             writer.WriteStartElement("clrFrom", _nsMainDrawing);
                             writer.WriteStartElement("srgbClr", _nsMainDrawing);
@@ -3776,7 +3776,7 @@ namespace C1.ZenraFen
             {       // decimal value support
                 // A float is routed through decimal so that its double text keeps the float's own
                 // precision. For example, 0.1f is written as "0.1" instead of "0.100000001490116".
-                double dbl = (value is float) ? Convert.ToDouble(Convert.ToDecimal(value)) : Convert.ToDouble(value);
+                double dbl = (value is float && Math.Abs((float)value) < (double)decimal.MaxValue) ? Convert.ToDouble(Convert.ToDecimal(value)) : Convert.ToDouble(value);
                 // NaN and infinity have no numeric form in a cell, so they are written as error
                 // values instead.
                 if (double.IsNaN(dbl))
