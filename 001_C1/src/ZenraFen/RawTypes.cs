@@ -158,6 +158,8 @@ namespace C1.ZenraFen
 		{
 			string oldCode = item.UniqueCode;
 			base.InsertItem(index, item);
+			if (index < Count - 1)
+				ShiftIndices(index, 1);
 			// When codes repeat, the first inserted style keeps the cache entry.
 			if (!_cache.ContainsKey(oldCode))
 			{
@@ -184,6 +186,19 @@ namespace C1.ZenraFen
 			if (_cache.ContainsKey(oldCode))
 			{
 				_cache.Remove(oldCode);
+			}
+			ShiftIndices(index + 1, -1);
+		}
+
+		private void ShiftIndices(int start, int delta)
+		{
+			List<string> keys = new List<string>(_cache.Keys);
+			foreach (string key in keys)
+			{
+				if (_cache[key] >= start)
+				{
+					_cache[key] += delta;
+				}
 			}
 		}
 
