@@ -321,16 +321,18 @@ namespace C1.ZenraFen
 					{
 						if (c.Hyperlink.Equals(sheet[i, j].Hyperlink))
 						{
-							sheet[i, j].Hyperlink = null; // !!!
 							samev++;
 						}
 					}
 					// A row stops the range unless every column in the span carries the same link.
-					// Cells already cleared in that partial row keep a null link and are not
-					// written again.
+					// Cells in that partial row keep their link and are written on their own.
 					if (samev != colCount)
 					{
 						break;
+					}
+					for (int j = colIndex; j < colIndex + colCount; j++)
+					{
+						sheet[i, j].Hyperlink = null; // !!!
 					}
 					hlCount++;
 				}
@@ -802,11 +804,10 @@ namespace C1.ZenraFen
 		internal static DateTime FromExcelDate(double value, bool use1904DateSystem)
 		{
 			DateTime dt = DateTime.FromOADate(value);
-			// For 1904-based books, the 1900-based OLE date is moved forward by 4 years and 1 day.
-			if (use1904DateSystem && dt.Year >= 1904)
+			// For 1904-based books, the 1900-based OLE date is moved forward by 1462 days.
+			if (use1904DateSystem)
 			{
-				dt = dt.AddYears(4);
-				dt = dt.AddDays(1);
+				dt = dt.AddDays(1462);
 			}
 			// Serial numbers before 1900-03-01 are shifted one day to make up for the day 60 (29
 			// Feb 1900) that the 1900 serial system counts. ToExcelDate subtracts that day again
