@@ -136,12 +136,13 @@ namespace C1.ZenraFen
             else if (s.StartsWith("OFFSET(") && s.EndsWith(")"))
             {
                 // After "OFFSET(" is stripped, item 0 of the comma split is the reference. Later
-                // items that parse as ints become the parameters and the rest are dropped. Here s
-                // itself still holds the commas.
+                // items that parse as ints become the parameters and the rest are dropped. s is
+                // then cut back to item 0.
                 s = s.Substring(7, s.Length - 8);
                 _rangeType = XLRangeType.Offset;
                 List<int> paramList = new List<int>();
                 string[] ss = s.Split(',');
+                s = ss[0];
                 for (int i = 1; i < ss.Length; i++)
                 {
                     int z;
@@ -181,8 +182,8 @@ namespace C1.ZenraFen
 
             #region Get rows amd columns
             string[] ssrows = strRange.Trim().Split(':');
-            // Only a single-cell reference is parsed here. A "from:to" area leaves the defaults,
-            // so the range stays empty.
+            // A single-cell reference sets both ends. A "from:to" area sets each end from its
+            // own part.
             if (ssrows.Length == 1)
             {
                 CellReference c1 = new CellReference(ssrows[0].Trim(), book.ReferenceMode);
@@ -190,6 +191,20 @@ namespace C1.ZenraFen
                 _rowFromRef = _rowToRef = c1.RowRef;
                 _colFrom = _colTo = c1.Column;
                 _rowFrom = _rowTo = c1.Row;
+            }
+            else if (ssrows.Length == 2)
+            {
+                CellReference c1 = new CellReference(ssrows[0].Trim(), book.ReferenceMode);
+                CellReference c2 = new CellReference(ssrows[1].Trim(), book.ReferenceMode);
+                _colFromRef = c1.ColumnRef;
+                _rowFromRef = c1.RowRef;
+                _colToRef = c2.ColumnRef;
+                _rowToRef = c2.RowRef;
+                _colFrom = c1.Column;
+                _rowFrom = c1.Row;
+                _colTo = c2.Column;
+                _rowTo = c2.Row;
+                Adjust();
             }
             #endregion
         }
@@ -500,13 +515,13 @@ namespace C1.ZenraFen
                                             // the UI culture. Otherwise the fixed-point "f" format
                                             // is used.
                                             if (style != null && style.Format.IndexOf("$") > -1)
-                                                sb.Append(((double)value).ToString("c", CultureInfo.InvariantCulture));
+                                                sb.Append(Convert.ToDouble(value).ToString("c", CultureInfo.InvariantCulture));
                                             else if (style != null && style.Format.IndexOf(CultureInfo.CurrentCulture.NumberFormat.CurrencySymbol) > -1)
-                                                sb.Append(((double)value).ToString("c", CultureInfo.CurrentCulture));
+                                                sb.Append(Convert.ToDouble(value).ToString("c", CultureInfo.CurrentCulture));
                                             else if (style != null && style.Format.IndexOf(CultureInfo.CurrentUICulture.NumberFormat.CurrencySymbol) > -1)
-                                                sb.Append(((double)value).ToString("c", CultureInfo.CurrentUICulture));
+                                                sb.Append(Convert.ToDouble(value).ToString("c", CultureInfo.CurrentUICulture));
                                             else
-                                                sb.Append(((double)value).ToString("f"));
+                                                sb.Append(Convert.ToDouble(value).ToString("f"));
                                         }
                                         else
                                             sb.Append(value.ToString());
@@ -521,30 +536,35 @@ namespace C1.ZenraFen
             set
             {
                 // Sets _loading for the duration of the bulk write. The early return on no sheets
-                // happens after the flag is set, so the flag stays set in that case.
+                // happens before the flag is set.
                 if (Book == null) return;
-                Book._loading = true;
 
                 XLSheet[] sheets = Sheets;
                 if (sheets.Length == 0) return;
+                Book._loading = true;
 
-                if (sheets.Length == 1 && sheets[0].MergedCells.Contains(this))
-                    sheets[0][_rowFrom, _colFrom].Value = value;
-                else
-                    foreach (XLSheet sheet in sheets)
-                    {
-                        for (int i = _rowFrom; i <= _rowTo; i++)
+                try
+                {
+                    if (sheets.Length == 1 && sheets[0].MergedCells.Contains(this))
+                        sheets[0][_rowFrom, _colFrom].Value = value;
+                    else
+                        foreach (XLSheet sheet in sheets)
                         {
-                            for (int j = _colFrom; j <= _colTo; j++)
+                            for (int i = _rowFrom; i <= _rowTo; i++)
                             {
-                                // Indexing the sheet this way writes every cell in the rectangle,
-                                // not only cells that already exist.
-                                sheet[i, j].Value = value;
+                                for (int j = _colFrom; j <= _colTo; j++)
+                                {
+                                    // Indexing the sheet this way writes every cell in the rectangle,
+                                    // not only cells that already exist.
+                                    sheet[i, j].Value = value;
+                                }
                             }
                         }
-                    }
-
-                Book._loading = false;
+                }
+                finally
+                {
+                    Book._loading = false;
+                }
             }
         }
         public XLStyle Style
@@ -586,20 +606,26 @@ namespace C1.ZenraFen
             set
             {
                 if (Book == null) return;
-                Book._loading = true;
                 XLSheet[] sheets = Sheets;
                 if (sheets.Length == 0) return;
-                foreach (XLSheet sheet in sheets)
+                Book._loading = true;
+                try
                 {
-                    for (int i = _rowFrom; i <= _rowTo; i++)
+                    foreach (XLSheet sheet in sheets)
                     {
-                        for (int j = _colFrom; j <= _colTo; j++)
+                        for (int i = _rowFrom; i <= _rowTo; i++)
                         {
-                            sheet[i, j].Style = value;
+                            for (int j = _colFrom; j <= _colTo; j++)
+                            {
+                                sheet[i, j].Style = value;
+                            }
                         }
                     }
                 }
-                Book._loading = false;
+                finally
+                {
+                    Book._loading = false;
+                }
             }
         }
         public bool Contains(XLSheet sheet, int row, int col)
@@ -626,9 +652,9 @@ namespace C1.ZenraFen
             {
                 if (cr.Book != Book)
                     return false;
-                // This sheet test passes only when this range's sheets lie inside cr's sheets, the
-                // reverse of the row and column test below it.
-                if (_sheetFrom < cr.SheetFrom || _sheetTo > cr.SheetTo)
+                // This sheet test passes only when cr's sheets lie inside this range's sheets, the
+                // same as the row and column test below it.
+                if (cr.SheetFrom < _sheetFrom || cr.SheetTo > _sheetTo)
                     return false;
             }
 
@@ -751,9 +777,9 @@ namespace C1.ZenraFen
         }
         internal void Union(XLCellRange cr)
         {
-            // Sheet bounds are widened only when the books differ. Ranges in the same book keep
-            // their own sheets.
-            if (Book != null && cr.Book != null && Book != cr.Book)
+            // Sheet bounds are widened only when both ranges are in the same book. Ranges in
+            // different books keep their own sheets.
+            if (Book != null && cr.Book != null && Book == cr.Book)
             {
                 _sheetFrom = Math.Min(_sheetFrom, cr.SheetFrom);
                 _sheetTo = Math.Max(_sheetTo, cr.SheetTo);
