@@ -49,7 +49,7 @@ namespace C1.ZenraFen
                 {
                     XLRow row = Sheet.Rows[i];
                     // Reads row cells directly, so the copy never pads rows with slots.
-                    if (row != null && row._cells != null && index < row._cells.Count)
+                    if (row != null && row._cells != null && index >= 0 && index < row._cells.Count)
                         cellList.Add(row._cells[index]);
                     else
                         cellList.Add(null); // not use Sheet.Rows[i].Cells for not insert cells in Rows
