@@ -160,7 +160,7 @@ namespace C1.ZenraFen
                     }
                     else
                     {
-                        sLink = "file:///" + Encoding.ASCII.GetString(bytes);
+                        sLink = "file:///" + Encoding.ASCII.GetString(bytes).Split('\0')[0];
                     }
                 }
                 else if (IsEqualGuid(guid, _guidLinkUrl))
