@@ -297,9 +297,9 @@ namespace C1.ZenraFen
 						break;
 
 					case 0x104:
-						// The index is 1-based. Zero or a negative value would throw, and a value
-						// past the count leaves the image unset.
-						if (val <= Workbook._images.Count)
+						// The index is 1-based. Zero, a negative value or a value past the count
+						// leaves the image unset.
+						if (val > 0 && val <= Workbook._images.Count)
 						{
 							_img = Workbook._images[val - 1];
 						}
