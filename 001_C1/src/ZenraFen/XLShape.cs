@@ -468,8 +468,8 @@ namespace C1.ZenraFen
       br.ReadInt32();
       if (cchText > 0)
       {
-        // The string is read to move past it, but it is not assigned to Text.
-        br.ReadString(cchText);
+        // The string is read and assigned to Text.
+        this.Text = br.ReadString(cchText);
       }
     }
   }
