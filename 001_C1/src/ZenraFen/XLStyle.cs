@@ -405,11 +405,11 @@ namespace C1.ZenraFen
             }
             else
             {
-                // A negative tint scales every channel toward zero, including alpha. For example,
-                // tint −0.25 gives rel 0.75, so 200 becomes 150 and alpha 255 becomes 191.
+                // A negative tint scales every colour channel toward zero and keeps alpha. For
+                // example, tint −0.25 gives rel 0.75, so 200 becomes 150.
                 var rel = Math.Round(1d + tint, 2);
 
-                alpha = (byte)Math.Round((double)(alpha * rel));
+                alpha = baseColor.A;
                 red = (byte)Math.Round((double)(red * rel));
                 green = (byte)Math.Round((double)(green * rel));
                 blue = (byte)Math.Round((double)(blue * rel));
@@ -1033,7 +1033,7 @@ namespace C1.ZenraFen
                 // Assigning the format recomputes the date flag in bit 7 of _indentLevel, while
                 // leaving the indent bits as they are.
                 _format = value;
-                IsDateFormat = IndexOfAnyUnquoted(_format, _numberChars) < 0 && IndexOfAnyUnquoted(_format, _dateTimeChars) > -1; // xls format
+                IsDateFormat = IndexOfAnyUnquoted(this.Format, _numberChars) < 0 && IndexOfAnyUnquoted(this.Format, _dateTimeChars) > -1; // xls format
             }
         }
 
@@ -1534,7 +1534,7 @@ namespace C1.ZenraFen
                 {
                     fmt = fmt.Substring(0, 1);
                     isGeneral = false;
-                    strDigits = "." + new String('0', decimalDigits);
+                    strDigits = decimalDigits > 0 ? "." + new String('0', decimalDigits) : string.Empty;
                 }
             }
 
@@ -1982,8 +1982,8 @@ namespace C1.ZenraFen
             if (full && !oldStyle.ShrinkToFit && oldStyle.ShrinkToFit != this.ShrinkToFit)
                 oldStyle.ShrinkToFit = true;
 
-            if (full && oldStyle.Direction != XLReadingDirection.Context && oldStyle.Direction != this.Direction)
-                oldStyle.ShrinkToFit = true;
+            if (full && oldStyle.Direction == XLReadingDirection.Context && oldStyle.Direction != this.Direction)
+                oldStyle.Direction = this.Direction;
 
             if (full && !oldStyle.WordWrap && oldStyle.WordWrap != this.WordWrap)
                 oldStyle.WordWrap = true;
