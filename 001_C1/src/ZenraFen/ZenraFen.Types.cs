@@ -459,7 +459,7 @@ namespace C1.ZenraFen
 				[In, MarshalAs( UnmanagedType.I4 )] int ciidExclude,
 				IntPtr rgiidExclude,
 				IntPtr snbExclude,
-				out UCOMIStorage stg );
+				[In, MarshalAs( UnmanagedType.Interface )] UCOMIStorage stg );
 
 			[return: MarshalAs( UnmanagedType.I4 )]
 			int MoveElementTo(
