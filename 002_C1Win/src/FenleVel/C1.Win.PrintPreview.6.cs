@@ -726,8 +726,7 @@ namespace C1.Win.FenleVel
         private const bool c_DefHideMarginsOnSingleClick = false;
         private const bool c_DefDefaultSmoothingMode = false;
         /// <summary>
-        /// This default is true, yet the bit starts cleared, so ClipboardHtmlSupport reads false
-        /// after construction and after Reset.
+        /// This default is true, so the bit starts set after construction and after Reset.
         /// </summary>
         private const bool c_DefClipboardHtmlSupport = true;
 
@@ -737,9 +736,9 @@ namespace C1.Win.FenleVel
         private const int c_flgHideMarginsOnSingleClick = 0x4;
         private const int c_flgDefaultSmoothingMode = 0x8;
         private const int c_flgClipboardHtmlSupport = 0x10;
-        private const int c_DefFlags = 0;
+        private const int c_DefFlags = c_flgClipboardHtmlSupport;
 
-        private int _flags = 0;
+        private int _flags = c_DefFlags;
 
         #region backward compatibility
 
@@ -753,15 +752,15 @@ namespace C1.Win.FenleVel
 
         public void Reset()
         {
-            _flags = 0;
+            _flags = c_DefFlags;
         }
 
         /// <summary>
-        /// Only a nonzero mask is serialized, so options that are all false are left out.
+        /// Only a mask that differs from the defaults is serialized, so options that all hold their defaults are left out.
         /// </summary>
         public bool ShouldSerialize()
         {
-            return _flags != 0;
+            return _flags != c_DefFlags;
         }
 
         [DefaultValue(c_DefLegacyPageBorder)]
