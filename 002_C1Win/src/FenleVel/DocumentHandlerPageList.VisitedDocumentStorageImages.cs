@@ -35,12 +35,10 @@ namespace C1.Win.FenleVel
 				else
 				{
 					// some image
-					using (System.IO.MemoryStream ms = new System.IO.MemoryStream(imgData))
-					{
-						// The image is created inside the using block, so the stream is disposed
-						// once it has been read.
-						img = System.Drawing.Image.FromStream(ms);
-					}
+					System.IO.MemoryStream ms = new System.IO.MemoryStream(imgData);
+					// The stream is left open, since the image reads from it for as long as
+					// the image lives.
+					img = System.Drawing.Image.FromStream(ms);
 				}
 				// Records that don't give an image are dropped, so page positions can shift.
 				if (img != null)
