@@ -115,27 +115,26 @@ namespace C1.Win.FenleVel
 			// re-generate and reflow
 			if (_doc != null)
 			{
-				// Margins are in pixels at the pane DPI: X for left and right, Y for top and
-				// bottom. Example: 1 inch at 96 DPI gives 96. Vertical and unknown indexes change
-				// nothing but still cause a refresh.
+				// Margins are in hundredths of an inch (pixels at 100 DPI). Example: 1 inch gives
+				// 100. Vertical and unknown indexes change nothing but still cause a refresh.
 				Margins margins = _doc.DefaultPageSettings.Margins;
 				switch (marginIndex)
 				{
 					case MarginIndexEnum.Left:
 						margins.Left = (int)Math.Round(
-							Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Pixel, _pane.DpiX, 0));
+							Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Pixel, 100f, 0));
 						break;
 					case MarginIndexEnum.Right:
 						margins.Right = (int)Math.Round(
-							Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Pixel, _pane.DpiX, 0));
+							Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Pixel, 100f, 0));
 						break;
 					case MarginIndexEnum.Top:
 						margins.Top = (int)Math.Round(
-							Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Pixel, _pane.DpiY, 0));
+							Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Pixel, 100f, 0));
 						break;
 					case MarginIndexEnum.Bottom:
 						margins.Bottom = (int)Math.Round(
-							Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Pixel, _pane.DpiY, 0));
+							Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Pixel, 100f, 0));
 						break;
 					case MarginIndexEnum.Vertical:
 					default:
