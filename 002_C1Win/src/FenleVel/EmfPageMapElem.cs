@@ -100,9 +100,22 @@ namespace C1.Win.FenleVel
 		{
 			if (_rect == other.Rect) return 0;
 			if (EmfPageMap.SameLine(_rect, other.Rect))
-				if (_rect.X > other.Rect.X) return 1; else return -1;
+			{
+				if (_rect.X > other.Rect.X) return 1; else if (_rect.X < other.Rect.X) return -1; else return _tieBreak(other.Rect);
+			}
 			else
-				if (_rect.Y < other.Rect.Y || (_rect.Y == other.Rect.Y && _rect.X <= other.Rect.X)) return -1; else return 1;
+			{
+				if (_rect.Y == other.Rect.Y && _rect.X == other.Rect.X) return _tieBreak(other.Rect);
+				if (_rect.Y < other.Rect.Y || (_rect.Y == other.Rect.Y && _rect.X < other.Rect.X)) return -1; else return 1;
+			}
+		}
+
+		private int _tieBreak(Rectangle r)
+		{
+			if (_rect.Y != r.Y) return _rect.Y < r.Y ? -1 : 1;
+			if (_rect.Width != r.Width) return _rect.Width < r.Width ? -1 : 1;
+			if (_rect.Height != r.Height) return _rect.Height < r.Height ? -1 : 1;
+			return 0;
 		}
 	
 		private int _compareToPoint(Point p)
