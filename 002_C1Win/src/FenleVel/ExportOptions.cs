@@ -436,6 +436,12 @@ namespace C1.Win.FenleVel
             {
                 return true;
             }
+
+            [EditorBrowsable( EditorBrowsableState.Never )]
+            public override bool GetPropertiesSupported( ITypeDescriptorContext context )
+            {
+                return false;
+            }
         }
 
         #endregion
