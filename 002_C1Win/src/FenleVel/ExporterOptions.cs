@@ -51,11 +51,11 @@ namespace C1.Win.FenleVel
 		{
 			if (exportProvider == null) throw new ArgumentException();
 			this._exportProvider = exportProvider;
-			// The provider must be able to show options before either showOptions or preview may
-			// be true; this constructor is the one the designer serializes to, so saved values
-			// must satisfy the same rule on load.
+			// The provider must be able to show options before showOptions may be true, or before
+			// preview may be true when the provider does not preview by default; this constructor
+			// is the one the designer serializes to, so saved values must satisfy the same rule on load.
 			if (showOptions && !this._exportProvider.CanShowOptions) throw new ArgumentException();
-			if (preview && !this._exportProvider.CanShowOptions) throw new ArgumentException();
+			if (preview && !this._exportProvider.PreviewOutputFileByDefault && !this._exportProvider.CanShowOptions) throw new ArgumentException();
 			this._optionsDialogClassName = optionsDialogClassName;
 			this._enabled = enabled;
 			this._showOptions = showOptions;
