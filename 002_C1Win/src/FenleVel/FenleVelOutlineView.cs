@@ -331,6 +331,10 @@ namespace C1.Win.FenleVel
 		}
 		private void _selectPreviewPage()
 		{
+			if (PreviewPane == null)
+			{
+				return;
+			}
 			EntryInfo selEntry = _getEntryInfo(SelectedNode);
 			// The search is skipped if the current selection already points at the shown page.
 			// Without this, selecting a different node on the same page would jump the tree
