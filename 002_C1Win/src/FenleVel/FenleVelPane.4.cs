@@ -197,9 +197,9 @@ namespace C1.Win.FenleVel
 	{
 	    if (_updateSinglePageDesc(pageIdx)) 		// only one desc was updated
 	    {
-		// Repaints only when the index falls within the visible range; otherwise no redraw
+		// Repaints only when the page lies in a visible row; otherwise no redraw
 		// happens.
-		if (pageIdx >= _visibleRowIdx && pageIdx < _visibleRowIdx + _visibleRowCount)
+		if (_pageDescOfVisiblePage(pageIdx) != null)
 		{
 		    Invalidate();
 		}
