@@ -665,8 +665,8 @@ namespace C1.Win.FenleVel
         // Scroll by delta relative to client display.
         public void ScrollClient(int dx, int dy, bool allowRowChange)
         {
-            // Client pixels are multiplied by zoom to get preview units.
-            _scroll(dx * ZoomFactor, dy * ZoomFactor, allowRowChange);
+            // Client pixels are divided by zoom to get preview units.
+            _scroll(dx / ZoomFactor, dy / ZoomFactor, allowRowChange);
         }
 
         // Scroll by delta relative to client display.
