@@ -206,10 +206,10 @@ namespace C1.Win.FenleVel
             PreviewPane.Pages.PagesChanging += new PagesChangeEventHandler(Pages_PagesChanging);
             PreviewPane.Pages.PagesChanged += new PagesChangeEventHandler(Pages_PagesChanged);
 
-            // Sync the selection first. _reset keeps CurrentPageIdx across its rebuild, so setting
-            // it afterwards would be needed otherwise.
-            CurrentPageIdx = PreviewPane.StartPageIdx;
+            // Sync the selection after the rebuild. _reset only keeps the selection it found, and
+            // nothing can be selected while the list is still empty.
             _reset();
+            CurrentPageIdx = PreviewPane.StartPageIdx;
         }
 
         void _detachFromPane()
@@ -558,6 +558,8 @@ namespace C1.Win.FenleVel
 
             if (ThumbnailNavigation)
                 _refreshNavigator();
+
+            base.OnSelectedIndexChanged(e);
         }
 
         #endregion
