@@ -522,7 +522,7 @@ namespace C1.Win.FenleVel
                     return;
 
                 _textSearchUIStyle = value;
-                if (value == TextSearchUIStyle.ToolBar)
+                if (value == TextSearchUIStyle.Panel)
                 {
                     if(_previewTextSearchPanel != null)
                         _previewTextSearchPanel.UsePanelForSearch = true;
