@@ -60,15 +60,15 @@ namespace C1.Win.FenleVel
                 CharCountInFinalFrag = map.ElemAt(map.ElemCount - 1).Text.Length;
             }
             /// <summary>
-            /// The anchor is the last character of the last element, and the selection extends back
-            /// to element 0. Math.Max keeps the index at 0 when that element's text is empty.
+            /// The anchor is just past the last character of the last element, and the selection
+            /// extends back to element 0. Math.Max keeps the index at 0 when that element's text is empty.
             /// </summary>
             public void SelectPageBackward(FenleVelPane pane, PreviewPageBase pg)
             {
                 EmfPageMap map = pg.GetPageMap(pane.DpiX, pane.DpiY);
 
                 StartFragIdx = map.ElemCount - 1;
-                StartCharIdx = Math.Max(map.ElemAt(map.ElemCount - 1).Text.Length - 1, 0);
+                StartCharIdx = Math.Max(map.ElemAt(map.ElemCount - 1).Text.Length, 0);
                 FragCount = map.ElemCount;
                 CharCountInFinalFrag = map.ElemAt(0).Text.Length;
             }
@@ -263,7 +263,7 @@ namespace C1.Win.FenleVel
             {
                 // With nothing to resume, this opens an empty selection at the origin of page 0,
                 // so that _add always has a start entry.
-                if (IsEmpty) { _start(0, Point.Empty); return; }
+                if (IsEmpty) { Clear(); _start(0, Point.Empty); return; }
                 _selecting = true;
             }
         }
@@ -392,11 +392,12 @@ namespace C1.Win.FenleVel
                     C1TextFragment frag = new C1TextFragment(pageIdx, chrIdx, searchTxt.Length);
                     CharMapElem cme = (CharMapElem)charmap[chrIdx];
                     EmfPageMapElem pme1 = map.ElemAt(cme.FragIdx);
-                    // Prefix, Text and Suffix are cut from the element where the match starts,
-                    // using that element's own character offset.
+                    // Prefix and Suffix are cut from the element where the match starts, using
+                    // that element's own character offset. Text is taken from the line, since a
+                    // match may span several elements.
                     frag.Prefix = pme1.Text.Substring(0, cme.CharIdx);
-                    frag.Text = pme1.Text.Substring(cme.CharIdx, searchTxt.Length);
-                    frag.Suffix = pme1.Text.Substring(cme.CharIdx + searchTxt.Length);
+                    frag.Text = line.Substring(chrIdx, searchTxt.Length);
+                    frag.Suffix = pme1.Text.Substring(Math.Min(cme.CharIdx + searchTxt.Length, pme1.Text.Length));
                     lst.Add(frag);
                 }
             }
