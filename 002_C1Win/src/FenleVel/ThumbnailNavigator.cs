@@ -233,11 +233,11 @@ namespace C1.Win.FenleVel
 			Rectangle newViewBox = Rectangle.Empty;
 			if (_op == Op.Zoom)
 			{
-				// Keeps the dragged corner inside the thumbnail and at least 12 pixels from its
-				// top-left edge, so the box never collapses to zero or negative size.
-				x = Math.Max(x, thumbnail.Left + 12);
+				// Keeps the dragged corner inside the thumbnail and at least 12 pixels from the
+				// box's top-left corner, so the box never collapses to zero or negative size.
+				x = Math.Max(x, this._viewbox.X + 12);
 				x = Math.Min(x, thumbnail.Right);
-				y = Math.Max(y, thumbnail.Top  + 12);
+				y = Math.Max(y, this._viewbox.Y + 12);
 				y = Math.Min(y, thumbnail.Bottom);
 
 				Size     viewSize = new Size(x - this._viewbox.X, y - this._viewbox.Y);
