@@ -406,7 +406,7 @@ namespace C1.Win.Ribbon
 
             if (relative >= 0)
             {
-                this.SelectedItem = _appMenuPane.BottomPane.Children[relative];
+                this.SelectedItem = _items[_leftPaneCount + _rightPaneCount + relative];
             }
         }
 
