@@ -27,6 +27,7 @@ namespace C1.Win.Themes.Shared.Utils
 
 		private const char c_delim = '\r';
 		private StringBuilder _sb;
+		private bool _added;
 
 		/// <summary>
 		///  Adds new text value to the store.
@@ -35,10 +36,11 @@ namespace C1.Win.Themes.Shared.Utils
 		{
 			// The delimiter goes before every value but the first, so N values use N-1 delimiters.
 			// A null value is stored as empty.
-			if (_sb.Length > 0)
+			if (_sb.Length > 0 || _added)
 				_sb.Append(c_delim);
 			if (s != null)
 				_sb.Append(s);
+			_added = true;
 		}
 
 		private string _value = null;
