@@ -1221,10 +1221,11 @@ namespace C1.Win.Ribbon
         /// <param name="stream">The stream to save to.</param>
         public void Save(System.IO.Stream stream)
         {
-            using (XmlTextWriter writer = new XmlTextWriter(stream, Encoding.UTF8))
+            XmlTextWriter writer = new XmlTextWriter(stream, Encoding.UTF8);
             {
                 writer.Formatting = Formatting.Indented;
                 Save(writer);
+                writer.Flush();
             }
         }
         
@@ -4023,7 +4024,7 @@ namespace C1.Win.Ribbon
             get { return _keyTipService; }
         }
 
-        IC1RibbonForm IKeyTipControl.RibbonForm { get; }
+        IC1RibbonForm IKeyTipControl.RibbonForm { get { return RibbonForm; } }
 
         Form IKeyTipControl.FindForm()
         {
@@ -5498,6 +5499,7 @@ namespace C1.Win.Ribbon
         {
             this.Tabs
                 .Cast<RibbonTab>()
+                .Concat(this.ContextualTabGroups.Cast<RibbonContextualTabGroup>().SelectMany(tabGroup => tabGroup.Tabs.Cast<RibbonTab>()))
                 .SelectMany(tab => tab.Groups.Cast<RibbonGroup>())
                 .ToList()
                 .ForEach(group => group?.XRibbonGroup.ClearCacheWidthInfo());
