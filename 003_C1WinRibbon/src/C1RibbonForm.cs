@@ -3624,6 +3624,8 @@ namespace C1.Win.Ribbon
         {
             base.WndProc(ref m);
 
+            UpdateOSVisualStyle();
+
             // Invalidate glow windows
             if (_glow != null && _glow.Visible)
             {
@@ -4189,10 +4191,10 @@ namespace C1.Win.Ribbon
 
                 if (HasStatusBar)
                 {
-                    // The status bar grip reports HTBOTTOMLEFT.
+                    // The status bar grip reports HTBOTTOMRIGHT, or HTBOTTOMLEFT in RTL.
                     if (_statusBar.SizingGripBounds.Contains(curX, curY))
                     {
-                        hit = Win32.HTBOTTOMLEFT;
+                        hit = Rtl ? Win32.HTBOTTOMLEFT : Win32.HTBOTTOMRIGHT;
                     }
                 }
             }
