@@ -354,6 +354,10 @@ namespace C1.Win.Ribbon
                     _element = element;
                     _element.SetParent(this);
                 }
+                else
+                {
+                    _element = null;
+                }
                 
                 SetDirty(true);
             }
