@@ -22,7 +22,7 @@ namespace C1.Win.Ribbon
     private string _typedKeys = string.Empty;
     private int _ktWinCount = 0;
     private Form _mdiParent;
-    private readonly int _altKeyPressDelay = 800;
+    private int _altKeyPressDelay = 800;
     private readonly IKeyTipControl _keyTipControl;
 
     //--------------------------------------------------------------------------
@@ -71,10 +71,10 @@ namespace C1.Win.Ribbon
 
     public void SetAltKeyPressDelay(int interval)
     {
+      // Zero or less means no delay; a running timer is stopped and tips show on Alt release.
+      _altKeyPressDelay = interval > 0 ? interval : 0;
       if (_ktTimer != null)
       {
-        // Zero or less only stops a running timer and leaves the old interval; nothing happens
-        // before the timer has been created.
         if (interval > 0)
         {
           _ktTimer.Interval = interval;
@@ -123,8 +123,8 @@ namespace C1.Win.Ribbon
         }
         else
         {
-          // The delay field is readonly 800, so the zero branch is never taken here. The timer
-          // only decides the release case: if it is still running, Alt was tapped quickly.
+          // With no delay, tips show at once on release. Otherwise the timer decides the release
+          // case: if it is still running, Alt was tapped quickly.
           if (_altKeyPressDelay == 0)
             ShowRootKeyTips();
           else if (_ktTimer != null && _ktTimer.Enabled)
