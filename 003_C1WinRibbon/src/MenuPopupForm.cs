@@ -364,6 +364,8 @@ namespace C1.Win.Ribbon
 						XRibbonToggleGroup group = (XRibbonToggleGroup)e;
 						foreach (XRibbonToggleButton item in group.Children)
 						{
+							if (!item.Visible || !item.Enabled)
+								continue;
 							_items.Add(item);
 							item.HotChanged += item_HotChanged;
 						}
