@@ -474,11 +474,11 @@ namespace C1.Win.Ribbon
             newIcon.Size = new Size(16, 16);
             bool b = newIcon.ImageIndex != -1 || !string.IsNullOrEmpty(newIcon.ImageKey);
 
-            if (b)
+            if (b && ribbon != null)
             {
                 // An index or key refers to the ribbon's small image list, so that list is
                 // attached only when one of them is present.
-                newIcon.ImageList = Ribbon.SmallImageList;
+                newIcon.ImageList = ribbon.SmallImageList;
             }
             // An icon is added only if it has an image-list reference or an image of its own.
             if (b || newIcon.Source != null)
