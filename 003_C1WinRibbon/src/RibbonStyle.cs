@@ -73,6 +73,7 @@ namespace C1.Win.Ribbon
                         // Filling runs inside an update batch so InitializeSets raises at most one
                         // StyleChanged and not one per assignment.
                         _instance.BeginUpdate();
+                        _instance.Lightness = DefaultThemeLightness;
                         _instance.InitializeSets(DefaultThemeColor, DefaultThemeLightness);
                         _instance.EndUpdate();
                     }
@@ -169,8 +170,8 @@ namespace C1.Win.Ribbon
         public ThemeLightness Lightness
         {
             get;
-            // Set only by Refresh. The shared instance is filled through InitializeSets, which
-            // does not set this, so there it keeps its default until Refresh runs.
+            // Set by Refresh, and by Instance when it creates the shared instance, since
+            // InitializeSets does not set this.
             private set;
         }
 
@@ -2170,6 +2171,7 @@ namespace C1.Win.Ribbon
                 BrushSet.SetColor(StyleBrush.ToolBarToggled, hot);
                 BrushSet.SetColor(StyleBrush.CalendarToggledDay, hot);
                 BrushSet.SetColor(StyleBrush.GroupButtonHot, hot);
+                itemPressed = pressed;
                 BrushSet.SetColor(StyleBrush.GroupButtonPressed, itemPressed);
                 BrushSet.SetColor(StyleBrush.FormAppMenuPressedButton, itemPressed);
                 BrushSet.SetColor(StyleBrush.DropDownPressedItem, itemPressed);
