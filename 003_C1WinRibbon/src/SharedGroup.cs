@@ -59,6 +59,7 @@ namespace C1.Win.Ribbon
 		internal SharedGroup(XRibbonGroup firstGroup)
 		{
 			SyncGroups.Add(firstGroup);
+			_iconSet.CollectionChanged += _iconSet_CollectionChanged;
 		}
 
 		internal void Append(XRibbonGroup newGroup)
