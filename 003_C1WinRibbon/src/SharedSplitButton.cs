@@ -38,6 +38,7 @@ namespace C1.Win.Ribbon
             splitBtn.LargeItemDropDownWidth = _largeItemDropDownWidth;
             splitBtn.MaxDropDownItems = _maxDropDownItems;
             splitBtn.GripHandleVisible = _gripHandleVisible;
+            splitBtn.PreferredItemSize = _preferredItemSize;
 
             splitBtn.MainButton.Enabled = _buttonEnabled;
             splitBtn.ToggleOnClick = _toggleOnClick;
