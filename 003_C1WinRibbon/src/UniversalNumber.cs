@@ -342,6 +342,7 @@ namespace C1.Win.Ribbon
 
         if (_digitCount > decMax)
           Round(decMax - _scale, true);
+        scale = _scale + ff.ScaleShift;
 
         for (; i < _digitCount && i < ff.MinIntDigitCount; i++)
           sb.Append((char)(ZeroCode + _digits[i]));
