@@ -241,7 +241,7 @@ namespace C1.Win.Ribbon
 		{
 			// With no tooltip text there is nothing to move, so a reparented control keeps no
 			// holder.
-			if (ToolTip.Length != 0)
+			if (!string.IsNullOrEmpty(ToolTip))
 			{
 				if (_toolTipHolder != null)
                 {
