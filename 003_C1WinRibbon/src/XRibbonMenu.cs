@@ -431,7 +431,7 @@ namespace C1.Win.Ribbon
                     _text2Element.Height = _text2Element.Style.InflateHeight(xss.TextFontHeight);
                     _textElement.Visible = true;
                     _text2Element.Visible = true;
-                    _iconElement.Style = xss[FlipImageRtl ? XCommonStyles.SmallImageFlip : XCommonStyles.SmallImage];
+                    _iconElement.Style = xss[FlipImageRtl ? XCommonStyles.LargeImageFlip : XCommonStyles.LargeImage];
                     SwitchToLargeImage();
                 }
                 else
