@@ -100,7 +100,7 @@ namespace C1.Win.Localization
             }
             foreach (Type type in asmTypes)
             {
-                if (type.IsClass && type.Name == c_StringsClassName)
+                if (type != null && type.IsClass && type.Name == c_StringsClassName)
                 {
                     // A class qualifies only with a readable public static ResourceManager
                     // property and a readable public static CultureInfo UICulture property.
