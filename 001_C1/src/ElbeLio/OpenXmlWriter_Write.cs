@@ -272,6 +272,9 @@ namespace C1.ElbeLio
             int h = (int)Math.Round(canvas.Height * 20);
 
             var multShapes = new List<ShapeType>();
+            // A fresh canvas id from the counter, which is moved past the shape ids given below,
+            // keeps the shape id ranges of different canvases apart.
+            canvas.Id = RtfDrawingCanvas.ShapeIdentifier = RtfDrawingCanvas.ShapeIdentifier + 1;
             if (!_document.ShapesWord2007Compatible)
             {
                 // A canvas outside any paragraph needs its own w:p, because a run cannot stand
@@ -428,6 +431,7 @@ namespace C1.ElbeLio
                         multShapes.Add(shape.ShapeType);
                     }
                 }
+                RtfDrawingCanvas.ShapeIdentifier = id;
                 // These closes end wpc, graphicData and graphic. The five closes after sizeRelV
                 // end anchor, drawing, Choice, AlternateContent and the run, in that order.
                 writer.WriteEndElement();
@@ -621,6 +625,7 @@ namespace C1.ElbeLio
                         multShapes.Add(shape.ShapeType);
                     }
                 }
+                RtfDrawingCanvas.ShapeIdentifier = id;
                 // These closes end the VML group and then w:pict.
                 writer.WriteEndElement();
                 writer.WriteEndElement();
