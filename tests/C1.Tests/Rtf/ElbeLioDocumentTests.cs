@@ -128,6 +128,37 @@ namespace C1.Tests
 			Assert.Equal("one two threefour five", Text(loaded));
 		}
 
+		// Word writes accented letters as \'hh in the font's ANSI code page, and a Unicode escape
+		// with that byte after it as the fallback for older readers.
+		[Fact]
+		public void RtfEscapedCharactersAreDecodedOnce()
+		{
+			string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\pard caf\'e9 na\u239\'efve a\tab b\par}";
+			ElbeLioDocument loaded = new ElbeLioDocument();
+			loaded.LoadFromRtf(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(rtf)));
+			Assert.Equal("caf\u00e9 na\u00efve a\tb", Text(loaded));
+		}
+
+		[Fact]
+		public void SavedRtfEscapesAccentsAndControlCharactersInHex()
+		{
+			ElbeLioDocument doc = new ElbeLioDocument();
+			doc.AddParagraph("caf\u00e9\r");
+			MemoryStream ms = new MemoryStream();
+			doc.Save(ms, FileFormat.Rtf);
+			Assert.Contains(@"caf\'e9\'0d", System.Text.Encoding.ASCII.GetString(ms.ToArray()));
+		}
+
+		// The space that ends \par is read on its own before \page.
+		[Fact]
+		public void PageBreakAfterASpaceIsReadOnce()
+		{
+			string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\pard a\par \page b\par}";
+			ElbeLioDocument loaded = new ElbeLioDocument();
+			loaded.LoadFromRtf(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(rtf)));
+			Assert.Single(Walk(loaded).OfType<RtfPageBreak>());
+		}
+
 		// The body of a DOCX saved from the document.
 		private static string DocumentXml(ElbeLioDocument doc)
 		{
