@@ -209,6 +209,14 @@ namespace C1.Tests
 		}
 
 		[Fact]
+		public void ParagraphBordersAreWrittenToDocxAsPBdr()
+		{
+			ElbeLioDocument doc = new ElbeLioDocument();
+			doc.AddParagraph("boxed").SetRectBorder(RtfBorderStyle.Single, Color.Black, 1f);
+			Assert.Matches("<w:pPr><w:pBdr><w:top w:val=\"single\"", DocumentXml(doc));
+		}
+
+		[Fact]
 		public void ShadowOpacityOutsideZeroToOneThrows()
 		{
 			Assert.Throws<ArgumentOutOfRangeException>(() => new DrawingShadow(null).Opacity = 1.5f);
