@@ -1208,9 +1208,9 @@ namespace C1.FenleVel.Util
                             m_FirstLineY = linesSpacingTotal + m_SummaryHeight + m_RotateOffset;
                         break;
                     // For justified lines, the line advances are stretched so that their sum fills
-                    // the lines-align size less the rotate offset on both sides.
+                    // the lines-align size, which already excludes the rotate offset.
                     case AlignmentEnum.Justify:
-                        JustifyCharsArray(ref linesSpacing, m_LinesAlignSize - m_RotateOffset * 2, m_SummaryHeight, null, false, false);
+                        JustifyCharsArray(ref linesSpacing, m_LinesAlignSize, m_SummaryHeight, null, false, false);
                         if (vertScaleFactor == 1)
                             m_FirstLineY = m_RotateOffset;
                         else
