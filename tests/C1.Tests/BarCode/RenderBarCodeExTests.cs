@@ -44,5 +44,17 @@ namespace C1.Tests
 			Assert.Equal(doc.ToRU(size.Width, UnitTypeEnum.Pixel, dpi), bounds.Width, 6);
 			Assert.Equal(doc.ToRU(size.Height, UnitTypeEnum.Pixel, dpi), bounds.Height, 6);
 		}
+
+		[Fact]
+		public void UpcEWithAWrongCheckDigitIsNotEncoded()
+		{
+			var renderer = new BarCodeRenderer { CodeType = CodeTypeEnum.UpcE };
+			System.Drawing.SizeF size;
+			renderer.Text = "012345000058";
+			Assert.True(renderer.Measure(out size));
+			renderer.Text = "012345000059";
+			Assert.False(renderer.Measure(out size));
+			Assert.Equal(ErrorCode.CanNotEncode, renderer.ErrorCode);
+		}
 	}
 }

@@ -103,6 +103,20 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void FirstAndLastOfATextFieldKeepTheText()
+        {
+            var doc = NewDocument();
+            var group = new RenderArea();
+            group.DataBinding.DataSource = Items();
+            group.DataBinding.Grouping.Expressions.Add("Fields!Cat.Value");
+            group.DataBinding.Sorting.Expressions.Add("Fields!Cat.Value");
+            group.Children.Add(new RenderText("[First(\"Fields!Name.Value\")]-[Last(\"Fields!Name.Value\")]"));
+            doc.Body.Children.Add(group);
+            doc.Generate();
+            Assert.Equal("c-b|a-a", Output(doc));
+        }
+
+        [Fact]
         public void TableRowsBoundToDataTableAreFiltered()
         {
             var dt = new DataTable();
@@ -240,6 +254,27 @@ namespace C1.Tests
             var loaded = new TelviLor();
             loaded.Load(ms, format);
             Assert.Equal("b|a|c", Output(loaded));
+        }
+
+        [Fact]
+        public void PreparedXmlDropsAnXhtmlElementAndKeepsWhatFollowsIt()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, "<r><a xmlns=\"http://www.w3.org/1999/xhtml\"><b>x</b></a><c>1</c></r>");
+                using (Stream s = DatabindingUtils.PrepareXml(file))
+                {
+                    Assert.NotNull(s);
+                    var xml = new System.Xml.XmlDocument();
+                    xml.Load(s);
+                    Assert.Equal("<r><c>1</c></r>", xml.DocumentElement.OuterXml);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }

@@ -164,5 +164,19 @@ namespace C1.Tests
             Assert.Equal(3, doc.Pages.Count);
             Assert.Equal(0, doc.Warnings.Count);
         }
+
+        [Fact]
+        public void ScaledPageIsTestedAgainstThePrintableAreaWhereItIsCentred()
+        {
+            // a 500x900 page on 1000x1000 paper is centred at (250, 50), inside the printable area
+            var options = new C1PrintOptions { PageScaling = PageScalingEnum.ReduceToPaper, AutoRotate = false };
+            System.Drawing.PointF location;
+            double zoom;
+            bool rotate;
+            PrintingUtil.LayoutPrintPage(new System.Drawing.SizeF(1000, 1000), new System.Drawing.RectangleF(20, 20, 960, 960), 90,
+                new System.Drawing.SizeF(500, 900), new System.Drawing.RectangleF(0, 0, 500, 900), options, out location, out zoom, out rotate);
+            Assert.Equal(1.0, zoom, 6);
+            Assert.Equal(new System.Drawing.PointF(250, 50), location);
+        }
     }
 }

@@ -101,5 +101,16 @@ namespace C1.Tests
             Assert.Equal("a|1 3|b|5 3", DataBindingTests.Output(loaded));
             Assert.False(loaded.DataSchema.Aggregates["All"].IgnoreNullValues);
         }
+
+        [Fact]
+        public void LinearGradientBrushIsBuiltAgainFromItsSavedProperties()
+        {
+            var rect = new System.Drawing.RectangleF(0, 0, 100, 50);
+            var linear = new System.Drawing.Drawing2D.LinearGradientBrush(rect, System.Drawing.Color.Red, System.Drawing.Color.Blue, 0f);
+            linear.Blend = new System.Drawing.Drawing2D.Blend { Factors = new float[] { 0, 1 }, Positions = new float[] { 0, 1 } };
+            var back = (System.Drawing.Drawing2D.LinearGradientBrush)new C1.FenleVel.Serialization.C1DBrush(linear).BuildBrush();
+            Assert.Equal(rect, back.Rectangle);
+            Assert.Equal(System.Drawing.Color.Blue.ToArgb(), back.LinearColors[1].ToArgb());
+        }
     }
 }
