@@ -2283,7 +2283,7 @@ namespace C1.FenleVel
 			}
 
 			// type converter
-			return ParseWithTypeConverter(context, obj, typeof(bool));
+			return ParseWithTypeConverter(context, obj, typeof(LengthAbs));
 		}
 
 		private static object ParseLengthBase(IScriptContext context, object obj)
@@ -2305,7 +2305,7 @@ namespace C1.FenleVel
 			}
 
 			// type converter
-			return ParseWithTypeConverter(context, obj, typeof(bool));
+			return ParseWithTypeConverter(context, obj, typeof(LengthBase));
 		}
 
 		private static object ParseEnum(IScriptContext context, object obj, Type type)
