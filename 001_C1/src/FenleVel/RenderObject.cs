@@ -835,7 +835,7 @@ namespace C1.FenleVel
 		private void CheckName(string newName)
 		{
 			IRenderObjectContainer owner = OwnerInt;
-			if (owner != null && !string.IsNullOrEmpty(newName) && _name != newName)
+			if (owner != null && _name != newName)
 				owner.CheckRenderObjectName(this, newName);
 		}
 

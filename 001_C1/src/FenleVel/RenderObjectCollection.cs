@@ -129,7 +129,10 @@ namespace C1.FenleVel
     internal void CheckRenderObjectName(RenderObject ro, string newName)
     {
       if (newName == null || newName.Length == 0)
+      {
+        RemoveOldName(ro, newName);
         return;
+      }
 
       // create hashtablefor fast names
       if (_namesTable == null)
@@ -139,6 +142,14 @@ namespace C1.FenleVel
         throw new Exception(string.Format(Localization.Strings.NamedCollection.Errors.NameAlreadyExists, newName));
       // save in names hashtable
       _namesTable.Add(newName, ro);
+      RemoveOldName(ro, newName);
+    }
+
+    // a renamed object frees its old name
+    private void RemoveOldName(RenderObject ro, string newName)
+    {
+      if (_namesTable != null && !string.IsNullOrEmpty(ro.Name) && ro.Name != newName && _namesTable[ro.Name] == ro)
+        _namesTable.Remove(ro.Name);
     }
 
     #endregion
