@@ -178,5 +178,89 @@ namespace C1.Tests
             Assert.Equal(1.0, zoom, 6);
             Assert.Equal(new System.Drawing.PointF(250, 50), location);
         }
+
+        [Fact]
+        public void TocItemWithoutHyperlinkShowsUnknownPageNumber()
+        {
+            var doc = new TelviLor();
+            var toc = new RenderToc();
+            RenderTocItem item = toc.AddItem("Intro", (C1Hyperlink)null);
+            doc.Body.Children.Add(toc);
+            doc.Generate();
+            Assert.Single(item.Fragments);
+            Assert.EndsWith("???", ((IRenderTextFragment)item.Fragments[0]).BuildC1Text(false).Text);
+        }
+
+        [Fact]
+        public void BlockChildIsFlowAligned()
+        {
+            var doc = new TelviLor();
+            var area = new RenderArea();
+            area.Width = new Unit("10cm");
+            var rt = new RenderText("x");
+            rt.Width = new Unit("4cm");
+            rt.Style.FlowAlign = FlowAlignEnum.Center;
+            area.Children.Add(rt);
+            doc.Body.Children.Add(area);
+            doc.Generate();
+            Assert.Equal(StackingRulesEnum.BlockTopToBottom, area.Stacking);
+            RenderFragment f = rt.Fragments[0];
+            Assert.Equal((f.Parent.Bounds.Width - f.Bounds.Width) / 2, f.Bounds.Left, 3);
+        }
+
+        [Fact]
+        public void RenderObjectNamesAreFreedOnRemoveRenameAndReplace()
+        {
+            var area = new RenderArea();
+            var a = new RenderText("a");
+            a.Name = "a";
+            var unnamed = new RenderText("b");
+            area.Children.Add(a);
+            area.Children.Add(unnamed);
+            area.Children.Remove(unnamed);
+            area.Children.Add(unnamed);
+            area.Children[1] = new RenderText("c");
+
+            // a replacement of the same name takes the name over
+            var a2 = new RenderText("a2");
+            a2.Name = "a";
+            area.Children[0] = a2;
+            Assert.Same(a2, area.Children.FindByName("a"));
+
+            // a renamed object frees its old name
+            a2.Name = "b";
+            Assert.Null(area.Children.FindByName("a"));
+            var other = new RenderText("d");
+            other.Name = "a";
+            area.Children.Add(other);
+            Assert.Same(other, area.Children.FindByName("a"));
+            Assert.Same(a2, area.Children.FindByName("b"));
+        }
+
+        [Fact]
+        public void RenamedTagFreesItsOldName()
+        {
+            var doc = new TelviLor();
+            var tag = new Tag("a", 1);
+            doc.Tags.Add(tag);
+            tag.Name = "b";
+            Assert.Equal(-1, doc.Tags.IndexOfName("a"));
+            doc.Tags.Add(new Tag("a", 2));
+            Assert.Equal(1, doc.Tags.IndexOfName("a"));
+        }
+
+        [Fact]
+        public void PageCountOfAListCountsItsPages()
+        {
+            Assert.Equal(3, new OutputRange("1,3,5").PageCount);
+            // an open end has no count of its own
+            Assert.Equal(int.MaxValue, new OutputRange("5-").PageCount);
+        }
+
+        [Fact]
+        public void NegatedReferenceParsesAsExpression()
+        {
+            Assert.IsType<LengthExp>(LengthBase.Parse("-parent.width", false));
+        }
     }
 }
