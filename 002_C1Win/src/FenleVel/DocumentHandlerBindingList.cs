@@ -100,18 +100,18 @@ namespace C1.Win.FenleVel
 				switch (marginIndex)
 				{
 					case MarginIndexEnum.Left:
-						// Margins are given in document units and stored in display units;
+						// Margins are given in document units and stored in hundredths of an inch;
 						// horizontal margins use DpiX and vertical margins use DpiY.
-						_printDoc.DefaultPageSettings.Margins.Left = (int)(Math.Round(Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Display, _pane.DpiX, 0)));
+						_printDoc.DefaultPageSettings.Margins.Left = (int)(Math.Round(Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.InHs, _pane.DpiX, 0)));
 						break;
 					case MarginIndexEnum.Right:
-						_printDoc.DefaultPageSettings.Margins.Right = (int)(Math.Round(Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Display, _pane.DpiX, 0)));
+						_printDoc.DefaultPageSettings.Margins.Right = (int)(Math.Round(Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.InHs, _pane.DpiX, 0)));
 						break;
 					case MarginIndexEnum.Top:
-						_printDoc.DefaultPageSettings.Margins.Top = (int)(Math.Round(Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Display, _pane.DpiY, 0)));
+						_printDoc.DefaultPageSettings.Margins.Top = (int)(Math.Round(Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.InHs, _pane.DpiY, 0)));
 						break;
 					case MarginIndexEnum.Bottom:
-						_printDoc.DefaultPageSettings.Margins.Bottom = (int)(Math.Round(Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.Display, _pane.DpiY, 0)));
+						_printDoc.DefaultPageSettings.Margins.Bottom = (int)(Math.Round(Utils.ConvertUnits(value, UnitTypeEnum.Document, UnitTypeEnum.InHs, _pane.DpiY, 0)));
 						break;
 					case MarginIndexEnum.Vertical:
 						{
