@@ -80,5 +80,20 @@ namespace C1.Tests
             Assert.Equal(new Rectangle(140, 230, 20, 20), elem.Rect);
             Assert.Equal(15, elem.CharRect(0).Width);
         }
+
+        // elements are ordered consistently: of two elements with the same left edge, on one line
+        // or at one height, exactly one comes first
+        [Fact]
+        public void ElementsWithTheSameLeftEdgeAreOrderedOneWay()
+        {
+            Func<Rectangle, IComparable> elem = r => new EmfPageMapElem(0, 0, r, "a", new[] { 0, r.Width });
+            var pairs = new[]
+            {
+                new[] { new Rectangle(10, 100, 30, 20), new Rectangle(10, 102, 50, 20) },
+                new[] { new Rectangle(10, 100, 30, 20), new Rectangle(10, 100, 50, 2) },
+            };
+            foreach (var pair in pairs)
+                Assert.Equal(-Math.Sign(elem(pair[0]).CompareTo(elem(pair[1]))), Math.Sign(elem(pair[1]).CompareTo(elem(pair[0]))));
+        }
     }
 }
