@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using C1.FenleVel;
 using C1.Win.FenleVel;
@@ -367,6 +368,71 @@ namespace C1.Tests
                 Assert.True(doc.Pages[0].ResolvedPage.FullWidth > doc.Pages[0].ResolvedPage.FullHeight);
                 // the margins come back as they went (the dialog shows them in whole millimetres)
                 Assert.InRange(pane.PageSettings.Margins.Left, margin - 3, margin + 3);
+            }
+        }
+
+        // client pixels are preview units times the zoom, so at 200 % a scroll of 100 pixels
+        // moves the view by 50 units
+        [Fact]
+        public void ScrollClientMovesTheViewByClientPixels()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 600) })
+            {
+                FenleVelPane pane = ShowPreview(form, MakeDocument(3)).PreviewPane;
+                pane.ZoomFactor = 2;
+                PointF before = pane.PreviewScrollPosition;
+                pane.ScrollClient(0, 100);
+                Assert.Equal(before.Y - 50, pane.PreviewScrollPosition.Y, 1);
+            }
+        }
+
+        // a thumbnail view given a pane selects the pane's page, and a thumbnail chosen
+        // afterwards is reported to the view's own subscribers
+        [Fact]
+        public void ThumbnailViewSelectsThePagesOfItsPane()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 600) })
+            {
+                FenleVelPane pane = ShowPreview(form, MakeDocument(4)).PreviewPane;
+                pane.StartPageIdx = 2;
+                var thumbnails = new FenleVelThumbnailView { Dock = DockStyle.Left };
+                form.Controls.Add(thumbnails);
+                thumbnails.PreviewPane = pane;
+                Assert.Equal(2, Assert.Single(thumbnails.SelectedIndices.Cast<int>()));
+                int changes = 0;
+                thumbnails.SelectedIndexChanged += (s, e) => changes++;
+                thumbnails.SelectedIndices.Clear();
+                thumbnails.Items[1].Selected = true;
+                Assert.True(changes > 0);
+                Assert.Equal(1, pane.StartPageIdx);
+            }
+        }
+
+        [Fact]
+        public void TextSearchStyleChoosesBetweenPanelAndToolbar()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 600) })
+            {
+                var preview = ShowPreview(form, MakeDocument(1));
+                Assert.True(preview.PreviewTextSearchPanel.UsePanelForSearch);
+                preview.TextSearchUIStyle = TextSearchUIStyle.ToolBar;
+                Assert.False(preview.PreviewTextSearchPanel.UsePanelForSearch);
+                preview.TextSearchUIStyle = TextSearchUIStyle.Panel;
+                Assert.True(preview.PreviewTextSearchPanel.UsePanelForSearch);
+            }
+        }
+
+        // following the pane's page may be switched on before a pane is connected (designer code
+        // sets properties in any order)
+        [Fact]
+        public void OutlineViewFollowsThePageOfAPaneConnectedLater()
+        {
+            using (var outline = new FenleVelOutlineView())
+            using (var pane = MakePane(MakeDocument(3)))
+            {
+                outline.FollowPreviewPage = true;
+                outline.PreviewPane = pane;
+                Assert.Equal(3, outline.Nodes.Count);
             }
         }
     }
