@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using C1.FenleVel;
 using C1.Win.FenleVel;
@@ -433,6 +434,38 @@ namespace C1.Tests
                 outline.FollowPreviewPage = true;
                 outline.PreviewPane = pane;
                 Assert.Equal(3, outline.Nodes.Count);
+            }
+        }
+
+        // gives the pane's first page a text map holding the given words in one line, as it would
+        // be read from the page's metafile (which this host can't play)
+        private static void SetPageText(FenleVelPane pane, params string[] words)
+        {
+            const BindingFlags nonPublic = BindingFlags.Instance | BindingFlags.NonPublic;
+            var map = new EmfPageMap(null, pane.DpiX, pane.DpiY);
+            var elems = (System.Collections.ArrayList)typeof(EmfPageMap).GetField("_map", nonPublic).GetValue(map);
+            for (int i = 0, x = 100; i < words.Length; x += words[i++].Length * 10)
+            {
+                var elem = new EmfPageMapElem(i, EmfPageMap.MapItemFlags.String, new Rectangle(x, 100, words[i].Length * 10, 20), words[i],
+                    Enumerable.Range(0, words[i].Length + 1).Select(c => c * 10).ToArray());
+                elem.SetIdx(i);
+                elems.Insert(i, elem);
+            }
+            ((EmfPageMapElem)elems[words.Length]).SetIdx(words.Length);
+            pane.Pages[0].GetPageMap(pane.DpiX, pane.DpiY);
+            object holder = typeof(PreviewPageBase).GetField("_emfPageMapHolder", nonPublic).GetValue(pane.Pages[0]);
+            holder.GetType().GetField("_emfPageMap", nonPublic).SetValue(holder, map);
+        }
+
+        // a match may run over several pieces of a page's text
+        [Fact]
+        public void TextSearchAllFindsTextAcrossPiecesOfALine()
+        {
+            using (var pane = MakePane(MakeDocument(1)))
+            {
+                SetPageText(pane, "Hello ", "World");
+                C1TextFragment found = Assert.Single(pane.TextSearchAll(new C1TextSearchArgs { Text = "lo Wo" }));
+                Assert.Equal("Hel|lo Wo|", found.Prefix + "|" + found.Text + "|" + found.Suffix);
             }
         }
     }
