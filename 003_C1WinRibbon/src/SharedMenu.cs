@@ -26,7 +26,7 @@ namespace C1.Win.Ribbon
 
         /// <summary>
         /// Copies every stored setting onto the new copy before registering it with the base, so it
-        /// never shows defaults next to its siblings. PreferredItemSize is not copied here.
+        /// never shows defaults next to its siblings.
         /// </summary>
         internal override void Append(XRibbonElement newElement)
         {
@@ -36,6 +36,7 @@ namespace C1.Win.Ribbon
             menu.LargeItemDropDownWidth = _largeItemDropDownWidth;
             menu.MaxDropDownItems = _maxDropDownItems;
             menu.GripHandleVisible = _gripHandleVisible;
+            menu.PreferredItemSize = _preferredItemSize;
 
             menu.ArrowVisible = _arrowVisible;
 
