@@ -265,8 +265,7 @@ namespace C1.Win.Ribbon
     {
       _items.Clear();
 
-      // Only buttons, dropdowns and toggle group buttons are navigable. Group children are added
-      // without checking Visible or Enabled.
+      // Only visible, enabled buttons, dropdowns and toggle group buttons are navigable.
       foreach (Element el in (ArrayList)_pane.Items)
       {
         if (el.Visible && el.Enabled)
@@ -283,6 +282,8 @@ namespace C1.Win.Ribbon
 
             foreach (XRibbonToggleButton item in (ArrayList)group.Children)
             {
+              if (!item.Visible || !item.Enabled)
+                continue;
               _items.Add(item);
               item.HotChanged += Item_HotChanged;
             }
