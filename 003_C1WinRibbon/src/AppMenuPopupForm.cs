@@ -144,6 +144,8 @@ namespace C1.Win.Ribbon
                         XRibbonToggleGroup tg = el as XRibbonToggleGroup;
                         foreach (XRibbonToggleButton tb in tg.Children)
                         {
+                            if (!tb.Visible || !tb.Enabled)
+                                continue;
                             _items.Add(tb);
                             _leftPaneCount++;
                             tb.HotChanged += this.item_HotChanged;
