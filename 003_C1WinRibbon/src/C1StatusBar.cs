@@ -708,11 +708,10 @@ namespace C1.Win.Ribbon
 		/// </summary>
 		public void Save(Stream stream)
 		{
-			using (XmlTextWriter writer = new XmlTextWriter(stream, Encoding.UTF8))
-			{
-				writer.Formatting = Formatting.Indented;
-				Save(writer);
-			}
+			XmlTextWriter writer = new XmlTextWriter(stream, Encoding.UTF8);
+			writer.Formatting = Formatting.Indented;
+			Save(writer);
+			writer.Flush();
 		}
 
 		/// <summary>
