@@ -12,6 +12,7 @@ namespace C1.Win.Themes.Shared.Utils
 		private StringBuilder _sb;
 		private string _value;
 		private int _pos = -1;
+		private bool _added;
 
 		public ValuesStore()
 		{
@@ -30,9 +31,9 @@ namespace C1.Win.Themes.Shared.Utils
 
 		public void Add(string s)
 		{
-			// The separator goes only between fields, so a null first field leaves nothing behind
-			// and Next loses that field.
-			if (_sb.Length > 0)
+			// The separator goes before every field but the first, so a null or empty first field
+			// is kept too.
+			if (_sb.Length > 0 || _added)
 			{
 				_sb.Append("\r");
 			}
@@ -40,6 +41,7 @@ namespace C1.Win.Themes.Shared.Utils
 			{
 				_sb.Append(s);
 			}
+			_added = true;
 		}
 
 		public bool Next()
