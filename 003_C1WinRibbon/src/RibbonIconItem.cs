@@ -146,7 +146,7 @@ namespace C1.Win.Ribbon
 			// non-empty key was saved; otherwise it is kept only if an inline image was read.
 			bool useSmallImageList = (smallIcon.ImageIndex != -1 || !string.IsNullOrEmpty(smallIcon.ImageKey));
 			if (useSmallImageList)
-				smallIcon.ImageList = this.Ribbon.SmallImageList;
+				smallIcon.ImageList = this.RibbonControl?.SmallImageList;
 			if (useSmallImageList || smallIcon.Source != null)
 				this.IconSet.Add(smallIcon);
 
@@ -159,7 +159,7 @@ namespace C1.Win.Ribbon
 			};
 			bool useLargeImageList = (largeIcon.ImageIndex != -1 || !string.IsNullOrEmpty(largeIcon.ImageKey));
 			if (useLargeImageList)
-				largeIcon.ImageList = this.Ribbon.LargeImageList;
+				largeIcon.ImageList = this.RibbonControl?.LargeImageList;
 			if (useLargeImageList || largeIcon.Source != null)
 				this.IconSet.Add(largeIcon);
 
