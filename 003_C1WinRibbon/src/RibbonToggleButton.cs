@@ -139,7 +139,7 @@ namespace C1.Win.Ribbon
 			// non-empty key; only then is the ribbon's image list attached.
 			bool b0 = smallPressedIcon.ImageIndex != -1 || !String.IsNullOrEmpty(smallPressedIcon.ImageKey);
 			if (b0)
-				smallPressedIcon.ImageList = this.Ribbon.SmallImageList;
+				smallPressedIcon.ImageList = this.RibbonControl?.SmallImageList;
 			// An icon is added if it refers to an image list or carries its own bitmap; with
 			// neither it is dropped.
 			if (b0 || smallPressedIcon.Source != null)
@@ -154,7 +154,7 @@ namespace C1.Win.Ribbon
 			largePressedIcon.Size = new Size(32, 32);
 			bool b1 = largePressedIcon.ImageIndex != -1 || !String.IsNullOrEmpty(largePressedIcon.ImageKey);
 			if (b1)
-				largePressedIcon.ImageList = this.Ribbon.LargeImageList;
+				largePressedIcon.ImageList = this.RibbonControl?.LargeImageList;
 			if (b1 || largePressedIcon.Source != null)
 				this.PressedIconSet.Add(largePressedIcon);
 
