@@ -188,7 +188,7 @@ namespace C1.Win.Ribbon
 			// image list is attached only when one of them is set.
 			bool imageListAssigned = (defaultSmallIcon.ImageIndex != -1 || !string.IsNullOrEmpty(defaultSmallIcon.ImageKey));
 			if (imageListAssigned)
-				defaultSmallIcon.ImageList = Ribbon.SmallImageList;
+				defaultSmallIcon.ImageList = RibbonControl?.SmallImageList;
 			// The icon is kept only if it refers to an image list entry or carries its own bitmap.
 			// With neither, nothing is added, so an empty layout leaves PressedIconSet empty.
 			if (imageListAssigned || defaultSmallIcon.Source != null)
@@ -203,7 +203,7 @@ namespace C1.Win.Ribbon
 			// Same rule as for the small icon, but using the large image list and a 32x32 size.
 			imageListAssigned = (defaultLargeIcon.ImageIndex != -1 || !string.IsNullOrEmpty(defaultLargeIcon.ImageKey));
 			if (imageListAssigned)
-				defaultLargeIcon.ImageList = Ribbon.LargeImageList;
+				defaultLargeIcon.ImageList = RibbonControl?.LargeImageList;
 			if (imageListAssigned || defaultLargeIcon.Source != null)
 				PressedIconSet.Add(defaultLargeIcon);
 			// An explicit "iconSetPressed" child element is read after the legacy attributes, so
