@@ -537,5 +537,96 @@ namespace C1.Tests
                 Assert.Equal("New", ((RibbonButton)loaded.ApplicationMenu.LeftPaneItems[0]).Text);
             }
         }
+
+        [Fact]
+        public void SaveToAStreamLeavesItOpenAndLoadTakesOldImageIndexes()
+        {
+            var ribbon = new C1Ribbon();
+            ribbon.Tabs.Add(new RibbonTab("Home"));
+            var stream = new MemoryStream();
+            ribbon.Save(stream);
+            stream.Position = 0;
+            var loaded = new C1Ribbon();
+            Assert.True(loaded.Load(stream));
+            Assert.Equal("Home", loaded.Tabs[0].Text);
+
+            var bar = new C1StatusBar();
+            bar.LeftPaneItems.Add(new RibbonLabel("Ready"));
+            stream = new MemoryStream();
+            bar.Save(stream);
+            stream.Position = 0;
+            var other = new C1StatusBar();
+            Assert.True(other.Load(stream));
+            Assert.Equal("Ready", ((RibbonLabel)other.LeftPaneItems[0]).Text);
+            // a layout of an older version names the button's image by its index in the image list
+            var doc = new XmlDocument();
+            doc.LoadXml("<statusBar><leftPane><button text=\"Save\" smallImageIndex=\"0\" /></leftPane></statusBar>");
+            Assert.True(other.Load(doc));
+            Assert.Equal(0, ((C1BitmapIcon)((RibbonButton)other.LeftPaneItems[0]).IconSet[0]).ImageIndex);
+        }
+
+        [Fact]
+        public void NumericBoxExponentTakesTheRoundingCarry()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                var number = new RibbonNumericBox { Format = "E1", Maximum = 1000 };
+                p.Clipboard.Items.Add(number);
+                number.Value = 9.99m;
+                Assert.Equal("1.0E+001", number.Text);
+            }
+        }
+
+        [Fact]
+        public void WhiteThemeHasPressedBrushes()
+        {
+            var style = new RibbonStyle();
+            style.Refresh(ThemeColor.Blue, ThemeLightness.White, false);
+            Assert.NotEqual(Color.Empty, style.BrushSet.GetColor(StyleBrush.GroupButtonPressed));
+            Assert.NotEqual(Color.Empty, style.BrushSet.GetColor(StyleBrush.DropDownPressedItem));
+        }
+
+        [Fact]
+        public void KeyTipsAppearAfterTheSetDelayWhileAltIsHeld()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                form.Activate();
+                p.Ribbon.AltKeyPressDelay = 50;
+                IKeyTipService kts = ((IKeyTipControl)p.Ribbon).KeyTipService;
+                kts.HandleAltKeyDown();
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                while (!kts.KeyTipsVisible && watch.ElapsedMilliseconds < 500)
+                    Application.DoEvents();
+                Assert.True(kts.KeyTipsVisible);
+                kts.HideKeyTips();
+                kts.HandleAltKeyUp();
+            }
+        }
+
+        [Fact]
+        public void ArrowKeysInAMenuSkipHiddenToggleButtons()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                var menu = (RibbonMenu)p.Home.Groups[1].Items[0];
+                var toggles = new RibbonToggleGroup();
+                var hidden = new RibbonToggleButton { Text = "Left", Visible = false };
+                var shown = new RibbonToggleButton { Text = "Right" };
+                toggles.Items.Add(hidden);
+                toggles.Items.Add(shown);
+                menu.Items.Insert(0, toggles);
+                menu.DroppedDown = true;
+                Pump();
+                var popup = (MenuPopupForm)((XRibbonDropDownBase)menu.XRibbonElement).PopupForm;
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(popup, new object[] { new KeyEventArgs(Keys.Down) });
+                Assert.Same(shown.XRibbonElement, popup.SelectedItem);
+                menu.DroppedDown = false;
+            }
+        }
     }
 }
