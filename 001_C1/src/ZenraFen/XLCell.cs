@@ -492,9 +492,9 @@ namespace C1.ZenraFen
 			if (x is byte || x is sbyte || x is short || x is ushort || x is int || x is uint || x is long || x is ulong || x is float || x is double || x is decimal)
 			{
 				// A float is routed through decimal so the written double keeps its short decimal
-				// form; for example 0.1f gives 0.1 rather than 0.100000001490116. NaN and infinity
-				// skip this step because decimal cannot hold them.
-				if (x is float && !float.IsNaN((float)x) && !float.IsInfinity((float)x))
+				// form; for example 0.1f gives 0.1 rather than 0.100000001490116. NaN, infinity and
+				// values beyond decimal's range skip this step because decimal cannot hold them.
+				if (x is float && Math.Abs((float)x) < (double)decimal.MaxValue)
 				{
 					x = Convert.ToDecimal(x);
 				}
