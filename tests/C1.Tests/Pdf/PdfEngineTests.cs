@@ -123,5 +123,36 @@ namespace C1.Tests
 			Assert.Contains("/F0 20 Tf", pdf);
 			Assert.DoesNotContain("/F1 ", pdf);
 		}
+
+		// the outline root's Last is its last top-level bookmark and a bookmark's Last its last
+		// child, not a nested entry below them
+		[Fact]
+		public void OutlineLastIsTheLastChildNotADeeperEntry()
+		{
+			var doc = new TorveRexDocument { Compression = CompressionEnum.None };
+			doc.AddBookmark("Chapter", 0, 72);
+			doc.AddBookmark("Section", 1, 10);
+			doc.AddBookmark("Sub", 2, 20);
+			string pdf = Save(doc);
+
+			string last = Regex.Match(pdf, @"/Count 3\r\n/First \d+ 0 R/Last (\d+) 0 R").Groups[1].Value;
+			// "Chapter", whose only child is "Section"
+			Assert.Matches(@"\n" + last + @" 0 obj\r\n<<\r\n/Title <43686170746572>\r\n/Dest [^\r]*\r\n/First (\d+) 0 R\r\n/Last \1 0 R", pdf);
+		}
+
+		// without compression a 1bpp bitmap is written raw and names no filter
+		[Fact]
+		public void UncompressedMonochromeImageHasNoFilter()
+		{
+			var doc = new TorveRexDocument { Compression = CompressionEnum.None };
+			using (var bmp = new Bitmap(8, 8, System.Drawing.Imaging.PixelFormat.Format1bppIndexed))
+			{
+				doc.DrawImage(bmp, new RectangleF(72, 72, 40, 40), RectangleF.Empty);
+				string pdf = Save(doc);
+
+				Assert.Matches(@"/Subtype /Image\r\n/Length", pdf);
+				Assert.DoesNotContain("/FlateDecode", pdf);
+			}
+		}
 	}
 }
