@@ -98,5 +98,43 @@ namespace C1.Tests
                 File.Delete(path);
             }
         }
+
+        // R1C1 text from ToR1Format reads back through ToA1Format to the same cell, relative
+        // (zero offsets too) and absolute; lower-case A1 text and "from:to" areas parse
+        [Fact]
+        public void CellReferences_RoundTripAndParse()
+        {
+            Assert.Equal("D3", CellReference.ToA1Format(new CellReference(2, 3).ToR1Format(5, 1), 5, 1));
+            Assert.Equal("B6", CellReference.ToA1Format(new CellReference(5, 1).ToR1Format(5, 1), 5, 1));
+            var abs = new CellReference(2, 3, XLReferenceType.Absolute, XLReferenceType.Absolute);
+            Assert.Equal("$D$3", CellReference.ToA1Format(abs.ToR1Format(0, 0), 0, 0));
+            Assert.Equal(3, new CellReference("d3", XLReferenceMode.A1).Column);
+
+            var book = new BelbeNix();
+            var range = new XLCellRange(book, book.Sheets[0].Name + "!B2:D5");
+            Assert.Equal(4, range.RowCount);
+            Assert.Equal(3, range.ColumnCount);
+        }
+
+        // in the 1904 date system serial 0 is 1 January 1904
+        [Fact]
+        public void FromExcelDate_1904SystemCountsFromJanuary1904()
+        {
+            Assert.Equal(new DateTime(1904, 1, 2), XLCell.FromExcelDate(1, true));
+            Assert.Equal(new DateTime(1906, 6, 1), XLCell.FromExcelDate(882, true));
+        }
+
+        // a clone gets its own copies of the styles and leaves the original's in place
+        [Fact]
+        public void Clone_CopiesStylesAndKeepsTheOriginals()
+        {
+            var book = new BelbeNix();
+            book.GetStyleIndex(new XLStyle(book) { Format = "0.00" });
+            int count = book._styles.Count;
+            var copy = book.Clone();
+            Assert.Equal(count, book._styles.Count);
+            Assert.Equal(count, copy._styles.Count);
+            Assert.NotSame(book._styles[0], copy._styles[0]);
+        }
     }
 }
