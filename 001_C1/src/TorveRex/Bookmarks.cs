@@ -196,8 +196,11 @@ namespace C1.TorveRex {
               break;
             n++;
           }
-          if (n - 1 > index)
-            return n - 1;
+          n--;
+          while (n > index + 1 && bookmarks[n].Level > bookmarks[index + 1].Level)
+            n--;
+          if (n > index)
+            return n;
           break;
         case BookmarkInfoEnum.Next:
           n = index + 1;
