@@ -46,15 +46,20 @@ namespace C1.Tests
 		}
 
 		[Fact]
-		public void UpcEWithAWrongCheckDigitIsNotEncoded()
+		public void EncodersTakeWellFormedTextAndRefuseAWrongCheckDigit()
 		{
-			var renderer = new BarCodeRenderer { CodeType = CodeTypeEnum.UpcE };
 			System.Drawing.SizeF size;
+			var renderer = new BarCodeRenderer { CodeType = CodeTypeEnum.UpcE };
 			renderer.Text = "012345000058";
 			Assert.True(renderer.Measure(out size));
 			renderer.Text = "012345000059";
 			Assert.False(renderer.Measure(out size));
 			Assert.Equal(ErrorCode.CanNotEncode, renderer.ErrorCode);
+
+			// EAN-128 text in barcode form: a fixed-length group of exactly its length
+			renderer = new BarCodeRenderer { CodeType = CodeTypeEnum.Ean128 };
+			renderer.Text = "\u00ca0112345678901231\u00ca10AB";
+			Assert.True(renderer.Measure(out size));
 		}
 	}
 }
