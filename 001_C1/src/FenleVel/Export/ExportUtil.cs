@@ -126,24 +126,26 @@ namespace C1.FenleVel.Export
 			throw new Exception(Localization.Strings.Export.ErrorUnknownDocType);
 		}
 
+		/// <summary>
+		/// Page numbers need not start at 1 or be ordered, so every page is scanned and pick keeps
+		/// the one it prefers: for numbers 5, 3 and 7, Math.Min gives 3 and Math.Max gives 7. An
+		/// empty document reports 0.
+		/// </summary>
+		private static int ScanPageNumbers(IC1Document doc, Func<int, int, int> pick)
+		{
+			int count = doc.PageCount;
+			if (count <= 0)
+				return 0;
+			int pageNo = doc.GetPageNo(0);
+			for (int i = 1; i < count; i++)
+				pageNo = pick(pageNo, doc.GetPageNo(i));
+			return pageNo;
+		}
+
 		public static int GetMinPageNumber(object document)
 		{
 			if (Utils.IsC1Document(document))
-			{
-				IC1Document doc = Utils.AsC1Document(document);
-				int count = doc.PageCount;
-
-				// An empty document reports 0 rather than Int32.MaxValue from the loop below.
-				if (count <= 0)
-					return 0;
-
-				// Page numbers need not start at 1 or be ordered, so every page is scanned. For
-				// example, numbers 5, 3 and 7 give 3.
-				int minPageNo = Int32.MaxValue;
-				for (int i = 0; i < count; i++)
-					minPageNo = Math.Min(minPageNo, doc.GetPageNo(i));
-				return minPageNo;
-			}
+				return ScanPageNumbers(Utils.AsC1Document(document), Math.Min);
 
 			if (document is PrintDocument)
 				return 1;
@@ -165,16 +167,7 @@ namespace C1.FenleVel.Export
 		public static int GetMaxPageNumber(object document, int pageCount)
 		{
 			if (Utils.IsC1Document(document))
-			{
-				IC1Document doc = Utils.AsC1Document(document);
-				int count = doc.PageCount;
-				if (count <= 0)
-					return 0;
-				int maxPageNo = Int32.MinValue;
-				for (int i = 0; i < count; i++)
-					maxPageNo = Math.Max(maxPageNo, doc.GetPageNo(i));
-				return maxPageNo;
-			}
+				return ScanPageNumbers(Utils.AsC1Document(document), Math.Max);
 
 			// Int32.MaxValue means the count is unknown; a PrintDocument then reports a fixed
 			// 32000.
