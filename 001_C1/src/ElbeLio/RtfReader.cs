@@ -477,17 +477,8 @@ namespace C1.ElbeLio
 				lStart = char.IsLowSurrogate(text[text.Length - 1]);
 			}
 
-			char c;
-			c = ReadChar();
-			if ((c == '\\') || (c == '{') || (c == '}'))
-			{
-				text.Append(c);
-				return true;
-			}
-
 			// These control words become single-byte code-page values, e.g. \bullet gives 0x95,
 			// which are cast directly to char.
-			--_br.BaseStream.Position;
 			if (ReadSymbol("tab"))
 			{
 				text.Append('\t');
@@ -535,7 +526,14 @@ namespace C1.ElbeLio
 				text.Append((char)0x94);
 				return true;
 			}
-			++_br.BaseStream.Position;
+
+			char c;
+			c = ReadChar();
+			if ((c == '\\') || (c == '{') || (c == '}'))
+			{
+				text.Append(c);
+				return true;
+			}
 
 			if (c == '\'')
 			{
