@@ -61,7 +61,7 @@ namespace C1.Win.Themes.Shared
 		{
 			// Angle is truncated to int, so angles differing only in fraction share a hash; Equals
 			// still tells them apart.
-			return (GammaCorrection ? 1 : 0) ^ (int)Angle ^ (_interpolationColors == null ? 0 : _interpolationColors.GetHashCode());
+			return (GammaCorrection ? 1 : 0) ^ (int)Angle;
 		}
 
 		public override bool Equals(object obj)
