@@ -61,9 +61,8 @@ namespace C1.Win.Themes.Shared
 
 		public override int GetHashCode()
 		{
-			// Uses the reference hash of the ColorBlend while Equals compares content, so equal
-			// brushes with separate blend objects can hash differently.
-			return Center.X ^ Center.Y ^ (_interpolationColors == null ? 0 : _interpolationColors.GetHashCode());
+			// The ColorBlend is compared by content in Equals, so only the center takes part in the hash.
+			return Center.X ^ Center.Y;
 		}
 
 		public ColorBlend InterpolationColors
