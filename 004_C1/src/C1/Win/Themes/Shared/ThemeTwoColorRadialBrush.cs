@@ -90,7 +90,7 @@ namespace C1.Win.Themes.Shared
 
 		public override int GetHashCode()
 		{
-			return Center.X ^ Center.Y ^ _centerColor.GetHashCode() ^ _surroundColor.GetHashCode() ^ (_blend == null ? 0 : _blend.GetHashCode());
+			return Center.X ^ Center.Y ^ _centerColor.ToArgb() ^ _surroundColor.ToArgb();
 		}
 
 		public Color CenterColor
