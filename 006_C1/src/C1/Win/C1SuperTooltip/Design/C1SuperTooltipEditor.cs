@@ -180,12 +180,13 @@ namespace C1.Win.C1SuperTooltip.Design
                 }
 
                 // if nothing here, it may be from grid editor.
-                if (tip == null)
+                Component instComp = context.Instance as Component;
+                if (tip == null && instComp != null && instComp.Container != null)
                 {
                     // The container search stops at the first match of either type, so component
-                    // order decides which one is used. This assumes the instance is a sited
-                    // Component.
-                    foreach (object obj in (context.Instance as Component).Container.Components)
+                    // order decides which one is used. It runs only when the instance is a
+                    // Component with a container.
+                    foreach (object obj in instComp.Container.Components)
                     {
                         if (obj is C1SuperTooltip)
                         {
