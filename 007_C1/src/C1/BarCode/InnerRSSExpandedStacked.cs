@@ -33,6 +33,10 @@ namespace C1.BarCode
 			// segments.
 			elementsPerRow += (portionCount % RowCount == 0) ? 0 : 1;
 
+			if (GS1CompositeType == GS1CompositeType.None)
+				while (elementsPerRow * RowCount - portionCount >= elementsPerRow)
+					RowCount--;
+
 			if (GS1CompositeType != GS1CompositeType.None)
 			{
 				// A composite needs at least two rows and more than two segments to stack.
@@ -177,7 +181,7 @@ namespace C1.BarCode
                 double rightGuard = InnerModuleSize * (elementOnRow * 49);
 
                 //Renderling left guard
-                if (color0) DrawBar(dc, fillColor, x + xC + dxL, y, x + xC + CalcBarRatio(mXd), y + MinHeight + dxL);
+                if (color0) DrawBar(dc, fillColor, x + xC, y + dxL, x + xC + CalcBarRatio(mXd), y + MinHeight + dxL);
                 // color0 alternates bar and space, and a bar is drawn only while it is set. It
                 // carries over from one row into the next.
                 color0 = !color0;
