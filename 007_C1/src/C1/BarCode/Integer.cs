@@ -269,12 +269,12 @@ namespace C1.BarCode
 				ret.m_Vals[i + 1] += (ret.m_Vals[i] / MaxDigits);
 				ret.m_Vals[i] %= MaxDigits;
 			}
-			// Leading zero limbs are trimmed; a zero product is left with an empty list.
-			for (i = num - 1; i >= 0 && ret.m_Vals[i] == 0; i--, num--) ;
+			// Leading zero limbs are trimmed; a zero product keeps a single zero limb.
+			for (i = num - 1; i > 0 && ret.m_Vals[i] == 0; i--, num--) ;
 			if (ret.m_Vals.Count != num)
 				ret.m_Vals.RemoveRange(num, ret.m_Vals.Count - num);
-			// The result is negative only when the operand signs differ.
-			ret.m_Signed = !(a.m_Signed == b.m_Signed);
+			// The result is negative only when the operand signs differ and it is not zero.
+			ret.m_Signed = !(a.m_Signed == b.m_Signed) && ret.m_Vals.Any(v => v != 0);
 			return ret;
 		}
 		#endregion Multiply
@@ -694,7 +694,7 @@ namespace C1.BarCode
 				}
 			}
 			// Leading zero limbs left by borrowing are trimmed so Comp and ToString stay correct.
-			for (i = va - 1; i >= 0 && ret.m_Vals[i] == 0; i--, va--) ;
+			for (i = va - 1; i > 0 && ret.m_Vals[i] == 0; i--, va--) ;
 			if (ret.m_Vals.Count != va)
 				ret.m_Vals.RemoveRange(va, ret.m_Vals.Count - va);
 			return ret;
@@ -749,17 +749,24 @@ namespace C1.BarCode
 				}
 				// The trial estimate can be too high, so it is stepped down until x * b no longer
 				// exceeds the remainder.
+				int shift = ofst > vc ? ofst - vc : 0;
+				Integer step = new Integer("1" + new string('0', shift * 4));
 				while (Comp(tmp, x * b, false) < 0)
 				{
-					x--;
+					while (shift > 0 && Comp(x, step, false) <= 0)
+					{
+						shift--;
+						step = new Integer("1" + new string('0', shift * 4));
+					}
+					x = Subtract(x, step);
 				}
 				tmp = Subtract(tmp, x * b);
 				ret = Add(ret, x);
 			}
 			// The same routine serves for / and %; flg selects the quotient or the remainder, and
-			// both get the sign of the operand signs xor.
+			// the quotient gets the sign of the operand signs xor, the remainder that of the dividend; zero is unsigned.
 			Integer ret2 = flg ? ret : tmp;
-			ret2.m_Signed = !(a.m_Signed == b.m_Signed);
+			ret2.m_Signed = (flg ? !(a.m_Signed == b.m_Signed) : a.m_Signed) && ret2.m_Vals.Any(v => v != 0);
 			return ret2;
 		}
 		#endregion protected static
