@@ -114,8 +114,9 @@ namespace C1.BarCode
 
         public void Reset()
         {
-            // Only the 93 alternation restarts; _412black keeps its value.
+            // Both the 93 and 412 alternations restart.
             _93black = true;
+            _412black = true;
         }
 
         private void FlushLabel()
