@@ -17,10 +17,11 @@ namespace C1.BarCode
 		/// </summary>
 		public static char GetCheckDigit(string val)
 		{
-			// Leading zeros are stripped so the weight 3 always falls on the first significant
-			// digit.
+			// Leading zeros are stripped; they add nothing to the sum, and the weight of the first
+			// significant digit still follows its original position.
+			int len = val.Length;
 			val = val.TrimStart('0');
-			bool flg = true;
+			bool flg = ((len - val.Length) % 2 == 0);
 			int ans = 0;
 			foreach (char ch in val)
 			{
