@@ -1282,7 +1282,7 @@ namespace C1.Win.BarCode
                 else
                 {
                     mainBounds.X = supplementBounds.Right + SpaceSize;
-                    supplementBounds.X = mainBounds.Right;
+                    supplementBounds.X = barcodeBounds.X;
                 }
             }
         }
