@@ -107,7 +107,7 @@ namespace C1.BarCode
                     }
                     eleft += CalcBarRatio(InnerModuleSize);
                 }
-                top += CalcBarRatio(eapadingWidth);
+                top += eapadingWidth;
             }
         }
     }
