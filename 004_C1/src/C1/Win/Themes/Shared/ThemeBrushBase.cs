@@ -192,15 +192,14 @@ namespace C1.Win.Themes.Shared
 
         public override int GetHashCode()
         {
-            return _color.GetHashCode();
+            return _color.ToArgb();
         }
 
         public override bool Equals(object obj)
         {
             ThemeSolidBrush styleBrush = obj as ThemeSolidBrush;
 
-            // Compared by ARGB, so a named colour and an equal unnamed one are treated as equal,
-            // although their hash codes may differ.
+            // Compared by ARGB, so a named colour and an equal unnamed one are treated as equal.
             return styleBrush != null &&
                    _color.ToArgb() == styleBrush._color.ToArgb();
         }
@@ -411,9 +410,8 @@ namespace C1.Win.Themes.Shared
             // alike, which is consistent with Equals.
             return (int)this.Angle
                  ^ (this.GammaCorrection ? 1 : 0)
-                 ^ _startColor.GetHashCode()
-                 ^ _endColor.GetHashCode()
-                 ^ (_blend == null ? 0 : _blend.GetHashCode());
+                 ^ _startColor.ToArgb()
+                 ^ _endColor.ToArgb();
         }
 
         public override bool Equals(object obj)
