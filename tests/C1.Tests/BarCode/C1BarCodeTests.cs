@@ -122,6 +122,24 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void RightToLeftSupplementStandsLeftOfTheMainSymbol()
+        {
+            // Right to left turns the whole row, EAN-13 and its 2-digit supplement, half round:
+            // the bars read as those of left to right backwards.
+            var runs = new List<string>();
+            foreach (var direction in new[] { BarCodeDirection.LeftToRight, BarCodeDirection.RightToLeft })
+                using (var barCode = Create(CodeType.EAN_13, "590123412345"))
+                {
+                    barCode.AdditionalNumber = "12";
+                    barCode.BarDirection = direction;
+                    using (var image = (Bitmap)barCode.Image)
+                        runs.Add(Runs(image, image.Height / 2, 2));
+                }
+            Assert.Equal(59 + 1 + 13, runs[0].Length);
+            Assert.Equal(new string(runs[0].Reverse().ToArray()), runs[1]);
+        }
+
+        [Fact]
         public void InvalidTextRaisesEncodingError()
         {
             using (var barCode = Create(CodeType.EAN_13, "59012341234X"))
