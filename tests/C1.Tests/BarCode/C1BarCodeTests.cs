@@ -375,6 +375,20 @@ namespace C1.Tests
             }
         }
 
+        [Fact]
+        public void IntegerDividesByLongDivisorsAndKeepsZeroAndRemaindersSigned()
+        {
+            // The trial quotient 10^12 overshoots the three-limb divisor; stepping it down one by
+            // one would take millions of passes.
+            var a = new Integer("199990000000000000000");
+            var division = System.Threading.Tasks.Task.Run(() => new[] { (a / 199999999).ToString(), (a % 199999999).ToString() });
+            Assert.True(division.Wait(10000));
+            Assert.Equal(new[] { "999950004999", "150004999" }, division.Result);
+            Assert.True(new Integer(5) + -5 == 0);
+            Assert.Equal("1", (new Integer(7) % -3).ToString());
+            Assert.Equal("0", (new Integer(0) * -5).ToString());
+        }
+
         /// <summary>Reads the symbol alone on its quiet zone (pure), as ZXing.Net reads modules of one pixel.</summary>
         private static Result Decode(Bitmap image, BarcodeFormat format)
         {
