@@ -389,6 +389,42 @@ namespace C1.Tests
             Assert.Equal("0", (new Integer(0) * -5).ToString());
         }
 
+        [Fact]
+        public void RssExpandedStackedRowsStayWithinTheSymbol()
+        {
+            // Five segments on four rows: two a row fill three, and no row is left empty.
+            var engine = new BarEngine { CodeType = BarStyle.cbsRSSExpandedStacked, RSSRowCount = 4, IsAutoModuleSize = false, FixedModuleSize = 2, CaptionPos = BarCodeCaptionPosition.None };
+            using (Bitmap image = Draw(engine, "(01)98898765432106(21)12345678"))
+            {
+                var reader = new BarcodeReader();
+                reader.Options.PossibleFormats = new List<BarcodeFormat> { BarcodeFormat.RSS_EXPANDED };
+                reader.Options.TryHarder = true;
+                Assert.Equal("(01)98898765432106(21)12345678", reader.Decode(image)?.Text);
+            }
+            // Under a composite, six segments on two rows: the second row follows an odd count of
+            // elements, so its left guard begins with a bar at the left edge of the symbol. Rows are
+            // 34 modules high, the second below the composite's separator and the row gap, from
+            // y = 96.
+            engine.GS1CompositeType = GS1CompositeType.CCA;
+            engine.RSSRowCount = 2;
+            using (Bitmap image = Draw(engine, "(01)98898765432106(10)ABC123"))
+                Assert.True(image.GetPixel(20, 150).R <= 128);
+        }
+
+        /// <summary>The engine's symbol at its natural size on white, from (20, 20), as BarcodeExRenderer draws it.</summary>
+        private static Bitmap Draw(BarEngine engine, string text)
+        {
+            var image = new Bitmap(400, 200);
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(Color.White);
+                var device = new BarCodeDrawingDevice(graphics, SystemFonts.DefaultFont, System.Windows.Forms.HorizontalAlignment.Left);
+                C1.Win.Interop.Size size = engine.CalculateSize2(device, text);
+                engine.DrawEx(device, new C1.Win.Interop.Rect(20, 20, size.Width, size.Height), text);
+            }
+            return image;
+        }
+
         /// <summary>Reads the symbol alone on its quiet zone (pure), as ZXing.Net reads modules of one pixel.</summary>
         private static Result Decode(Bitmap image, BarcodeFormat format)
         {
