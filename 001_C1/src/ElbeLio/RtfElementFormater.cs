@@ -135,17 +135,17 @@ namespace C1.ElbeLio
         {
             switch (charSet)
             {
-                case 0: //ANSI
+                case Win32.ANSI_CHARSET:
                     return Encoding.GetEncoding(1252);
-                case 128: //shift_JIS =128
+                case Win32.SHIFTJIS_CHARSET:
                     return Encoding.GetEncoding(932);
-                case 129: //Hangul;
+                case Win32.HANGEUL_CHARSET:
                     return Encoding.GetEncoding(949);
-                case 130: //Johab
+                case Win32.JOHAB_CHARSET:
                     return Encoding.GetEncoding(1361);
-                case 134: //GB;
+                case Win32.GB2312_CHARSET:
                     return Encoding.GetEncoding(936);
-                case 136: //Big5;
+                case Win32.CHINESEBIG5_CHARSET:
                     {
                         return Encoding.GetEncoding(950);
                     }
