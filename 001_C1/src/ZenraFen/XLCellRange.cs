@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Xml.Serialization;
 using System.Globalization;
-using System.Text;
 
 namespace C1.ZenraFen
 {
