@@ -14,12 +14,12 @@ internal static class Hash
 		uint hashCode = 0;
 		if(s != null)
 		{
-			hashCode = (uint)(2166136261);
+			hashCode = 2166136261;
 			for(int j = 0; j < s.Length; j++)
 			{
 				// uint arithmetic wraps modulo 2^32, which the hash depends on; it must not run in
 				// a checked context.
-				hashCode = (uint)((s[j] ^ hashCode)*16777619);
+				hashCode = (s[j] ^ hashCode)*16777619;
 			}
 		}
 		return hashCode;
