@@ -2972,8 +2972,7 @@ namespace C1.Util
 		{
 			PointF size1 = ConvertPoint(PointF.Empty);
 			PointF size2 = ReadPointShort(br);
-			SizeF size = new SizeF(size2.X - size1.X, size2.Y - size1.Y);
-			return size;
+			return new SizeF(size2.X - size1.X, size2.Y - size1.Y);
 		}
 
 		public SizeF ReadSize(BinaryReader br)

@@ -290,8 +290,7 @@ namespace C1.ZenraFen
         }
         internal ushort ReadIXFE()
         {
-            ushort ixfe = ReadUInt16();
-            return ixfe;
+            return ReadUInt16();
         }
 
         /// <summary>
