@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using System.Drawing;
 using System.Text;
-using System.IO.Packaging;
 using System.Drawing.Imaging;
 using DL = C1.ElbeLio.Objects;
 using System.Xml;
