@@ -38,7 +38,7 @@ namespace C1.BarCode
         {
             if (!String.IsNullOrEmpty(value))
             {
-                return value.Replace("\r", "").Replace('\n', (char)0x2000);
+                return value.Replace("\r", "").Replace('\n', GS1CompositeOptions.FNC1);
             }
             return value;
         }
@@ -91,23 +91,21 @@ namespace C1.BarCode
             double left = 0;
             double top = 0;
 
-            var eapadingWidth = CalcBarRatio(InnerModuleSize * 2);
-            // ReSharper disable once UnusedVariable
-            var cnt = _innerCCABar.Row;
-            var wchs = _innerCCABar.DrawBar();
+            var rowHeight = CalcBarRatio(InnerModuleSize * 2);
+            var modules = _innerCCABar.DrawBar();
             for (var j = 0; j < _innerCCABar.Row; j++)
             {
                 var eleft = left + CalcBarRatio(InnerModuleSize);
                 var cnt2 = _innerCCABar.GetElementCount();
                 for (var i = 0; i < cnt2; i++)
                 {
-                    if (wchs[j, i])
+                    if (modules[j, i])
                     {
-                        DrawBar(dc, fillColor, eleft, top, eleft + CalcBarRatio(InnerModuleSize), top + eapadingWidth);
+                        DrawBar(dc, fillColor, eleft, top, eleft + CalcBarRatio(InnerModuleSize), top + rowHeight);
                     }
                     eleft += CalcBarRatio(InnerModuleSize);
                 }
-                top += eapadingWidth;
+                top += rowHeight;
             }
         }
     }
