@@ -18,7 +18,7 @@ namespace C1.BarCode
 			code.Grouping = options.Grouping;
 			code.GroupNo = options.Group;
 			// Code49 is always encoded as ASCII regardless of any encoding option.
-			code.Encoding = Encoding.ASCII; // bug 270340 - points to Code128 mode C but is more of a Code128 bug
+			code.Encoding = Encoding.ASCII;
 			return code;
 		}
 	}

@@ -30,7 +30,7 @@ namespace C1.BarCode
 				code.BarAdjustX = 0;
 			}
 			code.MinHeight = -1;
-			code.Encoding = Encoding.ASCII; // bug 270340 - points to Code128 mode C but is more of a Code128 bug
+			code.Encoding = Encoding.ASCII;
 			return code;
 		}
 	}
