@@ -116,7 +116,7 @@ namespace C1.BarCode
 			k = j = i = 0;
 			for (; i < str.Length; i++)
 			{
-				if (str[i] >= '\u2000' && str[i] <= '\u200F')
+				if (str[i] >= SpecialCharFrom && str[i] <= SpecialCharTo)
 				{
 					if (i != j)
 					{
@@ -244,7 +244,7 @@ namespace C1.BarCode
 		{
 			// A zero input returns 1, not 0.
 			if (val == 0) return 1d;
-			return (((double)val) * ((double)BarRatio)) / 100;
+			return (val * ((double)BarRatio)) / 100;
 		}
 
 		/// <summary>
@@ -273,7 +273,7 @@ namespace C1.BarCode
 		protected void DrawBar(IDrawingDevice dc, System.Drawing.Color fillColor, double x1, double y1, double x2, double y2)
 		{
 			// Coordinates are normalised so width and height are computed from the left edge.
-			if (x2 < x1) // bug 294414
+			if (x2 < x1)
 			{
 				double temp = x1;
 				x1 = x2;
