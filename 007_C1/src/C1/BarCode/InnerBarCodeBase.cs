@@ -38,7 +38,7 @@ namespace C1.BarCode
 		public bool CheckDigit = true;
 		public double InnerModuleSize = -1;
 		
-		private double m_FixedMoudleSize = -1;
+		private double m_FixedModuleSize = -1;
 		private bool m_IsAutoModuleSize = true;
 		public double MinHeight = -1;
 		public int DpiX = 96;
@@ -59,8 +59,8 @@ namespace C1.BarCode
 
 		public double FixedMoudleSize
 		{
-			get { return m_FixedMoudleSize; }
-			set { m_FixedMoudleSize = value; }
+			get { return m_FixedModuleSize; }
+			set { m_FixedModuleSize = value; }
 		}
 
 		public bool IsAutoModuleSize
