@@ -356,7 +356,7 @@ namespace C1.Win.BarCode
             {
                 // These values are the size recorded by the most recent layout pass in
                 // CalculateOutBounds or GetAdjustBounds. They stay zero until the first layout.
-                return new WholeSize(_wholeWidth, (float)_wholeHeight);
+                return new WholeSize(_wholeWidth, _wholeHeight);
             }
         }
 
@@ -1145,7 +1145,7 @@ namespace C1.Win.BarCode
                     barEngine.CaptionPos = this.CaptionPosition;
                     // A 2-character number selects the 2-digit supplement. Any other length
                     // selects the 5-digit style.
-                    barEngine.CodeType = (BarStyle)(AdditionalNumber.Length == 2 ? BarStyle.cbsSupplement2 : BarStyle.cbsSupplement5);
+                    barEngine.CodeType = AdditionalNumber.Length == 2 ? BarStyle.cbsSupplement2 : BarStyle.cbsSupplement5;
 
                     if (this.IsVertical)
                     {
@@ -1568,7 +1568,7 @@ namespace C1.Win.BarCode
                             barEngine.CaptionPos = this.CaptionPosition;
                             // The engine is switched to the supplement style only for measuring,
                             // then restored before the main symbol is measured.
-                            barEngine.CodeType = (BarStyle)(AdditionalNumber.Length == 2 ? BarStyle.cbsSupplement2 : BarStyle.cbsSupplement5);
+                            barEngine.CodeType = AdditionalNumber.Length == 2 ? BarStyle.cbsSupplement2 : BarStyle.cbsSupplement5;
                             supplementSizeInsidedMain = barEngine.CalculateSize(drawingDevice, AdditionalNumber, sizeInNarrowSize);
                             barEngine.CaptionPos = this.CaptionPosition;
                             barEngine.CodeType = (BarStyle)CodeType;
