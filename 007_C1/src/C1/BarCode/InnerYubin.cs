@@ -192,7 +192,7 @@ namespace C1.BarCode
         {
             // The height is split into three bands; bars start at the top or one band down and end
             // at band 3 or band 2.
-            double width = m_RealSize.Height / 3.0;
+            double bandHeight = m_RealSize.Height / 3.0;
             int numBars = gh.Length;
             double barX = 0;
             // Every drawn bar advances by two modules whatever its state. A map value of 0 matches
@@ -206,25 +206,25 @@ namespace C1.BarCode
                     {
                         // Black High
                         case 1:
-                            DrawBar(dc, fillColor, barX, 0, barX + CalcBarRatio(InnerModuleSize), width * 3);
+                            DrawBar(dc, fillColor, barX, 0, barX + CalcBarRatio(InnerModuleSize), bandHeight * 3);
                             barX += InnerModuleSize * 2;
                             break;
 
                         // Black Just
                         case 2:
-                            DrawBar(dc, fillColor, barX, 0, barX + CalcBarRatio(InnerModuleSize), width * 2);
+                            DrawBar(dc, fillColor, barX, 0, barX + CalcBarRatio(InnerModuleSize), bandHeight * 2);
                             barX += InnerModuleSize * 2;
                             break;
 
                         // White High
                         case 3:
-                            DrawBar(dc, fillColor, barX, width, barX + CalcBarRatio(InnerModuleSize), width * 3);
+                            DrawBar(dc, fillColor, barX, bandHeight, barX + CalcBarRatio(InnerModuleSize), bandHeight * 3);
                             barX += InnerModuleSize * 2;
                             break;
 
                         // White Just
                         case 4:
-                            DrawBar(dc, fillColor, barX, width, barX + CalcBarRatio(InnerModuleSize), width * 2);
+                            DrawBar(dc, fillColor, barX, bandHeight, barX + CalcBarRatio(InnerModuleSize), bandHeight * 2);
                             barX += InnerModuleSize * 2;
                             break;
                     }
