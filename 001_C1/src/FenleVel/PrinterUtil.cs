@@ -94,7 +94,7 @@ namespace C1.FenleVel
 				return false;
 
 			// Printers without BitBlt support in their raster capabilities are rejected.
-			if ((Win32.GetDeviceCaps(printerDc, 38 /* RASTERCAPS */) & 1 /* RC_BITBLT */) == 0)
+			if ((Win32.GetDeviceCaps(printerDc, 38 /* RASTERCAPS */) & Win32.RC_BITBLT) == 0)
 			{
 				Win32.DeleteDC(printerDc);
 				printerDc = IntPtr.Zero;
