@@ -882,10 +882,10 @@ namespace C1.FenleVel.Export.Xls
 		private void Calculate()
 		{
 			ArrayList _rowsArray = new ArrayList();
-			_rowsArray.Add((double)0.0);
+			_rowsArray.Add(0.0);
 
 			ArrayList _colsArray = new ArrayList();
-			_colsArray.Add((double)0.0);
+			_colsArray.Add(0.0);
 
 			bool table = IsTable;
 
