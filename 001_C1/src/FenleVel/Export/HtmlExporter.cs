@@ -597,8 +597,7 @@ Category("Images")]
 				cs.Remove(0, cs.Length);
                 cs.Append(" style=").Append(Quoted(temp)).Append(" ");
 			}
-			string code = cs.ToString();
-			return code;
+			return cs.ToString();
 		}
 
 		private void PageMargins()
@@ -2797,7 +2796,7 @@ Category("Images")]
 			_prev = hf;
 		}
 
-		internal static bool HtmlCompotible(RenderObject ro)
+		internal static bool HtmlCompatible(RenderObject ro)
 		{
 			if (ro is RenderImage || ro is RenderParagraph || ro is RenderRichText ||
 				ro is RenderTable || (ro is RenderText && ((RenderText)ro).TextLength > 0))
@@ -2941,7 +2940,7 @@ Category("Images")]
 				{
 					foreach( RenderObject child in ((RenderArea)ro).Children )
 					{
-						if ( !HtmlCompotible(child) )
+						if ( !HtmlCompatible(child) )
 						{
 							foreach( RenderFragment f in child.Fragments )
 							{
