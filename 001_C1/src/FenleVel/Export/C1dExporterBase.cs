@@ -237,7 +237,7 @@ namespace C1.FenleVel.Export
             {
                 // If the AppDomain.CreateInstance function returns null.
                 // The C1.Win.PrintPreview.5.dll file is not available.
-                if (System.AppDomain.CurrentDomain.CreateInstance(s_WinPreviewAsmbName, s_WinPreivewTypeName) != null)
+                if (System.AppDomain.CurrentDomain.CreateInstance(s_WinPreviewAsmbName, s_WinPreviewTypeName) != null)
                     return true;
             }
             catch
@@ -248,7 +248,7 @@ namespace C1.FenleVel.Export
         }
 
         private static readonly string s_WinPreviewAsmbName = typeof(C1dExporter).Assembly.FullName;
-        private static readonly string s_WinPreivewTypeName = "C1.Win.FenleVel.C1PrintPreviewDialog";
+        private static readonly string s_WinPreviewTypeName = "C1.Win.FenleVel.C1PrintPreviewDialog";
 
         /// <summary>
         /// \~english Opens output file in a native application.
@@ -272,7 +272,7 @@ namespace C1.FenleVel.Export
             {
                 // The dialog is reached only by reflection, so this assembly needs no compile-time
                 // reference to it.
-                frm = System.AppDomain.CurrentDomain.CreateInstanceAndUnwrap(s_WinPreviewAsmbName, s_WinPreivewTypeName);
+                frm = System.AppDomain.CurrentDomain.CreateInstanceAndUnwrap(s_WinPreviewAsmbName, s_WinPreviewTypeName);
                 if (frm == null)
                     return;
                 

@@ -615,13 +615,13 @@ namespace C1.FenleVel.NativeSerialization
                 WriteColor(v[i]);
             }
         }
-        private static readonly Single[] s_EmptyTranformElements = new Single[6];
+        private static readonly Single[] s_EmptyTransformElements = new Single[6];
 
         public void WriteMatrix(Matrix v)
         {
             if (v == null)
             {
-                WriteFloatArray(s_EmptyTranformElements);
+                WriteFloatArray(s_EmptyTransformElements);
                 return;
             }
             WriteFloatArray(v.Elements);
