@@ -1,4 +1,3 @@
-using StringAPI = System.String;
 using C1.Util;
 using System;
 
