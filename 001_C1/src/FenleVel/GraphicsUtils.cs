@@ -980,7 +980,7 @@ namespace C1.FenleVel
 			internal void Ellipse(Win32.RECT rc, Color borderColor, Color fillColor)
 			{
 				IntPtr hbrBkg = Win32.CreateSolidBrush(ColorTranslator.ToWin32(fillColor));
-				IntPtr hpnBorder = Win32.CreatePen(0, 1, ColorTranslator.ToWin32(borderColor));
+				IntPtr hpnBorder = Win32.CreatePen(Win32.PS_SOLID, 1, ColorTranslator.ToWin32(borderColor));
 
 				// Objects are reselected before deletion, because a GDI object must not be deleted
 				// while it is still selected into a DC.
@@ -1006,7 +1006,7 @@ namespace C1.FenleVel
 			internal void Rectangle(Win32.RECT rc, Color borderColor, Color fillColor)
 			{
 				IntPtr hbrBkg = Win32.CreateSolidBrush(ColorTranslator.ToWin32(fillColor));
-				IntPtr hpnBorder = Win32.CreatePen(0, 1, ColorTranslator.ToWin32(borderColor));
+				IntPtr hpnBorder = Win32.CreatePen(Win32.PS_SOLID, 1, ColorTranslator.ToWin32(borderColor));
 
 				IntPtr hbrSaved = Win32.SelectObject(_dc, hbrBkg);
 				IntPtr hpnSaved = Win32.SelectObject(_dc, hpnBorder);
@@ -1231,7 +1231,7 @@ namespace C1.FenleVel
 			public void Line(int x1, int y1, int x2, int y2, Color color)
 			{
 				IntPtr oldPen, pen;
-				pen = Win32.CreatePen(0, 1, ColorTranslator.ToWin32(color));
+				pen = Win32.CreatePen(Win32.PS_SOLID, 1, ColorTranslator.ToWin32(color));
 
 				oldPen = Win32.SelectObject(Dc, pen);
 
