@@ -306,8 +306,7 @@ namespace C1.Win.Localization
             string name = FindResourceName(assembly, actualsPath);
             if (name == null)
                 return null;
-            Stream stream = assembly.GetManifestResourceStream(name + ".resources");
-            return stream;
+            return assembly.GetManifestResourceStream(name + ".resources");
         }
         private static Stream GetResourceStream(
             string resourceName, Assembly assembly, string cultureName, bool searchInSatelliteOnly)
