@@ -349,10 +349,10 @@ namespace C1.Win.SplitContainer
 				switch (_borderStyle)
 				{
 					case BorderStyle.FixedSingle:
-						cp.Style |= unchecked((int)(0x800000));
+						cp.Style |= 0x800000;
 						break;
 					case BorderStyle.Fixed3D:
-						cp.ExStyle |= unchecked((int)(0x00000200));
+						cp.ExStyle |= 0x00000200;
 						break;
 				}
 
@@ -761,7 +761,7 @@ namespace C1.Win.SplitContainer
 							// from writing the height back here.
 							_innerUpdate = true;
 
-							this.SizeRatio = (double)(value * 100.0) / (double)_lastFullSize;
+							this.SizeRatio = value * 100.0 / _lastFullSize;
 
 							_innerUpdate = false;
 						}

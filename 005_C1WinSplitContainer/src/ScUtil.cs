@@ -125,7 +125,7 @@ namespace C1.Win.SplitContainer
 		internal static bool IsElementHot(Element e)
 		{
 			bool ret = false;
-			var hc = e.HostControl as XView;
+			var hc = e.HostControl;
 			if (hc != null && !hc.IsDisposed)
 			{
 				if (e.IsVisible && e.IsEnabled)

@@ -92,7 +92,7 @@ namespace C1.Win.SplitContainer
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.UnmanagedCode)]
     protected override void WndProc(ref Message m)
     {
-      if (m.Msg == (int)Win32.WM_ERASEBKGND)
+      if (m.Msg == Win32.WM_ERASEBKGND)
       {
         // Report the background as erased so that Windows skips its own erase; OnPaint fills the
         // whole client area anyway.

@@ -1674,7 +1674,7 @@ namespace C1.Util.Win
 
 		internal static IntPtr CreateIC(string driver, IntPtr device, IntPtr output, IntPtr initData)
 		{
-			return CreateIC(driver, (string)null, output, initData);
+			return CreateIC(driver, null, output, initData);
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "CreateCompatibleDC")]
