@@ -73,8 +73,7 @@ namespace C1.Win.SplitContainer
         // extended styles
         // WS_EX_NOACTIVATE | WS_EX_LAYERED | WS_EX_TOPMOST
         cp.ExStyle = 0x08080008;
-        // CS_SAVEBITS
-        cp.ClassStyle = 0x800;
+        cp.ClassStyle = Win32.CS_SAVEBITS;
 
         return cp;
       }
