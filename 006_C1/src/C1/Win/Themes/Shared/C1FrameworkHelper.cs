@@ -130,7 +130,7 @@ namespace C1.Win.Themes.Shared
             if (!tp.IsTreeEmpty(path))
             {
                 if (style.Hot == null)
-                    style.Hot = (Style)style.Clone();
+                    style.Hot = style.Clone();
                 ApplyStyle(tp, style.Hot, path);
             }
             else
