@@ -507,10 +507,10 @@ namespace C1.Win.FenleVel
 		[SecurityPermissionAttribute(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.UnmanagedCode)]
 		protected override void WndProc(ref Message m)
 		{
-			// 0x0464 is a private window message here. It asks the document handler to run its
+			// WM_EXECUTE_INPUT_ACTION is a private window message here. It asks the document handler to run its
 			// queued actions on the UI thread, and it is handled without passing it to the base
 			// WndProc.
-			if (m.Msg == 0x0464)
+			if (m.Msg == DocumentHandlerC1Doc.WM_EXECUTE_INPUT_ACTION)
 			{
 				DocumentHandlerC1Doc docHandler = _docHandler as DocumentHandlerC1Doc;
 				if (docHandler != null)
