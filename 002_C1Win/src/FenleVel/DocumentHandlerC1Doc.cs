@@ -23,7 +23,7 @@ namespace C1.Win.FenleVel
         /// Offset from WM_USER so the posted message cannot collide with system-defined window
         /// messages.
         /// </summary>
-        internal const int WM_EXECUTE_INPUT_ACTION = (int)Win32.WM_USER + 100;
+        internal const int WM_EXECUTE_INPUT_ACTION = Win32.WM_USER + 100;
         #endregion
 
         #region Ctor/Dtor
