@@ -102,7 +102,7 @@ namespace C1.Win.FenleVel
 			finally
 			{
 				if (busySection != null)
-					((IDisposable)busySection).Dispose();
+					busySection.Dispose();
 			}
 
 			// Apply the page range contol
@@ -208,7 +208,7 @@ namespace C1.Win.FenleVel
 			finally
 			{
 				if (busySection != null)
-					((IDisposable)busySection).Dispose();
+					busySection.Dispose();
 			}
 		}
 		#endregion
