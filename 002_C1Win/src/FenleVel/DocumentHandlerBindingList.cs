@@ -65,7 +65,7 @@ namespace C1.Win.FenleVel
 					_printDoc.PrinterSettings = _pane.PrinterSettings;
 				if (DocumentNeedsReflow(oldPageSettings))
 				{
-					_refresDocument();
+					_refreshDocument();
 				}
 			}
 		}
@@ -75,7 +75,7 @@ namespace C1.Win.FenleVel
 		}
 		public override void RefreshPreview ()
 		{
-			_refresDocument ();
+			_refreshDocument ();
 		}
 		public override bool Reflowable
 		{
@@ -83,7 +83,7 @@ namespace C1.Win.FenleVel
 		}
 		public override void Reflow()
 		{
-			_refresDocument();
+			_refreshDocument();
 		}
 		public override void GetPageLayout(int pageIdx, out SizeF pageSize, out RectangleF contentRectangle, out float headerHeight, out float footerHeight)
 		{
@@ -120,7 +120,7 @@ namespace C1.Win.FenleVel
 				}
 				// The document is rebuilt after any margin case, including Vertical, which changes
 				// nothing itself.
-				_refresDocument();
+				_refreshDocument();
 				return true;
 			}
 			return false;
@@ -206,7 +206,7 @@ namespace C1.Win.FenleVel
 			get { return _pane.Pages; }
 		}
 
-		private void _refresDocument()
+		private void _refreshDocument()
 		{
 			using (new DocumentChangingSection(this)) // this sets the lock
 			{
