@@ -129,7 +129,7 @@ namespace C1.Win.FenleVel
 					 && System.Environment.OSVersion.Version.Major >= 6)
 			{
 				//have to pass WS_EX_COMPOSITED style to the OS to enable double buffering of the child controls
-				navigationPane.HandleCreated += ((s, e) => C1.Util.Win.Win32.SetWindowLong(navigationPane.Handle, -20/*GWL_EXSTYLE*/, 0x02000000/*WS_EX_COMPOSITED*/));
+				navigationPane.HandleCreated += ((s, e) => C1.Util.Win.Win32.SetWindowLong(navigationPane.Handle, C1.Util.Win.Win32.GWL_EXSTYLE, 0x02000000/*WS_EX_COMPOSITED*/));
 			}
 			ToolStripTextBoxDisposeHelper.CreateToolStripDisposeHelpers(this.fileStrip);
 			ToolStripTextBoxDisposeHelper.CreateToolStripDisposeHelpers(this.pageStrip);
