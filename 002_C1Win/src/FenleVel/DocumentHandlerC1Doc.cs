@@ -267,7 +267,7 @@ namespace C1.Win.FenleVel
                 try
                 {
                     _pane.Pages.BeginChanges();
-                    // 24488 - use _doc.Pages.Count, because it may change while refreshing (assigning page to C1Doc).
+                    // Use _doc.Pages.Count, because it may change while refreshing (assigning page to C1Doc).
                     for (int i = 0; _doc != null && i < _doc.Pages.Count; i++)
                     {
                         _pane.Pages.Add(new PreviewPageC1Doc(_doc, i, this._getSmoothingMode()));
@@ -419,7 +419,7 @@ namespace C1.Win.FenleVel
                 return base.TestPageAtMatrixPos(pane, page, matrix);
             }
 
-            // 18014: profiling shows that if document and page layouts are not tampered with, 
+            // Profiling shows that if document and page layouts are not tampered with, 
             // page index almost always coincides with X and Y indices
             if (_untamperedDoc)
             {
@@ -675,7 +675,7 @@ namespace C1.Win.FenleVel
             C1PrintPreviewControl ppv = _pane.PrintPreviewControl;
             // Prefers the hosting preview control so focus leaves the whole preview, not just the
             // pane.
-            Control c = ppv != null ? (Control)ppv : (Control)_pane; // 25509
+            Control c = ppv != null ? (Control)ppv : (Control)_pane;
             if (c.Parent == null) return;
             c.Parent.SelectNextControl(c, forward, true, false, true); // find sibling with a tab index
         }
