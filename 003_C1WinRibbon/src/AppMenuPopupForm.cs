@@ -495,7 +495,7 @@ namespace C1.Win.Ribbon
         /// </summary>
         private bool KeyEnter()
         {
-            bool f = false; // flag to mark if arrow key is pressed (bug #18576.)
+            bool f = false; // flag to mark if arrow key is pressed
             XRibbonElement el = this.SelectedItem as XRibbonElement;
             if (el is XRibbonMenu && ElementBelongsTo(el) == PanelLoc.Left)
             {
@@ -515,7 +515,7 @@ namespace C1.Win.Ribbon
         /// </summary>
         private bool KeyRight()
         {
-            bool f = false;  // flag to mark if arrow key is pressed (bug #18576.)
+            bool f = false;  // flag to mark if arrow key is pressed
             Element el = this.SelectedItem as Element;
             if (el != null)
             {
@@ -556,7 +556,7 @@ namespace C1.Win.Ribbon
 
         private bool KeyLeft()
         {
-            bool f = false;  // flag to mark if arrow key is pressed (bug #18576.)
+            bool f = false;  // flag to mark if arrow key is pressed
             Element el = this.SelectedItem as Element;
             if (el != null)
             {
