@@ -619,15 +619,15 @@ namespace C1.Win.Ribbon
 
 				XRibbonDropDownPane ddPane = OwnerDropDown.DropDownPane;
 
-				RibbonUtil.LockFor(17);
+				RibbonUtil.LockRequested(17);
 				lock (RibbonUtil.RibbonLock)
 				{
-					RibbonUtil.AssumeLock(17);
+					RibbonUtil.LockEntered(17);
 					XView.Element.RightToLeft = rtl;
 					BackColor = ribbonControl.RibbonStyle.ColorSet[StyleColor.DropDownBackground].MakeOpaque();
 					ddPane.ApplyStyleSet(ribbonControl.XStyleSet);
 				}
-				RibbonUtil.FreeLock(17);
+				RibbonUtil.LockReleased(17);
 			}
 		}
 
@@ -670,10 +670,10 @@ namespace C1.Win.Ribbon
 
 			InternalResizing = true;
 
-			RibbonUtil.LockFor(18);
+			RibbonUtil.LockRequested(18);
 			lock (RibbonUtil.RibbonLock)
 			{
-				RibbonUtil.AssumeLock(18);
+				RibbonUtil.LockEntered(18);
 
 				// A derived class that returns true supplies the bounds itself, and the default
 				// layout is skipped.
@@ -690,7 +690,7 @@ namespace C1.Win.Ribbon
 					UpdatePopupLocation(ref x, ref y, ref width, ref height, ownerBounds);
 				}
 			}
-			RibbonUtil.FreeLock(18);
+			RibbonUtil.LockReleased(18);
 
 			SetBounds(x, y, width, height);
 
@@ -1365,13 +1365,13 @@ namespace C1.Win.Ribbon
 			/// </summary>
 			protected override void OnPaint(PaintEventArgs e)
 			{
-				RibbonUtil.LockFor(16);
+				RibbonUtil.LockRequested(16);
 				lock (RibbonUtil.RibbonLock)
 				{
-					RibbonUtil.AssumeLock(16);
+					RibbonUtil.LockEntered(16);
 					base.OnPaint(e);
 				}
-				RibbonUtil.FreeLock(16);
+				RibbonUtil.LockReleased(16);
 			}
 		}
 

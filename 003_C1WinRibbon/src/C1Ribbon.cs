@@ -60,12 +60,12 @@ namespace C1.Win.Ribbon
         /// </summary>
         private static IntPtr MessageReceived(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
         {
-            RibbonUtil.B(1);
+            RibbonUtil.LockRequested(1);
             IntPtr result;
 
             lock (RibbonUtil.RibbonLock)
             {
-                RibbonUtil.E(1);
+                RibbonUtil.LockEntered(1);
                 // Every hWnd that reaches this procedure was added to _hooks when it was
                 // subclassed. A handle missing from the map would make the indexer throw.
                 IntPtr procAddr = _hooks[hWnd];
@@ -86,7 +86,7 @@ namespace C1.Win.Ribbon
                 }
             }
 
-            RibbonUtil.A(1);
+            RibbonUtil.LockReleased(1);
             return result;
         }
 
@@ -96,11 +96,11 @@ namespace C1.Win.Ribbon
         /// </summary>
         private void EnumerateParentsForSubclassing()
         {
-            RibbonUtil.B(2);
+            RibbonUtil.LockRequested(2);
 
             lock (RibbonUtil.RibbonLock)
             {
-                RibbonUtil.E(2);
+                RibbonUtil.LockEntered(2);
                 IntPtr msgRcvAd = Marshal.GetFunctionPointerForDelegate(_messageReceivedDelegate);
                 Control p = Parent;
                 while (p != null && p != RibbonForm)
@@ -122,7 +122,7 @@ namespace C1.Win.Ribbon
                 }
             }
 
-            RibbonUtil.A(2);
+            RibbonUtil.LockReleased(2);
         }
 
         #endregion // Hook for MDIForm
@@ -3695,13 +3695,13 @@ namespace C1.Win.Ribbon
         /// <remarks>This method is internal and for private use only.</remarks>
         protected override void CreateHandle()
         {
-            RibbonUtil.B(26);
+            RibbonUtil.LockRequested(26);
             lock (RibbonUtil.RibbonLock)
             {
-                RibbonUtil.E(26);
+                RibbonUtil.LockEntered(26);
                 base.CreateHandle();
             }
-            RibbonUtil.A(26);
+            RibbonUtil.LockReleased(26);
         }
 
         /// <summary>
@@ -3714,18 +3714,18 @@ namespace C1.Win.Ribbon
             if (_updating != 0)
                 return;
 
-            RibbonUtil.B(27);
+            RibbonUtil.LockRequested(27);
 
             lock (RibbonUtil.RibbonLock)
             {
-                RibbonUtil.E(27);
+                RibbonUtil.LockEntered(27);
                 if (!_inUpdateTheme)
                 {
                     UpdateThemeAndLayout();
                 }
                 base.OnPaint(e);
             }
-            RibbonUtil.A(27);
+            RibbonUtil.LockReleased(27);
         }
 
         /// <summary>
@@ -4911,16 +4911,16 @@ namespace C1.Win.Ribbon
         {
             if (_updating == 0 && _xRibbon != null && _parentControl != null)
             {
-                RibbonUtil.B(3);
+                RibbonUtil.LockRequested(3);
                 lock (RibbonUtil.RibbonLock)
                 {
-                    RibbonUtil.E(3);
+                    RibbonUtil.LockEntered(3);
                     if (!_inUpdateTheme)
                     {
                         UpdateThemeAndLayout();
                     }
                 }
-                RibbonUtil.A(3);
+                RibbonUtil.LockReleased(3);
             }
         }
 

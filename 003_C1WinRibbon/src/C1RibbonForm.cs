@@ -1744,10 +1744,10 @@ namespace C1.Win.Ribbon
             // FormCreatingHandle tells WmMdiActivate to defer activation during base.CreateHandle.
             // The deferred message is posted after the lock is released.
             bool postMdiActivate = false;
-            RibbonUtil.LockA(19);
+            RibbonUtil.LockRequested(19);
             lock (RibbonUtil.RibbonLock)
             {
-                RibbonUtil.LockB(19);
+                RibbonUtil.LockEntered(19);
                 if (!IsDisposed)
                 {
                     RibbonUtil.FormCreatingHandle = this;
@@ -1764,7 +1764,7 @@ namespace C1.Win.Ribbon
                     }
                 }
             }
-            RibbonUtil.UnlockA(19);
+            RibbonUtil.LockReleased(19);
 
             if (IsHandleCreated)
             {
@@ -2368,10 +2368,10 @@ namespace C1.Win.Ribbon
             }
 
             InUpdateStyle = true;
-            RibbonUtil.LockA(20);
+            RibbonUtil.LockRequested(20);
             lock (RibbonUtil.RibbonLock)
             {
-                RibbonUtil.LockB(20);
+                RibbonUtil.LockEntered(20);
                 bool designMode = DesignMode;
                 System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
                 if (FormUtil.UpdateSystemThemeInfo(false, designMode))
@@ -2423,7 +2423,7 @@ namespace C1.Win.Ribbon
                 }
             }
 
-            RibbonUtil.UnlockA(20);
+            RibbonUtil.LockReleased(20);
             InUpdateStyle = false;
         }
 
@@ -2672,10 +2672,10 @@ namespace C1.Win.Ribbon
         /// </summary>
         void UpdateFormRegion(bool resetRegion)
         {
-            RibbonUtil.LockA(21);
+            RibbonUtil.LockRequested(21);
             lock (RibbonUtil.RibbonLock)
             {
-                RibbonUtil.LockB(21);
+                RibbonUtil.LockEntered(21);
 
                 var oldRegion = Region;
 
@@ -2752,7 +2752,7 @@ namespace C1.Win.Ribbon
                     }
                 }
             }
-            RibbonUtil.UnlockA(21);
+            RibbonUtil.LockReleased(21);
         }
 
         void UpdateWindowSize()
@@ -3031,10 +3031,10 @@ namespace C1.Win.Ribbon
                 return;
             }
 
-            RibbonUtil.LockA(22);
+            RibbonUtil.LockRequested(22);
             lock (RibbonUtil.RibbonLock)
             {
-                RibbonUtil.LockB(22);
+                RibbonUtil.LockEntered(22);
 
                 int rectWidth = _windowRect.Width;
                 int rectHeight = _windowRect.Height;
@@ -3185,7 +3185,7 @@ namespace C1.Win.Ribbon
                     Win32.SelectClipRgn(hDC, IntPtr.Zero);
                 }
             }
-            RibbonUtil.UnlockA(22);
+            RibbonUtil.LockReleased(22);
         }
 
         static void DrawBitmap(IntPtr dc, Bitmap bmp, int x, int y, int w, int h)

@@ -1693,13 +1693,13 @@ namespace C1.Win.Ribbon
 		/// </summary>
 		protected override void CreateHandle()
 		{
-			RibbonUtil.BeforeLock(4);
+			RibbonUtil.LockRequested(4);
 			lock (RibbonUtil.RibbonLock)
 			{
 				RibbonUtil.LockEntered(4);
 				base.CreateHandle();
 			}
-			RibbonUtil.AfterLock(4);
+			RibbonUtil.LockReleased(4);
 		}
 
 		/// <summary>
@@ -1711,7 +1711,7 @@ namespace C1.Win.Ribbon
 			// Painting is skipped while BeginUpdate is in effect. The pending state, theme and
 			// layout flags stay set, so they are applied on the first paint after EndUpdate.
 			if (_updating != 0) return;
-			RibbonUtil.BeforeLock(5);
+			RibbonUtil.LockRequested(5);
 			lock (RibbonUtil.RibbonLock)
 			{
 				RibbonUtil.LockEntered(5);
@@ -1740,7 +1740,7 @@ namespace C1.Win.Ribbon
 
 				base.OnPaint(e);
 			}
-			RibbonUtil.AfterLock(5);
+			RibbonUtil.LockReleased(5);
 		}
 
 		/// <summary>

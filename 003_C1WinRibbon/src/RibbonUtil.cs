@@ -30,29 +30,12 @@ namespace C1.Win.Ribbon
 
 		private static Version _version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
 
-		internal static void B(int i)
+		internal static void LockRequested(int i)
 		{ }
-		internal static void E(int i)
+		internal static void LockEntered(int i)
 		{ }
-		internal static void A(int i)
+		internal static void LockReleased(int i)
 		{ }
-
-		// The lock sites of the ribbon name the three steps around lock (RibbonLock) in several
-		// ways; each name is the step B (the lock is requested), E (it is entered) or A (it is
-		// released) for the site number given.
-		internal static void LockRequested(int i) { B(i); }
-		internal static void BeforeLock(int i) { B(i); }
-		internal static void BeginLock(int i) { B(i); }
-		internal static void LockFor(int i) { B(i); }
-		internal static void LockA(int i) { B(i); }
-		internal static void LockEntered(int i) { E(i); }
-		internal static void AssumeLock(int i) { E(i); }
-		internal static void LockB(int i) { E(i); }
-		internal static void LockReleased(int i) { A(i); }
-		internal static void AfterLock(int i) { A(i); }
-		internal static void EndLock(int i) { A(i); }
-		internal static void FreeLock(int i) { A(i); }
-		internal static void UnlockA(int i) { A(i); }
 
 		/// <summary>
 		/// Accepts the calling assembly only if its version equals this assembly's version, it

@@ -47,16 +47,16 @@ namespace C1.Win.Ribbon
 
 		internal void ReapplyTheme()
 		{
-			// The lock id 6 is passed to BeginLock, LockEntered and EndLock, so all three calls
+			// The lock id 6 is passed to LockRequested, LockEntered and LockReleased, so all three calls
 			// must use the same value.
-			RibbonUtil.BeginLock(6);
+			RibbonUtil.LockRequested(6);
 			lock (RibbonUtil.RibbonLock)
 			{
 				RibbonUtil.LockEntered(6);
 				IRibbonControl rc = _ownerDropDown.RibbonItem.RibbonControl;
 				ApplyStyleSet(rc.XStyleSet);
 			}
-			RibbonUtil.EndLock(6);
+			RibbonUtil.LockReleased(6);
 		}
 
 		internal virtual void ApplyStyleSet(XStyleSet xss)

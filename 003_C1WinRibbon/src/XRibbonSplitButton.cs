@@ -436,14 +436,14 @@ namespace C1.Win.Ribbon
             IRibbonControl ribbonControl = this.RibbonItem.RibbonControl;
             if (ribbonControl != null)
             {
-                RibbonUtil.B(14);
+                RibbonUtil.LockRequested(14);
                 lock (RibbonUtil.RibbonLock)
                 {
-                    RibbonUtil.E(14);
+                    RibbonUtil.LockEntered(14);
                     this.UpdateStyles(ribbonControl.XStyleSet);
                 }
 
-                RibbonUtil.A(14);
+                RibbonUtil.LockReleased(14);
             }
         }
         #endregion
