@@ -414,8 +414,7 @@ namespace C1.Win.Ribbon
           var hit = HitTest(pt);
           if (BackstageViewPane.IsCaption(hit))
           {
-            // HTTRANSPARENT
-            m.Result = new IntPtr(-1);
+            m.Result = new IntPtr(Win32.HTTRANSPARENT);
             return;
           }
         }

@@ -388,8 +388,8 @@ namespace C1.Win.Ribbon
 					CloseAllPopupsInt();
 					break;
 
-				case 0x0084:		// WM_NCHITTEST
-					m.Result = new IntPtr(-1);
+				case Win32.WM_NCHITTEST:
+					m.Result = new IntPtr(Win32.HTTRANSPARENT);
 					break;
 
 				case (int)Win32.WM_NCACTIVATE:
@@ -431,8 +431,8 @@ namespace C1.Win.Ribbon
 					m.Result = (IntPtr)(int)Win32.MA_NOACTIVATE;
 					break;
 
-				case 0x0084:		// WM_NCHITTEST
-					m.Result = (IntPtr)(-1);
+				case Win32.WM_NCHITTEST:
+					m.Result = (IntPtr)Win32.HTTRANSPARENT;
 					break;
 			}
 		}
@@ -1205,7 +1205,7 @@ namespace C1.Win.Ribbon
 						{
 							IntPtr wnd = Win32.GetAncestor(main, 2 /* GA_PARENT */);
 							int style = Win32.GetWindowLong(wnd, Win32.GWL_EXSTYLE);
-							const int TOPMOST_AND_TOOLWINDOW = 0x00000008 /* WS_EX_TOPMOST */ | 0x80 /* WS_EX_TOOLWINDOW */;
+							const int TOPMOST_AND_TOOLWINDOW = Win32.WS_EX_TOPMOST | Win32.WS_EX_TOOLWINDOW;
 							if ((style & TOPMOST_AND_TOOLWINDOW) != TOPMOST_AND_TOOLWINDOW)
 							{
 								CloseAllPopupsInt();
