@@ -278,7 +278,7 @@ namespace C1.Win.Ribbon
 				if (Util.IsWinXPOrBetter && HasShadow)
 					cp.ClassStyle |= Win32.CS_DROPSHADOW;
 
-				cp.Style |= (int)Win32.WS_CLIPSIBLINGS;
+				cp.Style |= Win32.WS_CLIPSIBLINGS;
 				cp.Style &= ~0x00070000;		// WS_THICKFRAME | WS_MINIMIZEBOX | WS_MAXIMIZEBOX
 
 				cp.ExStyle |= Win32.WS_EX_TOOLWINDOW;
@@ -289,7 +289,7 @@ namespace C1.Win.Ribbon
 				if (!Focusable)
 				{
 					cp.Style |= 0x42000000;		// WS_CHILD | WS_CLIPCHILDREN
-					cp.ExStyle |= (int)Win32.WS_EX_NOACTIVATE;
+					cp.ExStyle |= Win32.WS_EX_NOACTIVATE;
 				}
 
 				return cp;
@@ -392,7 +392,7 @@ namespace C1.Win.Ribbon
 					m.Result = new IntPtr(Win32.HTTRANSPARENT);
 					break;
 
-				case (int)Win32.WM_NCACTIVATE:
+				case Win32.WM_NCACTIVATE:
 					// Lets one deactivation be swallowed so the popup frame does not flicker to
 					// inactive during an expected focus change.
 					if ((int)m.WParam == 0 && IgnoreNextDeactivate)
@@ -403,7 +403,7 @@ namespace C1.Win.Ribbon
 					}
 					break;
 
-				case (int)Win32.WM_SYSCOMMAND:
+				case Win32.WM_SYSCOMMAND:
 					int command = m.WParam.ToInt32();
 					// Window-menu keyboard access is swallowed. A size command is passed on to the
 					// main form instead of resizing the popup.
@@ -428,7 +428,7 @@ namespace C1.Win.Ribbon
 				case Win32.WM_MOUSEACTIVATE:
 					// Clicking the popup must not activate it. The result is overwritten after
 					// base processing so that it wins.
-					m.Result = (IntPtr)(int)Win32.MA_NOACTIVATE;
+					m.Result = (IntPtr)Win32.MA_NOACTIVATE;
 					break;
 
 				case Win32.WM_NCHITTEST:
@@ -1079,7 +1079,7 @@ namespace C1.Win.Ribbon
 			{
 				if (mf != null && mf != Form.ActiveForm)
 					Win32.SendMessage(
-						mf.Handle, (int)Win32.WM_NCACTIVATE, (IntPtr)1, IntPtr.Zero);
+						mf.Handle, Win32.WM_NCACTIVATE, (IntPtr)1, IntPtr.Zero);
 				if (doFocus && mf.CanFocus)
 				{
 					SetInternalFocusMovement();
@@ -1171,7 +1171,7 @@ namespace C1.Win.Ribbon
 			if (!IsDisposed)
 			{
 				bool dontForward = false;
-				if (m.Msg == (int)Win32.WM_LBUTTONDOWN)
+				if (m.Msg == Win32.WM_LBUTTONDOWN)
 				{
 					IKeyTipControl ribbon = OwnerDropDown.RibbonItem.RibbonControl as IKeyTipControl;
 					if (ribbon != null)
@@ -1181,7 +1181,7 @@ namespace C1.Win.Ribbon
 				// Checked on every paint message. If focus has moved outside the nearest focusable
 				// form in the popup chain, another window has taken it and the popups should
 				// close.
-				if (m.Msg == (int)Win32.WM_PAINT)
+				if (m.Msg == Win32.WM_PAINT)
 				{
 					Form f = GetFocusableForm();
 					IntPtr focusHandle = Win32.GetFocus();
@@ -1190,8 +1190,8 @@ namespace C1.Win.Ribbon
 				}
 				else
 				{
-					if (m.Msg == (int)Win32.WM_LBUTTONDOWN || m.Msg == 0x0203 /* WM_LBUTTONDBLCLK */
-					 || m.Msg == (int)Win32.WM_RBUTTONDOWN || m.Msg == (int)Win32.WM_NCLBUTTONDOWN
+					if (m.Msg == Win32.WM_LBUTTONDOWN || m.Msg == 0x0203 /* WM_LBUTTONDBLCLK */
+					 || m.Msg == Win32.WM_RBUTTONDOWN || m.Msg == Win32.WM_NCLBUTTONDOWN
 					 || m.Msg == 0x00A3 /* WM_NCLBUTTONDBLCLK */)
 					{
 						// Detect which window got the message

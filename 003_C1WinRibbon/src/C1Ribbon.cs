@@ -70,7 +70,7 @@ namespace C1.Win.Ribbon
                 // subclassed. A handle missing from the map would make the indexer throw.
                 IntPtr procAddr = _hooks[hWnd];
 
-                if (msg != (int)Win32.WM_NCHITTEST)
+                if (msg != Win32.WM_NCHITTEST)
                 {
                     result = Win32.CallWindowProc(procAddr, hWnd, msg, wParam, lParam);
                 }
@@ -3182,7 +3182,7 @@ namespace C1.Win.Ribbon
             // WM_SETREDRAW with 0 freezes drawing only when the handle exists. A control without a
             // handle just counts.
             if (IsHandleCreated)
-                Win32.SendMessage(Handle, (int)Win32.WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
+                Win32.SendMessage(Handle, Win32.WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
         }
 
         /// <summary>
@@ -3206,7 +3206,7 @@ namespace C1.Win.Ribbon
 
             if (IsHandleCreated)
             {
-                Win32.SendMessage(Handle, (int)Win32.WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
+                Win32.SendMessage(Handle, Win32.WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
                 Invalidate(true);
             }
 
