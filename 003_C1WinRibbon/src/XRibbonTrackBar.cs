@@ -129,8 +129,7 @@ namespace C1.Win.Ribbon
 			Rectangle t = Track;
 			if (t.Width <= 0)
 				return tb.Minimum;
-			int value = tb.Minimum + (int)Math.Round((double)(x - t.X) * (tb.Maximum - tb.Minimum) / t.Width);
-			return value;
+			return tb.Minimum + (int)Math.Round((double)(x - t.X) * (tb.Maximum - tb.Minimum) / t.Width);
 		}
 
 		/// <summary>The mouse x relative to the slider.</summary>

@@ -154,8 +154,7 @@ namespace C1.Win.Ribbon
 
 			// Converts the point to coordinates local to this element before testing the child.
 			pt.Offset(-Bounds.X, -Bounds.Y);
-			Element e = _contextualHeaderArea.HitTest(pt);
-			return e;
+			return _contextualHeaderArea.HitTest(pt);
 		}
 
 		#endregion
