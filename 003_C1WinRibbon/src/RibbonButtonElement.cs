@@ -155,13 +155,13 @@ namespace C1.Win.Ribbon
 			{
 				// Mirrors pressed and hot changes onto the owning XRibbonButton only when the flag
 				// really flipped, to avoid redundant notifications.
-				if (IsPressed != ((oldFlags & ElementFlags.mk_PssdBtn) == ElementFlags.mk_PssdBtn))
+				if (IsPressed != ((oldFlags & ElementFlags.Pressed) == ElementFlags.Pressed))
 				{
 					p.IsPressed = IsPressed;
 					p.OnPressedChanged();
 				}
 
-				if (IsHot != ((oldFlags & ElementFlags.mk_HotBtn) == ElementFlags.mk_HotBtn))
+				if (IsHot != ((oldFlags & ElementFlags.Hot) == ElementFlags.Hot))
 				{
 					p.IsHot = IsHot;
 					p.OnHotChanged();

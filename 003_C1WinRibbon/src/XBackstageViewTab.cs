@@ -715,7 +715,7 @@ namespace C1.Win.Ribbon
 				xItem.OnPressedChanged();
 			}
 
-			if (IsHot ^ ((oldFlags & ElementFlags.MouseIn) == ElementFlags.MouseIn))
+			if (IsHot ^ ((oldFlags & ElementFlags.Hot) == ElementFlags.Hot))
 			{
 				xItem.IsHot = IsHot;
 				xItem.OnHotChanged();

@@ -80,7 +80,7 @@ namespace C1.Win.Ribbon
 		{
 			base.OnStateChanged(oldFlags);
 			// OnHotChanged fires only when the IsHot flag changes.
-			if (this.IsHot ^ (((int)oldFlags & (int)ElementFlags.IsHot) == (int)ElementFlags.IsHot))
+			if (this.IsHot ^ (((int)oldFlags & (int)ElementFlags.Hot) == (int)ElementFlags.Hot))
 			{
 				this.OnHotChanged();
 			}

@@ -1626,7 +1626,7 @@ namespace C1.Win.Ribbon
 			if (Visible ^ ((oldFlags & ElementFlags.Hidden) == ElementFlags.Hidden))
 				ItemsRefreshed = false;
 
-			if (IsHot ^ ((oldFlags & ElementFlags.IsHot) == ElementFlags.IsHot))
+			if (IsHot ^ ((oldFlags & ElementFlags.Hot) == ElementFlags.Hot))
 			{
 				OnHotChanged();
 				if (IsMenuItem)

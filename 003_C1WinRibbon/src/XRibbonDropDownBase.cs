@@ -740,12 +740,12 @@ namespace C1.Win.Ribbon
                 base.OnStateChanged(oldFlags);
                 // Each flag is compared with its previous value, so the owner is notified only
                 // when pressed or hot really changes.
-                if (IsPressed != ((oldFlags & ElementFlags.IsPressed) == ElementFlags.IsPressed))
+                if (IsPressed != ((oldFlags & ElementFlags.Pressed) == ElementFlags.Pressed))
                 {
                     _dropDown.IsPressed = IsPressed;
                     _dropDown.OnPressedChanged();
                 }
-                if (IsHot != ((oldFlags & ElementFlags.IsHot) == ElementFlags.IsHot))
+                if (IsHot != ((oldFlags & ElementFlags.Hot) == ElementFlags.Hot))
                 {
                     if (IsHot)
                         _dropDown.IsHot = true;

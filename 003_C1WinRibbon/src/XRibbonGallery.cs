@@ -758,7 +758,7 @@ namespace C1.Win.Ribbon
                 DropDownButton.Orientation = Orientation.Horizontal;
                 Children.Add(DropDownButton);
                 // Pressed is set as a style hook, not as real input state.
-                SetFlags(ElementFlags.IsPressed, true); // Css hook
+                SetFlags(ElementFlags.Pressed, true); // Css hook
             }
             else
             {
@@ -878,8 +878,8 @@ namespace C1.Win.Ribbon
             {
                 Style = xss[XCommonStyles.SpreadContents];
 
-                DropDownButton.SetFlags(ElementFlags.IsHot, true); // Css hook
-                DropDownButton.SetFlags(ElementFlags.IsPressed, true); // Css hook
+                DropDownButton.SetFlags(ElementFlags.Hot, true); // Css hook
+                DropDownButton.SetFlags(ElementFlags.Pressed, true); // Css hook
 
                 bool supportsSmallImage = _iconElement.HasSmallImage(IconVisualState.Normal);
 
@@ -915,7 +915,7 @@ namespace C1.Win.Ribbon
                             || (sizing & GroupSizing.SmallToCG) == 0 || SupportedGroupSizing != SupportedGroupSizing.Any)
                         {
                             VerticalLayout = false;
-                            SetFlags(ElementFlags.IsHot, true, false); // Css hook
+                            SetFlags(ElementFlags.Hot, true, false); // Css hook
                             SetDirty(true,true);
                             if (TextImageRelation == TextImageRelation.ImageBeforeText)
                             {
@@ -1524,8 +1524,8 @@ namespace C1.Win.Ribbon
                         SetupAppSubMenuItemMode();
                     }
                     UpdateImages(rs, StyleImagePalette.DropDown);
-                    _iconElement.SetFlags(ElementFlags.IsHot, true, false);
-                    _iconElement.SetFlags(ElementFlags.IsPressed, true, false);
+                    _iconElement.SetFlags(ElementFlags.Hot, true, false);
+                    _iconElement.SetFlags(ElementFlags.Pressed, true, false);
 
                     if (Description != _lastDescription)
                     {
@@ -1653,7 +1653,7 @@ namespace C1.Win.Ribbon
             base.OnStateChanged(oldFlags);
             // Hot changes matter only in expanded mode, where they drive the highlighted-item
             // event.
-            if (IsExpanded && IsHot != ((oldFlags & ElementFlags.IsHot) == ElementFlags.IsHot))
+            if (IsExpanded && IsHot != ((oldFlags & ElementFlags.Hot) == ElementFlags.Hot))
             {
                 OnHotChanged();
             }

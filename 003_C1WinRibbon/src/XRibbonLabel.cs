@@ -729,7 +729,7 @@ namespace C1.Win.Ribbon
 			base.OnStateChanged(oldFlags);
 			// The XOR is true only when the hot flag differs between the old and the current
 			// state.
-			if ((IsHot ^ ((((int)oldFlags) & ((int)ElementFlags.HotFlag)) == ((int)ElementFlags.HotFlag))) == true)
+			if ((IsHot ^ ((((int)oldFlags) & ((int)ElementFlags.Hot)) == ((int)ElementFlags.Hot))) == true)
 			{
 				OnHotChanged();
 			}

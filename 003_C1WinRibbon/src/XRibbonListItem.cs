@@ -77,7 +77,7 @@ namespace C1.Win.Ribbon
 			{
 				XRibbonButton btn = e as XRibbonButton;
 				// Only visible, hit-testable buttons are offered to keyboard navigation.
-				if ( btn != null && btn.Visible && btn.GetFlags( ElementFlags.Hittest ) )
+				if ( btn != null && btn.Visible && btn.GetFlags( ElementFlags.HotHitTest ) )
 				{
 					list.Add( btn );
 				}

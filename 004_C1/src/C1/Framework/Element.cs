@@ -18,26 +18,18 @@ namespace C1.Framework
 	public class Element
 	{
 		/// <summary>
-		/// State and behaviour bits. Several names stand for the same bit, as different callers
-		/// spell it (IsHot, HotFlag, MouseIn and mk_HotBtn are all Hot).
+		/// State and behaviour bits.
 		/// </summary>
 		[Flags]
 		public enum ElementFlags
 		{
 			None = 0,
 			Hot = 1 << 0,
-			IsHot = Hot,
-			HotFlag = Hot,
-			MouseIn = Hot,
-			mk_HotBtn = Hot,
 			Pressed = 1 << 1,
-			IsPressed = Pressed,
-			mk_PssdBtn = Pressed,
 			Visible = 1 << 2,
 			Disabled = 1 << 3,
 			Dirty = 1 << 4,
 			HotHitTest = 1 << 5,
-			Hittest = HotHitTest,
 			Selectable = 1 << 6,
 			Selected = 1 << 7,
 			TabStop = 1 << 8,
