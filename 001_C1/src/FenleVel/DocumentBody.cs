@@ -959,21 +959,21 @@ namespace C1.FenleVel
             FragmentResolvedInfo ri = rf.RenderObject.ResolvedInfo;
             rf.PrepareLayout(0f, 0f);
 
-            // new symmetrical logic (bug#67466)
+            // symmetrical logic for both axes
             bool availableHorz = Document.FC.LEQ(ri.Width, ri.AvailWidth);
             bool availableVert = Document.FC.LEQ(ri.Height, ri.AvailHeight);
             bool splitHorz = (rf.RenderObject.SplitHorzBehavior == SplitBehaviorEnum.SplitIfLarge || 
                 rf.RenderObject.SplitHorzBehavior == SplitBehaviorEnum.SplitIfNeeded || 
                 rf.RenderObject.SplitHorzBehavior == SplitBehaviorEnum.SplitNewPage) &&
                 ri.LeftTopPageArea.Page.ResolvedPage.Body.ColumnCount == 1;
-            // if current fragment must be split then RenderObject.SplitXXX returns null (bug#67466)
+            // if current fragment must be split then RenderObject.SplitXXX returns null
             if (splitHorz)
                 availableHorz = availableHorz && ri.HorzSplits == null;
 
             bool splitVert = rf.RenderObject.SplitVertBehavior == SplitBehaviorEnum.SplitIfLarge || 
                 rf.RenderObject.SplitVertBehavior == SplitBehaviorEnum.SplitIfNeeded || 
                 rf.RenderObject.SplitVertBehavior == SplitBehaviorEnum.SplitNewPage;
-            // if current fragment must be split then RenderObject.SplitXXX returns null (bug#67466)
+            // if current fragment must be split then RenderObject.SplitXXX returns null
             if (splitVert)
                 availableVert = availableVert && ri.VertSplits == null;
 

@@ -271,7 +271,7 @@ namespace C1.FenleVel
 			var rtf = (IRenderTextFragment)rf;
 
 			//// draw inner text
-			// avoid trimming text by clip region (#100246)
+			// avoid trimming text by clip region
 			int measureW = C1.FenleVel.Utils.Round(C1.FenleVel.Utils.ConvertUnits(rf.InnerWidth - rf.DrawInner.Left - rf.DrawInner.Right, rf.Document.ResolvedUnit, UnitTypeEnum.Pixel, rf.Document.CreationDpi, 96));
 			int measureH = C1.FenleVel.Utils.Round(C1.FenleVel.Utils.ConvertUnits(rf.InnerHeight - rf.DrawInner.Top - rf.DrawInner.Bottom, rf.Document.ResolvedUnit, UnitTypeEnum.Pixel, rf.Document.CreationDpi, 96));
 			int drawW = C1.FenleVel.Utils.Round(C1.FenleVel.Utils.ConvertUnits(drawRect.Width, UnitTypeEnum.Pixel, UnitTypeEnum.Pixel, graphics.DpiX, 96));
@@ -308,7 +308,7 @@ namespace C1.FenleVel
 			var rtf = (IRenderTextFragment)rf;
 
 			//// draw inner text
-			// avoid trimming text by clip region (#100246)
+			// avoid trimming text by clip region
 			int measureW = C1.FenleVel.Utils.Round(C1.FenleVel.Utils.ConvertUnits(rf.InnerWidth - rf.DrawInner.Left - rf.DrawInner.Right, rf.Document.ResolvedUnit, UnitTypeEnum.Pixel, rf.Document.CreationDpi, 96));
 			int measureH = C1.FenleVel.Utils.Round(C1.FenleVel.Utils.ConvertUnits(rf.InnerHeight - rf.DrawInner.Top - rf.DrawInner.Bottom, rf.Document.ResolvedUnit, UnitTypeEnum.Pixel, rf.Document.CreationDpi, 96));
 			int drawW = C1.FenleVel.Utils.Round(C1.FenleVel.Utils.ConvertUnits(drawRect.Width, UnitTypeEnum.Pixel, UnitTypeEnum.Pixel, dc.DpiX, 96));
