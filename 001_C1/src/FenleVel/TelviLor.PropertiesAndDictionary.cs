@@ -100,8 +100,8 @@ namespace C1.FenleVel
         [XmlIgnore]
         public bool Reflowable
         {
-            get { return GetFlag(4); }
-            internal set { SetFlag(4, value); }
+            get { return GetFlag(c_flgReflowable); }
+            internal set { SetFlag(c_flgReflowable, value); }
         }
 
         [Browsable(false)]

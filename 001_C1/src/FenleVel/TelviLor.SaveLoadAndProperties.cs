@@ -909,11 +909,11 @@ namespace C1.FenleVel
     {
       get
       {
-        return GetFlag(1);
+        return GetFlag(c_flgThrowExceptionOnError);
       }
       set
       {
-        SetFlag(1, value);
+        SetFlag(c_flgThrowExceptionOnError, value);
       }
     }
 
@@ -922,11 +922,11 @@ namespace C1.FenleVel
     {
       get
       {
-        return GetFlag(2);
+        return GetFlag(c_flgAllowNonReflowableDocs);
       }
       set
       {
-        SetFlag(2, value);
+        SetFlag(c_flgAllowNonReflowableDocs, value);
       }
     }
 
@@ -935,11 +935,11 @@ namespace C1.FenleVel
     {
       get
       {
-        return GetFlag(32);
+        return GetFlag(c_flgClipPage);
       }
       set
       {
-        SetFlag(32, value);
+        SetFlag(c_flgClipPage, value);
       }
     }
 
@@ -948,11 +948,11 @@ namespace C1.FenleVel
     {
       get
       {
-        return GetFlag(16);
+        return GetFlag(c_flgDisableUserReflow);
       }
       set
       {
-        SetFlag(16, value);
+        SetFlag(c_flgDisableUserReflow, value);
       }
     }
 
