@@ -1393,8 +1393,7 @@ namespace C1.FenleVel
 
                     if (ptr.IsDefaultPrinter && ptr.IsValid)
                     {
-                        C1PageSettings ps = new C1PageSettings(ptr.DefaultPageSettings);
-                        return ps;
+                        return new C1PageSettings(ptr.DefaultPageSettings);
                     }
                 }
                 catch

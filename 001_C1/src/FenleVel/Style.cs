@@ -2265,8 +2265,7 @@ namespace C1.FenleVel
 			// numbers
 			if (Utils.IsNumber(obj))
 			{
-				var length = new LengthAbs(Utils.AsNumber(obj), context.Document.DefaultUnit);
-				return length;
+				return new LengthAbs(Utils.AsNumber(obj), context.Document.DefaultUnit);
 			}
 
 			// strings
@@ -2277,8 +2276,7 @@ namespace C1.FenleVel
 				var unitType = context.Document.DefaultUnit;
 				if (LengthBase.ParseLengthAbs(strObj, false, ref size, ref unitType))
 				{
-					var length = new LengthAbs(size, unitType);
-					return length;
+					return new LengthAbs(size, unitType);
 				}
 			}
 
@@ -2291,8 +2289,7 @@ namespace C1.FenleVel
 			// numbers
 			if (Utils.IsNumber(obj))
 			{
-				var length = new LengthAbs(Utils.AsNumber(obj), context.Document.DefaultUnit);
-				return length;
+				return new LengthAbs(Utils.AsNumber(obj), context.Document.DefaultUnit);
 			}
 
 			// strings
