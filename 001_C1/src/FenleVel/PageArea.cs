@@ -575,7 +575,7 @@ namespace C1.FenleVel
         {
             if (reader.PropId == c_pidColumns)
             {
-                _columns = (PageColumn[])reader.ReadObjectArray<PageColumn>();
+                _columns = reader.ReadObjectArray<PageColumn>();
             }
             else
             {

@@ -175,7 +175,7 @@ namespace C1.FenleVel
 					this._entries = (IndexEntryCollection) reader.ReadObject(this._entries, NativeSerialization.OwnedCollectionBaseSerializer.Instance, typeof(IndexEntryCollection));
 					break;
 				case c_pidFillChar:
-					this._fillChar = (char) reader.ReadChar();
+					this._fillChar = reader.ReadChar();
 					break;
 				case c_pidEntryIndent:
 					reader.ReadStruct<Unit>(ref this._entryIndent);
@@ -184,10 +184,10 @@ namespace C1.FenleVel
 					reader.ReadStruct<Unit>(ref this._entryHangingIndent);
 					break;
 				case c_pidHeadingStyle:
-					this._headingStyle = (Style) reader.ReadStyle(this._headingStyle);
+					this._headingStyle = reader.ReadStyle(this._headingStyle);
 					break;
 				case c_pidSeeAlsoStyle:
-					this._seeAlsoStyle = (Style) reader.ReadStyle(this._seeAlsoStyle);
+					this._seeAlsoStyle = reader.ReadStyle(this._seeAlsoStyle);
 					break;
 				case c_pidEntryStyles:
 					this._entryStyles = (IndexEntryStyles) reader.ReadObject(this._entryStyles, NativeSerialization.OwnedCollectionBaseSerializer.Instance, typeof(IndexEntryStyles));
@@ -196,25 +196,25 @@ namespace C1.FenleVel
 					this._letterSplitBehavior = (SplitBehaviorEnum) reader.ReadEnum();
 					break;
 				case c_pidLetterFormat:
-					this._letterFormat = (string) reader.ReadString();
+					this._letterFormat = reader.ReadString();
 					break;
 				case c_pidTermDelimiter:
-					this._termDelimiter = (string) reader.ReadString();
+					this._termDelimiter = reader.ReadString();
 					break;
 				case c_pidOccurrenceDelimiter:
-					this._occurrenceDelimiter = (string) reader.ReadString();
+					this._occurrenceDelimiter = reader.ReadString();
 					break;
 				case c_pidSeeAlsoFormat:
-					this._seeAlsoFormat = (string) reader.ReadString();
+					this._seeAlsoFormat = reader.ReadString();
 					break;
 				case c_pidEntrySplitBehavior:
 					this._entrySplitBehavior = (SplitBehaviorEnum) reader.ReadEnum();
 					break;
 				case c_pidPageRangeFormat:
-					this._pageRangeFormat = (string) reader.ReadString();
+					this._pageRangeFormat = reader.ReadString();
 					break;
 				case c_pidRunInDelimiter:
-					this._runInDelimiter = (string) reader.ReadString();
+					this._runInDelimiter = reader.ReadString();
 					break;
 				default:
 					base.NS_DeserializeProp (reader);

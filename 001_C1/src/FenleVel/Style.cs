@@ -643,8 +643,8 @@ namespace C1.FenleVel
 			: this()
 		{
 			_owner = owner;
-			Parent = (Style)_owner.Style;
-			AmbientParent = (Style)_owner.Style;
+			Parent = _owner.Style;
+			AmbientParent = _owner.Style;
 		}
 
 		#region IC1NativeSerializable interface

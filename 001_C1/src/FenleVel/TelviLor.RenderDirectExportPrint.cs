@@ -1210,14 +1210,14 @@ namespace C1.FenleVel
 			if (Pages.Count > 0)
 			{
 				dlg.PrinterSettings.MinimumPage = 1;
-				dlg.PrinterSettings.MaximumPage = (System.Int32)Pages.Count;
+				dlg.PrinterSettings.MaximumPage = Pages.Count;
 				if (dlg.PrinterSettings.FromPage == 0)
 					dlg.PrinterSettings.FromPage = 1;
 				else
 					dlg.PrinterSettings.FromPage = Math.Max(dlg.PrinterSettings.FromPage, dlg.PrinterSettings.MinimumPage);
 
 				if (dlg.PrinterSettings.ToPage == 0)
-					dlg.PrinterSettings.ToPage = (System.Int32)Pages.Count;
+					dlg.PrinterSettings.ToPage = Pages.Count;
 				else
 					dlg.PrinterSettings.ToPage = Math.Min(dlg.PrinterSettings.ToPage, dlg.PrinterSettings.MaximumPage);
 			}
