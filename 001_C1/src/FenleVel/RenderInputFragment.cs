@@ -153,7 +153,7 @@ namespace C1.FenleVel
 					bw.Write((int)fs);
 
 					int valueAlingment = (int)RenderObject.AcrofieldInfoGetValueAlingment(this);
-					bw.Write((int)valueAlingment);
+					bw.Write(valueAlingment);
 
 					bw.Write(RenderObject.AcrofieldInfoGetBorderVisible(this) ? 1 : 0);
 
