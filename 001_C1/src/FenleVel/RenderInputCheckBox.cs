@@ -85,12 +85,11 @@ namespace C1.FenleVel
     internal override void NS_Serialize(C1WriterBase writer)
     {
       base.NS_Serialize(writer);
-      // The literal 3001 equals c_pidCheckMarkStyle. The default 0 means the value is left out
-      // when it is the first enum member.
-      writer.WriteEnumProp(3001, (long)_checkMarkStyle, 0);
-      // 16 is the numeric value of ContentAlignment.MiddleLeft, the field's initial value, so the
-      // default alignment is never written.
-      writer.WriteEnumProp(c_pidCheckAlign, (long)_checkAlign, (long)16);
+      // The default 0 means the value is left out when it is the first enum member.
+      writer.WriteEnumProp(c_pidCheckMarkStyle, (long)_checkMarkStyle, 0);
+      // ContentAlignment.MiddleLeft is the field's initial value, so the default alignment is
+      // never written.
+      writer.WriteEnumProp(c_pidCheckAlign, (long)_checkAlign, (long)ContentAlignment.MiddleLeft);
     }
     /// <summary>
     /// Only ids this class owns are handled here; any other id goes to the base class so that its
@@ -100,10 +99,10 @@ namespace C1.FenleVel
     {
       switch (reader.PropId)
       {
-        case 3001:
+        case c_pidCheckMarkStyle:
           _checkMarkStyle = (CheckMarkStyleEnum)reader.ReadEnum();
           break;
-        case 3002:
+        case c_pidCheckAlign:
           _checkAlign = (ContentAlignment)reader.ReadEnum();
           break;
         default:

@@ -135,7 +135,7 @@ namespace C1.FenleVel
       base.NS_Serialize(writer);
       // A group index of -1 is the default and is not written.
       writer.WriteIntProp(c_pidGroupIndex, _groupIndex, -1);
-      writer.WriteEnumProp(c_pidCheckAlign, (long)_checkAlign, (long)16);
+      writer.WriteEnumProp(c_pidCheckAlign, (long)_checkAlign, (long)ContentAlignment.MiddleLeft);
     }
     internal override void NS_DeserializeProp(C1ReaderBase reader)
     {
