@@ -36,7 +36,7 @@ namespace C1.FenleVel
 			{
 				SystemInfo si = new SystemInfo();
 				si.Initialize();
-				writer.WriteObjectProp(1, si);
+				writer.WriteObjectProp(c_pidSystemInfo, si);
 			}
 			// CreationDevice, CreationPrinterName
 			{
@@ -44,28 +44,28 @@ namespace C1.FenleVel
 				// The dpi is read from the live creation graphics, so the creation graphics are
 				// initialized first. On load this value is kept separately as the deserialized
 				// creation dpi, not applied directly.
-				writer.WriteFloatProp(2, _creationGraphicsHolder.DpiX);
+				writer.WriteFloatProp(c_pidCreationDpi, _creationGraphicsHolder.DpiX);
 				// The device and printer name are written without a default, so they always
 				// round-trip, even when they equal the values chosen automatically.
 				writer.WriteEnumProp(c_pidCreationDevice, (long)_creationDevice);
 				writer.WriteStringProp(c_pidCreationPrinterName, _creationPrinterName);
 			}
 			// DocumentFonts
-			writer.WriteListPropIfNotEmpty(3, _documentFonts, OwnedCollectionBaseItemsNoReferencedSerializer.Instance);
+			writer.WriteListPropIfNotEmpty(c_pidDocumentFonts, _documentFonts, OwnedCollectionBaseItemsNoReferencedSerializer.Instance);
 			// EmbeddedFonts
-			writer.WriteListPropIfNotEmpty(4, _embeddedFonts, ListItemsNoReferencedSerializer.Instance);
+			writer.WriteListPropIfNotEmpty(c_pidEmbeddedFonts, _embeddedFonts, ListItemsNoReferencedSerializer.Instance);
 			// Style
 			writer.WriteStylePropIfNotEmpty(c_pidStyle, _style);
 			// Dictionary
-			writer.WriteListPropIfNotEmpty(9, _dictionary, OwnedCollectionBaseItemsNoReferencedSerializer.Instance);
+			writer.WriteListPropIfNotEmpty(c_pidDictionary, _dictionary, OwnedCollectionBaseItemsNoReferencedSerializer.Instance);
 			// Origin
-			writer.WriteEnumProp(5, (long)_origin, 0L);
+			writer.WriteEnumProp(c_pidOrigin, (long)_origin, 0L);
 			// PageNumberingChange
-			writer.WriteObjectPropIfNotNull(6, _pageNumberingChange);
+			writer.WriteObjectPropIfNotNull(c_pidPageNumberingChange, _pageNumberingChange);
 			// Body
-			writer.WriteObjectPropIfNotNull(7, _body);
+			writer.WriteObjectPropIfNotNull(c_pidBody, _body);
 			// Outlines
-			writer.WriteListPropIfNotEmpty(8, _outlines, OwnedCollectionBaseSerializer.Instance);
+			writer.WriteListPropIfNotEmpty(c_pidOutlines, _outlines, OwnedCollectionBaseSerializer.Instance);
 			// DocumentInfo
 			writer.WriteObjectPropIfNotNull(c_pidDocumentInfo, _documentInfo);
 			// PageLayouts
@@ -122,7 +122,7 @@ namespace C1.FenleVel
 			writer.WriteStringPropIfNotEmpty(c_pidErrorScript, _errorScript);
 			// The user data id is fixed at 32, and NS_DeserializeProp must use the same number. It
 			// is read back into a fresh object and does not reuse the existing instance.
-			writer.WriteObjectPropIfNotNull(32, _userData);
+			writer.WriteObjectPropIfNotNull(c_pidUserData, _userData);
 			// Page collection
 			writer.WriteListPropIfNotEmpty(c_pidPages, _pages, FastListSerializer.Instance);
 			writer.WriteObjectPropIfNotNull(c_pidDataSchema, _dataSchema);
@@ -170,10 +170,10 @@ namespace C1.FenleVel
 		{
 			switch (reader.PropId)
 			{
-				case 1:
+				case c_pidSystemInfo:
 					_systemInfo = (SystemInfo)reader.ReadObject(_systemInfo, null, typeof(SystemInfo));
 					break;
-				case 2:
+				case c_pidCreationDpi:
 					_deserializedCreationDpi = reader.ReadFloat();
 					break;
 				case c_pidCreationDevice:
@@ -182,33 +182,33 @@ namespace C1.FenleVel
 				case c_pidCreationPrinterName:
 					_creationPrinterName = reader.ReadString();
 					break;
-				case 16:
+				case c_pidFontHandlig:
 					// Id 16 stores only the font handling value. The full font processing options
 					// object has its own id further down; if both are present, whichever comes
 					// later in the stream wins.
 					_fontProcessingOptions.FontHandling = (FontHandling)reader.ReadEnum();
 					break;
-				case 4:
+				case c_pidEmbeddedFonts:
 					reader.ReadObject(_embeddedFonts, ListItemsNoReferencedSerializer.Instance, null);
 					break;
-				case 3:
+				case c_pidDocumentFonts:
 					reader.ReadObject(_documentFonts, OwnedCollectionBaseItemsNoReferencedSerializer.Instance, null);
 					break;
-				case 5:
+				case c_pidOrigin:
 					_origin = (DocumentOriginEnum)reader.ReadEnum();
 					break;
-				case 6:
+				case c_pidPageNumberingChange:
 					_pageNumberingChange = (PageNumberingChange)reader.ReadObject(_pageNumberingChange, null, typeof(PageNumberingChange));
 					break;
-				case 7:
+				case c_pidBody:
 					// These objects are filled in place instead of being replaced, so they must
 					// already exist before reading starts.
 					reader.ReadObject(_body, null, null);
 					break;
-				case 8:
+				case c_pidOutlines:
 					reader.ReadObject(_outlines, OwnedCollectionBaseSerializer.Instance, null);
 					break;
-				case 9:
+				case c_pidDictionary:
 					reader.ReadObject(_dictionary, OwnedCollectionBaseItemsNoReferencedSerializer.Instance, null);
 					break;
 				case c_pidDocumentInfo:
@@ -285,7 +285,7 @@ namespace C1.FenleVel
 				case c_pidErrorScript:
 					_errorScript = reader.ReadString();
 					break;
-				case 32:
+				case c_pidUserData:
 					_userData = reader.ReadObject(null, null, null);
 					break;
 				case c_pidPages:
