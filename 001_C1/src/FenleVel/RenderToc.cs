@@ -90,7 +90,7 @@ namespace C1.FenleVel
             get
             {
                 // Style property 0 holds the level indent; an unset indent means level 1.
-                LengthAbs indent = (LengthAbs)Style.GetPropValue(0, null);
+                LengthAbs indent = (LengthAbs)Style.GetPropValue(Style.c_propSpacingLeft, null);
                 if (indent == null)
                     return 1;
                 // Assumes RenderToc is set and LevelSpacing is absolute, which the LevelSpacing
@@ -111,14 +111,14 @@ namespace C1.FenleVel
                 // applies.
                 if (value == 1)
                 {
-                    Style.SetPropValue(0, null);
+                    Style.SetPropValue(Style.c_propSpacingLeft, null);
                 }
                 else
                 {
                     LengthAbs oneTabStop = (LengthAbs)RenderToc.LevelSpacing.AsUnit;
                     // For example, level 3 with a 10 mm spacing stores a 20 mm indent. A level
                     // below 1 gives a negative indent.
-                    Style.SetPropValue(0, new LengthAbs(oneTabStop.Value * (value - 1), oneTabStop.Units));
+                    Style.SetPropValue(Style.c_propSpacingLeft, new LengthAbs(oneTabStop.Value * (value - 1), oneTabStop.Units));
                 }
             }
         }
@@ -296,7 +296,7 @@ namespace C1.FenleVel
             // Uses the same indent formula as RenderTocItem.Level, so the setter and the getter
             // agree. Levels of 1 or below leave the indent unset.
             if (level > 1)
-                item.Style.SetPropValue(0, new LengthAbs(_levelSpacing.Value * (level - 1), _levelSpacing.Units));
+                item.Style.SetPropValue(Style.c_propSpacingLeft, new LengthAbs(_levelSpacing.Value * (level - 1), _levelSpacing.Units));
 
             return item;
         }
