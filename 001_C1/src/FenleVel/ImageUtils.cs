@@ -15,11 +15,11 @@ namespace C1.FenleVel
             if (image == null)
                 return 0;
             SizeF imgSize = GraphicsUtils.GetImageSize(image, rf.Document.ResolvedUnit, rf.Document.CreationDpi, rf.Document.CreationDpi);
-            // Style property ids 16, 15 and 14 are passed as they stand; the width is scaled only
-            // when both flags are set, keeping the aspect ratio for the given height.
-            if ((bool)rf.RenderObject.Style.GetPropValue(16, rf))
+            // The width is scaled only when both flags are set, keeping the aspect ratio for the
+            // given height.
+            if ((bool)rf.RenderObject.Style.GetPropValue(Style.c_propImageAlignKeepAspectRatio, rf))
             {
-                if ((bool)rf.RenderObject.Style.GetPropValue(15, rf))
+                if ((bool)rf.RenderObject.Style.GetPropValue(Style.c_propImageAlignStretchVert, rf))
                     imgSize.Width *= (float)(height / imgSize.Height);
             }
             // Inner insets are added as Left minus Right, so the sign convention of DrawInner
@@ -32,11 +32,11 @@ namespace C1.FenleVel
             if (image == null)
                 return 0;
             SizeF imgSize = GraphicsUtils.GetImageSize(image, rf.Document.ResolvedUnit, rf.Document.CreationDpi, rf.Document.CreationDpi);
-            if ((bool)rf.RenderObject.Style.GetPropValue(16, rf))
+            if ((bool)rf.RenderObject.Style.GetPropValue(Style.c_propImageAlignKeepAspectRatio, rf))
             {
                 // If the image width is zero, the ratio becomes infinite or NaN, and so does the
                 // height.
-                if ((bool)rf.RenderObject.Style.GetPropValue(14, rf))
+                if ((bool)rf.RenderObject.Style.GetPropValue(Style.c_propImageAlignStretchHorz, rf))
                     imgSize.Height *= (float)(width / imgSize.Width);
             }
             return imgSize.Height + rf.DrawInner.Top - rf.DrawInner.Bottom;
