@@ -30,7 +30,9 @@ namespace C1.Tests
 			table.Cells[0, 0].Text = "a";
 			table.Cells[1, 1].Text = "d";
 			doc.Body.Children.Add(table);
-			doc.Body.Children.Add(new RenderImage(new Bitmap(20, 10)));
+			Bitmap bmp = new Bitmap(20, 10);
+			bmp.SetResolution(96, 96); // Mono makes in-memory bitmaps with 0 dpi
+			doc.Body.Children.Add(new RenderImage(bmp));
 
 			ElbeLioDocument loaded = ExportAndLoad(doc, docx, null);
 			List<object> all = Walk(loaded).ToList();
