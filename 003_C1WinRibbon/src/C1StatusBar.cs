@@ -213,9 +213,9 @@ namespace C1.Win.Ribbon
 		{
 			get
 			{
-				// Grip bounds are reported only in RTL mode, with the grip visible; otherwise
-				// Rectangle.Empty is returned.
-				if (Rtl && XStatusBar.SizingGripVisible)
+				// Grip bounds are reported while the grip is visible; otherwise Rectangle.Empty is
+				// returned.
+				if (XStatusBar.SizingGripVisible)
 					return RectangleToScreen(GetBounds(XStatusBar.SizingGrip));
 				return Rectangle.Empty;
 			}

@@ -258,6 +258,26 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void RibbonFormTakesTheStatusBarGripAsItsSizingCorner()
+        {
+            using (var form = new C1RibbonForm { Size = new Size(900, 400), StartPosition = FormStartPosition.Manual, Location = new Point(50, 50) })
+            {
+                var bar = new C1StatusBar();
+                form.Controls.Add(bar);
+                form.Show();
+                Application.DoEvents();
+                // the grip has no image here, so it is laid out with no height: give it its area's
+                bar.XStatusBar.SizingGrip.Height = 14;
+                bar.Refresh();
+                Rectangle grip = bar.RectangleToScreen(bar.GetBounds(bar.XStatusBar.SizingGrip));
+                Point c = new Point(grip.X + grip.Width / 2, grip.Y + grip.Height / 2);
+                var args = new object[] { Message.Create(form.Handle, 0x84 /* WM_NCHITTEST */, IntPtr.Zero, (IntPtr)((c.Y << 16) | c.X)) };
+                typeof(C1RibbonForm).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+                Assert.Equal(17 /* HTBOTTOMRIGHT */, (int)((Message)args[0]).Result);
+            }
+        }
+
+        [Fact]
         public void BackstageViewOpensFromTheApplicationButtonWithItsTabs()
         {
             using (var form = NewForm())
