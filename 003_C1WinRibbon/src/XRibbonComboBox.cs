@@ -1298,15 +1298,15 @@ namespace C1.Win.Ribbon
 
 			// TextBox style
 			Style ts = xss[XComboEditStyles.BoxText];
-			if (_textAlign == HorizontalAlignment.Left)
+			if (_textAlign == HorizontalAlignment.Center)
 			{
 				ts = ts.Clone();
-				ts.HorizontalAlignment = Alignment.Far;
+				ts.HorizontalAlignment = Alignment.Center;
 			}
 			else if (_textAlign == HorizontalAlignment.Right)
 			{
 				ts = ts.Clone();
-				ts.HorizontalAlignment = Alignment.Near;
+				ts.HorizontalAlignment = Alignment.Far;
 			}
             _textBoxElement.Style = ts;
 			_textElement.Style = ts;

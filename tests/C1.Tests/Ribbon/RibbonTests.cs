@@ -384,6 +384,37 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void ComboTextIsDrawnWithItsAlignment()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                var combo = new RibbonComboBox { DropDownStyle = RibbonComboBoxStyle.DropDownList };
+                combo.Items.Add(new RibbonButton("10"));
+                combo.SelectedIndex = 0;
+                p.Zoom.Items.Add(combo);
+                p.Ribbon.Click(p.View.XRibbonTab);
+                Pump();
+                // the mean x of the drawn text, from the left of the combo box
+                Func<double> textX = () =>
+                {
+                    Rectangle b = p.Ribbon.GetBounds(combo.XRibbonElement);
+                    using (var bmp = new Bitmap(p.Ribbon.Width, p.Ribbon.Height))
+                    {
+                        p.Ribbon.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+                        var xs = Enumerable.Range(b.Left, b.Width).SelectMany(x => Enumerable.Range(b.Top, b.Height).Where(y => bmp.GetPixel(x, y).GetBrightness() < 0.5f).Select(y => x - b.Left)).ToList();
+                        Assert.NotEmpty(xs);
+                        return xs.Average() / b.Width;
+                    }
+                };
+                Assert.True(textX() < 0.5);
+                combo.TextAlign = HorizontalAlignment.Right;
+                Pump();
+                Assert.True(textX() > 0.5);
+            }
+        }
+
+        [Fact]
         public void HostedEditBoxesLeaveWithTheirTabAndTakeTheBoxColour()
         {
             using (var form = NewForm())
