@@ -1649,14 +1649,13 @@ namespace C1.FenleVel
                     {
                         if (group.Ranges[k].IntersectsWith(range))
                         {
-                            // The shared range is first clipped to the group's part, then moved to
-                            // the current write cursor. The range changes in place, so later
-                            // ranges in the same loop are tested against the clipped and moved
-                            // value.
-                            range.Intersect(group.Ranges[k]);
-                            range.Offset(CurrentCol - col, CurrentRow - row);
+                            // A copy of the written block is clipped to the group's part, then
+                            // moved to the current write cursor; the block itself stays as it is
+                            // for the later ranges and groups.
+                            Rectangle outRange = Rectangle.Intersect(range, group.Ranges[k]);
+                            outRange.Offset(CurrentCol - col, CurrentRow - row);
 
-                            UserCellGroup outGroup = new UserCellGroup(range);
+                            UserCellGroup outGroup = new UserCellGroup(outRange);
                             outGroup.AssignFrom(group);
                             Result.UserCellGroups.Add(outGroup);
                             

@@ -136,6 +136,25 @@ namespace C1.Tests
             Assert.Equal("b|2|c|3", Output(doc));
         }
 
+        [Fact]
+        public void EachUserCellGroupOfABoundRowRepeatsPerRecord()
+        {
+            var doc = NewDocument();
+            var table = new RenderTable();
+            table.Cells[0, 0].Text = "[Fields!Name.Value]";
+            table.Cells[0, 1].Text = "[Fields!Qty.Value]";
+            table.UserCellGroups.Add(new UserCellGroup(new System.Drawing.Point(0, 0)));
+            table.UserCellGroups.Add(new UserCellGroup(new System.Drawing.Point(1, 0)));
+            table.RowGroups[0, 1].DataBinding.DataSource = Items();
+            doc.Body.Children.Add(table);
+            doc.Generate();
+            var groups = ((RenderTable)table.Copies[0]).UserCellGroups;
+            Assert.Equal(6, groups.Count);
+            for (int row = 0; row < 3; row++)
+                for (int col = 0; col < 2; col++)
+                    Assert.Single(groups.FindGroupsAtPos(row, col));
+        }
+
         // The ODBC tests run against the PostgreSQL server that .ci/run starts (unixODBC and its
         // PostgreSQL driver); C1_TEST_ODBC may point them at another ODBC data source. Makes the
         // table "P" (a 1, b 2, c 3) and returns the connect string.
