@@ -304,13 +304,14 @@ namespace C1.FenleVel
 				_toolTip = sourceAsInput._toolTip;
 				_cursor = sourceAsInput._cursor;
 
-				// Source actions are appended by reference to this object's existing list; they
-				// are not copied, and nothing already present is cleared first. A source with no
-				// actions leaves this object with none.
+				// This object's actions are replaced by copies of the source's (sharing their
+				// handlers, as InputAction.AssignFrom does). A source with no actions leaves this
+				// object with none.
 				if (sourceAsInput.HasInputActions)
 				{
+					_inputActions = null;
 					foreach (InputAction action in sourceAsInput._inputActions)
-						InputActions.Add(action);
+						InputActions.Add(action.UserAction, action.ActionHandler);
 				}
 				else
 					_inputActions = null;

@@ -238,6 +238,21 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void AssignedInputActionsReplaceTheOldOnesAndAreOwnCopies()
+        {
+            var source = new RenderInputButton("Next");
+            source.InputActions.Add(UserActionEnum.Click, new ActionHandlerHistoryNext());
+            var copy = new RenderInputButton("Prev");
+            copy.InputActions.Add(UserActionEnum.Click, new ActionHandlerHistoryPrev());
+            copy.AssignFrom(source);
+            copy.AssignFrom(source);
+            Assert.Single(copy.InputActions);
+            Assert.IsType<ActionHandlerHistoryNext>(copy.InputActions[0].ActionHandler);
+            copy.InputActions[0].UserAction = UserActionEnum.Enter;
+            Assert.Equal(UserActionEnum.Click, source.InputActions[0].UserAction);
+        }
+
+        [Fact]
         public void RenamedTagFreesItsOldName()
         {
             var doc = new TelviLor();
