@@ -109,6 +109,18 @@ namespace C1.Tests
             }
         }
 
+        // the export options' range dialog takes a range past its first maximum of 100 pages
+        [Fact]
+        public void OutputRangeFormTakesARangeBeyondPage100()
+        {
+            using (var form = new C1.FenleVel.Forms.OutputRangeForm())
+            {
+                form.SetOutputRange(new OutputRange(150, 200));
+                form.MaxPageNumber = 300;
+                Assert.Equal("150-200", form.BuildOutputRange().ToString());
+            }
+        }
+
         // the screen's physical resolution comes from its size in millimetres
         [Fact]
         public void ScreenResolutionIsTheRealOne()

@@ -63,16 +63,16 @@ namespace C1.FenleVel.Forms
 					break;
 				case OutputRangeTypeEnum.PageRange:
 					m_rbtnPageRange.Checked = true;
-					// The page values are written before the Maximum is set below, so a range
-					// above the current Maximum can make NumericUpDown throw.
+					// The Maximum first takes the range's highest page, so that a range above the
+					// current Maximum does not make NumericUpDown throw.
+					MaxPageNumber = Math.Max(range.FromPage, range.ToPage);
 					this.m_numFromPageNumber.Value = range.FromPage;
 					this.m_numToPageNumber.Value = range.ToPage;
 					break;
 			}
 
 			m_chkInverted.Checked = range.Inverted;
-			// The Maximum is set only after the values, so values set earlier in this method are
-			// not clamped to the new limit.
+			// The Maximum is set after the values, so page values above it are clamped to it.
 			m_numToPageNumber.Maximum = range.MaxPageNumber;
 			m_numFromPageNumber.Maximum = range.MaxPageNumber;
 		}
