@@ -74,7 +74,7 @@ namespace C1.FenleVel
 		{
 			if (_flags2 > (UInt64)0L)
 			{
-				return decimal.Multiply((decimal)_flags2, new decimal(0xffffffffffffffffL)) + (decimal)_flags1;
+				return decimal.Multiply((decimal)_flags2, new decimal(0xffffffffffffffffL) + 1) + (decimal)_flags1;
 			}
 			return (decimal)_flags1;
 
@@ -83,8 +83,8 @@ namespace C1.FenleVel
 		{
 			if (value > new decimal(0xffffffffffffffffL))
 			{
-				_flags2 = (UInt64)(value / new decimal(0xffffffffffffffffL));
-				_flags1 = (UInt64)(value % new decimal(0xffffffffffffffffL));
+				_flags2 = (UInt64)(value / (new decimal(0xffffffffffffffffL) + 1));
+				_flags1 = (UInt64)(value % (new decimal(0xffffffffffffffffL) + 1));
 			}
 			else
 			{

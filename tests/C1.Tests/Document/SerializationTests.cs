@@ -112,5 +112,18 @@ namespace C1.Tests
             Assert.Equal(rect, back.Rectangle);
             Assert.Equal(System.Drawing.Color.Blue.ToArgb(), back.LinearColors[1].ToArgb());
         }
+
+        // the data-dependent flags are written to XML as one number: bit 64 is 2^64
+        [Fact]
+        public void FlagsNumberOfAnUpperBitReadsBackThatBit()
+        {
+            var flags = new BitVector128();
+            flags.SetBit(64, true);
+            Assert.Equal(18446744073709551616m, flags.GetValue());
+            var back = new BitVector128();
+            back.SetValue(flags.GetValue());
+            Assert.True(back.IsBitSet(64));
+            Assert.False(back.IsBitSet(0));
+        }
     }
 }
