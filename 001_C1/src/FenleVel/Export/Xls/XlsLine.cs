@@ -60,8 +60,8 @@ namespace C1.FenleVel.Export.Xls
 		public bool HasSegment(float x1, float y1, float x2, float y2, float tolerance)
 		{
 			// Direction is compared as the ratio dx/dy. For horizontal segments dy is zero, giving
-			// infinity or NaN, and NaN never passes this test.
-			if (Math.Abs((_begin.X - _end.X)/(_begin.Y - _end.Y) - (x2-x1)/(y2-y1)) <= tolerance/10)
+			// infinity or NaN, so a horizontal segment is taken on a horizontal line by itself.
+			if ((IsHorizontal && y1 == y2) || Math.Abs((_begin.X - _end.X)/(_begin.Y - _end.Y) - (x2-x1)/(y2-y1)) <= tolerance/10)
 			{
 				// The segment must lie within this line's bounding box, grown by the tolerance on
 				// every side.
