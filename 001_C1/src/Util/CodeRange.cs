@@ -278,10 +278,9 @@ namespace C1.Util
 				Insert(firstIdx, new CodeRange(first, last));
 			else
 			{
-				// An insertion slot past the end is stepped back so that only existing ranges get
-				// removed.
-				if (lastIdx == Count)
-					--lastIdx;
+				// lastIdx is an insertion slot: the range just before it is the last one absorbed,
+				// and the one at firstIdx is kept to hold [first, last].
+				--lastIdx;
 				for (int i = 0; i < lastIdx - firstIdx; i++)
 					RemoveAt(firstIdx + 1);
 				this[firstIdx]._first = first;

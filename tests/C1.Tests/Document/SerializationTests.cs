@@ -103,6 +103,16 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void GlyphRangeOverAnotherKeepsTheRangeAfterIt()
+        {
+            // the glyph list of an embedded font: 'c' and 'x' used, then 'a'-'e' added
+            var ranges = new C1.Util.CodeRanges();
+            ranges.Add("cx");
+            ranges.Add('a', 'e');
+            Assert.Equal("a-e x-x", string.Join(" ", ranges.ConvertAll(r => (char)r.First + "-" + (char)r.Last)));
+        }
+
+        [Fact]
         public void LinearGradientBrushIsBuiltAgainFromItsSavedProperties()
         {
             var rect = new System.Drawing.RectangleF(0, 0, 100, 50);
