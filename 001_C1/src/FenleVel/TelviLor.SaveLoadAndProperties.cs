@@ -230,7 +230,7 @@ namespace C1.FenleVel
       // The default font from the style defaults goes in first, then the document style, each page
       // layout that is set, and the body's render objects.
       UniqueFonts fonts = new UniqueFonts();
-      fonts.AddFont(this.Style.GetDefaultPropValue(c_pidUsageInfo) as System.Drawing.Font);
+      fonts.AddFont(this.Style.GetDefaultPropValue(Style.c_propFont) as System.Drawing.Font);
       if (_style != null)
         fonts.AddStyle(_style);
       if (_pageLayouts.Default != null)
