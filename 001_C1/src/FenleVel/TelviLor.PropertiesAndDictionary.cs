@@ -705,7 +705,7 @@ namespace C1.FenleVel
             /// </summary>
             public void AddStyle(Style style)
             {
-                Font font = style.GetPropValueNoDef(c_pidUsageInfo, null) as Font;
+                Font font = style.GetPropValueNoDef(Style.c_propFont, null) as Font;
                 if (font != null)
                     AddFont(font);
 
