@@ -168,16 +168,16 @@ namespace C1.Win.SplitContainer
 		{
 			base.StopResizeMode(pt);
 			int newHeight = GetPanelHeight(pt);
+			if (!Panel.ResizeWhileDragging)
+				UpdatePanelHeight(newHeight);
+			else
+				SetPanelHeight(newHeight);
 			// SplitterMoved is raised only when the pointer actually moved.
 			if (!pt.Equals(_startPt))
 			{
 				SplitterEventArgs e = new SplitterEventArgs(pt.X, pt.Y, 0, newHeight);
 				SplitContainer.OnSplitterMoved(e);
 			}
-			if (!Panel.ResizeWhileDragging)
-				UpdatePanelHeight(newHeight);
-			else
-				SetPanelHeight(newHeight);
 			_heights = null;
 		}
 

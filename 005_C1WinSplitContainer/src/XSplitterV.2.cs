@@ -221,14 +221,6 @@ namespace C1.Win.SplitContainer
             base.StopResizeMode(pt);
 
             int newWidth = GetPanelWidth(pt);
-            // SplitterMoved is raised only when the pointer actually moved, so a plain click does
-            // not fire it.
-            if (!pt.Equals(_startPt))
-            {
-                SplitterEventArgs e = new SplitterEventArgs(pt.X, pt.Y, newWidth, 0);
-                SplitContainer.OnSplitterMoved(e);
-            }
-
             if (!Panel.ResizeWhileDragging)
             {
                 UpdatePanelWidth(newWidth);
@@ -236,6 +228,14 @@ namespace C1.Win.SplitContainer
             else
             {
                 SetPanelWidth(newWidth);
+            }
+
+            // SplitterMoved is raised only when the pointer actually moved, so a plain click does
+            // not fire it.
+            if (!pt.Equals(_startPt))
+            {
+                SplitterEventArgs e = new SplitterEventArgs(pt.X, pt.Y, newWidth, 0);
+                SplitContainer.OnSplitterMoved(e);
             }
 
             // The snapshot belongs to a single drag, and the next drag takes a new one.

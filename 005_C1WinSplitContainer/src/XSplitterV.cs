@@ -179,17 +179,17 @@ namespace C1.Win.SplitContainer
         {
             base.StopResizeMode(pt);
             int newWidth = GetPanelWidth(pt);
-            // SplitterMoved is raised only when the pointer actually moved, though the width is
-            // always reapplied.
+            if (!Panel.ResizeWhileDragging)
+                UpdatePanelWidth(newWidth);
+            else
+                SetPanelWidth(newWidth);
+            // The width is always reapplied, though SplitterMoved is raised only when the pointer
+            // actually moved.
             if (!pt.Equals(_startPt))
             {
                 SplitterEventArgs e = new SplitterEventArgs(pt.X, pt.Y, newWidth, 0);
                 SplitContainer.OnSplitterMoved(e);
             }
-            if (!Panel.ResizeWhileDragging)
-                UpdatePanelWidth(newWidth);
-            else
-                SetPanelWidth(newWidth);
             _widths = null;
         }
 

@@ -139,6 +139,27 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void SplitterMovedSeesTheNewPanelSizes()
+        {
+            C1SplitterPanel left, bottom, fill;
+            using (var sc = Create(out left, out bottom, out fill))
+            {
+                Size seen = Size.Empty;
+                sc.SplitterMoved += delegate { seen = new Size(left.Bounds.Width, bottom.Bounds.Height); };
+                Point p = Center(sc.GetBounds(Find<XSplitterH>(sc.Element, s => s.Panel == bottom)));
+                sc.Down(p);
+                sc.Drag(new Point(p.X, p.Y - 60));
+                sc.Up(new Point(p.X, p.Y - 60));
+                Assert.Equal(new Size(298, 177 + 60), seen);
+                p = Center(sc.GetBounds(Find<XSplitterV>(sc.Element, s => s.Panel == left)));
+                sc.Down(p);
+                sc.Drag(new Point(p.X - 100, p.Y));
+                sc.Up(new Point(p.X - 100, p.Y));
+                Assert.Equal(new Size(198, 177 + 60), seen);
+            }
+        }
+
+        [Fact]
         public void CollapsingHandleHidesThePanelAndRestoresIt()
         {
             C1SplitterPanel left, bottom, fill;
