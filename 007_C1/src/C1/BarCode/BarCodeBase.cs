@@ -149,7 +149,8 @@ namespace C1.BarCode
 
 		/// <summary>
 		/// Rebuilds from scratch rather than patching the old symbol; the dirty flag is cleared
-		/// before creation so an exception still leaves a fresh attempt for the next call.
+		/// only once the new symbol has encoded, so an exception still leaves a fresh attempt for
+		/// the next call.
 		/// </summary>
 		private void InitBarCode()
 		{
@@ -158,7 +159,7 @@ namespace C1.BarCode
 				return;
 			}
 
-			m_IsDirty = false;
+			m_IsDirty = true;
 			m_BarCode = this.OnCreateBarCode();
 			m_BarCode.IsAutoModuleSize = this.IsAutoModuleSize;
 			m_BarCode.FixedMoudleSize = this.FixedModuleSize;
@@ -167,6 +168,7 @@ namespace C1.BarCode
 
 			// Encodes now so that invalid input raises its exception at init time.
 			m_BarCode.ConvertCode();
+			m_IsDirty = false;
 		}
 	}
 }
