@@ -577,9 +577,9 @@ namespace C1.FenleVel
       SerializerBase s = TelviLor.CreateSerializerStatic(documentFormat, typeof(TelviLor), info);
       try
       {
-        // A null target makes the serializer build and return a new document instead of filling an
-        // existing one.
-        return AfterLoad((C1.FenleVel.TelviLor)s.Deserialize(fileName, null, documentFormat));
+        // With no target the serializer builds and returns a new document, of the type given, instead
+        // of filling an existing one.
+        return AfterLoad((C1.FenleVel.TelviLor)s.Deserialize(fileName, typeof(TelviLor), documentFormat));
       }
       catch (System.Exception e)
       {
@@ -608,7 +608,7 @@ namespace C1.FenleVel
       SerializerBase s = TelviLor.CreateSerializerStatic(documentFormat, typeof(TelviLor), info);
       try
       {
-        return AfterLoad((C1.FenleVel.TelviLor)s.Deserialize(stream, null, documentFormat));
+        return AfterLoad((C1.FenleVel.TelviLor)s.Deserialize(stream, typeof(TelviLor), documentFormat));
       }
       catch (System.Exception e)
       {

@@ -80,6 +80,25 @@ namespace C1.Tests
             Assert.Equal("Invalid C1DB file format.", e.Message);
         }
 
+        public class NotARenderObject
+        {
+            public static int Made;
+            public NotARenderObject() { Made++; }
+        }
+
+        // a body child named by a type that is no render object is refused before it is made
+        [Fact]
+        public void ChildOfAnotherTypeThanItsCollectionHoldsIsNotMade()
+        {
+            var ms = new MemoryStream();
+            MakeDocument(false).Save(ms, C1DocumentFormatEnum.C1d);
+            string xml = System.Text.Encoding.UTF8.GetString(ms.ToArray()).Replace("<Body><Children>",
+                "<Body><Children><C1.Tests.DocumentSerializationTests..NotARenderObject />");
+            var input = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml));
+            Assert.ThrowsAny<System.Exception>(() => new TelviLor().Load(input, C1DocumentFormatEnum.C1d));
+            Assert.Equal(0, NotARenderObject.Made);
+        }
+
         // a grouped query with aggregates, saved as .c1db (as C1MultiDocument stores its items),
         // generates after loading with its aggregates and their binding
         [Fact]

@@ -1202,7 +1202,7 @@ namespace C1.FenleVel.Serialization
                         {
                             childReader.XmlResolver = null;
                             childReader.MoveToContent();
-                            serializer.DeserializeObject(childPart, childReader, parentObject, childTypeInfoItem, ref childObject, out childReferenceId, true, null);
+                            serializer.DeserializeObject(childPart, childReader, parentObject, childTypeInfoItem, ref childObject, out childReferenceId, true, null, null);
                         }
                     if (childReferenceId == 0)
                     {
@@ -1929,7 +1929,13 @@ namespace C1.FenleVel.Serialization
             return Utils.FindType(typeName);
         }
 
-        private void ResolveObjectType(XmlTextReader reader, object parent, string attrTypeName, string elementName, TypeInfoItem parentTypeInfoItem, Aliases localAliases, ref object result, ref Type resultType, ref TypeInfo resultTypeInfo,
+        private static Type GetItemType(IList list)
+        {
+            PropertyInfo indexer = list.GetType().GetProperty("Item", new Type[] { typeof(int) });
+            return (indexer == null) ? null : indexer.PropertyType;
+        }
+
+        private void ResolveObjectType(XmlTextReader reader, object parent, string attrTypeName, string elementName, TypeInfoItem parentTypeInfoItem, Aliases localAliases, Type expectedType, ref object result, ref Type resultType, ref TypeInfo resultTypeInfo,
             ref bool resultTypeResolved, bool allowRecreateObject)
         {
             if (resultTypeResolved)
@@ -1993,6 +1999,11 @@ namespace C1.FenleVel.Serialization
                             if (valueType != resultType)
                                 result = null;
                         }
+                    }
+                    if (expectedType != null && !expectedType.IsAssignableFrom(resultType))
+                    {
+                        throw new DeserializeException(_log, reader.LineNumber, reader.LinePosition,
+                            string.Format(Localization.Strings.Serializer.Errors.InvalidTypeAttribute, GetXmlPosition(reader), attrTypeName ?? elementName));
                     }
                 }
                 else
@@ -2126,7 +2137,7 @@ namespace C1.FenleVel.Serialization
         }
 
         private DeserializeResult DeserializeObject(Part part, XmlTextReader reader, object parent, TypeInfoItem parentTypeInfoItem,
-            ref object result, out long resultReferenceId, bool allowRecreateObject, Aliases localAliases)
+            ref object result, out long resultReferenceId, bool allowRecreateObject, Aliases localAliases, Type expectedType)
         {
             resultReferenceId = 0;
             long _referenceId = 0;
@@ -2175,7 +2186,7 @@ namespace C1.FenleVel.Serialization
                 else
                 {
                     LogPop();
-                    ResolveObjectType(reader, parent, attrTypeName, elementName, parentTypeInfoItem, localAliases, ref result, ref resultType, ref resultTypeInfo, ref resultTypeResolved, allowRecreateObject);
+                    ResolveObjectType(reader, parent, attrTypeName, elementName, parentTypeInfoItem, localAliases, expectedType, ref result, ref resultType, ref resultTypeInfo, ref resultTypeResolved, allowRecreateObject);
                     if (!resultTypeResolved)
                         return DeserializeResult.UnknownElement;
                     if (resultType.IsArray)
@@ -2201,7 +2212,7 @@ namespace C1.FenleVel.Serialization
                 }
             }
 
-            ResolveObjectType(reader, parent, attrTypeName, elementName, parentTypeInfoItem, localAliases, ref result, ref resultType, ref resultTypeInfo, ref resultTypeResolved, allowRecreateObject);
+            ResolveObjectType(reader, parent, attrTypeName, elementName, parentTypeInfoItem, localAliases, expectedType, ref result, ref resultType, ref resultTypeInfo, ref resultTypeResolved, allowRecreateObject);
 
             if (resultType.IsArray)
             {
@@ -2216,7 +2227,7 @@ namespace C1.FenleVel.Serialization
                         {
                             object itemValue = null;
                             long itemReferenceID;
-                            DeserializeObject(part, reader, parent, null, ref itemValue, out itemReferenceID, true, parentTypeInfoItem == null ? null : parentTypeInfoItem.Aliases);
+                            DeserializeObject(part, reader, parent, null, ref itemValue, out itemReferenceID, true, parentTypeInfoItem == null ? null : parentTypeInfoItem.Aliases, resultType.GetElementType());
                             list.Add(itemValue);
                         }
                         LogPop();
@@ -2277,7 +2288,7 @@ namespace C1.FenleVel.Serialization
                                 {
                                     object childValue = null;
                                     long childReferenceID;
-                                    switch (DeserializeObject(part, reader, result, item, ref childValue, out childReferenceID, true, childLocalAliases))
+                                    switch (DeserializeObject(part, reader, result, item, ref childValue, out childReferenceID, true, childLocalAliases, item == null ? GetItemType(list) : null))
                                     {
                                         case DeserializeResult.Success:
                                             if (childReferenceID == 0)
@@ -2367,7 +2378,7 @@ namespace C1.FenleVel.Serialization
             try
             {
                 long referenceId;
-                DeserializeObject(part, reader, null, null, ref obj, out referenceId, false, null);
+                DeserializeObject(part, reader, null, null, ref obj, out referenceId, false, null, type);
                 DeserializeFixupReferences();
             }
             finally
