@@ -221,5 +221,13 @@ namespace C1.Tests
 		{
 			Assert.Throws<ArgumentOutOfRangeException>(() => new DrawingShadow(null).Opacity = 1.5f);
 		}
+
+		[Fact]
+		public void FitShapeToTextSetsItsOwnShapeFlag()
+		{
+			EllipseShape shape = new EllipseShape();
+			shape.IsFitShapeToText = true;
+			Assert.Equal(ShapeFlags.FitShapeToText, shape.Options);
+		}
 	}
 }

@@ -83,25 +83,7 @@ namespace C1.ElbeLio.Canvas
 			}
 			internal set { _fill = value; }
 		}
-		/// <summary>
-		/// This name toggles the FitTextToShape flag, and IsFitTextToShape toggles FitShapeToText.
-		/// </summary>
 		public bool IsFitShapeToText
-		{
-			get { return (Options & ShapeFlags.FitTextToShape) != 0; }
-			set
-			{
-				if (value)
-				{
-					Options |= ShapeFlags.FitTextToShape;
-				}
-				else
-				{
-					Options &= ~ShapeFlags.FitTextToShape;
-				}
-			}
-		}
-		public bool IsFitTextToShape
 		{
 			get { return (Options & ShapeFlags.FitShapeToText) != 0; }
 			set
@@ -113,6 +95,21 @@ namespace C1.ElbeLio.Canvas
 				else
 				{
 					Options &= ~ShapeFlags.FitShapeToText;
+				}
+			}
+		}
+		public bool IsFitTextToShape
+		{
+			get { return (Options & ShapeFlags.FitTextToShape) != 0; }
+			set
+			{
+				if (value)
+				{
+					Options |= ShapeFlags.FitTextToShape;
+				}
+				else
+				{
+					Options &= ~ShapeFlags.FitTextToShape;
 				}
 			}
 		}
