@@ -223,6 +223,16 @@ namespace C1.Tests
 		}
 
 		[Fact]
+		public void StyleMarkedDefaultKeepsItsName()
+		{
+			RtfParagraphStyle style = new RtfParagraphStyle();
+			style.Name = "Heading";
+			style.IsDefault = true;
+			Assert.Equal("Heading", style.Name);
+			Assert.True(style.IsDefault);
+		}
+
+		[Fact]
 		public void FitShapeToTextSetsItsOwnShapeFlag()
 		{
 			EllipseShape shape = new EllipseShape();

@@ -21,6 +21,7 @@ namespace C1.ElbeLio.Objects
 		private RtfStyle _baseStyle;
 		private string _title;
 		private string _name;
+		private bool _isDefault;
 		private int _priority;
 		private int _snext;
 		/// <summary>
@@ -72,19 +73,15 @@ namespace C1.ElbeLio.Objects
 			set { _title = value; }
 		}
 
-		/// <summary>
-		/// This reads and writes the same field as Name and returns "" rather than a bool.
-		/// </summary>
-		public string IsDefault
+		public bool IsDefault
 		{
 			get
 			{
-				if (_name == null) return "";
-				return _name;
+				return _isDefault;
 			}
 			set
 			{
-				_name = value;
+				_isDefault = value;
 			}
 		}
 
