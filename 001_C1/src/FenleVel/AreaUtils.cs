@@ -24,8 +24,8 @@ namespace C1.FenleVel
                     resolvedInfo.AutoHeightResolved && (dim == RefDim.Height || dim == RefDim.ChildBottom))
                 {
                     resolvedInfo.AutoSizeRequested = true;
+                    return;
                 }
-                return;
             }
             areaFragment.BaseCalcLength(dim);
         }
@@ -72,7 +72,7 @@ namespace C1.FenleVel
             ArrayList autoResolvedChildren = new ArrayList();
 
             // The flag must be cleared in the finally block. A flag left set would make later
-            // length requests be swallowed by CalcLength.
+            // requests for an auto size be swallowed by CalcLength.
             areaResolvedInfo.IsChildrenProcessing = true;
             try
             {

@@ -208,6 +208,24 @@ namespace C1.Tests
             Assert.Equal((f.Parent.Bounds.Width - f.Bounds.Width) / 2, f.Bounds.Left, 3);
         }
 
+        // an auto-width area whose height and its child's height refer to each other generates,
+        // with the cycle reported as in an area of fixed size
+        [Fact]
+        public void AutoWidthAreaWithACyclicHeightGeneratesWithAWarning()
+        {
+            var doc = new TelviLor();
+            var area = new RenderArea();
+            area.Width = Unit.Auto;
+            area.Height = new Unit("rt.Height");
+            var rt = new RenderText("x");
+            rt.Name = "rt";
+            rt.Height = new Unit("Parent.Height");
+            area.Children.Add(rt);
+            doc.Body.Children.Add(area);
+            doc.Generate();
+            Assert.Equal(GenerateErrorEnum.CyclicReference, doc.Warnings[0].Code);
+        }
+
         [Fact]
         public void RenderObjectNamesAreFreedOnRemoveRenameAndReplace()
         {
