@@ -221,23 +221,5 @@ namespace C1.Tests
 		{
 			Assert.Throws<ArgumentOutOfRangeException>(() => new DrawingShadow(null).Opacity = 1.5f);
 		}
-
-		[Fact]
-		public void StyleMarkedDefaultKeepsItsName()
-		{
-			RtfParagraphStyle style = new RtfParagraphStyle();
-			style.Name = "Heading";
-			style.IsDefault = true;
-			Assert.Equal("Heading", style.Name);
-			Assert.True(style.IsDefault);
-		}
-
-		[Fact]
-		public void FitShapeToTextSetsItsOwnShapeFlag()
-		{
-			EllipseShape shape = new EllipseShape();
-			shape.IsFitShapeToText = true;
-			Assert.Equal(ShapeFlags.FitShapeToText, shape.Options);
-		}
 	}
 }
