@@ -307,14 +307,12 @@ namespace C1.FenleVel
 				// This object's actions are replaced by copies of the source's (sharing their
 				// handlers, as InputAction.AssignFrom does). A source with no actions leaves this
 				// object with none.
+				_inputActions = null;
 				if (sourceAsInput.HasInputActions)
 				{
-					_inputActions = null;
 					foreach (InputAction action in sourceAsInput._inputActions)
 						InputActions.Add(action.UserAction, action.ActionHandler);
 				}
-				else
-					_inputActions = null;
 			}
 		}
 
