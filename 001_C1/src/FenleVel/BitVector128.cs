@@ -12,6 +12,9 @@ namespace C1.FenleVel
 		private UInt64 _flags1;
 		private UInt64 _flags2;
 
+		// 2^64, the value of bit 64: one unit of the upper word.
+		private const decimal c_upperWordUnit = 18446744073709551616m;
+
 		/// <summary>
 		/// Only non-zero flags are worth serializing.
 		/// </summary>
@@ -74,7 +77,7 @@ namespace C1.FenleVel
 		{
 			if (_flags2 > (UInt64)0L)
 			{
-				return decimal.Multiply((decimal)_flags2, new decimal(0xffffffffffffffffL) + 1) + (decimal)_flags1;
+				return decimal.Multiply((decimal)_flags2, c_upperWordUnit) + (decimal)_flags1;
 			}
 			return (decimal)_flags1;
 
@@ -83,8 +86,8 @@ namespace C1.FenleVel
 		{
 			if (value > new decimal(0xffffffffffffffffL))
 			{
-				_flags2 = (UInt64)(value / (new decimal(0xffffffffffffffffL) + 1));
-				_flags1 = (UInt64)(value % (new decimal(0xffffffffffffffffL) + 1));
+				_flags2 = (UInt64)(value / c_upperWordUnit);
+				_flags1 = (UInt64)(value % c_upperWordUnit);
 			}
 			else
 			{
