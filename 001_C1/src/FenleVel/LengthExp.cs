@@ -1431,7 +1431,8 @@ namespace C1.FenleVel
             }
           }
         }
-        // Exactly one value must remain; a bare number is turned into a coordinate by the context.
+        // Exactly one value must remain; a bare number is turned into a coordinate by the context, or
+        // kept with no page area when there is none.
         if (s.Count == 1)
         {
           object o = s.Pop();
@@ -1444,7 +1445,7 @@ namespace C1.FenleVel
           }
           if (Utils.IsNumber(o))
           {
-            p = context.NumberToCoord(Utils.AsNumber(o), callbackData);
+            p = context == null ? new Coord(null, Utils.AsNumber(o)) : context.NumberToCoord(Utils.AsNumber(o), callbackData);
             pageArea = p.PageArea;
             value = p.Value;
             return true;

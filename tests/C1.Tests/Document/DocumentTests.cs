@@ -295,5 +295,17 @@ namespace C1.Tests
         {
             Assert.IsType<LengthExp>(LengthBase.Parse("-parent.width", false));
         }
+
+        [Fact]
+        public void NumberExpressionEvaluatesWithoutAContext()
+        {
+            object[] elements;
+            string error;
+            Assert.True(LengthExp.Compiler.Compile("1+2", out elements, out error));
+            PageAreaBase pageArea;
+            double value;
+            Assert.True(LengthExp.Compiler.Execute(null, elements, null, out pageArea, out value, out error));
+            Assert.Equal(3, value);
+        }
     }
 }
