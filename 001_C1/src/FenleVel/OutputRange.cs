@@ -160,10 +160,9 @@ namespace C1.FenleVel
                         {
                             strBuilder.Append('-');
                             // A trailing Dash means the range has no upper bound, so it prints as
-                            // "5-..." instead of "5-2147483647".
+                            // "5-", which parses back to the same range.
                             if (++i == _pageNumbers.Length)// next to dash is the MaxPageNumber
                             {
-                                strBuilder.Append("...");
                                 break;
                             }
                         }
@@ -664,8 +663,8 @@ namespace C1.FenleVel
                     {
                         list.Add(nStart);
                         list.Add(Dash);
-                        // A dash with no upper number, as in "3-", stores int.MaxValue as the open
-                        // end.
+                        // A dash with no upper number before a comma, as in "3-,5", stores
+                        // int.MaxValue as the open end, as a Dash with a number after it is a range.
                         list.Add(nStop == Dash ? int.MaxValue : nStop);
                     }
                     else if (nStop != Dash)
@@ -711,7 +710,10 @@ namespace C1.FenleVel
             {
                 list.Add(nStart);
                 list.Add(Dash);
-                list.Add(nStop == Dash ? int.MaxValue : nStop);
+                // A dash with no upper number at the end, as in "3-", stays a trailing Dash, the
+                // open end that runs to MaxPageNumber.
+                if (nStop != Dash)
+                    list.Add(nStop);
             }
             else if (nStop != Dash)
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using C1.FenleVel;
 using C1.FenleVel.BarCode;
@@ -288,6 +289,14 @@ namespace C1.Tests
             Assert.Equal(3, new OutputRange("1,3,5").PageCount);
             // an open end has no count of its own
             Assert.Equal(int.MaxValue, new OutputRange("5-").PageCount);
+        }
+
+        [Fact]
+        public void OpenEndedListStopsAtMaxPageNumber()
+        {
+            var range = new OutputRange("3-") { MaxPageNumber = 5 };
+            Assert.Equal(new[] { 3, 4, 5 }, range.Cast<int>().Take(10));
+            Assert.Equal(3, range.PageCount);
         }
 
         [Fact]
