@@ -610,7 +610,7 @@ namespace C1.FenleVel
 				case RichTextBoxStreamType.PlainText: flags = Win32.SF_TEXT; break;
 				case RichTextBoxStreamType.RichNoOleObjs: flags = Win32.SF_RTFNOOBJS; break;
 				case RichTextBoxStreamType.RichText: flags = Win32.SF_RTF; break;
-				case RichTextBoxStreamType.UnicodePlainText: flags = Win32.SF_UNICODE; break;
+				case RichTextBoxStreamType.UnicodePlainText: flags = Win32.SF_TEXT | Win32.SF_UNICODE; break;
 				default: flags = Win32.SF_TEXT; break;
 			}
 
