@@ -317,11 +317,19 @@ namespace C1.FenleVel
 
 		internal void DrawPie(GraphicsUtils.GdiDc dc, float penWidth, Color penColor, Color backColor, Rectangle bounds, float startAngle, float sweepAngle)
 		{
+			// The angles run clockwise as in GDI+, while GDI draws arcs counterclockwise, so the arc
+			// goes from the radial of the greater angle to that of the lesser one. The radials only
+			// give directions, so their points lie outside the bounds.
+			double a1 = Math.Min(startAngle, startAngle + sweepAngle) * Math.PI / 180, a2 = Math.Max(startAngle, startAngle + sweepAngle) * Math.PI / 180;
+			int cx = bounds.Left + bounds.Width / 2, cy = bounds.Top + bounds.Height / 2, r = bounds.Width + bounds.Height;
+			int x1 = cx + (int)(r * Math.Cos(a1)), y1 = cy + (int)(r * Math.Sin(a1)), x2 = cx + (int)(r * Math.Cos(a2)), y2 = cy + (int)(r * Math.Sin(a2));
 			if (!Utils.IsColorEmpty(backColor))
 			{
 				IntPtr backPen = CreateBackgroundPenGdi(penWidth, backColor, true, true);
 				IntPtr bruShape = Win32.SelectObject(dc.Dc, backPen);
-				Win32.StrokePath(dc.Dc);
+				Win32.MoveTo(dc.Dc, cx, cy);
+				Win32.ArcTo(dc.Dc, bounds.Left, bounds.Top, bounds.Right, bounds.Bottom, x2, y2, x1, y1);
+				Win32.LineTo(dc.Dc, cx, cy);
 				Win32.SelectObject(dc.Dc, bruShape);
 				Win32.DeleteObject(backPen);
 			}
@@ -329,7 +337,9 @@ namespace C1.FenleVel
 			{
 				IntPtr pen = CreatePenGdi(penWidth, penColor, true, true);
 				IntPtr bruShape = Win32.SelectObject(dc.Dc, pen);
-				Win32.StrokePath(dc.Dc);
+				Win32.MoveTo(dc.Dc, cx, cy);
+				Win32.ArcTo(dc.Dc, bounds.Left, bounds.Top, bounds.Right, bounds.Bottom, x2, y2, x1, y1);
+				Win32.LineTo(dc.Dc, cx, cy);
 				Win32.SelectObject(dc.Dc, bruShape);
 				Win32.DeleteObject(pen);
 			}
