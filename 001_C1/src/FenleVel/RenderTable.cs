@@ -1621,7 +1621,7 @@ namespace C1.FenleVel
                             // data record, and the results are written into the copy's styles.
                             if (source.HasStyle && source.Style.HasExprs)
                                 C1.FenleVel.Style.ResolveStyleProperties(source, source.Style, dest.Style);
-                            if (source.HasStyle && source.CellStyle.HasExprs)
+                            if (source.HasCellStyle && source.CellStyle.HasExprs)
                                 C1.FenleVel.Style.ResolveStyleProperties(source, source.CellStyle, dest.CellStyle);
 
                             if (source.RenderObject != null)

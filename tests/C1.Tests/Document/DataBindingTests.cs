@@ -155,6 +155,21 @@ namespace C1.Tests
                     Assert.Single(groups.FindGroupsAtPos(row, col));
         }
 
+        // a cell with an expression in its cell style only: each copy gets the value of its record
+        [Fact]
+        public void CellStyleExpressionOfABoundCellIsResolvedPerRecord()
+        {
+            var doc = NewDocument();
+            var table = new RenderTable();
+            table.Cells[0, 0].Text = "[Fields!Name.Value]";
+            table.Cells[0, 0].CellStyle.BackColorExpr = "IIf(Fields!Qty.Value > 1, \"Red\", \"Blue\")";
+            table.RowGroups[0, 1].DataBinding.DataSource = Items();
+            doc.Body.Children.Add(table);
+            doc.Generate();
+            var cells = ((RenderTable)table.Copies[0]).Cells;
+            Assert.Equal("Red|Blue|Red", string.Join("|", cells[0, 0].CellStyle.BackColor.Name, cells[1, 0].CellStyle.BackColor.Name, cells[2, 0].CellStyle.BackColor.Name));
+        }
+
         // The ODBC tests run against the PostgreSQL server that .ci/run starts (unixODBC and its
         // PostgreSQL driver); C1_TEST_ODBC may point them at another ODBC data source. Makes the
         // table "P" (a 1, b 2, c 3) and returns the connect string.
