@@ -347,8 +347,8 @@ namespace C1.FenleVel.Util
 				Positions[Positions.Length - 1] = (float)positionFromStartOfRange;
 				FillChars[FillChars.Length - 1] = fillChar;
 
-				// Only the fill character of the latest stop decides this flag.
-				HasFilledTabStops = !IsEmptyFillChar(fillChar);
+				// Set once any stop has a fill character; a later stop without one keeps it.
+				HasFilledTabStops |= !IsEmptyFillChar(fillChar);
 			}
 
 			public TabStops Clone()
