@@ -1286,8 +1286,7 @@ namespace C1.ZenraFen
             catch (System.Runtime.InteropServices.COMException comex)
             {
                 // The error code is STG_E_FILENOTFOUND, so a storage without a "Workbook" stream
-                // is retried under the name "BOOK". Other COM errors are swallowed here and
-                // loading continues with empty content.
+                // is retried under the name "BOOK". Other COM errors go on to the caller.
                 if (comex.ErrorCode == -2147287038)
                 {
                     // STG_E_FILENOTFOUND
@@ -1296,6 +1295,8 @@ namespace C1.ZenraFen
                         this.LoadFromStgStream(oleStream, fillSheets);
                     }
                 }
+                else
+                    throw;
             }
 
             // load XML map
