@@ -1310,8 +1310,8 @@ namespace C1.ZenraFen
                         StringBuilder sb = new StringBuilder();
                         // Lines are appended until the accumulated text parses as a complete XML
                         // document. Errors whose message starts with "Unexpected " mean the text
-                        // is still incomplete. Any other error becomes a COMException, which the
-                        // outer handler turns into a dropped map.
+                        // is still incomplete, until the stream ends. Any other error becomes a
+                        // COMException, which the outer handler turns into a dropped map.
                         while (true)
                         {
                             string line = reader.ReadLine();
@@ -1324,7 +1324,7 @@ namespace C1.ZenraFen
                             }
                             catch (XmlException ex)
                             {
-                                if (!ex.Message.StartsWith("Unexpected "))
+                                if (line == null || !ex.Message.StartsWith("Unexpected "))
                                 {
                                     throw new COMException();
                                 }
