@@ -217,6 +217,15 @@ namespace C1.Tests
 		}
 
 		[Fact]
+		public void AddedShapeKeepsItsTextWrapping()
+		{
+			ElbeLioDocument doc = new ElbeLioDocument();
+			TextBoxShape box = new TextBoxShape();
+			box.IsWrapText = true;
+			Assert.True(doc.AddShape(box).IsWrapText);
+		}
+
+		[Fact]
 		public void ShadowOpacityOutsideZeroToOneThrows()
 		{
 			Assert.Throws<ArgumentOutOfRangeException>(() => new DrawingShadow(null).Opacity = 1.5f);

@@ -54,8 +54,8 @@ namespace C1.ElbeLio.Objects
 			{
 				throw new ArgumentNullException("shape");
 			}
-			_shape = shape;
 			Init();
+			_shape = shape;
 			_shape.Owner = this;
 		}
 		internal RtfShape(RtfObject owner, ShapeType type) : base(owner)
@@ -89,9 +89,9 @@ namespace C1.ElbeLio.Objects
 		/// </summary>
 		internal ShapeType ShapeType
 		{
-			// The getter assumes _shape is set. In the constructor that takes a type, Init runs
-			// before any shape exists, and its IsWrapText call tolerates a null _shape only
-			// because of the `as` cast.
+			// The getter assumes _shape is set. In both constructors Init runs before the shape
+			// is set, and its IsWrapText call tolerates a null _shape only because of the `as`
+			// cast.
 			get { return _shape.ShapeType; }
 			set
 			{
