@@ -2044,9 +2044,7 @@ namespace C1.ElbeLio
             }
 
             RectangleF rc = new RectangleF(left, top, width, height);
-            // PageSize is passed as the target size here while rc holds the fitted size, so
-            // scaling is relative to the page.
-            DrawMetafile(image, rc, this.PageSize, imgSize, true);
+            DrawMetafile(image, rc, rc.Size, imgSize, true);
         }
 
         public void DrawMetafile(Metafile image, RectangleF rc)

@@ -225,6 +225,28 @@ namespace C1.Tests
 			Assert.True(doc.AddShape(box).IsWrapText);
 		}
 
+		// A 1x1 inch EMF, smaller than the page, keeps its natural size.
+		[Fact]
+		public void SmallMetafileIsDrawnUnscaled()
+		{
+			MemoryStream ms = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(ms);
+			foreach (int i in new[] { 1, 88, 0, 0, 99, 99, 0, 0, 2540, 2540, 0x464D4520, 0x10000, 108, 2, 1, 0, 0, 0, 1000, 1000, 320, 320, 14, 20, 0, 16, 20 })
+				w.Write(i);
+			ms.Position = 0;
+			ElbeLioDocument doc = new ElbeLioDocument();
+			try
+			{
+				doc.DrawMetafile(new System.Drawing.Imaging.Metafile(ms));
+			}
+			catch (EntryPointNotFoundException)
+			{
+				// Mono has no gdi32 reference DC to play the records; the scale is set before.
+			}
+			Assert.Equal(1f, doc.XFactor, 3);
+			Assert.Equal(1f, doc.YFactor, 3);
+		}
+
 		[Fact]
 		public void ShadowOpacityOutsideZeroToOneThrows()
 		{
