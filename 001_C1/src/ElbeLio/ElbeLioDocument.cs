@@ -2781,13 +2781,13 @@ namespace C1.ElbeLio
         }
 
         /// <summary>
-        /// GetColorSchema returns the shared default array for unknown names, so writing into it
-        /// here changes the default for every schema before the copy is stored.
+        /// GetColorSchema returns the shared default array for unknown names, so the colour is
+        /// changed in a copy, which is then stored.
         /// </summary>
         internal void SetColorByName(string colorName, string schemaName, Color clr)
         {
             int idx = GetColorIndex(colorName);
-            Color[] colors = GetColorSchema(schemaName);
+            Color[] colors = (Color[])GetColorSchema(schemaName).Clone();
             if (colors[idx] != clr)
             {
                 colors[idx] = clr;

@@ -526,7 +526,7 @@ namespace C1.ZenraFen
 		internal void SetColorByName(string colorName, string schemaName, Color clr)
 		{
 			var ind = GetColorIndex(colorName);
-			var colors = GetColorSchema(schemaName);
+			var colors = (Color[])GetColorSchema(schemaName).Clone();
 			if (colors[ind] != clr)
 			{
 				colors[ind] = clr;

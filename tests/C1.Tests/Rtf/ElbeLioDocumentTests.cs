@@ -248,6 +248,16 @@ namespace C1.Tests
 		}
 
 		[Fact]
+		public void ThemeColourOfANewSchemaLeavesTheDefaultsAlone()
+		{
+			Color accent = ElbeLioDocument.DefaultColorSchema[4];
+			ElbeLioDocument doc = new ElbeLioDocument();
+			doc.SetColorByName("accent1", "Custom", Color.Red);
+			Assert.Equal(Color.Red, doc.GetColorByName("accent1", "Custom"));
+			Assert.Equal(accent, ElbeLioDocument.DefaultColorSchema[4]);
+		}
+
+		[Fact]
 		public void ShadowOpacityOutsideZeroToOneThrows()
 		{
 			Assert.Throws<ArgumentOutOfRangeException>(() => new DrawingShadow(null).Opacity = 1.5f);
