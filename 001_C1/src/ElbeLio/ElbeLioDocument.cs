@@ -1606,7 +1606,7 @@ namespace C1.ElbeLio
         }
 
         /// <summary>
-        /// Moves pt2 along the line from pt1 so it sits at kappa times the unit length from pt1. If
+        /// Moves pt2 along the line from pt1 so it sits at kappa times its distance from pt1. If
         /// the two points coincide, len is zero and the result is NaN.
         /// </summary>
         private PointF SetLength(PointF pt1, PointF pt2, float kappa)
@@ -1619,9 +1619,9 @@ namespace C1.ElbeLio
             // set length
             dx = newPt2.X - pt1.X;
             dy = newPt2.Y - pt1.Y;
-            // Length is scaled as in the unit direction; kappa is multiplied by the radius terms
-            // already carried in the tangent values.
-            len = (float)Math.Sqrt(dx * dx + dy * dy) * kappa;
+            // The original length carries the radius terms of the tangent values, and kappa
+            // scales it.
+            len *= kappa;
             return new PointF(pt1.X + dx * len, pt1.Y + dy * len);
         }
         #endregion

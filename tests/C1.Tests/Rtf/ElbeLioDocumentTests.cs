@@ -257,6 +257,19 @@ namespace C1.Tests
 			Assert.Equal(accent, ElbeLioDocument.DefaultColorSchema[4]);
 		}
 
+		// A quarter arc of radius 100 has its control points kappa * 100 from its ends.
+		[Fact]
+		public void ArcInAPathBendsWithItsRadius()
+		{
+			ElbeLioDocument doc = new ElbeLioDocument();
+			doc.BeginPath(Pens.Black, Color.Transparent);
+			doc.DrawArc(Pens.Black, new RectangleF(0, 0, 200, 200), 0, 90);
+			doc.EndPath(false);
+			int[,] v = doc.CurrentShape.Verticies;
+			Assert.Equal(4, v.GetLength(0));
+			Assert.Equal(55.2, Math.Sqrt(Math.Pow(v[1, 0] - v[0, 0], 2) + Math.Pow(v[1, 1] - v[0, 1], 2)) / 20, 0);
+		}
+
 		[Fact]
 		public void ShadowOpacityOutsideZeroToOneThrows()
 		{
