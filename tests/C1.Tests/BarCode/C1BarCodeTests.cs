@@ -390,6 +390,16 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void Code25intlvOptionsWithOtherSettingsAreNotEqual()
+        {
+            var plain = new Code25intlvOptions();
+            Assert.Equal(plain, new Code25intlvOptions());
+            Assert.NotEqual(plain, new Code25intlvOptions { BearBar = true });
+            Assert.NotEqual(plain, new Code25intlvOptions { LineStrokeThickness = 3 });
+            Assert.NotEqual(plain, new Code25intlvOptions { LineStroke = Color.Red });
+        }
+
+        [Fact]
         public void RssExpandedStackedRowsStayWithinTheSymbol()
         {
             // Five segments on four rows: two a row fill three, and no row is left empty.

@@ -62,6 +62,24 @@ namespace C1.BarCode
 			this.m_lineStrokeThickness = 1;
 			this.m_lineStroke = c_DefLineStroke;
 		}
+
+		/// <summary>
+		/// Gets the Code25intlvOptions as a string of comma separated options.
+		/// </summary>
+		/// <returns>The options as a string.</returns>
+		public override string ToString()
+		{
+			// Only values other than the defaults are written, so the defaults give an empty string.
+			string options = "";
+			if (this.m_bearBar != c_DefBearBar)
+				options += ",BearBar=" + this.m_bearBar.ToString();
+			if (this.m_lineStrokeThickness != c_DefLineStrokeThickness)
+				options += ",LineStrokeThickness=" + this.m_lineStrokeThickness.ToString();
+			if (this.m_lineStroke != c_DefLineStroke)
+				options += ",LineStroke=" + this.m_lineStroke.Name;
+			if (options.Length == 0) return string.Empty;
+			return options.Substring(1);
+		}
 		#endregion
 		#region Public Properties
 		/// <summary>
