@@ -1621,9 +1621,9 @@ namespace C1.Win.Ribbon
 		{
 			base.OnStateChanged(oldFlags);
 
-			// Visible XOR the old Hidden flag is true only when visibility actually changed. Items
+			// Visible XOR the old Visible flag is true only when visibility actually changed. Items
 			// are then marked stale so the next access rebuilds _valueItems from the pane.
-			if (Visible ^ ((oldFlags & ElementFlags.Hidden) == ElementFlags.Hidden))
+			if (Visible ^ ((oldFlags & ElementFlags.Visible) == ElementFlags.Visible))
 				ItemsRefreshed = false;
 
 			if (IsHot ^ ((oldFlags & ElementFlags.Hot) == ElementFlags.Hot))

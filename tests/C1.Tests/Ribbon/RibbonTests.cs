@@ -384,6 +384,23 @@ namespace C1.Tests
         }
 
         [Fact]
+        public void ComboItemsGoStaleWhenItsVisibilityChangesAlone()
+        {
+            using (var form = NewForm())
+            {
+                Parts p = Create(form);
+                var combo = (RibbonComboBox)p.Home.Groups[1].Items[1];
+                var x = (XRibbonComboBox)combo.XRibbonElement;
+                x.EnsureItemsRefreshed(false);
+                p.Ribbon.Move(p.Ribbon.GetBounds(x).Location + new Size(3, 3));
+                Assert.True(x.IsHot);
+                Assert.True(x.ItemsRefreshed);
+                combo.Visible = false;
+                Assert.False(x.ItemsRefreshed);
+            }
+        }
+
+        [Fact]
         public void ComboTextIsDrawnWithItsAlignment()
         {
             using (var form = NewForm())
